@@ -1,0 +1,1255 @@
+using System.Runtime.InteropServices;
+
+
+internal partial class Module1
+{
+	internal unsafe static void LockMutex(boost.signals2.detail.vn* mutex)
+	{
+		Module1.EnterCriticalSection(*(int*)((int)mutex + 28));
+	}
+
+	/// <summary>
+	/// A shared count pointer of 0 means nothing is held, so there is nothing to release.
+	/// </summary>
+	internal unsafe static void ReleaseSharedCount(boost.wb* pointer)
+	{
+		uint num = (uint)(*(int*)((int)pointer + 4));
+		if (num != 0u)
+		{
+			Module1.lht(num);
+		}
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool AreGroupKeysEquivalent(boost.signals2.detail.vl* comparer, std.wu* left, std.wu* right)
+	{
+		int leftGroup = *(int*)left;
+		int rightGroup = *(int*)right;
+		bool leftIsLess;
+		if (leftGroup != rightGroup)
+		{
+			leftIsLess = leftGroup < rightGroup;
+		}
+		else
+		{
+			// The second field breaks ties only in group 1. Every other group treats keys with
+			// equal first ints as equal.
+			leftIsLess = leftGroup == 1 && *(int*)((int)left + 8) < *(int*)((int)right + 8);
+		}
+		if (leftIsLess)
+		{
+			return false;
+		}
+		bool rightIsLess;
+		if (rightGroup != leftGroup)
+		{
+			rightIsLess = rightGroup < leftGroup;
+		}
+		else
+		{
+			rightIsLess = rightGroup == 1 && *(int*)((int)right + 8) < *(int*)((int)left + 8);
+		}
+		return !rightIsLess;
+	}
+
+	internal unsafe static void* GetUntypedDeleter(boost.detail.zw* counted)
+	{
+		return null;
+	}
+
+	internal unsafe static void* GetDeleter(boost.detail.zw* counted, type_info* type)
+	{
+		return null;
+	}
+
+	internal unsafe static void* GetLocalDeleter(boost.detail.zw* counted, type_info* type)
+	{
+		return null;
+	}
+
+	/// <summary>
+	/// The counted block holds the guard pointer at offset 12.
+	/// </summary>
+	internal unsafe static void Dispose(boost.detail.zw* counted)
+	{
+		Module1.DeleteDuplicateProcessGuard((kpm.product_helper.DuplicateProcessGuard*)(*(int*)((int)counted + 12)));
+	}
+
+	/// <summary>
+	/// The guard's first field is a handle. It is closed before the 4-byte guard is freed. A null
+	/// guard does nothing.
+	/// </summary>
+	internal unsafe static void DeleteDuplicateProcessGuard(kpm.product_helper.DuplicateProcessGuard* guard)
+	{
+		if (guard != null)
+		{
+			Module1.CloseHandle((void*)(*(int*)guard));
+			Module1.delete((void*)guard, 4u);
+		}
+	}
+
+	internal unsafe static void EnableSharedFromThis(boost.yd* ppx, boost.signals2.tj* p)
+	{
+	}
+
+	internal unsafe static void* GetUntypedDeleter(boost.detail.aac* counted)
+	{
+		return null;
+	}
+
+	internal unsafe static void* GetDeleter(boost.detail.aac* counted, type_info* type)
+	{
+		return null;
+	}
+
+	internal unsafe static void* GetLocalDeleter(boost.detail.aac* counted, type_info* type)
+	{
+		return null;
+	}
+
+	internal unsafe static void Dispose(boost.detail.aac* counted)
+	{
+		Module1.qwl(*(int*)((int)counted + 12));
+	}
+
+	internal unsafe static void* GetUntypedDeleter(boost.detail.aae* counted)
+	{
+		return null;
+	}
+
+	internal unsafe static void* GetDeleter(boost.detail.aae* counted, type_info* type)
+	{
+		return null;
+	}
+
+	internal unsafe static void* GetLocalDeleter(boost.detail.aae* counted, type_info* type)
+	{
+		return null;
+	}
+
+	internal unsafe static void* GetStoredDeleter(boost.detail.aaj* counted)
+	{
+		return (void*)((int)counted + 16);
+	}
+
+	internal unsafe static void VisitTrackedObjects(boost._bi.bvc* binder, boost.signals2.detail.tracked_objects_visitor* visitor)
+	{
+	}
+
+	internal unsafe static void* GetUntypedDeleter(boost.detail.aap* counted)
+	{
+		return null;
+	}
+
+	internal unsafe static void* GetDeleter(boost.detail.aap* counted, type_info* type)
+	{
+		return null;
+	}
+
+	internal unsafe static void* GetLocalDeleter(boost.detail.aap* counted, type_info* type)
+	{
+		return null;
+	}
+
+	internal unsafe static void Dispose(boost.detail.aap* counted)
+	{
+		Module1.delete((void*)(*(int*)((int)counted + 12)), 1u);
+	}
+
+	internal unsafe static void* GetUntypedDeleter(boost.detail.aar* counted)
+	{
+		return null;
+	}
+
+	internal unsafe static void* GetDeleter(boost.detail.aar* counted, type_info* type)
+	{
+		return null;
+	}
+
+	internal unsafe static void* GetLocalDeleter(boost.detail.aar* counted, type_info* type)
+	{
+		return null;
+	}
+
+	internal unsafe static void Dispose(boost.detail.aar* counted)
+	{
+		Module1.DeleteSignalImpl((boost.signals2.detail.uv*)(*(int*)((int)counted + 12)));
+	}
+
+	/// <summary>
+	/// Releases the shared count held in the node value before freeing the 28-byte node.
+	/// </summary>
+	internal unsafe static void FreeNode(std.th* tree, std.vy* _Newnode)
+	{
+		std.wz* ptr = (std.wz*)((int)_Newnode + 16);
+		boost.yd* ptr2 = (boost.yd*)((int)ptr + 4);
+		uint num = (uint)(*(int*)((int)ptr2 + 4));
+		if (num != 0u)
+		{
+			Module1.lht(num);
+		}
+		Module1.kwb((void*)_Newnode, 1u, 28u);
+	}
+
+	/// <summary>
+	/// A null implementation is ignored. Otherwise it is torn down before its 20 bytes are freed.
+	/// </summary>
+	internal unsafe static void DeleteSignalImpl(boost.signals2.detail.uv* impl)
+	{
+		if (impl != null)
+		{
+			Module1.qxj(impl);
+			Module1.delete((void*)impl, 20u);
+		}
+	}
+
+	internal unsafe static void DeleteSignal(boost.signals2.vm* signal)
+	{
+		Module1.delete((void*)signal, 1u);
+	}
+
+	internal unsafe static void RunMessageLoop(kpm.ui.MessageLoop* loop)
+	{
+		// The wait has no handles and an infinite timeout, so it returns only when input is queued
+		// (0) or the call fails (uint.MaxValue). A failure ends the loop before any message is
+		// handled.
+		uint num = Module1.MsgWaitForMultipleObjects(0u, null, 0, uint.MaxValue, 1535u);
+		if (num != 4294967295u)
+		{
+			// Keeps waiting while the loop helper returns true after input arrives. A failed wait
+			// exits through the check below.
+			while (num != 0u || Module1.qxp(loop))
+			{
+				num = Module1.MsgWaitForMultipleObjects(0u, null, 0, uint.MaxValue, 1535u);
+				if (num == 4294967295u)
+				{
+					break;
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Searches backwards for the last match of _Count characters starting at or before _Off.
+	/// Returns uint.MaxValue when there is no match. Example: size 10, _Count 3, _Off 20 starts the
+	/// search at index 7.
+	/// </summary>
+	internal unsafe static uint ReverseFind(std.rk* str, char* _Ptr, uint _Off, uint _Count)
+	{
+		uint size = (uint)(*(int*)((int)str + 16));
+		// An empty pattern matches at _Off, clamped to the string length.
+		if (_Count == 0u)
+		{
+			if (_Off < size)
+			{
+				return _Off;
+			}
+			return size;
+		}
+		if (_Count <= size)
+		{
+			uint lastStart = size - _Count;
+			uint position;
+			if (_Off < lastStart)
+			{
+				position = _Off;
+			}
+			else
+			{
+				position = lastStart;
+			}
+			char* data;
+			// Below a capacity of 8 wide characters the text is stored inline in the object
+			// itself. Otherwise the first field points to a heap buffer.
+			if (8u <= (uint)(*(int*)((int)str + 20)))
+			{
+				data = (char*)(*(int*)str);
+			}
+			else
+			{
+				data = (char*)str;
+			}
+			char* current = data + position;
+			// The first-character test skips the full compare on most positions.
+			while (*current != *_Ptr || Module1.mwl(current, _Ptr, _Count) != 0)
+			{
+				// Reaching the first character without a match ends the search. This avoids
+				// stepping before the buffer.
+				if (current == data)
+				{
+					return uint.MaxValue;
+				}
+				current--;
+			}
+			return (uint)(current - data);
+		}
+		return uint.MaxValue;
+	}
+
+	/// <summary>
+	/// Scans 2-byte characters up to the terminating zero. The range ends there, so an empty string
+	/// yields begin == end.
+	/// </summary>
+	internal unsafe static boost.algorithm.detail.bvq* MakeSearchRange(boost.algorithm.detail.bvq* range, g.at* Search)
+	{
+		g.at* ptr = Search;
+		if (*(short*)Search != 0)
+		{
+			do
+			{
+				ptr = (g.at*)((int)ptr + 2);
+			}
+			while (*(short*)ptr != 0);
+		}
+		// Rounds the byte span down to whole 2-byte characters before adding it back to the start.
+		g.at* ptr2 = (g.at*)(((int)ptr - (int)Search >> 1) * 2 + (int)Search);
+		*(int*)range = (int)Search;
+		*(int*)((int)range + 4) = (int)ptr2;
+		return range;
+	}
+
+	internal unsafe static boost.algorithm.detail.bvp* MakeFormatRange(boost.algorithm.detail.bvp* range, g.aq* Format)
+	{
+		g.aq* ptr = Format;
+		if (*(short*)Format != 0)
+		{
+			do
+			{
+				ptr = (g.aq*)((int)ptr + 2);
+			}
+			while (*(short*)ptr != 0);
+		}
+		*(int*)range = (int)Format;
+		*(int*)((int)range + 4) = ((int)ptr - (int)Format >> 1) * 2 + (int)Format;
+		return range;
+	}
+
+	internal unsafe static void Destroy(std.bvt* buffer)
+	{
+	}
+
+	internal unsafe static void Destroy(std.bvu* stream)
+	{
+	}
+
+	internal unsafe static void Destroy(std.bwb* value)
+	{
+	}
+
+	/// <summary>
+	/// Frees the single 8-byte block and clears the pointer so it is not freed twice.
+	/// </summary>
+	internal unsafe static void ReleaseBuffer(std.bvz* buffer)
+	{
+		Module1.kwb((void*)(*(int*)buffer), 1u, 8u);
+		*(int*)buffer = 0;
+	}
+
+	/// <summary>
+	/// When the nesting depth reaches 0, the field at offset 12 is reset.
+	/// </summary>
+	internal unsafe static void DecrementNesting(std.bvv* state)
+	{
+		*(int*)((int)state + 16) = *(int*)((int)state + 16) + -1;
+		if (*(int*)((int)state + 16) == 0)
+		{
+			*(int*)((int)state + 12) = 0;
+		}
+	}
+
+	internal unsafe static void Destroy(boost.range_detail.bvy*** range)
+	{
+	}
+
+	/// <summary>
+	/// This variant also increments the field at offset 12 while nesting remains above zero.
+	/// </summary>
+	internal unsafe static void DecrementNestingAndCount(std.bvv* state)
+	{
+		*(int*)((int)state + 16) = *(int*)((int)state + 16) + -1;
+		if (*(int*)((int)state + 16) == 0)
+		{
+			*(int*)((int)state + 12) = 0;
+			return;
+		}
+		*(int*)((int)state + 12) = *(int*)((int)state + 12) + 1;
+	}
+
+	internal unsafe static std.bq* Copy(std.bq* result, std.bq _First, std.bq _Last, std.bq _Dest)
+	{
+		Module1.rai(result, _First, _Last, _Dest);
+		return result;
+	}
+
+	internal unsafe static void AppendRange(std.rk* str, std.bvs _First, std.bvs _Last, std.forward_iterator_tag tag)
+	{
+		uint newsize = (uint)Module1.raq(_First, _Last);
+		Module1.pne(str, newsize);
+		Module1.rao(str, _First, _Last, default(std.input_iterator_tag));
+	}
+
+	/// <summary>
+	/// Copies raw pointer bytes with memmove, so the ranges may overlap. Returns the end of the
+	/// copied block.
+	/// </summary>
+	internal unsafe static char** CopyPointers(char** _First, char** _Last, char** _Dest)
+	{
+		uint num = (uint)((int)_Last - (int)_First);
+		Module1.memmove((void*)_Dest, (void*)_First, num);
+		return (char**)((uint)num + (uint)_Dest);
+	}
+
+	/// <summary>
+	/// A disabled item gets command id 0 and the grayed flag, so choosing it returns no command.
+	/// </summary>
+	internal unsafe static kpm.ui.tray.Submenu* AddItem(kpm.ui.tray.Submenu* menu, uint navigationTarget, char* localizedString, [MarshalAs(UnmanagedType.U1)] bool enabled)
+	{
+		if (enabled)
+		{
+			Module1.AppendMenuW(*(int*)menu, 0u, navigationTarget, localizedString);
+			return menu;
+		}
+		Module1.AppendMenuW(*(int*)menu, 2u, 0u, localizedString);
+		return menu;
+	}
+
+	internal unsafe static kpm.ui.tray.Submenu* AddSeparator(kpm.ui.tray.Submenu* menu)
+	{
+		Module1.AppendMenuW(*(int*)menu, 2048u, 0u, null);
+		return menu;
+	}
+
+	internal unsafe static kpm.ui.tray.PopupMenu* ConstructPopupMenu(kpm.ui.tray.PopupMenu* menu, kpm.ui.tray.Localizer* localizer)
+	{
+		Module1.ras((kpm.ui.tray.Submenu*)menu, Module1.CreatePopupMenu(), localizer);
+		return menu;
+	}
+
+	/// <summary>
+	/// With these flags the popup returns the chosen command id instead of posting it. It returns 0
+	/// when the menu is dismissed.
+	/// </summary>
+	internal unsafe static uint ShowPopupMenu(kpm.ui.tray.PopupMenu* menu, int x, int y, HWND__* parentWindow)
+	{
+		return (uint)Module1.TrackPopupMenu(*(int*)menu, 384u, x, y, 0, parentWindow, null);
+	}
+
+	/// <summary>
+	/// Each 44-byte submenu is destroyed in place. The storage is kept, so only end is reset to
+	/// begin.
+	/// </summary>
+	internal unsafe static void Clear(std.bwh* vector)
+	{
+		kpm.ui.tray.Submenu* ptr = (kpm.ui.tray.Submenu*)(*(int*)vector);
+		kpm.ui.tray.Submenu* ptr2 = (kpm.ui.tray.Submenu*)(*(int*)((int)vector + 4));
+		kpm.ui.tray.Submenu* ptr3 = ptr;
+		if (ptr3 != ptr2)
+		{
+			do
+			{
+				Module1.rcl(ptr3, 0u);
+				ptr3 = (kpm.ui.tray.Submenu*)((int)ptr3 + 44);
+			}
+			while (ptr3 != ptr2);
+		}
+		*(int*)((int)vector + 4) = *(int*)vector;
+	}
+
+	internal unsafe static std.bwg* GetEnd(std.bwh* vector, std.bwg* iterator)
+	{
+		*(int*)iterator = *(int*)((int)vector + 4);
+		return iterator;
+	}
+
+	internal unsafe static std.bwg* GetBegin(std.bwh* vector, std.bwg* iterator)
+	{
+		*(int*)iterator = *(int*)vector;
+		return iterator;
+	}
+
+	internal unsafe static void PushBack(std.bwh* vector, kpm.ui.tray.Submenu* _Val)
+	{
+		uint num = (uint)(*(int*)((int)vector + 4));
+		// The value is inside the vector when begin <= _Val < end. Elements are 44 bytes.
+		if ((uint)_Val < num && (uint)(*(int*)vector) <= (uint)_Val)
+		{
+			uint num2 = (uint)(((int)_Val - *(int*)vector) / 44);
+			if ((int)num == *(int*)((int)vector + 8))
+			{
+				Module1.rbw(vector, 1u);
+			}
+			kpm.ui.tray.Submenu* ptr2 = (kpm.ui.tray.Submenu*)(*(int*)((int)vector + 4));
+			if (ptr2 != null)
+			{
+				// The source is found again from the saved index, using the begin pointer as it is
+				// after any growth.
+				Module1.sqo(ptr2, (kpm.ui.tray.Submenu*)((int)(num2 * 44u) + *(int*)vector));
+			}
+			*(int*)((int)vector + 4) = *(int*)((int)vector + 4) + 44;
+			return;
+		}
+		if ((int)num == *(int*)((int)vector + 8))
+		{
+			Module1.rbw(vector, 1u);
+		}
+		kpm.ui.tray.Submenu* ptr = (kpm.ui.tray.Submenu*)(*(int*)((int)vector + 4));
+		if (ptr != null)
+		{
+			Module1.sqo(ptr, _Val);
+		}
+		*(int*)((int)vector + 4) = *(int*)((int)vector + 4) + 44;
+	}
+
+	internal unsafe static std.bwj* GetEnd(std.bwk* vector, std.bwj* iterator)
+	{
+		*(int*)iterator = *(int*)((int)vector + 4);
+		return iterator;
+	}
+
+	internal unsafe static std.bwj* GetBegin(std.bwk* vector, std.bwj* iterator)
+	{
+		*(int*)iterator = *(int*)vector;
+		return iterator;
+	}
+
+	internal unsafe static void Destroy(std.bwk* vector)
+	{
+		Module1.Tidy(vector);
+	}
+
+	internal unsafe static std.bwm* GetEnd(std.bwn* vector, std.bwm* iterator)
+	{
+		*(int*)iterator = *(int*)((int)vector + 4);
+		return iterator;
+	}
+
+	internal unsafe static std.bwm* GetBegin(std.bwn* vector, std.bwm* iterator)
+	{
+		*(int*)iterator = *(int*)vector;
+		return iterator;
+	}
+
+	internal unsafe static void Destroy(std.bwn* vector)
+	{
+		Module1.Tidy(vector);
+	}
+
+	/// <summary>
+	/// Capacity in elements is (end of storage - begin) / 44. All three pointers are zeroed
+	/// afterwards, so a second call does nothing.
+	/// </summary>
+	internal unsafe static void Tidy(std.bwh* vector)
+	{
+		uint num = (uint)(*(int*)vector);
+		if (num != 0u)
+		{
+			kpm.ui.tray.Submenu* ptr = (kpm.ui.tray.Submenu*)(*(int*)((int)vector + 4));
+			kpm.ui.tray.Submenu* ptr2 = (kpm.ui.tray.Submenu*)num;
+			if (ptr2 != ptr)
+			{
+				do
+				{
+					Module1.rcl(ptr2, 0u);
+					ptr2 = (kpm.ui.tray.Submenu*)((int)ptr2 + 44);
+				}
+				while (ptr2 != ptr);
+			}
+			num = (uint)(*(int*)vector);
+			Module1.kwb((void*)num, (uint)((*(int*)((int)vector + 8) - (int)num) / 44), 44u);
+			*(int*)vector = 0;
+			*(int*)((int)vector + 4) = 0;
+			*(int*)((int)vector + 8) = 0;
+		}
+	}
+
+	/// <summary>
+	/// Elements here are 4 bytes, so capacity is the byte span shifted right by 2.
+	/// </summary>
+	internal unsafe static void Tidy(std.bwk* vector)
+	{
+		uint num = (uint)(*(int*)vector);
+		if (num != 0u)
+		{
+			Module1.kwb((void*)num, (uint)((int)((uint)(*(int*)((int)vector + 8)) - num) >> 2), 4u);
+			*(int*)vector = 0;
+			*(int*)((int)vector + 4) = 0;
+			*(int*)((int)vector + 8) = 0;
+		}
+	}
+
+	internal unsafe static void Tidy(std.bwn* vector)
+	{
+		uint num = (uint)(*(int*)vector);
+		if (num != 0u)
+		{
+			Module1.kwb((void*)num, (uint)((int)((uint)(*(int*)((int)vector + 8)) - num) >> 2), 4u);
+			*(int*)vector = 0;
+			*(int*)((int)vector + 4) = 0;
+			*(int*)((int)vector + 8) = 0;
+		}
+	}
+
+	/// <summary>
+	/// The source is left with all three pointers zeroed, so destroying it frees nothing and
+	/// ownership passes to the new vector.
+	/// </summary>
+	internal unsafe static std.bwh* MoveConstruct(std.bwh* vector, std.bwh* _Right)
+	{
+		*(int*)vector = *(int*)_Right;
+		*(int*)((int)vector + 4) = *(int*)((int)_Right + 4);
+		*(int*)((int)vector + 8) = *(int*)((int)_Right + 8);
+		*(int*)_Right = 0;
+		*(int*)((int)_Right + 4) = 0;
+		*(int*)((int)_Right + 8) = 0;
+		return vector;
+	}
+
+	internal unsafe static std.bwk* MoveConstruct(std.bwk* vector, std.bwk* _Right)
+	{
+		*(int*)vector = *(int*)_Right;
+		*(int*)((int)vector + 4) = *(int*)((int)_Right + 4);
+		*(int*)((int)vector + 8) = *(int*)((int)_Right + 8);
+		*(int*)_Right = 0;
+		*(int*)((int)_Right + 4) = 0;
+		*(int*)((int)_Right + 8) = 0;
+		return vector;
+	}
+
+	internal unsafe static std.bwn* MoveConstruct(std.bwn* vector, std.bwn* _Right)
+	{
+		*(int*)vector = *(int*)_Right;
+		*(int*)((int)vector + 4) = *(int*)((int)_Right + 4);
+		*(int*)((int)vector + 8) = *(int*)((int)_Right + 8);
+		*(int*)_Right = 0;
+		*(int*)((int)_Right + 4) = 0;
+		*(int*)((int)_Right + 8) = 0;
+		return vector;
+	}
+
+	internal unsafe static HICON__** CopyPointers(HICON__** _First, HICON__** _Last, HICON__** _Dest)
+	{
+		uint num = (uint)((int)_Last - (int)_First);
+		Module1.memmove((void*)_Dest, (void*)_First, num);
+		return (HICON__**)((uint)num + (uint)_Dest);
+	}
+
+	internal unsafe static HBITMAP__** CopyPointers(HBITMAP__** _First, HBITMAP__** _Last, HBITMAP__** _Dest)
+	{
+		uint num = (uint)((int)_Last - (int)_First);
+		Module1.memmove((void*)_Dest, (void*)_First, num);
+		return (HBITMAP__**)((uint)num + (uint)_Dest);
+	}
+
+	internal unsafe static void ReleaseSharedCount(boost.rd* pointer)
+	{
+		uint num = (uint)(*(int*)((int)pointer + 4));
+		if (num != 0u)
+		{
+			Module1.lht(num);
+		}
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool CanShowMenu(kpm.ui.tray.TrayIcon* trayIcon)
+	{
+		return true;
+	}
+
+	internal unsafe static void FillMenu(kpm.ui.tray.TrayIcon* trayIcon, kpm.ui.tray.Submenu* menu)
+	{
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool HandleMenuCommand(kpm.ui.tray.TrayIcon* trayIcon, uint result)
+	{
+		return false;
+	}
+
+	/// <summary>
+	/// Screens above 96 logical dpi get a 32-pixel icon. Otherwise the flag at offset 85 chooses 13
+	/// pixels instead of 16.
+	/// </summary>
+	internal unsafe static int GetIconSize(kpm.ui.tray.TrayIcon* trayIcon)
+	{
+		HWND__* desktopWindow = Module1.GetDesktopWindow();
+		// The desktop DC is released right after the query so it is not held across the return.
+		HDC__* dc = Module1.GetDC(desktopWindow);
+		bool flag = Module1.GetDeviceCaps(dc, 90) > 96;
+		Module1.ReleaseDC(desktopWindow, dc);
+		if (flag)
+		{
+			return 32;
+		}
+		if (*(byte*)((int)trayIcon + 85) != 0)
+		{
+			return 13;
+		}
+		return 16;
+	}
+
+	internal unsafe static void UpdateIcon(kpm.ui.tray.TrayIcon* trayIcon)
+	{
+		// The icon is refreshed only when the flag at offset 84 is set. The two steps run in this
+		// order.
+		if (*(byte*)((int)trayIcon + 84) != 0)
+		{
+			Module1.rde(trayIcon);
+			Module1.rdd(trayIcon);
+		}
+	}
+
+	internal unsafe static std.bwy* GetBegin(std.bxa* container, std.bwy* iterator)
+	{
+		*(int*)iterator = *(int*)container;
+		return iterator;
+	}
+
+	internal unsafe static std.bwv* Construct(std.bwv* list)
+	{
+		*(int*)list = 0;
+		*(int*)((int)list + 4) = 0;
+		*(int*)list = (int)Module1.reg((std.bxg*)list);
+		return list;
+	}
+
+	internal unsafe static std.bww* GetBegin(std.boc* container, std.bww* iterator)
+	{
+		*(int*)iterator = *(int*)container;
+		return iterator;
+	}
+
+	internal unsafe static void FreeSentinel(std.bxb* container)
+	{
+		Module1.kwb((void*)(*(int*)container), 1u, 32u);
+	}
+
+	internal unsafe static void FreeSentinel(std.bxg* container)
+	{
+		Module1.kwb((void*)(*(int*)container), 1u, 32u);
+	}
+
+	internal unsafe static std.bxd* Construct(std.bxd* map)
+	{
+		*(int*)map = 0;
+		*(int*)((int)map + 4) = 0;
+		*(int*)map = (int)Module1.ree(map, 0, 0);
+		return map;
+	}
+
+	/// <summary>
+	/// Recurses on the right child and walks the left child in a loop, so recursion depth follows
+	/// one side only. Byte 13 marks the sentinel node, where the walk stops.
+	/// </summary>
+	internal unsafe static void EraseSubtree(std.bxa* tree, std.bxf* _Rootnode)
+	{
+		std.bxf* ptr = _Rootnode;
+		if (*(sbyte*)((int)_Rootnode + 13) == 0)
+		{
+			do
+			{
+				Module1.EraseSubtree(tree, (std.bxf*)(*(int*)((int)ptr + 8)));
+				ptr = (std.bxf*)(*(int*)ptr);
+				// The node's value owns a vector at offset 4. It is freed before the 32-byte node
+				// itself.
+				std.bwz* value = (std.bwz*)((int)_Rootnode + 16);
+				Module1.Tidy((std.bwk*)((int)value + 4));
+				Module1.kwb((void*)_Rootnode, 1u, 32u);
+				_Rootnode = ptr;
+			}
+			while (*(sbyte*)((int)ptr + 13) == 0);
+		}
+	}
+
+	internal unsafe static std.bxj* MakeIterator(std.bxj* iterator, int* node)
+	{
+		*(int*)iterator = (int)node;
+		return iterator;
+	}
+
+	internal unsafe static void FreeNode(std.bxa* tree, std.bxf* _Newnode)
+	{
+		std.bwz* value = (std.bwz*)((int)_Newnode + 16);
+		Module1.Tidy((std.bwk*)((int)value + 4));
+		Module1.kwb((void*)_Newnode, 1u, 32u);
+	}
+
+	internal unsafe static void VisitTrackedObjects(boost._bi.bwt* binder, boost.signals2.detail.tracked_objects_visitor* visitor)
+	{
+	}
+
+	internal unsafe static void VisitTrackedObjects(boost._bi.bwu* binder, boost.signals2.detail.tracked_objects_visitor* visitor)
+	{
+	}
+
+	internal unsafe static void ReleaseSharedCount(boost.bjm* pointer)
+	{
+		uint num = (uint)(*(int*)((int)pointer + 4));
+		if (num != 0u)
+		{
+			Module1.lht(num);
+		}
+	}
+
+	internal unsafe static void ReleaseSharedCount(boost.bjn* pointer)
+	{
+		uint num = (uint)(*(int*)((int)pointer + 4));
+		if (num != 0u)
+		{
+			Module1.lht(num);
+		}
+	}
+
+	internal unsafe static void ReleaseSharedCount(boost.bjo* pointer)
+	{
+		uint num = (uint)(*(int*)((int)pointer + 4));
+		if (num != 0u)
+		{
+			Module1.lht(num);
+		}
+	}
+
+	internal unsafe static void ReleaseSharedCount(boost.bjp* pointer)
+	{
+		uint num = (uint)(*(int*)((int)pointer + 4));
+		if (num != 0u)
+		{
+			Module1.lht(num);
+		}
+	}
+
+	internal unsafe static void PushBack(std.bkq* vector, std.rk* _Val)
+	{
+		int num = *(int*)((int)vector + 4);
+		if ((uint)_Val < (uint)num && (uint)(*(int*)vector) <= (uint)_Val)
+		{
+			int index = ((int)_Val - *(int*)vector) / 24;
+			if (num == *(int*)((int)vector + 8))
+			{
+				Module1.pre(vector, 1u);
+			}
+			std.rk* slot = (std.rk*)(*(int*)((int)vector + 4));
+			std.rk* source = (std.rk*)(index * 24 + *(int*)vector);
+			if (slot != null)
+			{
+				try
+				{
+					Module1.lzu(slot, source);
+				}
+				catch
+				{
+					// If the copy throws, the slot is released and the exception rethrown. The end
+					// pointer is then left unchanged.
+					Module1.delete((void*)slot, (void*)slot);
+					throw;
+				}
+			}
+			*(int*)((int)vector + 4) = *(int*)((int)vector + 4) + 24;
+			return;
+		}
+		if (num == *(int*)((int)vector + 8))
+		{
+			Module1.pre(vector, 1u);
+		}
+		Module1.rhm((std.blu*)vector, *(int*)((int)vector + 4), _Val);
+		*(int*)((int)vector + 4) = *(int*)((int)vector + 4) + 24;
+	}
+
+	internal unsafe static void Clear(std.bkr* vector)
+	{
+		kpm.ui.tray.RecentAccountData* ptr = (kpm.ui.tray.RecentAccountData*)(*(int*)vector);
+		kpm.ui.tray.RecentAccountData* ptr2 = (kpm.ui.tray.RecentAccountData*)(*(int*)((int)vector + 4));
+		kpm.ui.tray.RecentAccountData* ptr3 = ptr;
+		if (ptr3 != ptr2)
+		{
+			do
+			{
+				Module1.rhx(ptr3, 0u);
+				ptr3 = (kpm.ui.tray.RecentAccountData*)((int)ptr3 + 52);
+			}
+			while (ptr3 != ptr2);
+		}
+		*(int*)((int)vector + 4) = *(int*)vector;
+	}
+
+	internal unsafe static std.bxm* GetEnd(std.bkr* vector, std.bxm* iterator)
+	{
+		*(int*)iterator = *(int*)((int)vector + 4);
+		return iterator;
+	}
+
+	internal unsafe static std.bxm* GetBegin(std.bkr* vector, std.bxm* iterator)
+	{
+		*(int*)iterator = *(int*)vector;
+		return iterator;
+	}
+
+	internal unsafe static void Destroy(std.bkr* vector)
+	{
+		Module1.Tidy(vector);
+	}
+
+	internal unsafe static std.bxo* GetEnd(std.bks* vector, std.bxo* iterator)
+	{
+		*(int*)iterator = *(int*)((int)vector + 4);
+		return iterator;
+	}
+
+	internal unsafe static std.bxo* GetBegin(std.bks* vector, std.bxo* iterator)
+	{
+		*(int*)iterator = *(int*)vector;
+		return iterator;
+	}
+
+	internal unsafe static void Destroy(std.bks* vector)
+	{
+		Module1.rgz(vector);
+	}
+
+	/// <summary>
+	/// Same release pattern for 52-byte recent-account entries.
+	/// </summary>
+	internal unsafe static void Tidy(std.bkr* vector)
+	{
+		uint num = (uint)(*(int*)vector);
+		if (num != 0u)
+		{
+			kpm.ui.tray.RecentAccountData* ptr = (kpm.ui.tray.RecentAccountData*)(*(int*)((int)vector + 4));
+			kpm.ui.tray.RecentAccountData* ptr2 = (kpm.ui.tray.RecentAccountData*)num;
+			if (ptr2 != ptr)
+			{
+				do
+				{
+					Module1.rhx(ptr2, 0u);
+					ptr2 = (kpm.ui.tray.RecentAccountData*)((int)ptr2 + 52);
+				}
+				while (ptr2 != ptr);
+			}
+			num = (uint)(*(int*)vector);
+			Module1.kwb((void*)num, (uint)((*(int*)((int)vector + 8) - (int)num) / 52), 52u);
+			*(int*)vector = 0;
+			*(int*)((int)vector + 4) = 0;
+			*(int*)((int)vector + 8) = 0;
+		}
+	}
+
+	internal unsafe static std.bwf* GetEnd(std.bwh* vector, std.bwf* iterator)
+	{
+		*(int*)iterator = *(int*)((int)vector + 4);
+		return iterator;
+	}
+
+	internal unsafe static std.bwf* GetBegin(std.bwh* vector, std.bwf* iterator)
+	{
+		*(int*)iterator = *(int*)vector;
+		return iterator;
+	}
+
+	internal unsafe static std.bwi* GetEnd(std.bwk* vector, std.bwi* iterator)
+	{
+		*(int*)iterator = *(int*)((int)vector + 4);
+		return iterator;
+	}
+
+	internal unsafe static std.bwi* GetBegin(std.bwk* vector, std.bwi* iterator)
+	{
+		*(int*)iterator = *(int*)vector;
+		return iterator;
+	}
+
+	internal unsafe static std.bwl* GetEnd(std.bwn* vector, std.bwl* iterator)
+	{
+		*(int*)iterator = *(int*)((int)vector + 4);
+		return iterator;
+	}
+
+	internal unsafe static std.bwl* GetBegin(std.bwn* vector, std.bwl* iterator)
+	{
+		*(int*)iterator = *(int*)vector;
+		return iterator;
+	}
+
+	/// <summary>
+	/// Narrow strings store up to 15 characters inline. The end iterator is data plus the length at
+	/// offset 16.
+	/// </summary>
+	internal unsafe static std.br* GetEnd(std.dl* str, std.br* iterator)
+	{
+		sbyte* ptr;
+		if (16u <= (uint)(*(int*)((int)str + 20)))
+		{
+			ptr = (sbyte*)(*(int*)str);
+		}
+		else
+		{
+			ptr = (sbyte*)str;
+		}
+		*(int*)iterator = *(int*)((int)str + 16) + (int)ptr;
+		return iterator;
+	}
+
+	internal unsafe static void FreeBuffers(std.acv* owner)
+	{
+		Module1.free((void*)(*(int*)((int)owner + 8)));
+		Module1.free((void*)(*(int*)((int)owner + 16)));
+		Module1.free((void*)(*(int*)((int)owner + 20)));
+	}
+
+	/// <summary>
+	/// A failing lookup result is returned unchanged. After a successful lookup the path must also
+	/// pass the check, and then a trailing separator is ensured. Success returns 0.
+	/// </summary>
+	internal unsafe static int GetKnownFolderPath(_GUID* id, int csidl, eka.types.cr* path)
+	{
+		int num = Module1.rif(id, csidl, path);
+		if (num < 0)
+		{
+			return num;
+		}
+		if (!Module1.nam(path))
+		{
+			return -2147417847;
+		}
+		Module1.lgc(path, 2u, '\0');
+		return 0;
+	}
+
+	internal unsafe static int GetStartImagePath(eka.types.cr* path)
+	{
+		eka.windows.filesystem.detail.GetStartImagePathImpl getStartImagePathImpl = default(eka.windows.filesystem.detail.GetStartImagePathImpl);
+		return Module1.rkp(path, getStartImagePathImpl);
+	}
+
+	internal unsafe static int GetStartDirectory(eka.types.cr* path)
+	{
+		eka.windows.filesystem.detail.GetStartDirectoryImpl getStartDirectoryImpl = default(eka.windows.filesystem.detail.GetStartDirectoryImpl);
+		return Module1.lvt(path, getStartDirectoryImpl);
+	}
+
+	internal unsafe static void Destroy(std.bxy* map)
+	{
+		Module1.ris((std.byb*)map);
+	}
+
+	/// <summary>
+	/// Fixed-size container: end is always 208 bytes past the start.
+	/// </summary>
+	internal unsafe static std.byc* GetEnd(std.byd* container, std.byc* iterator)
+	{
+		*(int*)iterator = (int)container + 208;
+		return iterator;
+	}
+
+	internal unsafe static std.byc* GetBegin(std.byd* container, std.byc* iterator)
+	{
+		*(int*)iterator = (int)container;
+		return iterator;
+	}
+
+	internal unsafe static void Destroy(std.byf* vector)
+	{
+		Module1.Tidy(vector);
+	}
+
+	internal unsafe static std.bxw* GetBegin(std.byh* container, std.bxw* iterator)
+	{
+		*(int*)iterator = *(int*)container;
+		return iterator;
+	}
+
+	internal unsafe static void FreeSentinel(std.byl* list)
+	{
+		Module1.kwb((void*)(*(int*)list), 1u, 72u);
+	}
+
+	internal unsafe static void Tidy(std.byf* vector)
+	{
+		uint num = (uint)(*(int*)vector);
+		if (num != 0u)
+		{
+			Module1.kwb((void*)num, (uint)((int)((uint)(*(int*)((int)vector + 8)) - num) >> 2), 4u);
+			*(int*)vector = 0;
+			*(int*)((int)vector + 4) = 0;
+			*(int*)((int)vector + 8) = 0;
+		}
+	}
+
+	internal unsafe static std.byp* GetBegin(std.byf* vector, std.byp* iterator)
+	{
+		*(int*)iterator = *(int*)vector;
+		return iterator;
+	}
+
+	internal unsafe static void FreeNode(std.byl* list, std.byg* _Pnode)
+	{
+		Module1.rks((std.bya*)((int)_Pnode + 8));
+		Module1.kwb((void*)_Pnode, 1u, 72u);
+	}
+
+	/// <summary>
+	/// Rehashes when the element count divided by the bucket count exceeds the maximum load factor
+	/// stored at offset 0. Example: 8 buckets become 64; 1024 become 2048. At 536870911 or more the
+	/// count stays the same, which keeps the shift from overflowing.
+	/// </summary>
+	internal unsafe static void CheckGrow(std.byb* hashSet)
+	{
+		uint buckets = (uint)(*(int*)((int)hashSet + 28));
+		if (*(float*)hashSet < (float)(uint)(*(int*)((int)hashSet + 8)) / (float)buckets)
+		{
+			uint newBuckets = buckets;
+			if (newBuckets < 512u)
+			{
+				newBuckets <<= 3;
+			}
+			else if (newBuckets < 536870911u)
+			{
+				newBuckets <<= 1;
+			}
+			// The bucket table is resized first and then refilled.
+			Module1.rje(hashSet, newBuckets);
+			Module1.rkj(hashSet);
+		}
+	}
+
+	/// <summary>
+	/// The length field keeps its top bit for another purpose, so it is masked off before one
+	/// separator character is trimmed.
+	/// </summary>
+	internal unsafe static eka.types.cr* RemoveTrailingSeparator(eka.types.cr* path)
+	{
+		if (Module1.lxb(path))
+		{
+			Module1.lyb(path, (uint)((*(int*)((int)path + 4) << 1 >> 1) - 1));
+		}
+		return path;
+	}
+
+	internal unsafe static std.bxu* UninitializedCopy(std.bxu* _First, std.bxu* _Last, std.bxu* _Dest, std.byo* _Al)
+	{
+		std._Any_tag _Any_tag = default(std._Any_tag);
+		std._General_ptr_iterator_tag _General_ptr_iterator_tag = default(std._General_ptr_iterator_tag);
+		return Module1.rku(_First, _Last, _Dest, _Al, _General_ptr_iterator_tag, _Any_tag);
+	}
+
+	/// <summary>
+	/// The stored length counts 2-byte characters. It is doubled to hash by bytes.
+	/// </summary>
+	internal unsafe static uint HashString(eka.types.cr* s)
+	{
+		uint num = (uint)(*(int*)((int)s + 4));
+		return Module1.rkw(*(int*)s, num << 1, 3339675911u);
+	}
+
+	internal unsafe static void DestroyRefCounter(eka.detail.RefCounter* counter)
+	{
+	}
+
+	/// <summary>
+	/// A class id of 0 means that kind of class is not registered.
+	/// </summary>
+	internal unsafe static void RegisterModuleClasses(kpm.EkaModuleLoader* loader, eka.types.cr* name, uint proxyStabClsId, uint structsClsId)
+	{
+		if (proxyStabClsId != 0u)
+		{
+			Module1.rry(loader, proxyStabClsId, name);
+		}
+		if (structsClsId != 0u)
+		{
+			Module1.rrz(loader, structsClsId, name);
+		}
+	}
+
+	/// <summary>
+	/// Posted rather than sent, so the publisher does not wait for the window to handle the event.
+	/// Messages are in the application range.
+	/// </summary>
+	internal unsafe static void PublishProcessEvent(kpm.ui.NativeProcessEventPublisher* publisher)
+	{
+		Module1.PostMessageW(*(int*)((int)publisher + 4), 32772u, 0u, 0);
+	}
+
+	internal unsafe static void PublishProcessExited(kpm.ui.NativeProcessEventPublisher* publisher, int exitCode)
+	{
+		// The exit code is passed in wParam.
+		Module1.PostMessageW(*(int*)((int)publisher + 4), 32770u, (uint)exitCode, 0);
+	}
+
+	internal unsafe static void ReleaseSharedCount(boost.byv* pointer)
+	{
+		uint num = (uint)(*(int*)((int)pointer + 4));
+		if (num != 0u)
+		{
+			Module1.lht(num);
+		}
+	}
+
+	internal unsafe static void ReleaseSharedCount(boost.byw* pointer)
+	{
+		uint num = (uint)(*(int*)((int)pointer + 4));
+		if (num != 0u)
+		{
+			Module1.lht(num);
+		}
+	}
+
+	internal unsafe static void PublishDatabaseEvent(kpm.ui.NativeDatabaseEventPublisher* publisher)
+	{
+		Module1.PostMessageW(*(int*)((int)publisher + 4), 32776u, 0u, 0);
+	}
+
+	internal unsafe static void PublishDatabaseStateEvent(kpm.ui.NativeDatabaseEventPublisher* publisher)
+	{
+		Module1.PostMessageW(*(int*)((int)publisher + 4), 32777u, 0u, 0);
+	}
+
+	internal unsafe static void ReleaseSharedCount(boost.byx* pointer)
+	{
+		uint num = (uint)(*(int*)((int)pointer + 4));
+		if (num != 0u)
+		{
+			Module1.lht(num);
+		}
+	}
+
+	/// <summary>
+	/// A holder that still owns a value at this point triggers the check call.
+	/// </summary>
+	internal unsafe static void VerifyReleased(eka.windows.qu* holder)
+	{
+		if (*(int*)holder != 0)
+		{
+			Module1.kwr(0u);
+		}
+	}
+
+	internal unsafe static void VerifyReleased(eka.qt* holder)
+	{
+		if (*(int*)holder != 0)
+		{
+			Module1.kwr(0u);
+		}
+	}
+
+	/// <summary>
+	/// The managed shutdown runs first. The call always reports 0.
+	/// </summary>
+	internal unsafe static int Shutdown(kpm.ui.NewUiProviderImpl* provider)
+	{
+		NorveVia.Kpm.UI.EntryPoint.Shutdown();
+		return 0;
+	}
+
+	internal unsafe static int ConfigureTracer(kpm.ui.NewUiProviderImpl* provider, NorveVia.UI.Common.Eka.ITracer tracer)
+	{
+		NorveVia.Kpm.UI.EntryPoint.ConfigureTracer(tracer);
+		return 0;
+	}
+
+	/// <summary>
+	/// Forwarded directly to the managed entry point.
+	/// </summary>
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool HasUnsavedChanges(kpm.ui.NewUiProviderImpl* provider)
+	{
+		return NorveVia.Kpm.UI.EntryPoint.HasUnsavedChanges();
+	}
+}

@@ -1,0 +1,809 @@
+using System.Runtime.InteropServices;
+
+internal unsafe partial class Module1 {
+	internal static unsafe kpm.ipm.IClient* mci(eka.aeo* holder) { 	
+		return *(kpm.ipm.IClient**)holder; }
+
+	internal static unsafe std.aee* mcx(std.aey* vector, std.aee* result) { 	
+		*(int*)result = *(int*)((byte*)vector + 4);
+		return result; }
+
+	internal static unsafe std.aee* mcy(std.aey* vector, std.aee* result) { 	
+		*(int*)result = *(int*)vector;
+		return result; }
+
+	internal static unsafe void mcz(std.aey* vector) { 	
+		mdt(vector); }
+
+	internal static unsafe void mdd(eka.afa* holder) { 	
+
+	}
+
+	internal static unsafe eka.afb* mde(eka.afb* holder, kpm.ipm.mode.Enum value) { 	
+		*(int*)holder = (int)value;
+		return holder; }
+
+	internal static unsafe std.qn* mdh(eka.types.cr* range, std.qn* result) { 	
+		*(int*)result = *(int*)((byte*)range + 4) * 2 + *(int*)range;
+		return result; }
+
+	internal static unsafe void mdp(eka.types.afd* vector) { 	
+		var data = (uint)(*(int*)vector);
+		if (data != 0) 
+			sca(*(int*)((byte*)vector + 12), data); }
+
+	/// <summary>
+	/// Frees the buffer from its start to its capacity end (offset 8), then zeroes all three
+	/// pointers so a second call does nothing.
+	/// </summary>
+	internal static unsafe void mdt(std.aey* vector) { 	
+		var first = (uint)(*(int*)vector);
+		if (first != 0) { 	
+			kwb((void*)first, (uint)(*(int*)((byte*)vector + 8)) - first, 1);
+			*(int*)vector = 0;
+			*(int*)((byte*)vector + 4) = 0;
+			*(int*)((byte*)vector + 8) = 0; } }
+
+	/// <summary>
+	/// Destroys each 104-byte element in order, then sets end back to begin. The storage itself
+	/// stays allocated.
+	/// </summary>
+	internal static unsafe void mdv(eka.types.od* vector) { 	
+		var current = *(agreements_manager.AgreementInfo**)vector;
+		var end = *(agreements_manager.AgreementInfo**)((byte*)vector + 4);
+		while (current != end) { 	
+			mgb(current);
+			current = (agreements_manager.AgreementInfo*)((byte*)current + 104); }
+		*(int*)((byte*)vector + 4) = *(int*)vector; }
+
+	internal static unsafe void mdw(eka.types.aff* vector) { 	
+		var data = (uint)(*(int*)vector);
+		if (data != 0) 
+			sca(*(int*)((byte*)vector + 12), data); }
+
+	internal static unsafe void mdy(eka.types.afc* vector) { 	
+		var current = *(eka.types.da**)vector;
+		var end = *(eka.types.da**)((byte*)vector + 4);
+		while (current != end) { 	
+			mfz(current, 0);
+			current = (eka.types.da*)((byte*)current + 32); }
+		*(int*)((byte*)vector + 4) = *(int*)vector; }
+
+	internal static unsafe void med() { 	
+		delegate*<void> cleanup = &mfr;
+		_atexit_m(cleanup); }
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static unsafe bool ktp(eka.types.da* text, sbyte* literal) { 	
+		uint length = 0;
+		if (literal != null) 
+			while (literal[length] != 0) 
+				length++;
+		if (*(int*)((byte*)text + 4) != (int)length) 
+			return false;
+		var data = *(sbyte**)text;
+		for (uint i = 0; i < length; i++) 
+			if (data[i] != literal[i]) 
+				return false;
+		return true; }
+
+	internal static void mfr() { 	
+
+	}
+
+	/// <summary>
+	/// Destroys 32-byte elements from the back toward the front, as for a partially built range.
+	/// </summary>
+	internal static unsafe void mfu(eka.aga* range) { 	
+		var first = *(eka.types.da**)range;
+		if (first != null) { 	
+			var current = *(eka.types.da**)((byte*)range + 4);
+			while (current != first) { 	
+				current = (eka.types.da*)((byte*)current - 32);
+				mfz(current, 0); } } }
+
+	internal static unsafe byte* mgg(byte* _First, byte* _Last, byte* _Dest) { 	
+		var _Count = (uint)(_Last - _First);
+		Module1.memmove(_Dest, _First, _Count);
+		return _Dest + _Count; }
+
+	/// <summary>
+	/// Decodes one UTF-8 sequence at s into *wc and returns its length, or 0 when the lead byte is
+	/// invalid or the sequence would run past e. Continuation bytes are not checked for the
+	/// 10xxxxxx pattern; only their low six bits are used.
+	/// </summary>
+	internal static unsafe uint mgh(sbyte* s, sbyte* e, uint* wc) { 	
+		var _S0 = *s;
+		// _S0 is signed, so any byte of 0x80 or above is negative here and fails this test; an
+		// ASCII byte such as 0x41 gives wc 0x41 and length 1.
+		if ((_S0 & 0x80) == 0) { 	/* one byte sequence */
+			*wc = (uint)_S0;
+			return 1; }			
+		
+		// Example: the bytes C3 A9 give ((0x03) << 6) | 0x29 = 0xE9.
+		if ((_S0 & 0xe0) == 0xc0) { 	/* two byte sequence */
+			var s1 = s + 1;
+			// e is one past the last readable byte, so s1 must lie strictly before it.
+			if (e <= s1) 		/* sequence incomplete */
+				return 0;
+			*wc = (uint)(((_S0 & 0x1f) << 6) | 
+				(*s1 & 0x3f));
+			return 2; }
+		else if ((_S0 & 0xf0) == 0xe0) { 	/* three byte sequence */
+			var s2 = (s + 2);
+			if (e <= s2) 		/* sequence incomplete */
+				return 0;
+			*wc = (uint)(((((_S0 & 0xf) << 6) | 
+				(*(s + 1) & 0x3f)) << 6) | 
+				(*s2 & 0x3f));
+			return 3; }
+		else if ((_S0 & 0xf8) == 0xf0) { 	/* four byte sequence */
+			var s3 = (s + 3);
+			if (e <= s3) 		/* sequence incomplete */
+				return 0;
+			*wc = (uint)(((((((_S0 & 0x7) << 6) | 
+				(*(s + 1) & 0x3f)) << 6) | 
+				(*(s + 2) & 0x3f)) << 6) | 
+				(*s3 & 0x3f));
+			return 4; }
+		// A stray continuation byte (10xxxxxx) or a lead byte of 0xF8 and above lands here and
+		// returns 0, the same value as a truncated sequence.
+		return 0; }
+
+	/// <summary>
+	/// Returns how many UTF-8 bytes mgk writes for wc. The ranges match mgk, so callers can size a
+	/// buffer first.
+	/// </summary>
+	internal static uint mgj(uint wc) { 	
+		if (wc <= 0x7f) 		/* single byte sequence */
+			return 1;
+		else if (wc <= 0x7ff) 		/* two byte sequence */
+			return 2;
+		else if (wc <= 0xffff) 		/* three byte sequence */
+			return 3;
+		else if (wc <= 0x10ffff) 		/* four byte sequence */
+			return 4;
+		// Values above 0x10FFFF count as one byte, while mgk writes nothing for them and returns
+		// 0.
+		return 1; }
+
+	/// <summary>
+	/// Encodes wc as UTF-8 at s and returns the byte count. The caller must provide room for up to
+	/// four bytes.
+	/// </summary>
+	internal static unsafe uint mgk(uint wc, sbyte *s) { 	
+		if (wc <= 0x7f) { 	/* single byte sequence */
+			*s = (sbyte)wc;
+			return 1; }
+		else if (wc <= 0x7ff) { 	/* two byte sequence */
+			*s = (sbyte)((((int)wc & 0x7c0) >> 6) | 
+				0xffffffc0);
+			*(s + 1) = (sbyte)((wc & 0x3f) | 
+				0xffffff80);
+			return 2; }
+		else if (wc <= 0xffff) { 	/* three byte sequence */
+			*s = (sbyte)((((int)wc & 0xf000) >> 12) | 
+				0xffffffe0);
+			*(s + 1) = (sbyte)((((int)wc & 0xfc0) >> 6) | 
+				0xffffff80);
+			*(s + 2) = (sbyte)((wc & 0x3f) | 
+				0xffffff80);
+			return 3; }
+		else if (wc <= 0x10ffff) { 	/* four byte sequence */
+			*s = (sbyte)((((int)wc & 0x1c0000) >> 18) | 
+				0xfffffff0);
+			*(s + 1) = (sbyte)((((int)wc & 0x3f000) >> 12) | 
+				0xffffff80);
+			*(s + 2) = (sbyte)((((int)wc & 0xfc0) >> 6) | 
+				0xffffff80);
+			*(s + 3) = (sbyte)((wc & 0x3f) | 
+				0xffffff80);
+			return 4; }
+		return 0; }
+
+	internal static unsafe sbyte* mgo(sbyte* str) { 	
+		uint sz = 0;
+		if (str != null) 
+			while (str[sz] != 0) 
+				sz++;
+		return str + sz; }
+
+	internal static unsafe int mas(eka.ITracer* tracer, sbyte* traceHeader) { 	
+		return mas(tracer, eka.ITracer.TraceLevel.TL_Info, traceHeader); }
+
+	internal static unsafe void mgw(eka.CheckFailedException *x) { 	
+		lhd((eka.Exception*)x); }
+
+	internal static unsafe void mgx(eka.agj *x) { 	
+		lhd((eka.Exception*)x); }
+
+	/// <summary>
+	/// Maps the wait result to a status. 0 is signalled, 128 is an abandoned mutex and gets its own
+	/// error code, and 258 is a timeout reported as 1. Anything else is taken from GetLastError.
+	/// </summary>
+	internal static unsafe int mbb(eka.detail.qs *handle, uint timeout) { 	
+		switch (WaitForSingleObjectEx(*(void**)handle, timeout, 0)) { 	
+
+		case 0 : 
+			return 0;
+		
+		case 128 : 
+			return -2147417850;
+
+		case 258 : 
+			return 1;
+		
+		default: 
+			return kwr(GetLastError());
+		} }
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static unsafe bool mhc(boost.typeindex.stl_type_index *lhs, boost.typeindex.stl_type_index *rhs) { 	
+		var lhsInfo = *(type_info**)lhs;
+		var rhsInfo = *(type_info**)rhs;
+		if (0 != 
+			__std_type_info_compare(
+				(__std_type_info_data*)((byte*)lhsInfo + 4), 
+				(__std_type_info_data*)((byte*)rhsInfo + 4)))
+			return false;
+		return true; }
+
+	internal static unsafe void mhf(boost.multi_index.detail.scope_guard_impl_base *guard) { 	
+
+	}
+
+	internal static unsafe void mhl(boost.qw *shm) { 	
+		var count = *(uint*)((byte*)shm + 4);
+		if (count != 0) 
+			lht(count); }
+
+	internal static unsafe void mhs(boost.signals2.connection *connection) { 	
+		lib((boost.ra*)connection); }
+
+	internal static unsafe void mib(eka.CriticalSection *cs) { 	
+		DeleteCriticalSection((_RTL_CRITICAL_SECTION*)cs); }
+
+	internal static unsafe void mic(boost.rh *flag) { 	
+		if (*(byte*)flag != 0) 
+			*(sbyte*)flag = 0; }
+
+	internal static unsafe void mif(boost.ri *wrapper) { 	
+		var count = *(uint*)((byte*)wrapper + 4);
+		if (count != 0) 
+			lht(count); }
+
+	internal static unsafe void miu(kpm.DuplicateProcessManager *dpm) { 	
+		PostMessageW(*(HWND__**)((byte*)dpm + 8), 
+			18, 
+			0, 0); }
+
+	/// <summary>
+	/// Only messages 13, 14 and 16 change the running flag and notify the window. Any other wParam
+	/// returns without posting anything.
+	/// </summary>
+	internal static unsafe void miv(kpm.DuplicateProcessManager *dpm, uint wParam, int lParam) { 	
+		switch (wParam) { 	
+
+		case 13 : 
+			*(int*)dpm = 1;
+			break;
+		
+		case 14 : 
+			*(int*)dpm = 0;
+			break;
+
+		case 16 : 
+			*(int*)dpm = 0;
+			break;
+		
+		default: 
+			return;
+		}
+		PostMessageW(*(HWND__**)((byte*)dpm + 8), 
+				32770, 
+				0, 0); }
+
+	internal static unsafe void miy(kpm.DuplicateProcessManager *dpm) { 	
+		new System.Threading.Thread(new System.Threading.ThreadStart(new kpm.DuplicateChecker(dpm).StartDuplcatedProcessCheck)).Start();
+		qxo(*(int*)((byte*)dpm + 56)); }
+
+	/// <summary>
+	/// When the shared object is available, this copy hands the command line over to the running
+	/// instance through miw if mis allows it, and otherwise signals through qtm. mix runs in every
+	/// case.
+	/// </summary>
+	internal static unsafe void miz(kpm.DuplicateProcessManager *dpm, std.rk *cmdLine) { 	
+		if (qtn(*(int*)((byte*)dpm + 4))) { 	
+			miq(dpm);
+			if (mis(dpm, cmdLine)) 
+				miw(dpm, cmdLine);
+			else 
+				qtm(*(int*)((byte*)dpm + 4), 1, 0);
+		}
+		mix(dpm, cmdLine); }
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static unsafe bool mja(kpm.DuplicateProcessManager *dpm) { 	
+		if (qtn(*(int*)((byte*)dpm + 4))) 
+			return true;
+		return false; }
+
+	/// <summary>
+	/// A non-zero flag, set by message 13, is reported as a failure code.
+	/// </summary>
+	internal static unsafe int mjb(kpm.DuplicateProcessManager *dpm) { 	
+		if (*(int*)dpm != 0) 
+			return -2147483573;
+		return 0; }
+
+	internal static unsafe void mjd(std.agt *holder) { 	
+		var ptr = *(void**)holder;
+		if (ptr != null) 
+			delete(ptr, 1); }
+
+	internal static unsafe void mjf(boost.agu *ptr) { 	
+		mnd(*(kpm.ui.InterprocessMessaging**)ptr); }
+
+	internal static unsafe boost.agu *mjg(boost.agu *ptr, kpm.ui.InterprocessMessaging *p) { 	
+		*(kpm.ui.InterprocessMessaging**)ptr = p;
+		return ptr; }
+
+	internal static unsafe void mjs(boost.signals2.detail.tl.members_type *members) { 	
+
+	}
+
+	internal static unsafe void mju(eka.types.agw *combinedCriteriaVector) { 	
+		var data = (uint)(*(int*)combinedCriteriaVector);
+		if (data != 0) 
+			sca(*(int*)((byte*)combinedCriteriaVector + 12), data); }
+
+	internal static unsafe void mjy(std.ux *node) { 	
+		kwb(*(void**)node, 1, 28); }
+
+	internal static unsafe void mka(std.uy *node) { 	
+		kwb(*(void**)node, 1, 28); }
+
+	internal static unsafe void mkc(boost.uz *holder) { 	
+
+	}
+
+	/// <summary>
+	/// Searches the wide string str for the _Count characters at _Ptr, starting at _Off. Returns
+	/// the match index, or uint.MaxValue when there is none. An empty pattern matches at _Off as
+	/// long as _Off is not past the end.
+	/// </summary>
+	internal static unsafe uint mkg(std.rk *str, char *_Ptr, uint _Off, uint _Count) { 
+		var size = *(uint*)((byte*)str + 16);
+		if (_Count == 0 && _Off <= size) 
+			return _Off;
+
+		if (_Off < size) { 	
+			var remaining = size - _Off;
+			if (_Count <= remaining) { 	
+				// Only positions where the whole pattern still fits can start a match. For
+				// example, size 10, _Off 2 and _Count 3 give 6 candidate starts.
+				remaining = remaining - _Count + 1;
+				// Short strings keep their characters inline in the object. Once capacity (offset
+				// 20) reaches 8, the characters sit behind the pointer at offset 0.
+				var data = 8 <= *(uint*)((byte*)str + 20) ? *(char**)str : (char*)str;
+				var position = data + _Off;
+				while (remaining != 0) { 	
+					var match = position;
+					var left = remaining;
+					// Scans for the pattern's first character before paying for a full compare.
+					while (*match != *_Ptr) { 	
+						match++;
+						if (--left == 0) 
+							return uint.MaxValue; }
+					if (mwl(match, _Ptr, _Count) == 0) 
+						return (uint)(match - data);
+					// Skips past the failed candidate, so remaining always counts the start
+					// positions not yet tried.
+					remaining -= (uint)(match - position) + 1;
+					position = match + 1; } } }
+		return uint.MaxValue; }
+
+	internal static unsafe void mkh(boost.vf *wrapper) { 	
+		var count = *(uint*)((byte*)wrapper + 4);
+		if (count != 0) 
+			lht(count); }
+
+	internal static unsafe void mkj(boost.vh *x) { 	
+		var count = *(uint*)((byte*)x + 4);
+		if (count != 0) 
+			lht(count); }
+
+	internal static unsafe void mkt(boost.signals2.detail.vu *body) { 	
+		LeaveCriticalSection(*(_RTL_CRITICAL_SECTION**)((byte*)body + 28)); }
+
+	internal static unsafe void mku(boost.signals2.detail.vu *body) { 	
+		EnterCriticalSection(*(_RTL_CRITICAL_SECTION**)((byte*)body + 28)); }
+
+	internal static unsafe std.vx *mlb(std.tf *tree, std.vx *result) { 	
+		*(int*)result = *(int*)tree;
+		return result; }
+
+	internal static unsafe std.vz *mle(std.th *tree, std.vz *result) { 	
+		*(int*)result = *(int*)tree;
+		return result; }
+
+	/// <summary>
+	/// Releases the held elements first. The heap block is freed only when capacity exceeds the 10
+	/// inline slots, because at 10 or fewer the storage is embedded in the buffer.
+	/// </summary>
+	internal static unsafe void mlg(boost.signals2.detail.tl *buffer, boost.wa *x) { 	
+		var count = *(uint*)((byte*)buffer + 88);
+		if (0 != count) 
+			mlv(buffer, count, x);
+		var capacity = *(uint*)((byte*)buffer + 80);
+		if (capacity > 10) 
+			kwb(*(void**)((byte*)buffer + 84), capacity, 8);
+	}
+
+	internal static unsafe void mlh(boost.vp *ptr_closed_holder) { 	
+		var count = *(uint*)((byte*)ptr_closed_holder + 4);
+		if (count != 0) 
+			lht(count); }
+
+	internal static unsafe void mlj(boost.wd *x) { 	
+		var count = *(uint*)((byte*)x + 4);
+		if (count != 0) 
+			lht(count); }
+
+	internal static unsafe void mlk(boost.we *flag) { 	
+		if (*(byte*)flag != 0) 
+			*(sbyte*)flag = 0; }
+
+	internal static unsafe std.pg *lqm(std.wl *source, std.pg *result) { 	
+		*(int*)result = *(int*)source;
+		return result; }
+
+	internal static unsafe std.pi *lqp(std.wm *source, std.pi *result) { 	
+		*(int*)result = *(int*)source;
+		return result; }
+
+	/// <summary>
+	/// Walks backward from the last of the size elements (8 bytes each) and releases n of them, so
+	/// destruction runs in reverse order of construction.
+	/// </summary>
+	internal static unsafe void mlv(boost.signals2.detail.tl *buffer, uint n, boost.wa *tag) { 	
+		var p = (boost.qw*)(*(byte**)((byte*)buffer + 84) + *(uint*)((byte*)buffer + 88) * 8 - 8);
+		var limit = (boost.qw*)((byte*)p - n * 8);
+
+		while (p > limit) {
+			var count = *(uint*)((byte*)p + 4);
+			if (count != 0) 
+				lht(count);
+			p = (boost.qw*)((byte*)p - 8);
+		}
+	}
+
+	internal static unsafe void mlw(boost.signals2.detail.wn.members_type *members) { 	
+
+	}
+
+	/// <summary>
+	/// Frees a red-black subtree: it recurses into the right child, then loops down the left.
+	/// Offset 13 is the sentinel flag that ends each branch.
+	/// </summary>
+	internal static unsafe void mmg(std.tf *tree, std.vw *_Rootnode) { 	
+		var _Pnode = _Rootnode;
+		while (*(sbyte*)((byte*)_Pnode + 13) == 0) { 	
+			mmg(tree, *(std.vw**)((byte*)_Pnode + 8));
+			var next = *(std.vw**)_Pnode;
+			var count = *(uint*)((byte*)_Pnode + 24);
+			if (count != 0) 
+				lht(count);
+			kwb(_Pnode, 1, 28);
+			_Pnode = next; } }
+
+	internal static unsafe void mmk(std.th *tree, std.vy *_Rootnode) { 	
+		var _Pnode = _Rootnode;
+		while (*(sbyte*)((byte*)_Pnode + 13) == 0) { 	
+			mmk(tree, *(std.vy**)((byte*)_Pnode + 8));
+			var next = *(std.vy**)_Pnode;
+			var count = *(uint*)((byte*)_Pnode + 24);
+			if (count != 0) 
+				lht(count);
+			kwb(_Pnode, 1, 28);
+			_Pnode = next; } }
+
+	internal static unsafe void mml(boost.xa *holder) { 	
+
+	}
+
+	internal static unsafe void mmm(boost.wk *wrapper) { 	
+		var count = *(uint*)((byte*)wrapper + 4);
+		if (count != 0) 
+			lht(count); }
+
+	internal static unsafe void mmn(boost.wh *wrapper) { 	
+		var count = *(uint*)((byte*)wrapper + 4);
+		if (count != 0) 
+			lht(count); }
+
+	/// <summary>
+	/// Same as mlg, but for 12-byte elements with size at offset 128 and capacity at offset 120.
+	/// </summary>
+	internal static unsafe void mms(boost.signals2.detail.wn *buffer, boost.wa *x) { 	
+		var count = *(uint*)((byte*)buffer + 128);
+		if (0 != count) 
+			mmv(buffer, count, x);
+		var capacity = *(uint*)((byte*)buffer + 120);
+		if (capacity > 10) 
+			kwb(*(void**)((byte*)buffer + 124), capacity, 12);
+		return;  }
+
+	internal static unsafe void mmw(boost.signals2.detail.wn *buffer, boost.qh *where, uint capacity_arg) { 	
+		if (capacity_arg > 10) 
+			kwb(where, capacity_arg, 12); }
+
+	internal static unsafe void mnd(kpm.ui.InterprocessMessaging *x) {
+		if (x != null) { 	
+			var count = *(uint*)((byte*)x + 12);
+			if (count != 0) 
+				lht(count);
+			delete(x, 16); } }
+
+	/// <summary>
+	/// A negative which marks backup storage, and -1 - which recovers the logical index. For
+	/// example, -1 maps to 0.
+	/// </summary>
+	internal static unsafe void mng(boost.qh *x, boost.detail.variant.destroyer *visitor) { 	
+		var which = *(int*)x;
+		var w = which < 0 ? -1 - which : which;
+		mpw(which, w, visitor, (byte*)x + 4, default(boost.mpl.pu), default(boost.qh.has_fallback_type_), null, null); }
+
+	internal static unsafe std.wf *mni(std.wf *pair, uint *second, int *first) { 	
+		*(int**)pair = first;
+		*(uint**)((byte*)pair + 4) = second;
+		return pair;
+	}
+
+	/// <summary>
+	/// Only when the lock is held and the connection is still marked connected: the flag is cleared
+	/// first so that the release in mpx runs once.
+	/// </summary>
+	internal static unsafe void mnm(boost.signals2.detail.vn *body, boost.signals2.detail.vg *lock_arg) { 	
+		var l = *(uint*)((byte*)body + 20);
+		if (l != 0 && mhm(l) && *(byte*)((byte*)body + 12) != 0) { 	
+			*(byte*)((byte*)body + 12) = 0;
+			mpx((boost.signals2.detail.connection_body_base*)body, lock_arg); } }
+
+	internal static unsafe void mnp(boost.signals2.detail.vu *body, boost.signals2.detail.vg *lock_arg) { 	
+		var l = *(uint*)((byte*)body + 20);
+		if (l != 0 && mhm(l) && *(byte*)((byte*)body + 12) != 0) { 	
+			*(byte*)((byte*)body + 12) = 0;
+			mpx((boost.signals2.detail.connection_body_base*)body, lock_arg); } }
+
+	internal static unsafe void mnu(boost.yd *wp) { 	
+		var count = *(uint*)((byte*)wp + 4);
+		if (count != 0) 
+			lht(count); }
+
+	internal static unsafe void mnv(boost.ye *wp) { 	
+		var count = *(uint*)((byte*)wp + 4);
+		if (count != 0) 
+			lht(count); }
+
+	internal static unsafe std.pj *mlb(std.tf *tree, std.pj *result) { 	
+		*(int*)result = *(int*)tree;
+		return result; }
+
+	internal static unsafe std.pk *mle(std.th *tree, std.pk *result) { 	
+		*(int*)result = *(int*)tree;
+		return result; }
+
+	internal static unsafe void moa(eka.tk *cs) { 	
+		LeaveCriticalSection(*(_RTL_CRITICAL_SECTION**)cs); }
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static unsafe bool moc(boost.signals2.detail.yg *comparer, std.wu *key1, std.wu *key2) { 	
+		var l = *(int*)key1;
+		var r = *(int*)key2;
+		if (l != r) 
+			return l < r;
+		else { 	
+			if (l != 1) 
+				return false;
+			else 
+				return *(int*)((byte*)key1 + 8) < *(int*)((byte*)key2 + 8);
+		} }
+
+	/// <summary>
+	/// When the buffer is full, it grows to at least one more slot before the element is placed.
+	/// </summary>
+	internal static unsafe void moe(boost.signals2.detail.wn *buffer, boost.qh *x) { 	
+		var sz = *(uint*)((byte*)buffer + 128);
+		if (sz == *(uint*)((byte*)buffer + 120)) { 	
+			moh(buffer, sz + 1);
+			moi(buffer, x); }
+		else 
+			moi(buffer, x);
+		return;  }
+
+	internal static unsafe void mof(boost.signals2.detail.tl *buffer, boost.qw *x) { 	
+		var sz = *(uint*)((byte*)buffer + 88);
+		if (sz == *(uint*)((byte*)buffer + 80)) { 	
+			moj(buffer, sz + 1);
+			mok(buffer, x); }
+		else 
+			mok(buffer, x);
+		return;  }
+
+	/// <summary>
+	/// Builds the new element in the slot at index size. If construction throws, the slot is
+	/// released and size is left unchanged.
+	/// </summary>
+	internal static unsafe void moi(boost.signals2.detail.wn *buffer, boost.qh *x) { 	
+		var size = (int*)((byte*)buffer + 128);
+		var where_ = (boost.qh*)(*(byte**)((byte*)buffer + 124) + *size * 12);
+		var guard_ = false;
+		try { 	
+			if (where_ != null) 
+				lte(where_, x);
+			guard_ = true; }
+		finally { 	
+			if (!guard_) 
+				delete(where_, where_); }
+		*size = *size + 1;
+	}
+
+	/// <summary>
+	/// At 10 or fewer slots the buffer's inline storage is used, and above that heap storage is
+	/// allocated. The existing elements are copied into the chosen storage.
+	/// </summary>
+	internal static unsafe boost.qw *mou(boost.signals2.detail.tl *buffer, uint new_capacity, boost.yh *tag) { 	
+		boost.qw *new_storage_;
+		if (new_capacity > 10) 
+			new_storage_ = (boost.qw*)kuw(new_capacity, 8, true);
+		else 
+			new_storage_ = (boost.qw*)buffer;
+		var first = *(byte**)((byte*)buffer + 84);
+		mtq(first, first + *(uint*)((byte*)buffer + 88) * 8, new_storage_);
+		return new_storage_; }
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static unsafe bool mow(boost.signals2.detail.vr *comparer, std.wu *arg1, std.wu *arg2) { 	
+		var l = *(int*)arg1;
+		var r = *(int*)arg2;
+
+		bool less;
+		if (l != r) 
+			less = l < r;
+		else 
+			less = l == 1 && *(int*)((byte*)arg1 + 8) < *(int*)((byte*)arg2 + 8);
+		if (less) 
+			return false;
+
+		bool greater;
+		if (r != l) 
+			greater = r < l;
+		else 
+			greater = r == 1 && *(int*)((byte*)arg2 + 8) < *(int*)((byte*)arg1 + 8);
+		return !greater; }
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static unsafe bool mpb(kpm.ah.__l2.agm *context, std.rk *pattern) { 	
+		var text = *(std.rk**)context;
+		var length = *(uint*)((byte*)pattern + 16);
+		var data = 8 <= *(uint*)((byte*)pattern + 20) ? *(char**)pattern : (char*)pattern;
+		return mkg(text, data, 0, length) != uint.MaxValue; }
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static unsafe bool mpt(boost.qi *x, boost.detail.variant.yx *visitor) { 	
+		var which = *(int*)x;
+		var w = which < 0 ? -1 - which : which;
+		return mtd(which, w, visitor, (byte*)x + 4, default(boost.mpl.pu), default(boost.qi.has_fallback_type_), null, null); }
+
+	/// <summary>
+	/// Appends n elements of 24 bytes each. The fast path fills spare capacity in place. The limit
+	/// keeps n * 24 from overflowing uint; larger counts, or too little room, go to mrd.
+	/// </summary>
+	internal static unsafe void mpu(eka.types.ags *vector, eka.vector_detail.agy *inserter, uint n) { 	
+		if ((n <= 178956970)) { 	
+			var last = *(std.rk**)((byte*)vector + 4);
+			var _Tempsize = n * 24;
+			if ((uint)(*(byte**)((byte*)vector + 8) - (byte*)last) >= _Tempsize) { 	
+				mrc(inserter, last, n);
+				*(int*)((byte*)vector + 4) = *(int*)((byte*)vector + 4) + (int)_Tempsize;
+				return; }
+		}mrd(vector, inserter, n);
+		return;}
+
+	internal static unsafe void mpw(int internal_which, int logical_which, boost.detail.variant.destroyer *visitor, void *storage, boost.mpl.pu tag, boost.qh.has_fallback_type_ no_backup_flag, boost.mpl.zl *first, boost.detail.variant.zm *last) { 
+
+		switch (logical_which) { 	
+		case 0:
+		{ 	
+			var count = *(uint*)((byte*)storage + 4);
+			if (count != 0) 
+				lht(count);
+			break; }
+		case 1:
+			mve((boost.signals2.detail.foreign_void_shared_ptr*)storage, 0);
+			break;
+		// Only two alternatives exist, so any other index means corrupt state.
+		default:
+			abort();
+			break;
+		} }
+
+	internal static unsafe std.zp *mqc(std.zp *holder, std.wu *p) { 	
+		*(std.wu**)holder = p;
+		return holder; }
+
+	internal static unsafe void *mqh(boost.detail.zr *holder) { 	
+		return null; }
+
+	internal static unsafe void *mqi(boost.detail.zr *holder, type_info *typeInfo) { 	
+		return null; }
+
+	internal static unsafe void *mqj(boost.detail.zr *holder, type_info *typeInfo) { 	
+		return null; }
+
+	internal static unsafe void mqk(boost.detail.zr *holder) { 	
+		mrh(*(boost.signals2.detail.vr**)((byte*)holder + 12)); }
+
+	internal static unsafe void *mql(boost.detail.zs *holder) { 	
+		return null; }
+
+	internal static unsafe void *mqm(boost.detail.zs *holder, type_info *typeInfo) { 	
+		return null; }
+
+	internal static unsafe void *mqn(boost.detail.zs *holder, type_info *typeInfo) { 	
+		return null; }
+
+	internal static unsafe void mqo(boost.detail.zs *holder) { 	
+		mrg(*(boost.signals2.detail.vl**)((byte*)holder + 12)); }
+
+	internal static unsafe void mrb(boost.ye *ppx, boost.signals2.tg *p) { 
+
+	}
+
+	internal static unsafe void mrc(eka.vector_detail.agy *inserter, std.rk *ptr, uint n) { 	
+		var first = *(int*)inserter;
+		mvr(first, (int)(n * 24) + first, ptr);
+		return; }
+
+	internal static unsafe void mrg(boost.signals2.detail.vl *x) { 	
+		if (x != null) { 	
+			mpq(x);
+			delete(x, 24); } }
+
+	internal static unsafe void mrh(boost.signals2.detail.vr *x) { 	
+		if (x != null) { 	
+			mpr(x);
+			delete(x, 24); } }
+
+	internal static unsafe std.aaa *mrm(std.aaa *holder, uint *value) { 	
+		*(uint**)holder = value;
+		return holder; }
+
+	internal static unsafe void *mrt(boost.detail.aab *holder) { 	
+		return null; }
+
+	internal static unsafe void *mru(boost.detail.aab *holder, type_info *typeInfo) { 	
+		return null; }
+
+	internal static unsafe void *mrv(boost.detail.aab *holder, type_info *typeInfo) { 	
+		return null; }
+
+	internal static unsafe void mrw(boost.detail.aab *holder) { 	
+		mto(*(int*)((byte*)holder + 12)); }
+
+	internal static unsafe void *mrx(boost.detail.aad *holder) { 	
+		return null; }
+
+	internal static unsafe void *mry(boost.detail.aad *holder, type_info *typeInfo) { 	
+		return null; }
+
+	internal static unsafe void *mrz(boost.detail.aad *holder, type_info *typeInfo) { 	
+		return null; }
+
+	internal static unsafe void *msb(boost.detail.aag *holder) { 	
+		return null; }
+
+	internal static unsafe void *msc(boost.detail.aag *holder, type_info *typeInfo) { 	
+		return null; }
+}

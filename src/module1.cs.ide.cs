@@ -1,0 +1,1360 @@
+using System;
+using System.Runtime.InteropServices;
+
+internal partial class Module1
+{
+    internal static unsafe void ozu(eka.bbm* self)
+    {
+        uint handle = (uint)(*((int*)(self) + 0));
+        if (handle != 0u)
+        {
+            pat(handle, *((int*)(self) + 1));
+        }
+    }
+
+    internal static unsafe void ozv(eka.bbn* self)
+    {
+        uint handle = (uint)(*((int*)(self) + 0));
+        if (handle != 0u)
+        {
+            pau(handle, *((int*)(self) + 1));
+        }
+    }
+
+    /// <summary>
+    /// Destroys the elements in reverse order, walking back from the stored end to the first
+    /// element in steps of 172 bytes. An empty or null range destroys nothing.
+    /// </summary>
+    internal static unsafe void ozw(eka.bbo* self)
+    {
+        uint handle = (uint)(*((int*)(self) + 0));
+        if (handle != 0u)
+        {
+            kpm.bl.entity.WebAccountEntity* first = (kpm.bl.entity.WebAccountEntity*)handle;
+            kpm.bl.entity.WebAccountEntity* current = (kpm.bl.entity.WebAccountEntity*)(*((int*)(self) + 1));
+            if (current != first)
+            {
+                do
+                {
+                    current = (kpm.bl.entity.WebAccountEntity*)((nint)current - 172);
+                    nfg(current);
+                }
+                while (current != first);
+            }
+        }
+    }
+
+    internal static unsafe void ozz(
+        eka.vector_detail.azx* self,
+        eka.guid_t* ptr,
+        uint n)
+    {
+        int first = *((int*)(self) + 0);
+        pbd(first, (int)(n * 16u) + first, ptr);
+    }
+
+    internal static unsafe void pab(
+        eka.vector_detail.azw* self,
+        eka.aqo* ptr,
+        uint n)
+    {
+        int first = *((int*)(self) + 0);
+        pbe(first, (int)(n * 4u) + first, ptr);
+    }
+
+    /// <summary>
+    /// The limit 1073741823 keeps n * 4 within uint. For example, 1073741823 * 4 = 4294967292,
+    /// while anything larger would wrap and could pass the capacity test.
+    /// </summary>
+    internal static unsafe void pad(
+        eka.types.aru* self,
+        eka.vector_detail.azw* inserter,
+        uint n)
+    {
+        if (n <= 1073741823u)
+        {
+            uint end = (uint)(*((int*)(self) + 1));
+            uint byteCount = n * 4u;
+            // Free space is the capacity end minus the current end, in bytes. The elements are
+            // built in place only when all n fit; otherwise paj takes over.
+            if ((uint)(*((int*)(self) + 2) - (int)end) >= byteCount)
+            {
+                pab(inserter, (eka.aqo*)end, n);
+                *((int*)(self) + 1) = *((int*)(self) + 1) + (int)(byteCount);
+            }
+            else
+            {
+                paj(self, inserter, n);
+            }
+        }
+        else
+        {
+            paj(self, inserter, n);
+        }
+    }
+
+    internal static unsafe void pae(
+        eka.vector_detail.azv* self,
+        eka.aqq* ptr,
+        uint n)
+    {
+        int first = *((int*)(self) + 0);
+        pbg(first, (int)(n * 4u) + first, ptr);
+    }
+
+    internal static unsafe void pag(
+        eka.types.arw* self,
+        eka.vector_detail.azv* inserter,
+        uint n)
+    {
+        if (n <= 1073741823u)
+        {
+            uint end = (uint)(*((int*)(self) + 1));
+            uint byteCount = n * 4u;
+            if ((uint)(*((int*)(self) + 2) - (int)end) >= byteCount)
+            {
+                pae(inserter, (eka.aqq*)end, n);
+                *((int*)(self) + 1) = *((int*)(self) + 1) + (int)(byteCount);
+            }
+            else
+            {
+                pak(self, inserter, n);
+            }
+        }
+        else
+        {
+            pak(self, inserter, n);
+        }
+    }
+
+    internal static unsafe void pah(eka.bcs* self)
+    {
+    }
+
+    internal static unsafe void pal(eka.bcw* self)
+    {
+    }
+
+    internal static unsafe kpm.bl.entity.WebAccountEntity* paq(
+        kpm.bl.entity.WebAccountEntity* begin,
+        kpm.bl.entity.WebAccountEntity* end,
+        kpm.bl.entity.WebAccountEntity* @out)
+    {
+        kpm.bl.entity.WebAccountEntity* result = @out;
+        kpm.bl.entity.WebAccountEntity* current;
+        if (begin != end)
+        {
+            nint distance = (nint)((nint)begin - (nint)@out);
+            do
+            {
+                if (result != null)
+                {
+                    pbj(result, (kpm.bl.entity.WebAccountEntity*)(distance + (nint)result));
+                }
+                result = (kpm.bl.entity.WebAccountEntity*)((nint)result + 172);
+            }
+            while (distance + (nint)result != (nint)end);
+        }
+        current = begin;
+        if (begin != end)
+        {
+            do
+            {
+                nfg(current);
+                current = (kpm.bl.entity.WebAccountEntity*)((nint)current + 172);
+            }
+            while (current != end);
+        }
+        return result;
+    }
+
+    internal static unsafe void pbi(eka.memory_detail.bdd* self)
+    {
+    }
+
+    internal static unsafe int pdx(
+        eka.detail.alv* self,
+        uint iid,
+        void** obj)
+    {
+        return pem(self, iid, obj);
+    }
+
+    internal static unsafe void pek(eka.types.bie* self)
+    {
+        uint userFreeParam = (uint)(*((int*)(self) + 0));
+        if (userFreeParam != 0u)
+        {
+            sca(*((int*)(self) + 3), userFreeParam);
+        }
+    }
+
+    internal static unsafe void pen(eka.types.aoq* self)
+    {
+        uint userFreeParam = (uint)(*((int*)(self) + 0));
+        if (userFreeParam != 0u)
+        {
+            sca(*((int*)(self) + 3), userFreeParam);
+        }
+    }
+
+    /// <summary>
+    /// Destroys every 64-byte header item and then sets the end back to the start, so the vector
+    /// becomes empty while its storage is kept.
+    /// </summary>
+    internal static unsafe void pep(eka.types.aob* self)
+    {
+        network_services.HttpHeaderItem* current;
+        network_services.HttpHeaderItem* last;
+        last = (network_services.HttpHeaderItem*)(*((int*)(self) + 1));
+        current = (network_services.HttpHeaderItem*)(*((int*)(self) + 0));
+        if (current != last)
+        {
+            do
+            {
+                pex(current);
+                current = (network_services.HttpHeaderItem*)((nint)current + 64);
+            }
+            while (current != last);
+        }
+        *((int*)(self) + 1) = *((int*)(self) + 0);
+    }
+
+    internal static unsafe void pet(
+        eka.types.bid* self,
+        eka.vector_detail.bih* inserter,
+        uint n)
+    {
+        if (n <= 1073741823u)
+        {
+            uint end = (uint)(*((int*)(self) + 1));
+            uint byteCount = n * 4u;
+            if ((uint)(*((int*)(self) + 2) - (int)end) >= byteCount)
+            {
+                network_services.HttpsEncryptionInfo* destination = (network_services.HttpsEncryptionInfo*)end;
+                pey(destination, (network_services.HttpsEncryptionInfo*)((int)byteCount + (nint)destination), *((int*)inserter + 0));
+                *((int*)(self) + 1) = *((int*)(self) + 1) + (int)(byteCount);
+            }
+            else
+            {
+                peu(self, inserter, n);
+            }
+        }
+        else
+        {
+            peu(self, inserter, n);
+        }
+    }
+
+    internal static unsafe void pev(eka.bij* self)
+    {
+    }
+
+    internal static unsafe void pez(eka.memory_detail.bil* self)
+    {
+    }
+
+    internal static unsafe void pfe(
+        eka.types.jj* self,
+        eka.vector_detail.bim* inserter,
+        uint n)
+    {
+        if (n <= uint.MaxValue)
+        {
+            uint end = (uint)(*((int*)(self) + 1));
+            if ((uint)(*((int*)(self) + 2) - (int)end) >= n)
+            {
+                int source = *((int*)inserter + 0);
+                pfg(source, source + (int)(n), (char*)end);
+                *((int*)(self) + 1) = *((int*)(self) + 1) + (int)(n);
+            }
+            else
+            {
+                pff(self, inserter, n);
+            }
+        }
+        else
+        {
+            pff(self, inserter, n);
+        }
+    }
+
+    internal static unsafe void pfh(eka.memory_detail.bin* self)
+    {
+    }
+
+    internal static unsafe void pfk(code_contracts.NonAssignable* self)
+    {
+    }
+
+    internal static unsafe void pfn(code_contracts.SourceInfo* self)
+    {
+    }
+
+    internal static unsafe void pfs(code_contracts.FailureInfo* self)
+    {
+    }
+
+    internal static unsafe void pfu(code_contracts.RequireViolationException* self)
+    {
+        pfq((code_contracts.ContractViolationException*)(self));
+    }
+
+    internal static unsafe void pfv(ATL.CComObjectRootBase* self)
+    {
+    }
+
+    /// <summary>
+    /// The buffer is freed only when the size field is positive.
+    /// </summary>
+    internal static unsafe void pfy(ATL.CComDynamicUnkArray* self)
+    {
+        if (*((int*)(self) + 1) > 0)
+        {
+            free(*((int*)self + 0));
+        }
+    }
+
+    internal static unsafe void pgb(bjr* self)
+    {
+        ply((ATL.bjs*)(self));
+    }
+
+    internal static unsafe void pgc(eka.Mutex* self)
+    {
+        mbh((eka.detail.qs*)(self));
+    }
+
+    internal static unsafe void pgg(code_contracts.bjt* self)
+    {
+    }
+
+    internal static unsafe void pin(boost.bjy* self)
+    {
+        pim((boost.bjg*)((nint)(self) + 8));
+    }
+
+    internal static unsafe int pir(
+        o.__l107.bjf* self,
+        ucp.AccountAccessorSettings* settings)
+    {
+        *(uint*)(settings) = 3u;
+        return 0;
+    }
+
+    internal static unsafe void pis(boost.bkb* self)
+    {
+        uint userFreeParam = (uint)(*((int*)(self) + 1));
+        if (userFreeParam != 0u)
+        {
+            lht(userFreeParam);
+        }
+    }
+
+    internal static unsafe void piu(app_core.detail.bkc* self)
+    {
+    }
+
+    internal static unsafe void piv(boost.bkd* self)
+    {
+        uint userFreeParam = (uint)(*((int*)(self) + 1));
+        if (userFreeParam != 0u)
+        {
+            lht(userFreeParam);
+        }
+    }
+
+    internal static unsafe void piw(kpm.FileSignatureChecker* self)
+    {
+        kpm.FileSignatureChecker* description = (kpm.FileSignatureChecker*)((nint)(self) + 104);
+        mxs((std.ahj*)(description));
+        sgt((std.zk*)(description));
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool CheckPreconditions(boost.bkd* localizer, std.rk* fileSignatureCheckerDescription)
+    {
+        return CheckAccess(localizer) && CheckSignatures(localizer, fileSignatureCheckerDescription);
+    }
+
+    internal static unsafe void InitializeProductServices(
+        eka.IServiceLocator* serviceLocator,
+        kpm.ui.UiCore* uicore)
+    {
+        rpd(uicore, false);
+    }
+
+    /// <summary>
+    /// Every interface request fails with E_NOINTERFACE. AddRef and Release below return a constant
+    /// 0 and change no state.
+    /// </summary>
+    internal static unsafe int pjb(
+        app_core.detail.bkc* self,
+        uint iid,
+        void** @object)
+    {
+        return -2147483582;
+    }
+
+    internal static unsafe uint pjc(app_core.detail.bkc* self)
+    {
+        return 0u;
+    }
+
+    internal static unsafe uint pjd(app_core.detail.bkc* self)
+    {
+        return 0u;
+    }
+
+    internal static unsafe std.bki* pjj(
+        std.bkk* self,
+        std.bki* result)
+    {
+        *((int*)(result) + 0) = *((int*)(self) + 0);
+        return result;
+    }
+
+    /// <summary>
+    /// Below this threshold the characters are stored inline, so there is nothing to free.
+    /// </summary>
+    internal static unsafe void pjk(boost.algorithm.detail.bka* self)
+    {
+        if ((uint)(*((int*)(self) + 4)) > 8u)
+        {
+            uint buffer = (uint)(*((int*)(self) + 0));
+            if (buffer != 0u)
+            {
+                sbw(buffer);
+            }
+        }
+    }
+
+    internal static unsafe std.bjc* pjp(
+        std.bkl* self,
+        std.bjc* result)
+    {
+        *((int*)(result) + 0) = *((int*)(self) + 0);
+        return result;
+    }
+
+    /// <summary>
+    /// Revokes the class object only if it was registered, then waits for the configured pause when
+    /// delayed shutdown is enabled, before the result is returned.
+    /// </summary>
+    internal static unsafe int pjs(ATL.bkn* self)
+    {
+        uint registration;
+        int result;
+        registration = (uint)(*((int*)(self) + 17));
+        if (registration == 0u)
+        {
+            result = 0;
+        }
+        else
+        {
+            result = CoRevokeClassObject(registration);
+        }
+        if (*((byte*)(self) + 60) != 0)
+        {
+            Sleep((uint)(*((int*)(self) + 14)));
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// CoReleaseServerProcess returns the remaining server reference count, so zero means the last
+    /// reference is gone and shutdown must begin.
+    /// </summary>
+    internal static unsafe int pjv(ATL.bkn* self)
+    {
+        int hr;
+        hr = (int)(CoReleaseServerProcess());
+        if (hr == 0)
+        {
+            // With delayed shutdown, the flag at byte 61 is set and the event is signalled for the
+            // waiting thread in plm. Otherwise WM_QUIT (18) is posted straight to the server's
+            // message thread.
+            if (*((byte*)(self) + 60) != 0)
+            {
+                *((sbyte*)(self) + 61) = 1;
+                SetEvent(*((int*)(self) + 12));
+            }
+            else
+            {
+                PostThreadMessageW((uint)(*((int*)(self) + 11)), 18u, 0u, 0);
+            }
+        }
+        return hr;
+    }
+
+    internal static unsafe int pjw(ATL.bkn* self)
+    {
+        return (int)(CoAddRefServerProcess());
+    }
+
+    internal static unsafe void pjz(std.bko* self)
+    {
+        int ptr;
+        ptr = *((int*)(self) + 0);
+        if (ptr != 0)
+        {
+            delete(ptr, 4u);
+        }
+    }
+
+    internal static unsafe void pkd(std.bkq* self)
+    {
+        pku(self);
+    }
+
+    internal static unsafe void pkf(code_contracts.bky* self)
+    {
+        pfq((code_contracts.ContractViolationException*)(self));
+    }
+
+    internal static unsafe void pki(std.blb* self)
+    {
+        kwb(*((int*)(self) + 0), 1u, 64u);
+    }
+
+    internal static unsafe void pkm(std.blg* self)
+    {
+        kwb(*((int*)(self) + 0), 1u, 48u);
+    }
+
+    internal static unsafe std.blb* pky(
+        std.blb* self,
+        std.blc* _Parg)
+    {
+        *((int*)(self) + 0) = 0;
+        *((int*)(self) + 1) = 0;
+        *((int*)(self) + 0) = pln(self);
+        return self;
+    }
+
+    /// <summary>
+    /// The search runs only while no match is recorded. An empty search range yields no match
+    /// without calling pmy.
+    /// </summary>
+    internal static unsafe void plb(boost.bjz* self)
+    {
+        if (*((byte*)(self) + 84) == 0)
+        {
+            *((sbyte*)(self) + 72) = 0;
+            bool found;
+            boost.bjz* searchBegin;
+            boost.bjz* searchEnd;
+            searchEnd = (boost.bjz*)((nint)(self) + 80);
+            searchBegin = (boost.bjz*)((nint)(self) + 76);
+            if (*((int*)searchBegin) != *((int*)searchEnd))
+            {
+                found = pmy((boost.bjg*)(self), (std.bo*)(searchBegin), *((std.bo*)(searchEnd)), (std.rk*)((nint)(self) + 88));
+            }
+            else
+            {
+                found = false;
+            }
+            *((byte*)(self) + 84) = (byte)(found ? 1 : 0);
+        }
+    }
+
+    internal static unsafe std.blg* plc(
+        std.blg* self,
+        std.blh* _Parg)
+    {
+        *((int*)(self) + 0) = 0;
+        *((int*)(self) + 1) = 0;
+        *((int*)(self) + 0) = plr(self);
+        return self;
+    }
+
+    internal static unsafe std.bjc* sqa(
+        std.bkl* self,
+        std.bjc* result)
+    {
+        *((int*)(result) + 0) = *((int*)(self) + 0);
+        return result;
+    }
+
+    internal static unsafe uint ple(void* pv)
+    {
+        plm((ATL.bkn*)(pv));
+        return 0u;
+    }
+
+    /// <summary>
+    /// Blocks without timeout until the shutdown event is set. The handle is zeroed after
+    /// CloseHandle so it is not closed twice, and then WM_QUIT ends the message loop.
+    /// </summary>
+    internal static unsafe void plm(ATL.bkn* self)
+    {
+        WaitForSingleObject(*((int*)(self) + 12), uint.MaxValue);
+        CloseHandle(*((int*)(self) + 12));
+        *((int*)(self) + 12) = 0;
+        PostThreadMessageW((uint)(*((int*)(self) + 11)), 18u, 0u, 0);
+    }
+
+    /// <summary>
+    /// Frees a tree without rebalancing. It recurses into the right child, destroys the value at
+    /// offset 16, frees the node (64 bytes here, 48 in plu), and then continues with the left
+    /// child. The walk stops at sentinel nodes, which have a nonzero byte at offset 13.
+    /// </summary>
+    internal static unsafe void plq(
+        std.bkk* self,
+        std.bla* _Rootnode)
+    {
+        std.bla* node = _Rootnode;
+        if (*((sbyte*)(_Rootnode) + 13) == 0)
+        {
+            do
+            {
+                plq(self, (std.bla*)(*((int*)(node) + 2)));
+                node = (std.bla*)(*((int*)(node) + 0));
+                pop((std.bkj*)((nint)(_Rootnode) + 16), 0u);
+                kwb((void*)(_Rootnode), 1u, 64u);
+                _Rootnode = node;
+            }
+            while (*((sbyte*)(node) + 13) == 0);
+        }
+    }
+
+    internal static unsafe void plu(
+        std.bkl* self,
+        std.blf* _Rootnode)
+    {
+        std.blf* node = _Rootnode;
+        if (*((sbyte*)(_Rootnode) + 13) == 0)
+        {
+            do
+            {
+                plu(self, (std.blf*)(*((int*)(node) + 2)));
+                node = (std.blf*)(*((int*)(node) + 0));
+                mfz((eka.types.da*)((nint)(_Rootnode) + 16), 0u);
+                kwb((void*)(_Rootnode), 1u, 48u);
+                _Rootnode = node;
+            }
+            while (*((sbyte*)(node) + 13) == 0);
+        }
+    }
+
+    internal static unsafe std.blx* pmb(
+        std.bkl* self,
+        std.blx* result,
+        eka.types.da* _Val)
+    {
+        std._Nil nil = default(std._Nil);
+        png(self, result, false, _Val, nil);
+        return result;
+    }
+
+    internal static unsafe int pme(std.rk* path)
+    {
+        return siz(path);
+    }
+
+    /// <summary>
+    /// Strings with a capacity field below 8 hold their characters inline, so the object's own
+    /// address is the buffer. Otherwise the first field points to heap storage.
+    /// </summary>
+    internal static unsafe eka.detail.TraceStream2* pmu(
+        eka.detail.TraceStream2* os,
+        std.rk* str)
+    {
+        char* buffer;
+        uint size = (uint)(*((int*)(str) + 4));
+        if ((uint)(*((int*)(str) + 5)) >= 8u)
+        {
+            buffer = (char*)(*((int*)(str) + 0));
+        }
+        else
+        {
+            buffer = (char*)str;
+        }
+        psx(os, 0, 0u, buffer, size);
+        return os;
+    }
+
+    internal static unsafe void pmz(boost.algorithm.detail.bmb* self)
+    {
+        if ((uint)(*((int*)(self) + 4)) > 8u)
+        {
+            uint buffer = (uint)(*((int*)(self) + 0));
+            if (buffer != 0u)
+            {
+                sbw(buffer);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Recomputes the match unconditionally, unlike plb.
+    /// </summary>
+    internal static unsafe void pna(boost.bjz* self)
+    {
+        *((byte*)(self) + 84) = (byte)(pmy((boost.bjg*)(self), (std.bo*)((nint)(self) + 76), *((std.bo*)((nint)(self) + 80)), (std.rk*)((nint)(self) + 88)) ? 1 : 0);
+    }
+
+    /// <summary>
+    /// Acts only when the requested capacity is at least the current size and differs from the
+    /// current capacity. After reallocation the size is restored and a terminating zero is written
+    /// right after it. For example, size 5 puts the zero at byte offset 10.
+    /// </summary>
+    internal static unsafe void pne(
+        std.rk* self,
+        uint _Newcap)
+    {
+        char* buffer;
+        uint oldSize;
+        uint size = (uint)(*((int*)(self) + 4));
+        if (size <= _Newcap && *((int*)(self) + 5) != (int)(_Newcap))
+        {
+            oldSize = size;
+            if (mba(self, _Newcap, true))
+            {
+                *((int*)(self) + 4) = (int)(oldSize);
+                if ((uint)(*((int*)(self) + 5)) >= 8u)
+                {
+                    buffer = (char*)(*((int*)(self) + 0));
+                }
+                else
+                {
+                    buffer = (char*)self;
+                }
+                *((short*)((int)(oldSize * 2u) + (nint)buffer)) = 0;
+            }
+        }
+    }
+
+    internal static unsafe void pnf()
+    {
+        _atexit_m((delegate*<void>)&pnu);
+    }
+
+    /// <summary>
+    /// Scans to the terminating zero and stores [arr, terminator). The shift and multiply round the
+    /// byte distance down to an even value.
+    /// </summary>
+    internal static unsafe boost.bmi* pnh(
+        boost.bmi* self,
+        g.aq* arr)
+    {
+        g.aq* current;
+        current = arr;
+        if (*((short*)(arr) + 0) != 0)
+        {
+            do
+            {
+                current = (g.aq*)((nint)(current) + 2);
+            }
+            while (*((short*)(current) + 0) != 0);
+        }
+        *((int*)(self) + 0) = (int)arr;
+        *((int*)(self) + 1) = (int)(((nint)(current) - (nint)arr >> 1) * 2 + (nint)arr);
+        return self;
+    }
+
+    internal static unsafe eka.filesystem.detail.z.__l2.bmj* pnm(
+        eka.filesystem.detail.z.__l2.bmj* self,
+        std.rk* source)
+    {
+        *((int*)(self) + 0) = (int)source;
+        return self;
+    }
+
+    internal static void pnu()
+    {
+    }
+
+    internal static unsafe void pnv(boost.algorithm.bml* self)
+    {
+        pob((boost.bmo*)(self));
+    }
+
+    internal static unsafe void pnw(boost.iterators.bmm* self)
+    {
+        pob((boost.bmo*)(self));
+    }
+
+    internal static unsafe void pnx(boost.algorithm.detail.bmn* self)
+    {
+        pob((boost.bmo*)(self));
+    }
+
+    internal static unsafe std.bjb* pjj(
+        std.bkk* self,
+        std.bjb* result)
+    {
+        *((int*)(result) + 0) = *((int*)(self) + 0);
+        return result;
+    }
+
+    /// <summary>
+    /// Swapping an object with itself is skipped. Otherwise all three pointers are exchanged, so
+    /// neither side allocates or frees.
+    /// </summary>
+    internal static unsafe void pnz(
+        std.bkq* self,
+        std.bkq* _Right)
+    {
+        if (self != _Right)
+        {
+            int first;
+            int last;
+            int end;
+            first = *((int*)(self) + 0);
+            *((int*)(self) + 0) = *((int*)(_Right) + 0);
+            *((int*)(_Right) + 0) = first;
+            last = *((int*)(self) + 1);
+            *((int*)(self) + 1) = *((int*)(_Right) + 1);
+            *((int*)(_Right) + 1) = last;
+            end = *((int*)(self) + 2);
+            *((int*)(self) + 2) = *((int*)(_Right) + 2);
+            *((int*)(_Right) + 2) = end;
+        }
+    }
+
+    /// <summary>
+    /// Two iterators without a current match compare equal. Two with a match are equal only if both
+    /// match bounds, at offsets 76 and 80, agree.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool poe(
+        boost.bjz* other,
+        boost.bjz* self)
+    {
+        bool equal;
+        byte selfValid = *((byte*)(self) + 84);
+        if (selfValid != 0 && *((byte*)(other) + 84) != 0)
+        {
+            equal = *((int*)(self) + 19) == *((int*)(other) + 19)
+                && *((int*)(self) + 20) == *((int*)(other) + 20);
+        }
+        else
+        {
+            equal = selfValid == *((byte*)(other) + 84);
+        }
+        return equal;
+    }
+
+    internal static unsafe std.bmr* pol(std.bmr* self, std.rk* source)
+    {
+        *((int*)(self) + 0) = (int)source;
+        return self;
+    }
+
+    internal static unsafe void* por(boost.detail.bmu* self)
+    {
+        return null;
+    }
+
+    internal static unsafe void* pot(
+        boost.detail.bmu* self,
+        type_info* requestedType)
+    {
+        return null;
+    }
+
+    internal static unsafe void* pou(
+        boost.detail.bmu* self,
+        type_info* requestedType)
+    {
+        return null;
+    }
+
+    /// <summary>
+    /// The localizer is released only when one is held.
+    /// </summary>
+    internal static unsafe void pov(boost.detail.bmu* self)
+    {
+        kpm.ui.tray.Localizer* localizer;
+        localizer = (kpm.ui.tray.Localizer*)(*((int*)(self) + 3));
+        if (localizer != null)
+        {
+            ppu(localizer, 1u);
+        }
+    }
+
+    internal static unsafe void* pow(boost.detail.bmv* self)
+    {
+        return null;
+    }
+
+    internal static unsafe void* pox(
+        boost.detail.bmv* self,
+        type_info* requestedType)
+    {
+        return null;
+    }
+
+    internal static unsafe void* poy(
+        boost.detail.bmv* self,
+        type_info* requestedType)
+    {
+        return null;
+    }
+
+    internal static unsafe std.sb* llu(
+        std.rq* self,
+        std.sb* result)
+    {
+        *((int*)(result) + 0) = *((int*)(self) + 1);
+        return result;
+    }
+
+    internal static unsafe std.sb* llv(
+        std.rq* self,
+        std.sb* result)
+    {
+        *((int*)(result) + 0) = *((int*)(self) + 0);
+        return result;
+    }
+
+    internal static unsafe int ppb(
+        eka.types.da* self,
+        eka.types.da* other)
+    {
+        return ppb(self, 0u, (uint)(*((int*)(self) + 1)), *((int*)(other) + 0), (uint)(*((int*)(other) + 1)));
+    }
+
+    /// <summary>
+    /// Length in characters is the byte distance halved. For example, a distance of 10 bytes gives
+    /// 5.
+    /// </summary>
+    internal static unsafe uint ppk(eka.types.xx* path)
+    {
+        return (uint)(*((int*)(path) + 1) - *((int*)(path) + 0) >> 1);
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool ppn(
+        char* begin,
+        char* end)
+    {
+        // Recognizes the four-character prefixes "\\.\" and "\\?\". At least 8 bytes must be
+        // present before any of the four characters is read.
+        if ((((nint)end - (nint)begin) & -2) >= 8 && *((ushort*)(begin) + 0) == 92 && *((ushort*)(begin) + 1) == 92)
+        {
+            ushort ch = *((ushort*)(begin) + 2);
+            if ((ch == 46 || ch == 63) && *((ushort*)(begin) + 3) == 92)
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// Rewrites the path in place. The normalized tail is produced by pqx at the end of the buffer,
+    /// and pqs then removes the gap between the kept prefix and that tail.
+    /// </summary>
+    internal static unsafe eka.types.cr* pqk(eka.types.cr* path)
+    {
+        int data = *((int*)(path) + 0);
+        char* position = (char*)data;
+        char* last = (char*)(*((int*)(path) + 1) * 2 + data);
+        if (position != last)
+        {
+            char* normalizedBegin;
+            if (nag(path))
+            {
+                position = pqw(position, last);
+                if (!((nint)position == *((int*)(path) + 0)))
+                {
+                    char ch = (char)(*((ushort*)(position) - 1));
+                    if (lxy(ch))
+                    {
+                        position = (char*)((nint)(position) - 2);
+                    }
+                }
+            }
+            else
+            {
+                // A bare two-character drive form such as "C:" is returned unchanged. The byte
+                // count 2 chars * 2 = 4 is what is tested here.
+                if (((*((int*)(path) + 1) << 1) & -2) == 4 && *((ushort*)(position) + 1) == 58)
+                {
+                    return path;
+                }
+                if (nah(path))
+                {
+                    position = (char*)((nint)(position) + 4);
+                }
+            }
+            normalizedBegin = pqx(position, last);
+            // Both arguments are in characters, so byte distances are halved: the offset of the
+            // prefix end and the number of characters to erase.
+            pqs(path, (uint)(int)((nint)(position) - *((int*)(path) + 0) >> 1), (uint)(int)((nint)normalizedBegin - (nint)position >> 1));
+        }
+        return path;
+    }
+
+    /// <summary>
+    /// Normalizes the components of [begin, end) in place, building the result right-aligned
+    /// against end and returning its new start. Components are read from the end backwards, so a
+    /// ".." is counted before the names it cancels. For example, "a\b\..\c" gives "a\c" and
+    /// "..\..\x" gives "..\..\x".
+    /// </summary>
+    internal static unsafe char* pqx(
+        char* begin,
+        char* end)
+    {
+        char* result = end;
+        uint level = 0u;
+        if (begin != end)
+        {
+            bool startsWithSeparator = lxy((char)(*((ushort*)(begin) + 0)));
+            char* position = end;
+            while (true)
+            {
+                char* componentEnd = position;
+                position = pro(begin, position);
+                if (position != componentEnd)
+                {
+                    int length = (int)((nint)componentEnd - (nint)position >> 1);
+                    // A single "." is dropped unless it is the first component, so a leading "."
+                    // in a relative path is kept.
+                    if (!(length == 1 && *((ushort*)(position) + 0) == 46 && position != begin))
+                    {
+                        if (length == 2 && *((ushort*)(position) + 0) == 46 && *((ushort*)(position) + 1) == 46)
+                        {
+                            level = level + 1u;
+                        }
+                        else if (level != 0u)
+                        {
+                            // Each pending ".." swallows one ordinary component to its left, so
+                            // that component is never copied.
+                            level = level - 1u;
+                        }
+                        else
+                        {
+                            if (result != end)
+                            {
+                                result = (char*)((nint)result - 2);
+                                *((short*)(result)) = 92;
+                            }
+                            // While nothing has been dropped, the component already sits where it
+                            // belongs and no copy is needed.
+                            if (result != componentEnd)
+                            {
+                                // prp copies with memmove because source and destination can
+                                // overlap within the same buffer.
+                                prp(position, componentEnd, result);
+                                result = (char*)(length * -2 + (nint)result);
+                            }
+                            else
+                            {
+                                result = position;
+                            }
+                        }
+                    }
+                }
+                if (position == begin)
+                {
+                    break;
+                }
+                position = (char*)((nint)position - 2);
+            }
+            // A rooted path gets its leading separator back, and any surplus ".." is discarded.
+            // Only a relative path keeps the unmatched ".." levels as a prefix.
+            if (startsWithSeparator)
+            {
+                result = (char*)((nint)result - 2);
+                *((short*)(result)) = 92;
+            }
+            else if (level != 0u)
+            {
+                do
+                {
+                    level = level - 1u;
+                    if (result != end)
+                    {
+                        result = (char*)((nint)result - 2);
+                        *((short*)(result)) = 92;
+                    }
+                    result = (char*)((nint)result - 2);
+                    *((short*)(result)) = 46;
+                    result = (char*)((nint)result - 2);
+                    *((short*)(result)) = 46;
+                }
+                while (level != 0u);
+            }
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// Looks for a terminator within the first 37 characters only. If none is found it returns the
+    /// pointer just past them, 37 * 2 = 74 bytes from the start, so the scan never reads further.
+    /// </summary>
+    internal static unsafe char* pqz(g.hk* path)
+    {
+        uint remaining = 37u;
+        char* current = (char*)path;
+        do
+        {
+            if (*((ushort*)(current)) == 0)
+            {
+                return current;
+            }
+            remaining = remaining - 1u;
+            current = (char*)((nint)current + 2);
+        }
+        while (0u < remaining);
+        return (char*)((nint)path + 74);
+    }
+
+    internal static unsafe boost.bmp* prc(
+        boost.bmp* self,
+        boost.detail.function.function_buffer* function_obj_ptr,
+        std.bo a0,
+        std.bo a1)
+    {
+        pom((boost.algorithm.detail.bmb*)(function_obj_ptr), self, a0, a1);
+        return self;
+    }
+
+    /// <summary>
+    /// The heap buffer is released only when the field at offset 16 exceeds 8. Bit 1 of flags
+    /// additionally frees the 24-byte object itself.
+    /// </summary>
+    internal static unsafe void* pri(
+        boost.algorithm.detail.bmb* self,
+        uint flags)
+    {
+        if ((uint)(*((int*)(self) + 4)) > 8u)
+        {
+            uint buffer = (uint)(*((int*)(self) + 0));
+            if (buffer != 0u)
+            {
+                sbw(buffer);
+            }
+        }
+        if ((flags & 1u) != 0u)
+        {
+            delete((void*)self, 24u);
+        }
+        return (void*)self;
+    }
+
+    /// <summary>
+    /// Three-way partition of 16-bit characters around a median-of-three pivot. It returns
+    /// [pivotFirst, pivotLast) holding the run equal to the pivot, with smaller values before it
+    /// and larger values after. Comparisons use the raw code unit values.
+    /// </summary>
+    internal static unsafe std.bmx* prj(
+        std.bmx* self,
+        char* _First,
+        char* _Last,
+        std.bv* _Pred)
+    {
+        // The middle element is found by halving the character count. For example, 10 characters
+        // put mid at index 5.
+        char* mid = (char*)(((nint)_Last - (nint)_First >> 1) / 2 * 2 + (nint)_First);
+        prs(_First, mid, (char*)((nint)_Last - 2), _Pred);
+        char* pivotFirst = mid;
+        char* pivotLast = (char*)((nint)mid + 2);
+        while (_First < pivotFirst)
+        {
+            ushort previous = *((ushort*)(pivotFirst) - 1);
+            ushort current = *((ushort*)(pivotFirst) + 0);
+            if (previous < current || current < previous)
+            {
+                break;
+            }
+            pivotFirst = (char*)((nint)pivotFirst - 2);
+        }
+        while (pivotLast < _Last)
+        {
+            ushort value = *((ushort*)(pivotLast) + 0);
+            ushort pivot = *((ushort*)(pivotFirst) + 0);
+            if (value < pivot || pivot < value)
+            {
+                break;
+            }
+            pivotLast = (char*)((nint)pivotLast + 2);
+        }
+        char* greaterFirst = pivotLast;
+        char* greaterLast = pivotFirst;
+        while (true)
+        {
+            char swapped;
+            for (; greaterFirst < _Last; greaterFirst = (char*)((nint)greaterFirst + 2))
+            {
+                ushort pivot = *((ushort*)(pivotFirst) + 0);
+                ushort value = *((ushort*)(greaterFirst) + 0);
+                if (!(pivot < value))
+                {
+                    if (value < pivot)
+                    {
+                        break;
+                    }
+                    char* target = pivotLast;
+                    pivotLast = (char*)((nint)pivotLast + 2);
+                    if (target != greaterFirst)
+                    {
+                        swapped = *target;
+                        *((ushort*)(target)) = value;
+                        *greaterFirst = swapped;
+                    }
+                }
+            }
+            for (; _First < greaterLast; greaterLast = (char*)((nint)greaterLast - 2))
+            {
+                char* candidate = (char*)((nint)greaterLast - 2);
+                ushort value = *((ushort*)(candidate) + 0);
+                ushort pivot = *((ushort*)(pivotFirst) + 0);
+                if (!(value < pivot))
+                {
+                    if (pivot < value)
+                    {
+                        break;
+                    }
+                    pivotFirst = (char*)((nint)pivotFirst - 2);
+                    if (pivotFirst != candidate)
+                    {
+                        swapped = *pivotFirst;
+                        *((ushort*)(pivotFirst)) = value;
+                        *candidate = swapped;
+                    }
+                }
+            }
+            if (greaterLast == _First)
+            {
+                if (greaterFirst == _Last)
+                {
+                    break;
+                }
+                if (pivotLast != greaterFirst)
+                {
+                    swapped = *pivotFirst;
+                    *pivotFirst = *pivotLast;
+                    *pivotLast = swapped;
+                }
+                pivotLast = (char*)((nint)pivotLast + 2);
+                swapped = *pivotFirst;
+                *pivotFirst = *greaterFirst;
+                *greaterFirst = swapped;
+                pivotFirst = (char*)((nint)pivotFirst + 2);
+                greaterFirst = (char*)((nint)greaterFirst + 2);
+            }
+            else if (greaterFirst == _Last)
+            {
+                greaterLast = (char*)((nint)greaterLast - 2);
+                pivotFirst = (char*)((nint)pivotFirst - 2);
+                if (greaterLast != pivotFirst)
+                {
+                    swapped = *greaterLast;
+                    *greaterLast = *pivotFirst;
+                    *pivotFirst = swapped;
+                }
+                pivotLast = (char*)((nint)pivotLast - 2);
+                swapped = *pivotFirst;
+                *pivotFirst = *pivotLast;
+                *pivotLast = swapped;
+            }
+            else
+            {
+                greaterLast = (char*)((nint)greaterLast - 2);
+                swapped = *greaterFirst;
+                *greaterFirst = *greaterLast;
+                *greaterLast = swapped;
+                greaterFirst = (char*)((nint)greaterFirst + 2);
+            }
+        }
+        *((int*)(self) + 0) = (int)pivotFirst;
+        *((int*)(self) + 1) = (int)pivotLast;
+        return self;
+    }
+
+    /// <summary>
+    /// Insertion sort by raw code unit value. A value smaller than the first element shifts the
+    /// whole sorted prefix right by one with memmove.
+    /// </summary>
+    internal static unsafe void prl(
+        char* _First,
+        char* _Last,
+        std.bv* _Pred)
+    {
+        if ((nint)_First != (nint)_Last)
+        {
+            char* next = (char*)((nint)_First + 2);
+            if ((nint)next != (nint)_Last)
+            {
+                do
+                {
+                    char* hole = next;
+                    char value = (char)(*((ushort*)(next) + 0));
+                    if (value < *((ushort*)(_First) + 0))
+                    {
+                        uint byteCount = (uint)(int)((nint)next - (nint)_First);
+                        memmove((void*)((nint)next - (int)byteCount + 2), (void*)(_First), byteCount);
+                        *_First = value;
+                    }
+                    else
+                    {
+                        char* previous = next;
+                        // This loop has no lower bound check. It stops at the first element at
+                        // latest, because the branch above already ensured that element is not
+                        // greater than value.
+                        while (true)
+                        {
+                            previous = (char*)((nint)previous - 2);
+                            ushort previousValue = *((ushort*)(previous) + 0);
+                            if (!(value < previousValue))
+                            {
+                                break;
+                            }
+                            *((ushort*)(hole) + 0) = previousValue;
+                            hole = previous;
+                        }
+                        *hole = value;
+                    }
+                    next = (char*)((nint)(next) + 2);
+                }
+                while ((nint)next != (nint)_Last);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Returns the start of the last component ending at end. If the separator search finds none
+    /// and the range starts with "X:", the drive letter and colon are treated as their own
+    /// component, so the remainder starts after them.
+    /// </summary>
+    internal static unsafe char* pro(
+        char* begin,
+        char* end)
+    {
+        char* separatorPos;
+        eka.filesystem.detail.bz.NameSeparatorCompare compare = default(eka.filesystem.detail.bz.NameSeparatorCompare);
+        separatorPos = prv(begin, end, compare);
+        if ((nint)(begin) != (nint)(separatorPos))
+        {
+            return separatorPos;
+        }
+        if (!((((nint)(end) - (nint)(begin)) & -2) >= 4))
+        {
+            return begin;
+        }
+        char* second = (char*)((nint)(begin) + 2);
+        if (*((ushort*)(second) + 0) == 58)
+        {
+            return (char*)((nint)(second) + 2);
+        }
+        return begin;
+    }
+
+    /// <summary>
+    /// Copies [_First, _Last) so that it ends at _Dest and returns the new start. memmove keeps
+    /// this correct for overlapping ranges.
+    /// </summary>
+    internal static unsafe char* prp(
+        char* _First,
+        char* _Last,
+        char* _Dest)
+    {
+        uint size;
+        size = (uint)(int)((nint)(_Last) - (nint)(_First));
+        return (char*)memmove((void*)((nint)(_Dest) - (int)(size)), (void*)(_First), size);
+    }
+}
