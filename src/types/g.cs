@@ -1,0 +1,8 @@
+// The types that the first commit names and no file declares (shared/design.md: no fields, except values passed by value).
+namespace g
+{
+    internal struct aq { }
+    internal struct at { }
+    internal struct fd { }
+    internal struct hk { }
+}

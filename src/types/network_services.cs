@@ -1,0 +1,6 @@
+// The types that the first commit names and no file declares (shared/design.md: no fields, except values passed by value).
+namespace network_services
+{
+    internal struct HttpHeaderItem { }
+    internal struct HttpsEncryptionInfo { }
+}

@@ -1,0 +1,10 @@
+// The types that the first commit names and no file declares (shared/design.md: no fields, except values passed by value).
+namespace ucp
+{
+    internal struct AccountAccessorSettings { }
+}
+
+namespace ucp.facade
+{
+    internal struct FacadeParameters { }
+}
