@@ -209,7 +209,7 @@ internal unsafe partial class Module1 {
 		return str + sz; }
 
 	internal static unsafe int mas(eka.ITracer* tracer, sbyte* traceHeader) { 	
-		return mas(tracer, eka.ITracer.TraceLevel.TL_Info, traceHeader); }
+		return mas(tracer, eka.ITracer.TraceLevel.Info, traceHeader); }
 
 	internal static unsafe void mgw(eka.CheckFailedException *x) { 	
 		lhd((eka.Exception*)x); }

@@ -175,6 +175,6 @@ namespace eka.windows.filesystem.detail
 namespace eka.file_flags
 {
     internal enum CreateDisposition { CreateAlways, Create, OpenAlways, OpenExisting, TruncateExisting }
-    internal enum AccessMode { }
-    internal enum FileFlags { }
+    internal enum AccessMode { Read = 1, Write = 2, ShareRead = 4, ShareWrite = 8, ShareDelete = 16 }
+    internal enum FileFlags { WriteThrough = 1, DeleteOnClose = 2 }
 }

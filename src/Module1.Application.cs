@@ -1,0 +1,320 @@
+using System;
+using System.Runtime.InteropServices;
+
+internal partial class Module1
+{
+    // The localizer's shared count block (boost.detail.bmu, +12 the localizer): dtor, dispose,
+    // destroy, get_deleter, get_local_deleter, get_untyped_deleter. lht frees the block itself, so
+    // no dtor or destroy is called.
+    private static unsafe int* localizerCountTable;
+
+    /// <summary>
+    /// The application's run. A copy started while another instance runs hands its command line
+    /// over and ends. The running instance takes hand-overs, checks its preconditions, starts the
+    /// product services and the tray icon with its popup menu, runs the message loop until WM_QUIT
+    /// and shuts the UI down. Returns 0 or the first failing code. The loader and reporter are the
+    /// host's, and no first-commit line calls on them, so the run leaves them be.
+    /// </summary>
+    internal static unsafe int lki(kpm.Application* application, app_core.loader.IApplicationInfrastructureLoader* applicationInfrastructureLoader, app_core.loader.IApplicationStateReporter* applicationStateReporter)
+    {
+        HWND__* window;
+        fixed (char* className = "STATIC")
+        {
+            // A message-only window (parent HWND_MESSAGE) for the manager's messages.
+            window = CreateWindowExW(0u, className, null, 0u, 0, 0, 0, 0, (HWND__*)(-3), null, null, null);
+        }
+        if (window == null)
+        {
+            return kwr(GetLastError());
+        }
+        kpm.DuplicateProcessManager* dpm = (kpm.DuplicateProcessManager*)malloc(60u);
+        ConstructDuplicateProcessManager(dpm, window);
+        int result = 0;
+        if (mja(dpm))
+        {
+            byte* cmdLine = stackalloc byte[24];
+            string line = Environment.CommandLine;
+            fixed (char* chars = line)
+            {
+                AssignWString((std.rk*)cmdLine, chars, (uint)line.Length);
+            }
+            miz(dpm, (std.rk*)cmdLine);
+            TidyWString((std.kp*)cmdLine, true, 0u);
+        }
+        else
+        {
+            miy(dpm);
+            // boost::shared_ptr<Localizer>: +0 the localizer, +4 its count block. No file shows the
+            // localizer's members: one zeroed word.
+            int* localizer = stackalloc int[2];
+            localizer[0] = (int)calloc(1u, 4u);
+            localizer[1] = (int)NewLocalizerCount((void*)localizer[0]);
+            // The description names the files whose signatures are checked, one a line: the
+            // program's own image.
+            byte* image = stackalloc byte[32];
+            InitText((eka.types.cr*)image);
+            byte* description = stackalloc byte[24];
+            TidyWString((std.kp*)description, false, 0u);
+            result = GetStartImagePath((eka.types.cr*)image);
+            if (result == 0)
+            {
+                AssignWString((std.rk*)description, *(char**)image, *(uint*)(image + 4) & int.MaxValue);
+                if (!CheckPreconditions((boost.bkd*)localizer, (std.rk*)description))
+                {
+                    // E_FAIL: the checks tell no more than that one failed.
+                    result = -2147467259;
+                }
+            }
+            if (result == 0)
+            {
+                // No file shows the members of the UI core or the message loop.
+                byte uiCore = 0;
+                byte loop = 0;
+                // The service locator would come from the loader, which the run leaves be.
+                InitializeProductServices(null, (kpm.ui.UiCore*)&uiCore);
+                // The tray icon: +80 its icon (none is loaded here), +84 and +85 its flags.
+                byte* trayIcon = stackalloc byte[88];
+                for (int offset = 0; offset < 88; offset += 4)
+                {
+                    *(int*)(trayIcon + offset) = 0;
+                }
+                byte* menu = stackalloc byte[44];
+                ConstructPopupMenu((kpm.ui.tray.PopupMenu*)menu, (kpm.ui.tray.Localizer*)localizer[0]);
+                fixed (char* open = "Open", exit = "Exit")
+                {
+                    AddItem((kpm.ui.tray.Submenu*)menu, 1u, open, true);
+                    AddSeparator((kpm.ui.tray.Submenu*)menu);
+                    AddItem((kpm.ui.tray.Submenu*)menu, 2u, exit, true);
+                }
+                rdd((kpm.ui.tray.TrayIcon*)trayIcon);
+                RunMessageLoop((kpm.ui.MessageLoop*)&loop);
+                rde((kpm.ui.tray.TrayIcon*)trayIcon);
+                rcl((kpm.ui.tray.Submenu*)menu, 0u);
+                result = Shutdown((kpm.ui.NewUiProviderImpl*)&uiCore);
+                if (result == 0)
+                {
+                    // The loop may have ended while a hand-over was being taken.
+                    result = mjb(dpm);
+                }
+            }
+            TidyWString((std.kp*)description, true, 0u);
+            lwe((eka.types.cr*)image, 0u);
+            piv((boost.bkd*)localizer);
+        }
+        DestroyDuplicateProcessManagerPointer((std.ta*)&dpm);
+        return result;
+    }
+
+    private static unsafe int* NewLocalizerCount(void* localizer)
+    {
+        if (localizerCountTable == null)
+        {
+            localizerCountTable = (int*)calloc(6u, 4u);
+            localizerCountTable[1] = (int)(delegate*<boost.detail.bmu*, void>)&pov;
+            localizerCountTable[3] = (int)(delegate*<boost.detail.bmu*, type_info*, void*>)&pot;
+            localizerCountTable[4] = (int)(delegate*<boost.detail.bmu*, type_info*, void*>)&pou;
+            localizerCountTable[5] = (int)(delegate*<boost.detail.bmu*, void*>)&por;
+        }
+        int* counted = (int*)malloc(16u);
+        counted[0] = (int)localizerCountTable;
+        counted[1] = 1;
+        counted[2] = 1;
+        counted[3] = (int)localizer;
+        return counted;
+    }
+
+    // A fresh eka wide string: its data is its inline buffer, empty, 7 chars of room.
+    private static unsafe void InitText(eka.types.cr* text)
+    {
+        *(char**)text = (char*)((nint)text + 16);
+        *(int*)((nint)text + 4) = 0;
+        *(int*)((nint)text + 8) = 7;
+        *(int*)((nint)text + 12) = 0;
+        *(char*)((nint)text + 16) = '\0';
+    }
+
+    // Builds a std wide string of length chars in a raw slot.
+    private static unsafe void AssignWString(std.rk* text, char* chars, uint length)
+    {
+        TidyWString((std.kp*)text, false, 0u);
+        std.bvs first;
+        std.bvs last;
+        *(char**)&first = chars;
+        *(char**)&last = chars + length;
+        AppendRange(text, first, last, default(std.forward_iterator_tag));
+    }
+
+    /// <summary>
+    /// The product's folder, where it starts from, has to be there and be a folder for the product
+    /// to reach its files.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool CheckAccess(boost.bkd* localizer)
+    {
+        byte* folder = stackalloc byte[32];
+        InitText((eka.types.cr*)folder);
+        int attributes = 0;
+        // FILE_ATTRIBUTE_DIRECTORY is 16.
+        bool access = GetStartDirectory((eka.types.cr*)folder) == 0 && lvo((eka.types.cr*)folder, (eka.windows.filesystem.FileType*)&attributes) == 0 && (attributes & 16) != 0;
+        lwe((eka.types.cr*)folder, 0u);
+        return access;
+    }
+
+    /// <summary>
+    /// Every file the description names, one a line, has to pass the trust check. The description
+    /// is read through the file signature checker, a wide string stream (mxg): the description
+    /// becomes the text of its string buffer at +24. No file reads the stream past that buffer, so
+    /// its first 104 bytes are all it is given here.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool CheckSignatures(boost.bkd* localizer, std.rk* fileSignatureCheckerDescription)
+    {
+        byte* checker = stackalloc byte[104];
+        mxg((kpm.FileSignatureChecker*)checker);
+        std.zh* buffer = (std.zh*)(checker + 24);
+        mxy(buffer, fileSignatureCheckerDescription);
+        // The read area: +20 the read position; sdk gives its end.
+        char* next = *(char**)((nint)buffer + 20);
+        char* end = sdk((std.zj*)buffer);
+        bool trusted = true;
+        while (trusted && next < end)
+        {
+            char* name = next;
+            while (next < end && *next != '\n')
+            {
+                next++;
+            }
+            if (next != name)
+            {
+                trusted = IsFileTrusted(name, (uint)(next - name));
+            }
+            next++;
+        }
+        piw((kpm.FileSignatureChecker*)checker);
+        return trusted;
+    }
+
+    private static unsafe bool IsFileTrusted(char* name, uint length)
+    {
+        byte* path = stackalloc byte[32];
+        InitText((eka.types.cr*)path);
+        mac((eka.types.cr*)path, name, length);
+        // WINTRUST_FILE_INFO: +0 its size, +4 the path, +8 no open handle, +12 no known subject.
+        int* file = stackalloc int[4];
+        file[0] = 16;
+        file[1] = *(int*)path;
+        file[2] = 0;
+        file[3] = 0;
+        // WINTRUST_DATA (48 bytes): +0 its size, +12 no UI (2), +20 a file (1), +24 the file info;
+        // the other words are 0.
+        int* data = stackalloc int[12];
+        for (int index = 0; index < 12; index++)
+        {
+            data[index] = 0;
+        }
+        data[0] = 48;
+        data[3] = 2;
+        data[5] = 1;
+        data[6] = (int)file;
+        // WINTRUST_ACTION_GENERIC_VERIFY_V2, {00AAC56B-CD44-11D0-8CC2-00C04FC295EE}.
+        int* action = stackalloc int[] { 0x00AAC56B, 0x11D0CD44, unchecked((int)0xC000C28C), unchecked((int)0xEE95C24F) };
+        // INVALID_HANDLE_VALUE as the window: no one to ask.
+        int status = WinVerifyTrust((HWND__*)(-1), (_GUID*)action, data);
+        lwe((eka.types.cr*)path, 0u);
+        return status == 0;
+    }
+
+    /// <summary>
+    /// Builds the file signature checker, a wide string stream: the input and output parts from +0,
+    /// the string buffer at +24 (64 bytes), basic_ios at +104 (Module1.Text.cs, mxs). No file shows
+    /// the parts around the buffer, so they start zeroed, and the basic_ios part, built when the last
+    /// argument is 1, has nothing to set. The buffer starts empty, in the state that mode gives.
+    /// </summary>
+    internal static unsafe void mxt(std.ahj* self, int mode, int constructVirtualBases)
+    {
+        for (int offset = 0; offset < 104; offset += 4)
+        {
+            *(int*)((nint)self + offset) = 0;
+        }
+        std.zh* buffer = (std.zh*)((nint)self + 24);
+        lvj(buffer, null, 0u, lvi(buffer, mode));
+    }
+
+    /// <summary>
+    /// Initialises the UI core: the UI is handed its tracer. No file shows the UI core's members,
+    /// and the module has no managed tracer to give, so the UI gets none, with tracing or without.
+    /// </summary>
+    internal static unsafe void rpd(kpm.ui.UiCore* uicore, [MarshalAs(UnmanagedType.U1)] bool trace)
+    {
+        ConfigureTracer((kpm.ui.NewUiProviderImpl*)uicore, null);
+    }
+
+    // The settings records. FacadeParameters (700 bytes) is laid out as CopyFacadeParameters shows:
+    // eka wide strings at these offsets, narrow ones at those, numbers and flags elsewhere.
+    private static readonly int[] facadeTexts = { 8, 40, 72, 112, 144, 176, 208, 240, 392, 424, 492, 524, 556 };
+    private static readonly int[] facadeData = { 272, 320, 352, 588, 620, 652 };
+
+    internal static unsafe void ljx(ucp.facade.FacadeParameters* parameters)
+    {
+        foreach (int offset in facadeTexts)
+        {
+            lwe((eka.types.cr*)((nint)parameters + offset), 0u);
+        }
+        foreach (int offset in facadeData)
+        {
+            mfz((eka.types.da*)((nint)parameters + offset), 0u);
+        }
+    }
+
+    /// <summary>
+    /// The extended environment, an eka vector of 64-byte key/value pairs (+12 its allocator): the
+    /// pairs are destroyed, then the storage is freed.
+    /// </summary>
+    internal static unsafe void lml(eka.types.su* vector)
+    {
+        ClearKeyValuePairs(vector);
+        void* first = *(void**)vector;
+        if (first != null)
+        {
+            sca(*(void**)((nint)vector + 12), first);
+        }
+    }
+
+    // No file shows the members of the KSN settings, the file channel config, the rotation
+    // settings, the profile database config or the read buffer: they are plain bytes, and their
+    // destroys have nothing to free. A file channel config is 80 bytes (its optional's flag is at
+    // +80). Nothing shows the KSN settings' size, so its copy has no bytes it can move.
+    internal static unsafe void lox(ksn.KsnSettings* target, ksn.KsnSettings* source)
+    {
+    }
+
+    internal static unsafe void lja(ksn.KsnSettings* settings)
+    {
+    }
+
+    internal static unsafe void lks(app_core.tracer_controller.FileChannelConfig* target, app_core.tracer_controller.FileChannelConfig* source)
+    {
+        memmove(target, source, 80u);
+    }
+
+    internal static unsafe void lnn(app_core.tracer_controller.FileChannelConfig* target, app_core.tracer_controller.FileChannelConfig* source)
+    {
+        memmove(target, source, 80u);
+    }
+
+    internal static unsafe void lkt(app_core.tracer_controller.FileChannelConfig* config)
+    {
+    }
+
+    internal static unsafe void lwl(eka.tracer.RotationSettings* settings)
+    {
+    }
+
+    internal static unsafe void lkq(app_core.task_manager.v2.ProfileDatabaseConfiguration* configuration)
+    {
+    }
+
+    internal static unsafe void lmy(eka.detail.td* buffer)
+    {
+    }
+}

@@ -1,0 +1,59 @@
+using System.Runtime.InteropServices;
+using System.Threading;
+
+internal partial class Module1
+{
+    /// <summary>
+    /// Closes the handle the holder keeps (+0) and zeroes it. A zero handle is skipped; a failed
+    /// close is converted from GetLastError.
+    /// </summary>
+    internal static unsafe int mbc(eka.detail.qs* handle)
+    {
+        int result = 0;
+        int value = *(int*)handle;
+        if (value != 0 && CloseHandle(value) == 0)
+        {
+            result = kwr(GetLastError());
+        }
+        *(int*)handle = 0;
+        return result;
+    }
+
+    /// <summary>
+    /// Whether the object behind a count block is still alive: its use count (+4) is not 0.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool mhm(uint count)
+    {
+        return *(int*)((nint)count + 4) != 0;
+    }
+
+    /// <summary>
+    /// Releases the connection's slot: the shared pointer at +16 (object) and +20 (count block) is
+    /// cleared and its reference dropped. The lock shows no members, so the slot goes here rather
+    /// than into the lock's garbage.
+    /// </summary>
+    internal static unsafe void mpx(boost.signals2.detail.connection_body_base* body, boost.signals2.detail.vg* lock_arg)
+    {
+        uint count = *(uint*)((nint)body + 20);
+        *(int*)((nint)body + 16) = 0;
+        *(int*)((nint)body + 20) = 0;
+        if (count != 0u)
+        {
+            lht(count);
+        }
+    }
+
+    /// <summary>
+    /// A connection is a weak pointer to its body: +0 object, +4 count block. Destroying it drops
+    /// the weak count (+8); at 0 the block is freed.
+    /// </summary>
+    internal static unsafe void lib(boost.ra* connection)
+    {
+        uint count = *(uint*)((nint)connection + 4);
+        if (count != 0u && Interlocked.Decrement(ref *(int*)((nint)count + 8)) == 0)
+        {
+            free((void*)count);
+        }
+    }
+}

@@ -1,0 +1,164 @@
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Threading;
+using Xunit;
+
+namespace Module1Tests
+{
+    public unsafe class ApplicationTests
+    {
+        // A fresh eka wide string (data at +16, capacity 7) given its text through maa.
+        private static void SetText(byte* self, string text)
+        {
+            *(byte**)self = self + 16;
+            *(int*)(self + 4) = 0;
+            *(int*)(self + 8) = 7;
+            *(int*)(self + 12) = 0;
+            *(char*)(self + 16) = '\0';
+            fixed (char* chars = text)
+            {
+                Module1.maa((eka.types.cr*)self, chars);
+            }
+        }
+
+        // A fresh narrow eka string (capacity 15) holding a short text inline.
+        private static void SetData(byte* self, string text)
+        {
+            *(byte**)self = self + 16;
+            *(int*)(self + 4) = text.Length;
+            *(int*)(self + 8) = 15;
+            *(int*)(self + 12) = 0;
+            for (int index = 0; index < text.Length; index++)
+            {
+                self[16 + index] = (byte)text[index];
+            }
+            self[16 + text.Length] = 0;
+        }
+
+        // A std wide string built char by char.
+        private static byte* WString(string text)
+        {
+            byte* self = (byte*)Marshal.AllocHGlobal(24);
+            Module1.TidyWString((std.kp*)self, false, 0u);
+            foreach (char c in text)
+            {
+                Module1.mwv((std.rk*)self, 1u, c);
+            }
+            return self;
+        }
+
+        private static string WindowsPath(string path)
+        {
+            return "C:" + path.Replace('/', '\\');
+        }
+
+        [Fact]
+        public void RunPassesPreconditionsRunsLoopAndShutsUiDown()
+        {
+            int shutdowns = NorveVia.Kpm.UI.EntryPoint.ShutdownCount;
+            int result = 0;
+            uint id = 0u;
+            Thread run = new Thread(() =>
+            {
+                Volatile.Write(ref id, Module1.GetCurrentThreadId());
+                result = Module1.RunApplication(null, null, null);
+            });
+            run.Start();
+            // WM_QUIT goes through once the run has made its thread's queue.
+            while (run.IsAlive && Module1.PostThreadMessageW(Volatile.Read(ref id), 18u, 0u, 0) == 0)
+            {
+                Thread.Sleep(50);
+            }
+            run.Join();
+            Assert.Equal(697761792, result);
+            Assert.Equal(shutdowns + 1, NorveVia.Kpm.UI.EntryPoint.ShutdownCount);
+        }
+
+        [Fact]
+        public void RunWhoseImageCannotBeVerifiedFails()
+        {
+            // The run checks the signature of the program's own image; held exclusively, it can't be read.
+            string image = Path.GetFullPath(Environment.GetCommandLineArgs()[0]);
+            int shutdowns = NorveVia.Kpm.UI.EntryPoint.ShutdownCount;
+            using (new FileStream(image, FileMode.Open, FileAccess.Read, FileShare.None))
+            {
+                Assert.Equal(-2147467259 | -1449721856, Module1.RunApplication(null, null, null));
+            }
+            Assert.Equal(shutdowns, NorveVia.Kpm.UI.EntryPoint.ShutdownCount);
+        }
+
+        [Fact]
+        public void EveryFileTheDescriptionNamesMustPass()
+        {
+            string present = Path.GetTempFileName();
+            string missing = present + ".missing";
+            byte* localizer = stackalloc byte[8];
+            *(long*)localizer = 0;
+            byte* both = WString(WindowsPath(present) + "\n" + WindowsPath(present) + "\n");
+            byte* oneMissing = WString(WindowsPath(present) + "\n" + WindowsPath(missing));
+            try
+            {
+                Assert.True(Module1.CheckPreconditions((boost.bkd*)localizer, (std.rk*)both));
+                Assert.False(Module1.CheckPreconditions((boost.bkd*)localizer, (std.rk*)oneMissing));
+            }
+            finally
+            {
+                Module1.TidyWString((std.kp*)both, true, 0u);
+                Module1.TidyWString((std.kp*)oneMissing, true, 0u);
+                Marshal.FreeHGlobal((IntPtr)both);
+                Marshal.FreeHGlobal((IntPtr)oneMissing);
+                File.Delete(present);
+            }
+        }
+
+        [Fact]
+        public void GetFacadeParametersCopiesStringsAndNumbers()
+        {
+            int[] texts = { 8, 40, 72, 112, 144, 176, 208, 240, 392, 424, 492, 524, 556 };
+            int[] data = { 272, 320, 352, 588, 620, 652 };
+            byte* source = (byte*)Marshal.AllocHGlobal(700);
+            byte* target = (byte*)Marshal.AllocHGlobal(700);
+            for (int offset = 0; offset < 700; offset++)
+            {
+                source[offset] = 0;
+                target[offset] = 0;
+            }
+            foreach (int offset in texts)
+            {
+                SetText(source + offset, "text at " + offset + ", longer than the inline buffer");
+                SetText(target + offset, "");
+            }
+            foreach (int offset in data)
+            {
+                SetData(source + offset, "data" + offset);
+                SetData(target + offset, "");
+            }
+            *(int*)source = 7;
+            *(int*)(source + 104) = -3;
+            source[108] = 1;
+            *(int*)(source + 696) = 123456;
+
+            Assert.Equal(0, Module1.GetFacadeParameters((kpm.ad.ServiceManagerInitializer.rn*)source, (ucp.facade.FacadeParameters*)target));
+
+            foreach (int offset in texts)
+            {
+                Assert.Equal("text at " + offset + ", longer than the inline buffer", new string(*(char**)(target + offset), 0, *(int*)(target + offset + 4)));
+                Assert.True(*(char**)(target + offset) != *(char**)(source + offset));
+            }
+            foreach (int offset in data)
+            {
+                Assert.Equal("data" + offset, new string(*(sbyte**)(target + offset), 0, *(int*)(target + offset + 4)));
+            }
+            Assert.Equal(7, *(int*)target);
+            Assert.Equal(-3, *(int*)(target + 104));
+            Assert.Equal(1, target[108]);
+            Assert.Equal(123456, *(int*)(target + 696));
+
+            Module1.DestroyFacadeParametersProvider((kpm.ad.ServiceManagerInitializer.rn*)source);
+            Module1.ljx((ucp.facade.FacadeParameters*)target);
+            Marshal.FreeHGlobal((IntPtr)source);
+            Marshal.FreeHGlobal((IntPtr)target);
+        }
+    }
+}

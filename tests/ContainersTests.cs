@@ -1,0 +1,262 @@
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using Xunit;
+
+namespace Module1Tests
+{
+    public unsafe class ContainersTests
+    {
+        private static byte* Zeroed(int bytes)
+        {
+            byte* block = (byte*)Marshal.AllocHGlobal(bytes);
+            for (int index = 0; index < bytes; index++)
+                block[index] = 0;
+            return block;
+        }
+
+        // A shared count block (+4 use, +8 weak) whose uses never reach 0 here.
+        private static byte* Block(int uses, int weaks)
+        {
+            byte* block = Zeroed(12);
+            *(int*)(block + 4) = uses;
+            *(int*)(block + 8) = weaks;
+            return block;
+        }
+
+        // A fresh eka wide string in place (data +16, capacity 7), then maa.
+        private static eka.types.cr* Text(byte* self, string text)
+        {
+            *(byte**)self = self + 16;
+            *(int*)(self + 8) = 7;
+            fixed (char* chars = text)
+                Module1.maa((eka.types.cr*)self, chars);
+            return (eka.types.cr*)self;
+        }
+
+        private static string Read(byte* text) => new string(*(char**)text, 0, *(int*)(text + 4));
+
+        [Fact]
+        public void FortyStringsThroughBothAppendsKeepEveryTextAndTidyFreesAll()
+        {
+            foreach (bool copy in new[] { true, false })
+            {
+                byte* vector = Zeroed(12);
+                var expected = new List<string>();
+                int aliasAt = -1;
+                for (int index = 0; index < 40; index++)
+                {
+                    bool full = *(int*)(vector + 4) == *(int*)(vector + 8);
+                    bool alias = aliasAt < 0 && full && expected.Count >= 8;
+                    aliasAt = alias ? index : aliasAt;
+                    byte* source = alias ? *(byte**)vector + 3 * 32 : (byte*)Text(Zeroed(32), index % 2 == 0 ? "s" + index : "a longer text " + index);
+                    expected.Add(alias ? expected[3] : Read(source));
+                    if (copy)
+                        Module1.PushBackCopy((std.rq*)vector, (eka.types.cr*)source);
+                    else
+                        Module1.spt((std.rq*)vector, (eka.types.cr*)source);
+                    if (!alias)
+                        Module1.lwe((eka.types.cr*)source, 1u);
+                }
+                Assert.Equal(expected[3], expected[aliasAt]);
+                Assert.Equal(40 * 32, *(int*)(vector + 4) - *(int*)vector);
+                for (int index = 0; index < 40; index++)
+                    Assert.Equal(expected[index], Read(*(byte**)vector + index * 32));
+                Module1.TidyStringVector((std.rq*)vector);
+                Assert.Equal(new[] { 0, 0, 0 }, new[] { *(int*)vector, *(int*)(vector + 4), *(int*)(vector + 8) });
+                Marshal.FreeHGlobal((System.IntPtr)vector);
+            }
+        }
+
+        [Fact]
+        public void InsertPastTheCapacityGrowsAndKeepsTheOldElements()
+        {
+            byte* vector = Zeroed(16);
+            byte* first = Zeroed(128);
+            for (int index = 0; index < 128; index++)
+                first[index] = (byte)index;
+            *(byte**)vector = first;
+            *(byte**)(vector + 4) = *(byte**)(vector + 8) = first + 128;
+            byte* value = Zeroed(64);
+            for (int index = 0; index < 64; index++)
+                value[index] = 0x5A;
+            Module1.lsa((eka.types.su*)vector, (eka.vector_detail.ur*)&value, 3u);
+            first = *(byte**)vector;
+            Assert.Equal(5 * 64, *(int*)(vector + 4) - (int)first);
+            Assert.True(*(int*)(vector + 8) - (int)first >= 5 * 64);
+            for (int index = 0; index < 320; index++)
+                Assert.Equal(index < 128 ? (byte)index : (byte)0x5A, first[index]);
+            Module1.free(first);
+        }
+
+        [Fact]
+        public void SignalsBufferTakesTwelvePastItsInlineSlotsAndReleasesThemAll()
+        {
+            // +0 ten inline 8-byte slots, +80 capacity, +84 storage, +88 size.
+            byte* buffer = Zeroed(92);
+            *(int*)(buffer + 80) = 10;
+            *(byte**)(buffer + 84) = buffer;
+            var blocks = new List<nint>();
+            for (int index = 0; index < 12; index++)
+            {
+                long shared = 0;
+                *(int*)&shared = 0x1000 + index;
+                blocks.Add((nint)Block(1, 1));
+                *((int*)&shared + 1) = (int)blocks[index];
+                Module1.mof((boost.signals2.detail.tl*)buffer, (boost.qw*)&shared);
+            }
+            Assert.Equal(new[] { 40, 12 }, new[] { *(int*)(buffer + 80), *(int*)(buffer + 88) });
+            byte* storage = *(byte**)(buffer + 84);
+            for (int index = 0; index < 12; index++)
+            {
+                Assert.Equal(new[] { 0x1000 + index, (int)blocks[index] }, new[] { *(int*)(storage + index * 8), *(int*)(storage + index * 8 + 4) });
+                Assert.Equal(2, *(int*)(blocks[index] + 4));
+            }
+            Module1.mlg((boost.signals2.detail.tl*)buffer, null);
+            foreach (nint block in blocks)
+                Assert.Equal(1, *(int*)(block + 4));
+        }
+
+        [Fact]
+        public void VariantBufferCopiesEachAlternativeAsItGrows()
+        {
+            // +0 ten inline 12-byte variants, +120 capacity, +124 storage, +128 size.
+            byte* buffer = Zeroed(132);
+            *(int*)(buffer + 120) = 10;
+            *(byte**)(buffer + 124) = buffer;
+            byte* block = Block(1, 1);
+            byte* variant = Zeroed(12);
+            for (int index = 0; index < 12; index++)
+            {
+                // A shared_ptr<void>, the last a foreign pointer kept in backup storage (-2 is 1).
+                *(int*)variant = index < 11 ? 0 : -2;
+                *(int*)(variant + 4) = 0x2000 + index;
+                *(int*)(variant + 8) = index < 11 ? (int)block : 77;
+                Module1.moe((boost.signals2.detail.wn*)buffer, (boost.qh*)variant);
+            }
+            byte* storage = *(byte**)(buffer + 124);
+            Assert.Equal(new[] { 40, 12 }, new[] { *(int*)(buffer + 120), *(int*)(buffer + 128) });
+            Assert.Equal(12, *(int*)(block + 4));
+            Assert.Equal(new[] { 1, 0x2000 + 11, 77 }, new[] { *(int*)(storage + 132), *(int*)(storage + 136), *(int*)(storage + 140) });
+            Assert.Equal(new[] { 0, 0x2000 + 10, (int)block }, new[] { *(int*)(storage + 120), *(int*)(storage + 124), *(int*)(storage + 128) });
+            Module1.mms((boost.signals2.detail.wn*)buffer, null);
+            Assert.Equal(1, *(int*)(block + 4));
+        }
+
+        [Fact]
+        public void TrackedVariantDestroysAndCopiesEachAlternative()
+        {
+            byte* block = Block(1, 4);
+            byte* variant = Zeroed(12);
+            *(int*)(variant + 8) = (int)block;
+            foreach (int which in new[] { 0, 1, -1, 2 })
+            {
+                *(int*)variant = which;
+                Module1.lsd((boost.qi*)variant, null);
+            }
+            Assert.Equal(new[] { 1, 1 }, new[] { *(int*)(block + 4), *(int*)(block + 8) });
+
+            // A copy holds one more weak reference; expired follows the use count.
+            byte* copy = Zeroed(12);
+            void* target = copy + 4;
+            *(int*)variant = 1;
+            Module1.lze((boost.qi*)variant, (boost.detail.variant.copy_into*)&target);
+            Assert.Equal(new[] { (int)block, 2 }, new[] { *(int*)(copy + 8), *(int*)(block + 8) });
+            Assert.False(Module1.mpt((boost.qi*)variant, null));
+            *(int*)(block + 4) = 0;
+            Assert.True(Module1.mpt((boost.qi*)variant, null));
+            *(int*)(variant + 8) = 0;
+            Assert.True(Module1.mpt((boost.qi*)variant, null));
+        }
+
+        [Fact]
+        public void CheckGrowPastTheMaximumLoadRehashesEightBucketsIntoSixtyFour()
+        {
+            byte* set = Zeroed(32);
+            *(float*)set = 1.0f;
+            byte* head = Zeroed(72);
+            *(byte**)head = *(byte**)(head + 4) = head;
+            *(byte**)(set + 4) = head;
+            Module1.rje((std.byb*)set, 8u);
+            var nodes = new List<int>();
+            for (int index = 0; index < 20; index++)
+            {
+                byte* node = Zeroed(72);
+                Text(node + 8, "k" + index);
+                *(byte**)node = head;
+                *(byte**)(node + 4) = *(byte**)(head + 4);
+                **(byte***)(head + 4) = node;
+                *(byte**)(head + 4) = node;
+                *(int*)(set + 8) += 1;
+                nodes.Add((int)node);
+            }
+            Module1.rkj((std.byb*)set);
+            Module1.CheckGrow((std.byb*)set);
+            Assert.Equal(new[] { 64, 63, 128 * 4 }, new[] { *(int*)(set + 28), *(int*)(set + 24), *(int*)(set + 16) - *(int*)(set + 12) });
+            // Every bucket's [first, last] run holds just its own keys; together they hold all 20.
+            var found = new List<int>();
+            for (uint bucket = 0u; bucket < 64u; bucket++)
+            {
+                nint* range = (nint*)(*(nint*)(set + 12) + (nint)(bucket * 8u));
+                for (nint current = range[0]; current != (nint)head; current = *(nint*)current)
+                {
+                    Assert.Equal(bucket, Module1.HashString((eka.types.cr*)(current + 8)) & 63u);
+                    found.Add((int)current);
+                    if (current == range[1])
+                        break;
+                }
+            }
+            found.Sort();
+            nodes.Sort();
+            Assert.Equal(nodes, found);
+            Module1.ris((std.byb*)set);
+            Marshal.FreeHGlobal((System.IntPtr)set);
+        }
+
+        private static int BlackHeight(byte* node, List<string> inOrder)
+        {
+            if (node[13] != 0)
+                return 1;
+            byte* left = *(byte**)node, right = *(byte**)(node + 8);
+            Assert.False(node[12] == 0 && (left[12] == 0 || right[12] == 0));
+            int height = BlackHeight(left, inOrder);
+            inOrder.Add(new string(*(sbyte**)(node + 16), 0, *(int*)(node + 20)));
+            Assert.Equal(height, BlackHeight(right, inOrder));
+            return height + node[12];
+        }
+
+        [Fact]
+        public void SetInsertKeepsOrderBalanceAndRejectsDuplicates()
+        {
+            byte* set = Zeroed(8);
+            Module1.plc((std.blg*)set, null);
+            byte* text = Zeroed(32);
+            long result = 0;
+            var seen = new HashSet<string>();
+            *(byte**)text = text + 16;
+            *(int*)(text + 4) = 3;
+            *(int*)(text + 8) = 15;
+            for (int index = 0; index < 30; index++)
+            {
+                // 24 keys in a scattered order, then 6 of them again.
+                string key = "k" + (index < 24 ? index * 7 % 24 : index % 5).ToString("00");
+                for (int at = 0; at < 3; at++)
+                    text[16 + at] = (byte)key[at];
+                Module1.pmb((std.bkl*)set, (std.blx*)&result, (eka.types.da*)text);
+                byte* node = *(byte**)&result;
+                Assert.Equal(key, new string(*(sbyte**)(node + 16), 0, *(int*)(node + 20)));
+                Assert.Equal(seen.Add(key), ((byte*)&result)[4] != 0);
+            }
+            Assert.Equal(24, *(int*)(set + 4));
+            byte* head = *(byte**)set;
+            var inOrder = new List<string>();
+            byte* root = *(byte**)(head + 4);
+            Assert.Equal(1, root[12]);
+            BlackHeight(root, inOrder);
+            for (int index = 0; index < 24; index++)
+                Assert.Equal("k" + index.ToString("00"), inOrder[index]);
+            Assert.Equal(24, inOrder.Count);
+            Module1.plu((std.bkl*)set, (std.blf*)root);
+            Module1.pkm((std.blg*)set);
+        }
+    }
+}

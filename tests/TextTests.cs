@@ -1,0 +1,213 @@
+using System;
+using System.Runtime.InteropServices;
+using Xunit;
+
+namespace Module1Tests
+{
+    public unsafe class TextTests
+    {
+        // A fresh eka wide string (+0 data = +16, +4 length, +8 capacity 7, +12 allocator 0), then maa.
+        private static eka.types.cr* EkaString(string text)
+        {
+            byte* self = (byte*)Marshal.AllocHGlobal(32);
+            *(byte**)self = self + 16;
+            *(int*)(self + 4) = 0;
+            *(int*)(self + 8) = 7;
+            *(int*)(self + 12) = 0;
+            *(char*)(self + 16) = '\0';
+            fixed (char* chars = text)
+            {
+                Module1.maa((eka.types.cr*)self, chars);
+            }
+            return (eka.types.cr*)self;
+        }
+
+        private static string Read(eka.types.cr* text) => new string(*(char**)text, 0, *(int*)((byte*)text + 4));
+
+        // An empty std wide string (TidyWString), filled through AppendRange.
+        private static std.rk* WString(string text)
+        {
+            std.rk* self = (std.rk*)Marshal.AllocHGlobal(24);
+            Module1.TidyWString((std.kp*)self, false, 0u);
+            fixed (char* chars = text)
+            {
+                std.bvs first = default, last = default;
+                *(char**)&first = chars;
+                *(char**)&last = chars + text.Length;
+                Module1.AppendRange(self, first, last, default);
+            }
+            return self;
+        }
+
+        private static string Read(std.rk* text)
+        {
+            char* data = *(uint*)((byte*)text + 20) >= 8u ? *(char**)text : (char*)text;
+            return new string(data, 0, *(int*)((byte*)text + 16));
+        }
+
+        [Fact]
+        public void EkaStringAppendMovesToTheHeap()
+        {
+            eka.types.cr* text = EkaString("abc");
+            Assert.Equal((nint)text + 16, *(nint*)text);
+            fixed (char* tail = "defghij")
+            {
+                Module1.AppendChars(text, tail, tail + 7, default);
+            }
+            Assert.Equal("abcdefghij", Read(text));
+            Assert.Equal(10, *(int*)((byte*)text + 4));
+            Assert.NotEqual((nint)text + 16, *(nint*)text);
+            Assert.Equal('\0', (*(char**)text)[10]);
+            Module1.lwe(text, 1u);
+        }
+
+        [Fact]
+        public void PushBackCopyOfItsOwnElementSurvivesGrowth()
+        {
+            std.rq* vector = (std.rq*)Marshal.AllocHGlobal(12);
+            *(int*)vector = *(int*)((byte*)vector + 4) = *(int*)((byte*)vector + 8) = 0;
+            eka.types.cr* source = EkaString("ab");
+            Module1.PushBackCopy(vector, source);
+            eka.types.cr* first = *(eka.types.cr**)vector;
+            Module1.PushBackCopy(vector, first);
+            first = *(eka.types.cr**)vector;
+            Assert.Equal(64, *(int*)((byte*)vector + 4) - (int)first);
+            for (int index = 0; index < 2; index++)
+            {
+                eka.types.cr* element = (eka.types.cr*)((byte*)first + index * 32);
+                Assert.Equal("ab", Read(element));
+                Assert.Equal((nint)element + 16, *(nint*)element);
+            }
+            Module1.TidyStringVector(vector);
+            Assert.Equal(0, *(int*)vector);
+            Module1.lwe(source, 1u);
+        }
+
+        [Fact]
+        public void FindAndReverseFind()
+        {
+            std.rk* text = WString("hello world");
+            fixed (char* lo = "lo", xyz = "xyz", o = "o")
+            {
+                Assert.Equal(3u, Module1.mkg(text, lo, 0u, 2u));
+                Assert.Equal(uint.MaxValue, Module1.mkg(text, xyz, 0u, 3u));
+                // An empty pattern matches at the offset.
+                Assert.Equal(4u, Module1.mkg(text, xyz, 4u, 0u));
+                Assert.Equal(7u, Module1.ReverseFind(text, o, uint.MaxValue, 1u));
+            }
+            Module1.TidyWString((std.kp*)text, true, 0u);
+        }
+
+        [Fact]
+        public void ResizeGrowsWithFillAndShrinks()
+        {
+            std.rk* text = WString("ab");
+            Module1.mww(text, 5u, '*');
+            Assert.Equal("ab***", Read(text));
+            Module1.mww(text, 12u, '-');
+            Assert.Equal("ab***-------", Read(text));
+            Assert.True(*(uint*)((byte*)text + 20) >= 12u);
+            Module1.mww(text, 2u, '*');
+            Assert.Equal("ab", Read(text));
+            Module1.TidyWString((std.kp*)text, true, 0u);
+        }
+
+        [Fact]
+        public void Utf8AndUtf16RoundTrip()
+        {
+            sbyte* bytes = stackalloc sbyte[4];
+            char* units = stackalloc char[2];
+            uint wc;
+            foreach (uint code in new[] { 0xE9u, 0x1F600u })
+            {
+                uint length = Module1.mgk(code, bytes);
+                Assert.Equal(Module1.mgj(code), length);
+                Assert.Equal(length, Module1.mgh(bytes, bytes + length, &wc));
+                Assert.Equal(code, wc);
+                uint count = Module1.EncodeUtf16(code, units);
+                Assert.Equal(count, Module1.mai(units, units + count, &wc));
+                Assert.Equal(code, wc);
+            }
+            // A truncated four-byte sequence decodes to nothing.
+            Assert.Equal(0u, Module1.mgh(bytes, bytes + 3, &wc));
+        }
+
+        [Fact]
+        public void HashStringFollowsTheText()
+        {
+            eka.types.cr* one = EkaString("settings.json"), same = EkaString("settings.json"), other = EkaString("settings.jsoN");
+            Assert.Equal(Module1.HashString(one), Module1.HashString(same));
+            Assert.NotEqual(Module1.HashString(one), Module1.HashString(other));
+            Module1.lwe(one, 1u);
+            Module1.lwe(same, 1u);
+            Module1.lwe(other, 1u);
+        }
+
+        [Fact]
+        public void PartitionThenInsertionSortSorts()
+        {
+            fixed (char* text = "dcbaedcba".ToCharArray())
+            {
+                int* range = stackalloc int[2];
+                Module1.prj((std.bmx*)range, text, text + 9, null);
+                Module1.prl(text, (char*)range[0], null);
+                Module1.prl((char*)range[1], text + 9, null);
+                Assert.Equal("aabbccdde", new string(text, 0, 9));
+            }
+        }
+
+        [Fact]
+        public void TokenIteratorSplitsEscapedList()
+        {
+            // Escape chars, separators and quotes (+0, +24, +48), the text at +76..+80, the token at +88.
+            byte* self = (byte*)Marshal.AllocHGlobal(112);
+            string[] rules = { "\\", ",", "\"" };
+            for (int index = 0; index < 3; index++)
+            {
+                std.rk* rule = WString(rules[index]);
+                Buffer.MemoryCopy(rule, self + index * 24, 24, 24);
+            }
+            Module1.TidyWString((std.kp*)(self + 88), false, 0u);
+            *(self + 84) = 0;
+            fixed (char* text = "a,\"b,c\",d\\n,")
+            {
+                *(char**)(self + 76) = text;
+                *(char**)(self + 80) = text + 12;
+                string[] expected = { "a", "b,c", "d\n", "" };
+                Module1.plb((boost.bjz*)self);
+                foreach (string token in expected)
+                {
+                    Assert.Equal(1, *(self + 84));
+                    Assert.Equal(token, Read((std.rk*)(self + 88)));
+                    Module1.pna((boost.bjz*)self);
+                }
+                Assert.Equal(0, *(self + 84));
+            }
+        }
+
+        [Fact]
+        public void TokenFinderMatchesRunOfSetChars()
+        {
+            // The is-any-of set " ," sorted inline, count 2 at +16, compress on (0) at +20.
+            byte* finder = (byte*)Marshal.AllocHGlobal(24);
+            *(char*)finder = ' ';
+            *(char*)(finder + 2) = ',';
+            *(int*)(finder + 16) = 2;
+            *(int*)(finder + 20) = 0;
+            int* match = stackalloc int[2];
+            fixed (char* text = "ab, c")
+            {
+                std.bo first = default, last = default;
+                *(char**)&first = text;
+                *(char**)&last = text + 5;
+                Module1.prc((boost.bmp*)match, (boost.detail.function.function_buffer*)finder, first, last);
+                Assert.Equal((int)(text + 2), match[0]);
+                Assert.Equal((int)(text + 4), match[1]);
+                *(char**)&first = text + 4;
+                Module1.prc((boost.bmp*)match, (boost.detail.function.function_buffer*)finder, first, last);
+                Assert.Equal((int)(text + 5), match[0]);
+            }
+            Marshal.FreeHGlobal((IntPtr)finder);
+        }
+    }
+}
