@@ -409,7 +409,7 @@ internal partial class Module1
 			Module1.AppendMenuW(*(int*)menu, 0u, navigationTarget, localizedString);
 			return menu;
 		}
-		Module1.AppendMenuW(*(int*)menu, 2u, 0u, localizedString);
+		Module1.AppendMenuW(*(int*)menu, 1u, 0u, localizedString);
 		return menu;
 	}
 

@@ -80,11 +80,9 @@ internal partial class Module1
                 }
                 byte* menu = stackalloc byte[44];
                 ConstructPopupMenu((kpm.ui.tray.PopupMenu*)menu, (kpm.ui.tray.Localizer*)localizer[0]);
-                fixed (char* open = "Open", exit = "Exit")
+                if (CanShowMenu((kpm.ui.tray.TrayIcon*)trayIcon))
                 {
-                    AddItem((kpm.ui.tray.Submenu*)menu, 1u, open, true);
-                    AddSeparator((kpm.ui.tray.Submenu*)menu);
-                    AddItem((kpm.ui.tray.Submenu*)menu, 2u, exit, true);
+                    FillMenu((kpm.ui.tray.TrayIcon*)trayIcon, (kpm.ui.tray.Submenu*)menu);
                 }
                 rdd((kpm.ui.tray.TrayIcon*)trayIcon);
                 RunMessageLoop((kpm.ui.MessageLoop*)&loop);

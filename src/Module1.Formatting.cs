@@ -27,6 +27,18 @@ internal partial class Module1
         AppendChars((eka.types.cr*)os, str, str + length, default(std.forward_iterator_tag));
     }
 
+    /// <summary>
+    /// The narrow form: each byte of the eka narrow string becomes one wide char of the trace text.
+    /// </summary>
+    internal static unsafe void kvv(eka.detail.TraceStream2* os, int unused, uint unusedFlags, sbyte* str, uint length)
+    {
+        for (uint index = 0u; index < length; index++)
+        {
+            char c = (char)(byte)str[index];
+            AppendChars((eka.types.cr*)os, &c, &c + 1, default(std.forward_iterator_tag));
+        }
+    }
+
     internal static unsafe void psx(eka.detail.TraceStream2* os, int unused, uint unusedFlags, char* str, uint length) => kvv(os, unused, unusedFlags, str, length);
 
     /// <summary>

@@ -165,7 +165,7 @@ internal partial class Module1
 
     internal static unsafe eka.detail.TraceStream2* WriteTraceString(eka.detail.TraceStream2* os, eka.types.da* str)
     {
-        kvv(os, 0, 0u, *(char**)str, *(uint*)((nint)str + 4));
+        kvv(os, 0, 0u, *(sbyte**)str, *(uint*)((nint)str + 4));
         return os;
     }
 

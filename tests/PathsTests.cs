@@ -34,7 +34,7 @@ namespace Module1Tests
         [Theory]
         [InlineData(@"a\b\..\c", @"a\c")]
         [InlineData(@"..\..\x", @"..\..\x")]
-        [InlineData(@"C:\a\.\b\c", @"C:\a\b\c")]
+        [InlineData(@"C:\a\.\b\", @"C:\a\b\")]
         [InlineData(@"\\server\share\x\..\y", @"\\server\share\y")]
         [InlineData(@"\a\..\..\b", @"\b")]
         [InlineData(@"C:", @"C:")]

@@ -38,7 +38,7 @@ namespace Module1Tests
             Assert.Equal(new uint[] { 10u, 11u, 0u, 0u }, new[] { Module1.GetMenuItemID(handle, 0), Module1.GetMenuItemID(handle, 1), Module1.GetMenuItemID(handle, 2), Module1.GetMenuItemID(handle, 3) });
             Assert.Equal(0u, Module1.GetMenuState(handle, 0u, 0x400u));
             Assert.Equal(0x800u, Module1.GetMenuState(handle, 2u, 0x400u));
-            Assert.Equal(2u, Module1.GetMenuState(handle, 3u, 0x400u));
+            Assert.Equal(1u, Module1.GetMenuState(handle, 3u, 0x400u));
         }
 
         [Fact]
