@@ -48,7 +48,15 @@ internal partial class Module1
             // localizer's members: one zeroed word.
             int* localizer = stackalloc int[2];
             localizer[0] = (int)calloc(1u, 4u);
-            localizer[1] = (int)NewLocalizerCount((void*)localizer[0]);
+            if (localizerCountTable == null)
+            {
+                localizerCountTable = (int*)calloc(6u, 4u);
+                localizerCountTable[1] = (int)(delegate*<boost.detail.bmu*, void>)&pov;
+                localizerCountTable[3] = (int)(delegate*<boost.detail.bmu*, type_info*, void*>)&pot;
+                localizerCountTable[4] = (int)(delegate*<boost.detail.bmu*, type_info*, void*>)&pou;
+                localizerCountTable[5] = (int)(delegate*<boost.detail.bmu*, void*>)&por;
+            }
+            localizer[1] = (int)NewSharedCount(localizerCountTable, (void*)localizer[0]);
             // The description names the files whose signatures are checked, one a line: the
             // program's own image.
             byte* image = stackalloc byte[32];
@@ -101,24 +109,6 @@ internal partial class Module1
         }
         DestroyDuplicateProcessManagerPointer((std.ta*)&dpm);
         return result;
-    }
-
-    private static unsafe int* NewLocalizerCount(void* localizer)
-    {
-        if (localizerCountTable == null)
-        {
-            localizerCountTable = (int*)calloc(6u, 4u);
-            localizerCountTable[1] = (int)(delegate*<boost.detail.bmu*, void>)&pov;
-            localizerCountTable[3] = (int)(delegate*<boost.detail.bmu*, type_info*, void*>)&pot;
-            localizerCountTable[4] = (int)(delegate*<boost.detail.bmu*, type_info*, void*>)&pou;
-            localizerCountTable[5] = (int)(delegate*<boost.detail.bmu*, void*>)&por;
-        }
-        int* counted = (int*)malloc(16u);
-        counted[0] = (int)localizerCountTable;
-        counted[1] = 1;
-        counted[2] = 1;
-        counted[3] = (int)localizer;
-        return counted;
     }
 
     // A fresh eka wide string: its data is its inline buffer, empty, 7 chars of room.

@@ -8,51 +8,6 @@ namespace Module1Tests
 {
     public unsafe class ApplicationTests
     {
-        // A fresh eka wide string (data at +16, capacity 7) given its text through maa.
-        private static void SetText(byte* self, string text)
-        {
-            *(byte**)self = self + 16;
-            *(int*)(self + 4) = 0;
-            *(int*)(self + 8) = 7;
-            *(int*)(self + 12) = 0;
-            *(char*)(self + 16) = '\0';
-            fixed (char* chars = text)
-            {
-                Module1.maa((eka.types.cr*)self, chars);
-            }
-        }
-
-        // A fresh narrow eka string (capacity 15) holding a short text inline.
-        private static void SetData(byte* self, string text)
-        {
-            *(byte**)self = self + 16;
-            *(int*)(self + 4) = text.Length;
-            *(int*)(self + 8) = 15;
-            *(int*)(self + 12) = 0;
-            for (int index = 0; index < text.Length; index++)
-            {
-                self[16 + index] = (byte)text[index];
-            }
-            self[16 + text.Length] = 0;
-        }
-
-        // A std wide string built char by char.
-        private static byte* WString(string text)
-        {
-            byte* self = (byte*)Marshal.AllocHGlobal(24);
-            Module1.TidyWString((std.kp*)self, false, 0u);
-            foreach (char c in text)
-            {
-                Module1.mwv((std.rk*)self, 1u, c);
-            }
-            return self;
-        }
-
-        private static string WindowsPath(string path)
-        {
-            return "C:" + path.Replace('/', '\\');
-        }
-
         [Fact]
         public void RunPassesPreconditionsRunsLoopAndShutsUiDown()
         {
@@ -95,12 +50,12 @@ namespace Module1Tests
             string missing = present + ".missing";
             byte* localizer = stackalloc byte[8];
             *(long*)localizer = 0;
-            byte* both = WString(WindowsPath(present) + "\n" + WindowsPath(present) + "\n");
-            byte* oneMissing = WString(WindowsPath(present) + "\n" + WindowsPath(missing));
+            std.rk* both = Native.StdWideString(Native.WindowsPath(present) + "\n" + Native.WindowsPath(present) + "\n");
+            std.rk* oneMissing = Native.StdWideString(Native.WindowsPath(present) + "\n" + Native.WindowsPath(missing));
             try
             {
-                Assert.True(Module1.CheckPreconditions((boost.bkd*)localizer, (std.rk*)both));
-                Assert.False(Module1.CheckPreconditions((boost.bkd*)localizer, (std.rk*)oneMissing));
+                Assert.True(Module1.CheckPreconditions((boost.bkd*)localizer, both));
+                Assert.False(Module1.CheckPreconditions((boost.bkd*)localizer, oneMissing));
             }
             finally
             {
@@ -117,22 +72,17 @@ namespace Module1Tests
         {
             int[] texts = { 8, 40, 72, 112, 144, 176, 208, 240, 392, 424, 492, 524, 556 };
             int[] data = { 272, 320, 352, 588, 620, 652 };
-            byte* source = (byte*)Marshal.AllocHGlobal(700);
-            byte* target = (byte*)Marshal.AllocHGlobal(700);
-            for (int offset = 0; offset < 700; offset++)
-            {
-                source[offset] = 0;
-                target[offset] = 0;
-            }
+            byte* source = Native.ZeroedBlock(700);
+            byte* target = Native.ZeroedBlock(700);
             foreach (int offset in texts)
             {
-                SetText(source + offset, "text at " + offset + ", longer than the inline buffer");
-                SetText(target + offset, "");
+                Native.EkaWideStringAt(source + offset, "text at " + offset + ", longer than the inline buffer");
+                Native.EkaWideStringAt(target + offset, "");
             }
             foreach (int offset in data)
             {
-                SetData(source + offset, "data" + offset);
-                SetData(target + offset, "");
+                Native.EkaNarrowStringAt(source + offset, "data" + offset);
+                Native.EkaNarrowStringAt(target + offset, "");
             }
             *(int*)source = 7;
             *(int*)(source + 104) = -3;
@@ -143,12 +93,12 @@ namespace Module1Tests
 
             foreach (int offset in texts)
             {
-                Assert.Equal("text at " + offset + ", longer than the inline buffer", new string(*(char**)(target + offset), 0, *(int*)(target + offset + 4)));
+                Assert.Equal("text at " + offset + ", longer than the inline buffer", Native.ReadEkaWideString(target + offset));
                 Assert.True(*(char**)(target + offset) != *(char**)(source + offset));
             }
             foreach (int offset in data)
             {
-                Assert.Equal("data" + offset, new string(*(sbyte**)(target + offset), 0, *(int*)(target + offset + 4)));
+                Assert.Equal("data" + offset, Native.ReadEkaNarrowString(target + offset));
             }
             Assert.Equal(7, *(int*)target);
             Assert.Equal(-3, *(int*)(target + 104));

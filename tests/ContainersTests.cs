@@ -6,41 +6,21 @@ namespace Module1Tests
 {
     public unsafe class ContainersTests
     {
-        private static byte* Zeroed(int bytes)
-        {
-            byte* block = (byte*)Marshal.AllocHGlobal(bytes);
-            for (int index = 0; index < bytes; index++)
-                block[index] = 0;
-            return block;
-        }
-
         // A shared count block (+4 use, +8 weak) whose uses never reach 0 here.
         private static byte* Block(int uses, int weaks)
         {
-            byte* block = Zeroed(12);
+            byte* block = Native.ZeroedBlock(12);
             *(int*)(block + 4) = uses;
             *(int*)(block + 8) = weaks;
             return block;
         }
-
-        // A fresh eka wide string in place (data +16, capacity 7), then maa.
-        private static eka.types.cr* Text(byte* self, string text)
-        {
-            *(byte**)self = self + 16;
-            *(int*)(self + 8) = 7;
-            fixed (char* chars = text)
-                Module1.maa((eka.types.cr*)self, chars);
-            return (eka.types.cr*)self;
-        }
-
-        private static string Read(byte* text) => new string(*(char**)text, 0, *(int*)(text + 4));
 
         [Fact]
         public void FortyStringsThroughBothAppendsKeepEveryTextAndTidyFreesAll()
         {
             foreach (bool copy in new[] { true, false })
             {
-                byte* vector = Zeroed(12);
+                byte* vector = Native.ZeroedBlock(12);
                 var expected = new List<string>();
                 int aliasAt = -1;
                 for (int index = 0; index < 40; index++)
@@ -48,8 +28,8 @@ namespace Module1Tests
                     bool full = *(int*)(vector + 4) == *(int*)(vector + 8);
                     bool alias = aliasAt < 0 && full && expected.Count >= 8;
                     aliasAt = alias ? index : aliasAt;
-                    byte* source = alias ? *(byte**)vector + 3 * 32 : (byte*)Text(Zeroed(32), index % 2 == 0 ? "s" + index : "a longer text " + index);
-                    expected.Add(alias ? expected[3] : Read(source));
+                    byte* source = alias ? *(byte**)vector + 3 * 32 : (byte*)Native.EkaWideString(index % 2 == 0 ? "s" + index : "a longer text " + index);
+                    expected.Add(alias ? expected[3] : Native.ReadEkaWideString(source));
                     if (copy)
                         Module1.PushBackCopy((std.rq*)vector, (eka.types.cr*)source);
                     else
@@ -60,7 +40,7 @@ namespace Module1Tests
                 Assert.Equal(expected[3], expected[aliasAt]);
                 Assert.Equal(40 * 32, *(int*)(vector + 4) - *(int*)vector);
                 for (int index = 0; index < 40; index++)
-                    Assert.Equal(expected[index], Read(*(byte**)vector + index * 32));
+                    Assert.Equal(expected[index], Native.ReadEkaWideString(*(byte**)vector + index * 32));
                 Module1.TidyStringVector((std.rq*)vector);
                 Assert.Equal(new[] { 0, 0, 0 }, new[] { *(int*)vector, *(int*)(vector + 4), *(int*)(vector + 8) });
                 Marshal.FreeHGlobal((System.IntPtr)vector);
@@ -70,13 +50,13 @@ namespace Module1Tests
         [Fact]
         public void InsertPastTheCapacityGrowsAndKeepsTheOldElements()
         {
-            byte* vector = Zeroed(16);
-            byte* first = Zeroed(128);
+            byte* vector = Native.ZeroedBlock(16);
+            byte* first = Native.ZeroedBlock(128);
             for (int index = 0; index < 128; index++)
                 first[index] = (byte)index;
             *(byte**)vector = first;
             *(byte**)(vector + 4) = *(byte**)(vector + 8) = first + 128;
-            byte* value = Zeroed(64);
+            byte* value = Native.ZeroedBlock(64);
             for (int index = 0; index < 64; index++)
                 value[index] = 0x5A;
             Module1.lsa((eka.types.su*)vector, (eka.vector_detail.ur*)&value, 3u);
@@ -92,7 +72,7 @@ namespace Module1Tests
         public void SignalsBufferTakesTwelvePastItsInlineSlotsAndReleasesThemAll()
         {
             // +0 ten inline 8-byte slots, +80 capacity, +84 storage, +88 size.
-            byte* buffer = Zeroed(92);
+            byte* buffer = Native.ZeroedBlock(92);
             *(int*)(buffer + 80) = 10;
             *(byte**)(buffer + 84) = buffer;
             var blocks = new List<nint>();
@@ -120,11 +100,11 @@ namespace Module1Tests
         public void VariantBufferCopiesEachAlternativeAsItGrows()
         {
             // +0 ten inline 12-byte variants, +120 capacity, +124 storage, +128 size.
-            byte* buffer = Zeroed(132);
+            byte* buffer = Native.ZeroedBlock(132);
             *(int*)(buffer + 120) = 10;
             *(byte**)(buffer + 124) = buffer;
             byte* block = Block(1, 1);
-            byte* variant = Zeroed(12);
+            byte* variant = Native.ZeroedBlock(12);
             for (int index = 0; index < 12; index++)
             {
                 // A shared_ptr<void>, the last a foreign pointer kept in backup storage (-2 is 1).
@@ -146,7 +126,7 @@ namespace Module1Tests
         public void TrackedVariantDestroysAndCopiesEachAlternative()
         {
             byte* block = Block(1, 4);
-            byte* variant = Zeroed(12);
+            byte* variant = Native.ZeroedBlock(12);
             *(int*)(variant + 8) = (int)block;
             foreach (int which in new[] { 0, 1, -1, 2 })
             {
@@ -156,7 +136,7 @@ namespace Module1Tests
             Assert.Equal(new[] { 1, 1 }, new[] { *(int*)(block + 4), *(int*)(block + 8) });
 
             // A copy holds one more weak reference; expired follows the use count.
-            byte* copy = Zeroed(12);
+            byte* copy = Native.ZeroedBlock(12);
             void* target = copy + 4;
             *(int*)variant = 1;
             Module1.lze((boost.qi*)variant, (boost.detail.variant.copy_into*)&target);
@@ -171,17 +151,17 @@ namespace Module1Tests
         [Fact]
         public void CheckGrowPastTheMaximumLoadRehashesEightBucketsIntoSixtyFour()
         {
-            byte* set = Zeroed(32);
+            byte* set = Native.ZeroedBlock(32);
             *(float*)set = 1.0f;
-            byte* head = Zeroed(72);
+            byte* head = Native.ZeroedBlock(72);
             *(byte**)head = *(byte**)(head + 4) = head;
             *(byte**)(set + 4) = head;
             Module1.rje((std.byb*)set, 8u);
             var nodes = new List<int>();
             for (int index = 0; index < 20; index++)
             {
-                byte* node = Zeroed(72);
-                Text(node + 8, "k" + index);
+                byte* node = Native.ZeroedBlock(72);
+                Native.EkaWideStringAt(node + 8, "k" + index);
                 *(byte**)node = head;
                 *(byte**)(node + 4) = *(byte**)(head + 4);
                 **(byte***)(head + 4) = node;
@@ -219,7 +199,7 @@ namespace Module1Tests
             byte* left = *(byte**)node, right = *(byte**)(node + 8);
             Assert.False(node[12] == 0 && (left[12] == 0 || right[12] == 0));
             int height = BlackHeight(left, inOrder);
-            inOrder.Add(new string(*(sbyte**)(node + 16), 0, *(int*)(node + 20)));
+            inOrder.Add(Native.ReadEkaNarrowString(node + 16));
             Assert.Equal(height, BlackHeight(right, inOrder));
             return height + node[12];
         }
@@ -227,23 +207,18 @@ namespace Module1Tests
         [Fact]
         public void SetInsertKeepsOrderBalanceAndRejectsDuplicates()
         {
-            byte* set = Zeroed(8);
+            byte* set = Native.ZeroedBlock(8);
             Module1.plc((std.blg*)set, null);
-            byte* text = Zeroed(32);
+            byte* text = Native.ZeroedBlock(32);
             long result = 0;
             var seen = new HashSet<string>();
-            *(byte**)text = text + 16;
-            *(int*)(text + 4) = 3;
-            *(int*)(text + 8) = 15;
             for (int index = 0; index < 30; index++)
             {
                 // 24 keys in a scattered order, then 6 of them again.
                 string key = "k" + (index < 24 ? index * 7 % 24 : index % 5).ToString("00");
-                for (int at = 0; at < 3; at++)
-                    text[16 + at] = (byte)key[at];
-                Module1.pmb((std.bkl*)set, (std.blx*)&result, (eka.types.da*)text);
+                Module1.pmb((std.bkl*)set, (std.blx*)&result, Native.EkaNarrowStringAt(text, key));
                 byte* node = *(byte**)&result;
-                Assert.Equal(key, new string(*(sbyte**)(node + 16), 0, *(int*)(node + 20)));
+                Assert.Equal(key, Native.ReadEkaNarrowString(node + 16));
                 Assert.Equal(seen.Add(key), ((byte*)&result)[4] != 0);
             }
             Assert.Equal(24, *(int*)(set + 4));

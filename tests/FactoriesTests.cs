@@ -68,28 +68,19 @@ namespace Module1Tests
         public void ZeroClassIdsRegisterNothing()
         {
             IntPtr loader = Marshal.AllocHGlobal(4);
-            byte* name = (byte*)Marshal.AllocHGlobal(32);
-            *(byte**)name = name + 16;
-            *(int*)(name + 4) = 0;
-            *(int*)(name + 8) = 7;
-            *(int*)(name + 12) = 0;
-            fixed (char* chars = "proxies")
-            {
-                Module1.maa((eka.types.cr*)name, chars);
-            }
-            Module1.RegisterModuleClasses((kpm.EkaModuleLoader*)loader, (eka.types.cr*)name, 0u, 0u);
+            eka.types.cr* name = Native.EkaWideString("proxies");
+            Module1.RegisterModuleClasses((kpm.EkaModuleLoader*)loader, name, 0u, 0u);
             lock (Module1.ModuleClasses)
             {
                 Assert.DoesNotContain(Module1.ModuleClasses.Keys, key => key.Loader == (int)loader);
             }
-            Module1.RegisterModuleClasses((kpm.EkaModuleLoader*)loader, (eka.types.cr*)name, 11u, 0u);
+            Module1.RegisterModuleClasses((kpm.EkaModuleLoader*)loader, name, 11u, 0u);
             lock (Module1.ModuleClasses)
             {
                 Assert.Equal("proxies", Module1.ModuleClasses[((int)loader, false, 11u)]);
                 Assert.False(Module1.ModuleClasses.ContainsKey(((int)loader, true, 0u)));
             }
-            Module1.lwe((eka.types.cr*)name, 0u);
-            Marshal.FreeHGlobal((IntPtr)name);
+            Native.FreeEkaWideString(name);
             Marshal.FreeHGlobal(loader);
         }
     }

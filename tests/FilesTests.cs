@@ -22,28 +22,14 @@ namespace Module1Tests
             Directory.Delete(folder, true);
         }
 
-        // The Windows form of a path in the folder, as an eka wide string (maa fills a fresh one).
-        private eka.types.cr* EkaPath(string name)
-        {
-            string text = "C:" + Path.Combine(folder, name).Replace('/', '\\');
-            byte* self = (byte*)Marshal.AllocHGlobal(32);
-            *(byte**)self = self + 16;
-            *(int*)(self + 4) = 0;
-            *(int*)(self + 8) = 7;
-            *(int*)(self + 12) = 0;
-            *(char*)(self + 16) = '\0';
-            fixed (char* chars = text)
-            {
-                Module1.maa((eka.types.cr*)self, chars);
-            }
-            return (eka.types.cr*)self;
-        }
+        // A path in the folder as an eka wide string.
+        private eka.types.cr* EkaPath(string name) => Native.EkaWideString(Native.WindowsPath(Path.Combine(folder, name)));
 
         // A search record as the walk keeps it: the handle, then WIN32_FIND_DATAW (596 bytes).
         private byte* StartSearch(string pattern)
         {
             byte* record = (byte*)Marshal.AllocHGlobal(596);
-            fixed (char* chars = "C:" + Path.Combine(folder, pattern).Replace('/', '\\'))
+            fixed (char* chars = Native.WindowsPath(Path.Combine(folder, pattern)))
             {
                 *(int*)record = (int)Module1.FindFirstFileW(chars, (_WIN32_FIND_DATAW*)(record + 4));
             }
@@ -125,11 +111,7 @@ namespace Module1Tests
             // The deque: +0 proxy, +4 map of 8 blocks, +8 map size, +12 offset, +16 count; a block
             // holds 4 pointers. Offset 3 puts the two searches in blocks 0 and 1.
             byte* walker = (byte*)Marshal.AllocHGlobal(24);
-            int* map = (int*)Marshal.AllocHGlobal(32);
-            for (int index = 0; index < 8; index++)
-            {
-                map[index] = 0;
-            }
+            int* map = (int*)Native.ZeroedBlock(32);
             map[0] = (int)Marshal.AllocHGlobal(16);
             map[1] = (int)Marshal.AllocHGlobal(16);
             byte* first = StartSearch("a.txt"), second = StartSearch("*.txt");

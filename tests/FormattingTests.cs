@@ -6,23 +6,6 @@ namespace Module1Tests
 {
     public unsafe class FormattingTests
     {
-        // A fresh eka wide string: data at +16 inline, length 0, capacity 7, no allocator.
-        private static eka.types.cr* Fresh()
-        {
-            byte* text = (byte*)Marshal.AllocHGlobal(32);
-            *(int*)text = (int)(text + 16);
-            *(int*)(text + 4) = 0;
-            *(int*)(text + 8) = 7;
-            *(int*)(text + 12) = 0;
-            *(char*)(text + 16) = '\0';
-            return (eka.types.cr*)text;
-        }
-
-        private static string Read(void* text)
-        {
-            return new string(*(char**)text, 0, *(int*)((nint)text + 4));
-        }
-
         private static string Written(string input, int precision, int width, char fill)
         {
             eka.stream.format_options_t* options = (eka.stream.format_options_t*)Marshal.AllocHGlobal(24);
@@ -30,12 +13,12 @@ namespace Module1Tests
             *(int*)((nint)options + 8) = precision;
             *(int*)((nint)options + 12) = width;
             *(int*)((nint)options + 16) = fill;
-            eka.types.cr* os = Fresh();
+            eka.types.cr* os = Native.EkaWideString("");
             fixed (char* str = input)
             {
                 Module1.WriteWideString(os, options, str);
             }
-            return Read(os);
+            return Native.ReadEkaWideString(os);
         }
 
         [Fact]
@@ -48,27 +31,15 @@ namespace Module1Tests
         }
 
         [Fact]
-        public void PmuPutsHeapAndInlineTextIntoTheTraceStream()
+        public void PmuAndWriteTraceStringPutTheirTextIntoTheTraceStream()
         {
-            eka.detail.TraceStream2* stream = (eka.detail.TraceStream2*)Fresh();
-            // A std wide string: inline chars while the capacity at +20 is below 8, else a heap pointer.
-            byte* inline = (byte*)Marshal.AllocHGlobal(24);
-            fixed (char* chars = "hi\0")
-            {
-                Buffer.MemoryCopy(chars, inline, 6, 6);
-            }
-            *(int*)(inline + 16) = 2;
-            *(int*)(inline + 20) = 7;
-            byte* heap = (byte*)Marshal.AllocHGlobal(24);
-            fixed (char* chars = ", a long trace")
-            {
-                *(char**)heap = chars;
-                *(int*)(heap + 16) = 14;
-                *(int*)(heap + 20) = 15;
-                Module1.pmu(stream, (std.rk*)inline);
-                Module1.pmu(stream, (std.rk*)heap);
-            }
-            Assert.Equal("hi, a long trace", Read(stream));
+            eka.detail.TraceStream2* stream = (eka.detail.TraceStream2*)Native.EkaWideString("");
+            // A std wide string short enough to sit inline, then one on the heap.
+            Module1.pmu(stream, Native.StdWideString("hi"));
+            Module1.pmu(stream, Native.StdWideString(", a long trace"));
+            byte* narrow = stackalloc byte[32];
+            Module1.WriteTraceString(stream, Native.EkaNarrowStringAt(narrow, "; abc"));
+            Assert.Equal("hi, a long trace; abc", Native.ReadEkaWideString(stream));
         }
 
         private static eka.ITracer.TraceLevel tracedLevel;
@@ -109,11 +80,7 @@ namespace Module1Tests
         [Fact]
         public void Win32FailureComesBackAsHresult()
         {
-            eka.types.cr* path = Fresh();
-            fixed (char* text = "C:\\tmp\\no-such-file-" + Guid.NewGuid().ToString("N"))
-            {
-                Module1.maa(path, text);
-            }
+            eka.types.cr* path = Native.EkaWideString("C:\\tmp\\no-such-file-" + Guid.NewGuid().ToString("N"));
             Assert.Equal(unchecked((int)0x80070002), Module1.ltx(path));
             Assert.Equal(0, Module1.kwr(0u));
         }

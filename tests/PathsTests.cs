@@ -1,36 +1,11 @@
 using System;
 using System.IO;
-using System.Runtime.InteropServices;
 using Xunit;
 
 namespace Module1Tests
 {
     public unsafe class PathsTests
     {
-        // A fresh eka wide string (+0 data = +16, +4 length, +8 capacity 7, +12 allocator 0), then maa.
-        private static eka.types.cr* EkaString(string text)
-        {
-            byte* self = (byte*)Marshal.AllocHGlobal(32);
-            *(byte**)self = self + 16;
-            *(int*)(self + 4) = 0;
-            *(int*)(self + 8) = 7;
-            *(int*)(self + 12) = 0;
-            *(char*)(self + 16) = '\0';
-            fixed (char* chars = text)
-            {
-                Module1.maa((eka.types.cr*)self, chars);
-            }
-            return (eka.types.cr*)self;
-        }
-
-        private static string Read(eka.types.cr* text) => new string(*(char**)text, 0, *(int*)((byte*)text + 4));
-
-        private static void Free(eka.types.cr* text)
-        {
-            Module1.lwe(text, 0u);
-            Marshal.FreeHGlobal((IntPtr)text);
-        }
-
         [Theory]
         [InlineData(@"a\b\..\c", @"a\c")]
         [InlineData(@"..\..\x", @"..\..\x")]
@@ -40,11 +15,11 @@ namespace Module1Tests
         [InlineData(@"C:", @"C:")]
         public void NormalizeRewritesInPlace(string path, string expected)
         {
-            eka.types.cr* text = EkaString(path);
+            eka.types.cr* text = Native.EkaWideString(path);
             Module1.pqk(text);
-            Assert.Equal(expected, Read(text));
+            Assert.Equal(expected, Native.ReadEkaWideString(text));
             Assert.Equal('\0', (*(char**)text)[expected.Length]);
-            Free(text);
+            Native.FreeEkaWideString(text);
         }
 
         [Fact]
@@ -64,12 +39,12 @@ namespace Module1Tests
         [Fact]
         public void RemoveTrailingSeparatorDropsOne()
         {
-            eka.types.cr* text = EkaString(@"C:\a\\");
+            eka.types.cr* text = Native.EkaWideString(@"C:\a\\");
             Module1.RemoveTrailingSeparator(text);
-            Assert.Equal(@"C:\a\", Read(text));
+            Assert.Equal(@"C:\a\", Native.ReadEkaWideString(text));
             Module1.RemoveTrailingSeparator(Module1.RemoveTrailingSeparator(text));
-            Assert.Equal(@"C:\a", Read(text));
-            Free(text);
+            Assert.Equal(@"C:\a", Native.ReadEkaWideString(text));
+            Native.FreeEkaWideString(text);
         }
 
         [Fact]
@@ -77,36 +52,36 @@ namespace Module1Tests
         {
             // FOLDERID_RoamingAppData; the same folder by CSIDL_APPDATA (0x1A).
             Guid id = new Guid("3EB685DB-65F9-4CF6-A03A-E3EF65729F3D");
-            eka.types.cr* byId = EkaString("");
-            eka.types.cr* byCsidl = EkaString("");
+            eka.types.cr* byId = Native.EkaWideString("");
+            eka.types.cr* byCsidl = Native.EkaWideString("");
             Assert.Equal(0, Module1.GetKnownFolderPath((_GUID*)&id, 0, byId));
             Assert.Equal(0, Module1.GetKnownFolderPath(null, 0x1A, byCsidl));
-            string path = Read(byId);
+            string path = Native.ReadEkaWideString(byId);
             Assert.StartsWith(@"C:\", path);
             Assert.EndsWith(@"\", path);
             Assert.NotEqual(@"\", path.Substring(path.Length - 2, 1));
-            Assert.Equal(path, Read(byCsidl));
+            Assert.Equal(path, Native.ReadEkaWideString(byCsidl));
             // An unknown CSIDL fails with E_INVALIDARG and the path is left as it was.
             Assert.Equal(unchecked((int)0x80070057), Module1.GetKnownFolderPath(null, 0x7F, byCsidl));
-            Assert.Equal(path, Read(byCsidl));
-            Free(byId);
-            Free(byCsidl);
+            Assert.Equal(path, Native.ReadEkaWideString(byCsidl));
+            Native.FreeEkaWideString(byId);
+            Native.FreeEkaWideString(byCsidl);
         }
 
         [Fact]
         public void StartPathsNameTheProgramAndItsFolder()
         {
-            eka.types.cr* image = EkaString("");
-            eka.types.cr* folder = EkaString("");
+            eka.types.cr* image = Native.EkaWideString("");
+            eka.types.cr* folder = Native.EkaWideString("");
             Assert.Equal(0, Module1.GetStartImagePath(image));
             Assert.Equal(0, Module1.GetStartDirectory(folder));
-            string imagePath = Read(image);
+            string imagePath = Native.ReadEkaWideString(image);
             string program = Path.GetFileName(Environment.GetCommandLineArgs()[0]);
-            Assert.Equal(@"C:" + Path.GetFullPath(Environment.GetCommandLineArgs()[0]).Replace('/', '\\'), imagePath);
-            Assert.Equal(imagePath.Substring(0, imagePath.Length - program.Length), Read(folder));
-            Assert.EndsWith(@"\", Read(folder));
-            Free(image);
-            Free(folder);
+            Assert.Equal(Native.WindowsPath(Path.GetFullPath(Environment.GetCommandLineArgs()[0])), imagePath);
+            Assert.Equal(imagePath.Substring(0, imagePath.Length - program.Length), Native.ReadEkaWideString(folder));
+            Assert.EndsWith(@"\", Native.ReadEkaWideString(folder));
+            Native.FreeEkaWideString(image);
+            Native.FreeEkaWideString(folder);
         }
     }
 }

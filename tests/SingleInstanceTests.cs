@@ -1,5 +1,3 @@
-using System;
-using System.Runtime.InteropServices;
 using System.Threading;
 using Xunit;
 
@@ -21,19 +19,6 @@ namespace Module1Tests
         private static void Destroy(kpm.DuplicateProcessManager* dpm)
         {
             Module1.DestroyDuplicateProcessManagerPointer((std.ta*)&dpm);
-        }
-
-        // A std wide string long enough to sit on the heap: +0 data, +16 size, +20 capacity.
-        private static std.rk* StdString(string text)
-        {
-            var s = (byte*)Marshal.AllocHGlobal(24);
-            var data = (char*)Marshal.AllocHGlobal((text.Length + 1) * 2);
-            for (int i = 0; i < text.Length; i++) data[i] = text[i];
-            data[text.Length] = '\0';
-            *(char**)s = data;
-            *(int*)(s + 16) = text.Length;
-            *(int*)(s + 20) = text.Length;
-            return (std.rk*)s;
         }
 
         // Waits up to five seconds for count messages 32770 to the window.
@@ -66,7 +51,7 @@ namespace Module1Tests
             try
             {
                 Assert.True(Module1.mja(second));
-                Module1.miz(second, StdString("/open https://example.org/login"));
+                Module1.miz(second, Native.StdWideString("/open https://example.org/login"));
 
                 Assert.Equal(2, TakeStateMessages(firstWindow, 2));
                 Assert.Equal("/open https://example.org/login", Taken(first));
@@ -92,11 +77,11 @@ namespace Module1Tests
             {
                 Module1.miy(first);
                 var second = NewManager(&secondWindow);
-                Module1.miz(second, StdString(new string('x', 40000)));
+                Module1.miz(second, Native.StdWideString(new string('x', 40000)));
                 Assert.Equal(2, TakeStateMessages(firstWindow, 2));
                 Assert.Null(Taken(first));
 
-                Module1.miz(second, StdString("/show vault"));
+                Module1.miz(second, Native.StdWideString("/show vault"));
                 Destroy(second);
                 Assert.Equal(2, TakeStateMessages(firstWindow, 2));
                 Assert.Equal("/show vault", Taken(first));

@@ -7,20 +7,10 @@ namespace Module1Tests
 {
     public unsafe class SynchronizationTests
     {
-        private static int* Zeroed(int bytes)
-        {
-            byte* block = (byte*)Marshal.AllocHGlobal(bytes);
-            for (int index = 0; index < bytes; index++)
-            {
-                block[index] = 0;
-            }
-            return (int*)block;
-        }
-
         [Fact]
         public void AutoResetEventSetFromAnotherThreadEndsOneWait()
         {
-            int* holder = Zeroed(4);
+            int* holder = (int*)Native.ZeroedBlock(4);
             Assert.Equal(0, Module1.CreateWindowsEvent((eka.windows.Event*)holder, true));
             int handle = *holder;
             Thread setter = new Thread(() => Module1.SetEvent(handle));
@@ -36,7 +26,7 @@ namespace Module1Tests
         [Fact]
         public void ManualResetEventStaysSignalled()
         {
-            int* holder = Zeroed(4);
+            int* holder = (int*)Native.ZeroedBlock(4);
             Assert.Equal(0, Module1.CreateWindowsEvent((eka.windows.Event*)holder, false));
             Module1.SetEvent(*holder);
             Assert.Equal(0, Module1.mbb((eka.detail.qs*)holder, 50u));
@@ -48,7 +38,7 @@ namespace Module1Tests
         [Fact]
         public void ClosedEventIsZeroedAndItsHandleInvalid()
         {
-            int* holder = Zeroed(8);
+            int* holder = (int*)Native.ZeroedBlock(8);
             Module1.CreateWindowsEvent((eka.windows.Event*)holder, true);
             holder[1] = holder[0];
             Assert.Equal(0, Module1.CloseEvent((eka.Event*)holder));
@@ -64,8 +54,8 @@ namespace Module1Tests
         public void HeldMutexExcludesASecondThread()
         {
             // The connection body's mutex pointer is at +28; the mutex is a 24-byte critical section.
-            int* body = Zeroed(40);
-            int* section = Zeroed(24);
+            int* body = (int*)Native.ZeroedBlock(40);
+            int* section = (int*)Native.ZeroedBlock(24);
             body[7] = (int)section;
             Module1.LockMutex((boost.signals2.detail.vn*)body);
             int entered = 0;
@@ -122,14 +112,14 @@ namespace Module1Tests
         public void DisconnectReleasesALiveSlotOnce()
         {
             // Count block: +0 vtable (slot 1 dispose), +4 use count, +8 weak count.
-            int* vtable = Zeroed(8);
+            int* vtable = (int*)Native.ZeroedBlock(8);
             vtable[1] = (int)(delegate*<void*, void>)&DisposeSlot;
-            int* block = Zeroed(12);
+            int* block = (int*)Native.ZeroedBlock(12);
             block[0] = (int)vtable;
             block[1] = 1;
             block[2] = 1;
             // Body: +12 connected flag, +16 slot, +20 the slot's count block.
-            int* body = Zeroed(40);
+            int* body = (int*)Native.ZeroedBlock(40);
             *((byte*)body + 12) = 1;
             body[4] = 1234;
             body[5] = (int)block;
@@ -140,7 +130,7 @@ namespace Module1Tests
             Assert.Equal(0, body[5]);
             Assert.Equal(1, disposed);
             // A slot whose object is gone is left alone, connected or not.
-            int* dead = Zeroed(12);
+            int* dead = (int*)Native.ZeroedBlock(12);
             dead[0] = (int)vtable;
             dead[2] = 1;
             *((byte*)body + 12) = 1;

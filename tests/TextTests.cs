@@ -6,55 +6,16 @@ namespace Module1Tests
 {
     public unsafe class TextTests
     {
-        // A fresh eka wide string (+0 data = +16, +4 length, +8 capacity 7, +12 allocator 0), then maa.
-        private static eka.types.cr* EkaString(string text)
-        {
-            byte* self = (byte*)Marshal.AllocHGlobal(32);
-            *(byte**)self = self + 16;
-            *(int*)(self + 4) = 0;
-            *(int*)(self + 8) = 7;
-            *(int*)(self + 12) = 0;
-            *(char*)(self + 16) = '\0';
-            fixed (char* chars = text)
-            {
-                Module1.maa((eka.types.cr*)self, chars);
-            }
-            return (eka.types.cr*)self;
-        }
-
-        private static string Read(eka.types.cr* text) => new string(*(char**)text, 0, *(int*)((byte*)text + 4));
-
-        // An empty std wide string (TidyWString), filled through AppendRange.
-        private static std.rk* WString(string text)
-        {
-            std.rk* self = (std.rk*)Marshal.AllocHGlobal(24);
-            Module1.TidyWString((std.kp*)self, false, 0u);
-            fixed (char* chars = text)
-            {
-                std.bvs first = default, last = default;
-                *(char**)&first = chars;
-                *(char**)&last = chars + text.Length;
-                Module1.AppendRange(self, first, last, default);
-            }
-            return self;
-        }
-
-        private static string Read(std.rk* text)
-        {
-            char* data = *(uint*)((byte*)text + 20) >= 8u ? *(char**)text : (char*)text;
-            return new string(data, 0, *(int*)((byte*)text + 16));
-        }
-
         [Fact]
         public void EkaStringAppendMovesToTheHeap()
         {
-            eka.types.cr* text = EkaString("abc");
+            eka.types.cr* text = Native.EkaWideString("abc");
             Assert.Equal((nint)text + 16, *(nint*)text);
             fixed (char* tail = "defghij")
             {
                 Module1.AppendChars(text, tail, tail + 7, default);
             }
-            Assert.Equal("abcdefghij", Read(text));
+            Assert.Equal("abcdefghij", Native.ReadEkaWideString(text));
             Assert.Equal(10, *(int*)((byte*)text + 4));
             Assert.NotEqual((nint)text + 16, *(nint*)text);
             Assert.Equal('\0', (*(char**)text)[10]);
@@ -66,7 +27,7 @@ namespace Module1Tests
         {
             std.rq* vector = (std.rq*)Marshal.AllocHGlobal(12);
             *(int*)vector = *(int*)((byte*)vector + 4) = *(int*)((byte*)vector + 8) = 0;
-            eka.types.cr* source = EkaString("ab");
+            eka.types.cr* source = Native.EkaWideString("ab");
             Module1.PushBackCopy(vector, source);
             eka.types.cr* first = *(eka.types.cr**)vector;
             Module1.PushBackCopy(vector, first);
@@ -75,7 +36,7 @@ namespace Module1Tests
             for (int index = 0; index < 2; index++)
             {
                 eka.types.cr* element = (eka.types.cr*)((byte*)first + index * 32);
-                Assert.Equal("ab", Read(element));
+                Assert.Equal("ab", Native.ReadEkaWideString(element));
                 Assert.Equal((nint)element + 16, *(nint*)element);
             }
             Module1.TidyStringVector(vector);
@@ -86,7 +47,7 @@ namespace Module1Tests
         [Fact]
         public void FindAndReverseFind()
         {
-            std.rk* text = WString("hello world");
+            std.rk* text = Native.StdWideString("hello world");
             fixed (char* lo = "lo", xyz = "xyz", o = "o")
             {
                 Assert.Equal(3u, Module1.mkg(text, lo, 0u, 2u));
@@ -101,14 +62,14 @@ namespace Module1Tests
         [Fact]
         public void ResizeGrowsWithFillAndShrinks()
         {
-            std.rk* text = WString("ab");
+            std.rk* text = Native.StdWideString("ab");
             Module1.mww(text, 5u, '*');
-            Assert.Equal("ab***", Read(text));
+            Assert.Equal("ab***", Native.ReadStdWideString(text));
             Module1.mww(text, 12u, '-');
-            Assert.Equal("ab***-------", Read(text));
+            Assert.Equal("ab***-------", Native.ReadStdWideString(text));
             Assert.True(*(uint*)((byte*)text + 20) >= 12u);
             Module1.mww(text, 2u, '*');
-            Assert.Equal("ab", Read(text));
+            Assert.Equal("ab", Native.ReadStdWideString(text));
             Module1.TidyWString((std.kp*)text, true, 0u);
         }
 
@@ -135,7 +96,7 @@ namespace Module1Tests
         [Fact]
         public void HashStringFollowsTheText()
         {
-            eka.types.cr* one = EkaString("settings.json"), same = EkaString("settings.json"), other = EkaString("settings.jsoN");
+            eka.types.cr* one = Native.EkaWideString("settings.json"), same = Native.EkaWideString("settings.json"), other = Native.EkaWideString("settings.jsoN");
             Assert.Equal(Module1.HashString(one), Module1.HashString(same));
             Assert.NotEqual(Module1.HashString(one), Module1.HashString(other));
             Module1.lwe(one, 1u);
@@ -164,7 +125,7 @@ namespace Module1Tests
             string[] rules = { "\\", ",", "\"" };
             for (int index = 0; index < 3; index++)
             {
-                std.rk* rule = WString(rules[index]);
+                std.rk* rule = Native.StdWideString(rules[index]);
                 Buffer.MemoryCopy(rule, self + index * 24, 24, 24);
             }
             Module1.TidyWString((std.kp*)(self + 88), false, 0u);
@@ -178,7 +139,7 @@ namespace Module1Tests
                 foreach (string token in expected)
                 {
                     Assert.Equal(1, *(self + 84));
-                    Assert.Equal(token, Read((std.rk*)(self + 88)));
+                    Assert.Equal(token, Native.ReadStdWideString(self + 88));
                     Module1.pna((boost.bjz*)self);
                 }
                 Assert.Equal(0, *(self + 84));

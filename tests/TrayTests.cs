@@ -1,24 +1,12 @@
-using System;
-using System.Runtime.InteropServices;
 using Xunit;
 
 namespace Module1Tests
 {
     public unsafe class TrayTests
     {
-        private static byte* Zeroed(int bytes)
-        {
-            byte* block = (byte*)Marshal.AllocHGlobal(bytes);
-            for (int index = 0; index < bytes; index++)
-            {
-                block[index] = 0;
-            }
-            return block;
-        }
-
         private static kpm.ui.tray.Submenu* Menu()
         {
-            kpm.ui.tray.PopupMenu* menu = (kpm.ui.tray.PopupMenu*)Zeroed(44);
+            kpm.ui.tray.PopupMenu* menu = (kpm.ui.tray.PopupMenu*)Native.ZeroedBlock(44);
             Module1.ConstructPopupMenu(menu, null);
             fixed (char* open = "Open", exit = "Exit", off = "Off")
             {
@@ -61,7 +49,7 @@ namespace Module1Tests
         [Fact]
         public void IconSizeFollowsDpiAndTheSmallFlag()
         {
-            kpm.ui.tray.TrayIcon* icon = (kpm.ui.tray.TrayIcon*)Zeroed(88);
+            kpm.ui.tray.TrayIcon* icon = (kpm.ui.tray.TrayIcon*)Native.ZeroedBlock(88);
             try
             {
                 Assert.Equal(16, Module1.GetIconSize(icon));
@@ -79,7 +67,7 @@ namespace Module1Tests
         [Fact]
         public void UpdateIconRefreshesOnlyWithTheFlag()
         {
-            byte* icon = Zeroed(88);
+            byte* icon = Native.ZeroedBlock(88);
             (int, uint) key = (0, (uint)icon);
             *(int*)(icon + 80) = 0x1234;
             *(icon + 84) = 1;
@@ -97,8 +85,8 @@ namespace Module1Tests
         [Fact]
         public void SubmenuVectorGrowsAndCopiesFromItself()
         {
-            std.bwh* vector = (std.bwh*)Zeroed(12);
-            kpm.ui.tray.Submenu* submenu = (kpm.ui.tray.Submenu*)Zeroed(44);
+            std.bwh* vector = (std.bwh*)Native.ZeroedBlock(12);
+            kpm.ui.tray.Submenu* submenu = (kpm.ui.tray.Submenu*)Native.ZeroedBlock(44);
             for (int handle = 1; handle <= 3; handle++)
             {
                 Module1.ras(submenu, handle, null);
@@ -116,23 +104,17 @@ namespace Module1Tests
         [Fact]
         public void StringVectorGrowsWithCopies()
         {
-            std.bkq* vector = (std.bkq*)Zeroed(12);
-            byte* text = Zeroed(24);
-            fixed (char* chars = "ab")
-            {
-                Buffer.MemoryCopy(chars, text, 4, 4);
-            }
-            *(int*)(text + 16) = 2;
-            *(int*)(text + 20) = 7;
+            std.bkq* vector = (std.bkq*)Native.ZeroedBlock(12);
+            std.rk* text = Native.StdWideString("ab");
             for (int count = 0; count < 3; count++)
             {
-                Module1.PushBack(vector, (std.rk*)text);
+                Module1.PushBack(vector, text);
             }
             byte* first = *(byte**)vector;
             Assert.Equal(3 * 24, *((int*)vector + 1) - (int)first);
             for (int index = 0; index < 3; index++)
             {
-                Assert.Equal("ab", new string((char*)(first + index * 24), 0, *(int*)(first + index * 24 + 16)));
+                Assert.Equal("ab", Native.ReadStdWideString(first + index * 24));
             }
         }
     }

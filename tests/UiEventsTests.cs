@@ -7,16 +7,6 @@ namespace Module1Tests
 {
     public unsafe class UiEventsTests
     {
-        private static int* Zeroed(int bytes)
-        {
-            byte* block = (byte*)Marshal.AllocHGlobal(bytes);
-            for (int index = 0; index < bytes; index++)
-            {
-                block[index] = 0;
-            }
-            return (int*)block;
-        }
-
         // Takes the next message for the window (any, when null) off the calling thread's queue:
         // { message, wParam }, or null when none is queued.
         private static int[] Take(HWND__* window)
@@ -40,7 +30,7 @@ namespace Module1Tests
         public void PublishersPostTheirMessagesToTheirWindow()
         {
             HWND__* window = Module1.CreateWindowExW(0u, null, null, 0u, 0, 0, 0, 0, null, null, null, null);
-            int* publisher = Zeroed(8);
+            int* publisher = (int*)Native.ZeroedBlock(8);
             publisher[1] = (int)window;
             Module1.PublishProcessEvent((kpm.ui.NativeProcessEventPublisher*)publisher);
             Module1.PublishProcessExited((kpm.ui.NativeProcessEventPublisher*)publisher, -3);
@@ -80,7 +70,7 @@ namespace Module1Tests
         [Fact]
         public void LastServerReleasePostsWmQuitToTheServerThread()
         {
-            int* server = Zeroed(72);
+            int* server = (int*)Native.ZeroedBlock(72);
             server[11] = (int)Module1.GetCurrentThreadId();
             Drain();
             int first = Module1.pjw((ATL.bkn*)server);
@@ -96,7 +86,7 @@ namespace Module1Tests
         public void DelayedShutdownSignalsTheWaiterWhichPostsWmQuit()
         {
             // +44 server thread id, +48 shutdown event, +60 delayed shutdown, +61 shutdown requested.
-            int* server = Zeroed(72);
+            int* server = (int*)Native.ZeroedBlock(72);
             server[11] = (int)Module1.GetCurrentThreadId();
             *((byte*)server + 60) = 1;
             Module1.CreateWindowsEvent((eka.windows.Event*)(server + 12), true);
