@@ -94,19 +94,11 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// The narrow twin of lwe (inline buffer of 15 bytes and the terminator).
+    /// The narrow twin of lwe: the same 32-byte layout, so the same destroy.
     /// </summary>
     internal static unsafe void mfz(eka.types.da* text, uint flags)
     {
-        void* data = *(void**)text;
-        if (data != (void*)((nint)text + 16))
-        {
-            sca(*(void**)((nint)text + 12), data);
-        }
-        if ((flags & 1u) != 0u)
-        {
-            delete((void*)text, 32u);
-        }
+        lwe((eka.types.cr*)text, flags);
     }
 
     /// <summary>
