@@ -806,7 +806,7 @@ internal partial class Module1
 	{
 		// The url is normalised before matching. An empty result always counts as not ignored.
 		List<string> list = nev(self);
-		string normalizedUrl = neu(self, new string(*(char**)url, 0, *(int*)((nint)url + 4)));
+		string normalizedUrl = neu(self, new string(*(char**)url, 0, *(int*)((nint)url + 4) & int.MaxValue));
 		return net(self, list, normalizedUrl);
 	}
 

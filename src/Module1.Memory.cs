@@ -129,25 +129,26 @@ internal partial class Module1
         }
     }
 
+    /// <summary>
+    /// Every memory order's exchange is one atomic step; the stronger orders add nothing to it here.
+    /// </summary>
     internal static unsafe uint sda(uint* atom, uint value)
     {
-        uint old = *atom;
-        *atom = value;
-        return old;
+        return (uint)Interlocked.Exchange(ref *(int*)atom, (int)value);
     }
 
     internal static unsafe uint sdb(uint* atom, uint value)
     {
-        return (uint)Interlocked.Exchange(ref *(int*)atom, (int)value);
+        return sda(atom, value);
     }
 
     internal static unsafe uint sdc(uint* atom, uint value)
     {
-        return (uint)Interlocked.Exchange(ref *(int*)atom, (int)value);
+        return sda(atom, value);
     }
 
     internal static unsafe uint sdd(uint* atom, uint value)
     {
-        return (uint)Interlocked.Exchange(ref *(int*)atom, (int)value);
+        return sda(atom, value);
     }
 }

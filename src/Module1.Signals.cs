@@ -614,8 +614,12 @@ internal partial class Module1
         FreeSentinel(list);
     }
 
+    /// <summary>
+    /// The hash node's value starts with its eka string key.
+    /// </summary>
     internal static unsafe void rks(std.bya* value)
     {
+        lwe((eka.types.cr*)value, 0u);
     }
 
     internal static unsafe std.bxu* rku(std.bxu* _First, std.bxu* _Last, std.bxu* _Dest, std.byo* _Al, std._General_ptr_iterator_tag tag, std._Any_tag any)

@@ -1,5 +1,4 @@
 using System.Runtime.InteropServices;
-using System.Threading;
 
 internal partial class Module1
 {
@@ -50,10 +49,6 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void lib(boost.ra* connection)
     {
-        uint count = *(uint*)((nint)connection + 4);
-        if (count != 0u && Interlocked.Decrement(ref *(int*)((nint)count + 8)) == 0)
-        {
-            free((void*)count);
-        }
+        ReleaseWeakReference(*(int*)((nint)connection + 4));
     }
 }

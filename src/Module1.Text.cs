@@ -30,6 +30,16 @@ internal partial class Module1
     }
 
     /// <summary>
+    /// Assigns another eka string's text by its stored length, so embedded '\0' chars come along.
+    /// </summary>
+    internal static unsafe eka.types.cr* maa(eka.types.cr* target, eka.types.cr* source)
+    {
+        // The length's top bit is reserved (RemoveTrailingSeparator).
+        mac(target, *(char**)source, *(uint*)((nint)source + 4) & int.MaxValue);
+        return target;
+    }
+
+    /// <summary>
     /// Makes room for count more chars, keeping the text and its terminator. The capacity grows by
     /// half, or to exactly what is needed when that is more. The only caller passes 0 in the middle.
     /// </summary>

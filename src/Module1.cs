@@ -877,7 +877,7 @@ internal partial class Module1
 
         void CopyInt(int offset) { *(int*)(to + offset) = *(int*)(from + offset); }
         void CopyByte(int offset) { *(byte*)(to + offset) = *(byte*)(from + offset); }
-        void CopyText(int offset) { maa((eka.types.cr*)(to + offset), *(char**)(from + offset)); }
+        void CopyText(int offset) { maa((eka.types.cr*)(to + offset), (eka.types.cr*)(from + offset)); }
         void CopyData(int offset) { ksj((eka.types.da*)(to + offset), (eka.types.da*)(from + offset)); }
 
         CopyInt(0);

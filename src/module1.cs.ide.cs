@@ -952,8 +952,6 @@ internal partial class Module1
         int data = *((int*)(path) + 0);
         char* position = (char*)data;
         char* last = (char*)(*((int*)(path) + 1) * 2 + data);
-        // A trailing separator stays: only the components before it are normalised.
-        if (position != last && lxy(*(last - 1))) last--;
         if (position != last)
         {
             char* normalizedBegin;

@@ -38,9 +38,18 @@ internal partial class Module1
         free((void*)block);
     }
 
+    // Overlapping ranges stay right: a destination above the source is copied from the end.
     internal static unsafe void* memmove(void* destination, void* source, uint count)
     {
-        Buffer.MemoryCopy(source, destination, count, count);
+        byte* to = (byte*)destination, from = (byte*)source;
+        if (to > from)
+        {
+            for (uint index = count; index > 0u; index--) to[index - 1u] = from[index - 1u];
+        }
+        else
+        {
+            for (uint index = 0u; index < count; index++) to[index] = from[index];
+        }
         return destination;
     }
 
@@ -56,11 +65,6 @@ internal partial class Module1
 
     // Sized operator delete: the size is only a hint to the heap.
     internal static unsafe void delete(void* block, uint size)
-    {
-        free(block);
-    }
-
-    internal static unsafe void delete(void* block, int size)
     {
         free(block);
     }

@@ -1,7 +1,8 @@
 // Stand-in for kernel32's file calls: delete, move, copy, attributes, open, directory search and
 // the module's image path, done on the Linux file system. A Windows path loses its drive prefix
 // and its '\' become '/'; paths handed back are "C:" and the Linux path with '\'. Failures set the
-// Win32 error codes. A file handle holds a FileStream, a search its enumerator of entries.
+// Win32 error codes; an empty name fails with 3 (path not found), as kernel32's do. A file
+// handle holds a FileStream, a search its enumerator of entries.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -31,11 +32,11 @@ internal partial class Module1
 
     /// <summary>
     /// Sets the error for a path that is not there: 3 (path not found) when its folder is missing
-    /// too, else 2 (file not found). Returns 0, the failed result.
+    /// too or the name is empty, else 2 (file not found). Returns 0, the failed result.
     /// </summary>
     private static int FailMissing(string path)
     {
-        string folder = Path.GetDirectoryName(Path.GetFullPath(path));
+        string folder = path.Length == 0 ? "" : Path.GetDirectoryName(Path.GetFullPath(path));
         SetLastError(folder == null || Directory.Exists(folder) ? 2u : 3u);
         return 0;
     }
@@ -80,7 +81,7 @@ internal partial class Module1
         {
             return FileFailure(183u);
         }
-        if (!Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(to))))
+        if (to.Length == 0 || !Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(to))))
         {
             return FileFailure(3u);
         }
@@ -118,7 +119,7 @@ internal partial class Module1
         {
             return FileFailure(80u);
         }
-        if (!Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(to))))
+        if (to.Length == 0 || !Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(to))))
         {
             return FileFailure(3u);
         }
@@ -172,7 +173,7 @@ internal partial class Module1
             FailMissing(path);
             return (void*)-1;
         }
-        if (!Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(path))))
+        if (path.Length == 0 || !Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(path))))
         {
             FileFailure(3u);
             return (void*)-1;
@@ -208,7 +209,7 @@ internal partial class Module1
     internal static unsafe void* FindFirstFileW(char* fileName, _WIN32_FIND_DATAW* findFileData)
     {
         string path = LinuxPath(fileName);
-        string folder = Path.GetDirectoryName(Path.GetFullPath(path));
+        string folder = path.Length == 0 ? null : Path.GetDirectoryName(Path.GetFullPath(path));
         string pattern = Path.GetFileName(path);
         if (folder == null || !Directory.Exists(folder))
         {

@@ -55,38 +55,6 @@ internal partial class Module1
         return 0;
     }
 
-    internal static unsafe int GetMenuItemCount(int menu)
-    {
-        List<(uint Flags, uint Id, string Text)> items = HandleObject<List<(uint Flags, uint Id, string Text)>>((void*)menu);
-        return items == null ? -1 : items.Count;
-    }
-
-    internal static unsafe uint GetMenuItemID(int menu, int position)
-    {
-        List<(uint Flags, uint Id, string Text)> items = HandleObject<List<(uint Flags, uint Id, string Text)>>((void*)menu);
-        return items == null || position < 0 || position >= items.Count ? uint.MaxValue : items[position].Id;
-    }
-
-    /// <summary>
-    /// The item's flags, found by position (MF_BYPOSITION, 0x400) or else by command id; -1 when
-    /// there is no such item.
-    /// </summary>
-    internal static unsafe uint GetMenuState(int menu, uint item, uint flags)
-    {
-        List<(uint Flags, uint Id, string Text)> items = HandleObject<List<(uint Flags, uint Id, string Text)>>((void*)menu);
-        if (items != null)
-        {
-            for (int position = 0; position < items.Count; position++)
-            {
-                if ((flags & 0x400u) != 0u ? position == item : items[position].Id == item)
-                {
-                    return items[position].Flags;
-                }
-            }
-        }
-        return uint.MaxValue;
-    }
-
     /// <summary>
     /// The desktop window: one handle, made the first time it is asked for.
     /// </summary>

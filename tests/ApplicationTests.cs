@@ -50,8 +50,8 @@ namespace Module1Tests
             string missing = present + ".missing";
             byte* localizer = stackalloc byte[8];
             *(long*)localizer = 0;
-            std.rk* both = Native.StdWideString(Native.WindowsPath(present) + "\n" + Native.WindowsPath(present) + "\n");
-            std.rk* oneMissing = Native.StdWideString(Native.WindowsPath(present) + "\n" + Native.WindowsPath(missing));
+            std.rk* both = Native.StdWideString(Module1.WindowsPath(present) + "\n" + Module1.WindowsPath(present) + "\n");
+            std.rk* oneMissing = Native.StdWideString(Module1.WindowsPath(present) + "\n" + Module1.WindowsPath(missing));
             try
             {
                 Assert.True(Module1.CheckPreconditions((boost.bkd*)localizer, both));
@@ -76,7 +76,7 @@ namespace Module1Tests
             byte* target = Native.ZeroedBlock(700);
             foreach (int offset in texts)
             {
-                Native.EkaWideStringAt(source + offset, "text at " + offset + ", longer than the inline buffer");
+                Native.EkaWideStringAt(source + offset, "text at " + offset + "\0, longer than the inline buffer");
                 Native.EkaWideStringAt(target + offset, "");
             }
             foreach (int offset in data)
@@ -93,7 +93,7 @@ namespace Module1Tests
 
             foreach (int offset in texts)
             {
-                Assert.Equal("text at " + offset + ", longer than the inline buffer", Native.ReadEkaWideString(target + offset));
+                Assert.Equal("text at " + offset + "\0, longer than the inline buffer", Native.ReadEkaWideString(target + offset));
                 Assert.True(*(char**)(target + offset) != *(char**)(source + offset));
             }
             foreach (int offset in data)

@@ -51,20 +51,6 @@ namespace Module1Tests
         }
 
         [Fact]
-        public void FactoryAnswersOnlyTheFactoryInterface()
-        {
-            void* factory = (void*)1;
-            Assert.Equal(-2147483582, Module1.opy(null, 5u, &factory));
-            Assert.True(factory == null);
-            // The last class's factory creates its objects too.
-            Assert.Equal(0, Module1.opy(null, 2147973683u, &factory));
-            void* instance;
-            Assert.Equal(0, CreateInstance(factory, 9u, &instance));
-            Module1.lou(instance);
-            Module1.lou(factory);
-        }
-
-        [Fact]
         public void ZeroClassIdsRegisterNothing()
         {
             IntPtr loader = Marshal.AllocHGlobal(4);

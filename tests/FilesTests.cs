@@ -23,13 +23,13 @@ namespace Module1Tests
         }
 
         // A path in the folder as an eka wide string.
-        private eka.types.cr* EkaPath(string name) => Native.EkaWideString(Native.WindowsPath(Path.Combine(folder, name)));
+        private eka.types.cr* EkaPath(string name) => Native.EkaWideString(Module1.WindowsPath(Path.Combine(folder, name)));
 
         // A search record as the walk keeps it: the handle, then WIN32_FIND_DATAW (596 bytes).
         private byte* StartSearch(string pattern)
         {
             byte* record = (byte*)Marshal.AllocHGlobal(596);
-            fixed (char* chars = Native.WindowsPath(Path.Combine(folder, pattern)))
+            fixed (char* chars = Module1.WindowsPath(Path.Combine(folder, pattern)))
             {
                 *(int*)record = (int)Module1.FindFirstFileW(chars, (_WIN32_FIND_DATAW*)(record + 4));
             }
@@ -64,8 +64,9 @@ namespace Module1Tests
         [Fact]
         public void MissingFolderIsPathNotFound()
         {
-            eka.types.cr* a = EkaPath("a.txt"), nowhere = EkaPath(@"no\x.txt");
+            eka.types.cr* a = EkaPath("a.txt"), nowhere = EkaPath(@"no\x.txt"), empty = Native.EkaWideString("");
             Assert.Equal(unchecked((int)0x80070003), Module1.ltx(nowhere));
+            Assert.Equal(unchecked((int)0x80070003), Module1.ltx(empty));
             Assert.Equal(unchecked((int)0x80070003), Module1.lub(a, nowhere, false));
         }
 

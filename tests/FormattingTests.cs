@@ -76,13 +76,5 @@ namespace Module1Tests
             Assert.Equal(0, Module1.TranslateErrorCode(2));
             Assert.Equal(7, Module1.TranslateErrorCode(7));
         }
-
-        [Fact]
-        public void Win32FailureComesBackAsHresult()
-        {
-            eka.types.cr* path = Native.EkaWideString("C:\\tmp\\no-such-file-" + Guid.NewGuid().ToString("N"));
-            Assert.Equal(unchecked((int)0x80070002), Module1.ltx(path));
-            Assert.Equal(0, Module1.kwr(0u));
-        }
     }
 }

@@ -15,7 +15,7 @@ namespace Module1Tests
             return block;
         }
 
-        // A fresh eka wide string in place (+0 data = +16, +4 length 0, +8 capacity 7, +12 allocator 0), then maa.
+        // A fresh eka wide string in place (+0 data = +16, +4 length 0, +8 capacity 7, +12 allocator 0), then mac.
         internal static eka.types.cr* EkaWideStringAt(byte* self, string text)
         {
             *(byte**)self = self + 16;
@@ -25,7 +25,7 @@ namespace Module1Tests
             *(char*)(self + 16) = '\0';
             fixed (char* chars = text)
             {
-                Module1.maa((eka.types.cr*)self, chars);
+                Module1.mac((eka.types.cr*)self, chars, (uint)text.Length);
             }
             return (eka.types.cr*)self;
         }
@@ -78,8 +78,5 @@ namespace Module1Tests
             char* data = *(uint*)((byte*)text + 20) >= 8u ? *(char**)text : (char*)text;
             return new string(data, 0, *(int*)((byte*)text + 16));
         }
-
-        // The Windows form of a path, as the file stand-ins take it.
-        internal static string WindowsPath(string path) => "C:" + path.Replace('/', '\\');
     }
 }

@@ -7,9 +7,9 @@ namespace Module1Tests
     public unsafe class PathsTests
     {
         [Theory]
-        [InlineData(@"a\b\..\c", @"a\c")]
+        [InlineData(@"music\jazz\..\blues", @"music\blues")]
         [InlineData(@"..\..\x", @"..\..\x")]
-        [InlineData(@"C:\a\.\b\", @"C:\a\b\")]
+        [InlineData(@"D:\data\.\logs\", @"D:\data\logs")]
         [InlineData(@"\\server\share\x\..\y", @"\\server\share\y")]
         [InlineData(@"\a\..\..\b", @"\b")]
         [InlineData(@"C:", @"C:")]
@@ -77,7 +77,7 @@ namespace Module1Tests
             Assert.Equal(0, Module1.GetStartDirectory(folder));
             string imagePath = Native.ReadEkaWideString(image);
             string program = Path.GetFileName(Environment.GetCommandLineArgs()[0]);
-            Assert.Equal(Native.WindowsPath(Path.GetFullPath(Environment.GetCommandLineArgs()[0])), imagePath);
+            Assert.Equal(Module1.WindowsPath(Path.GetFullPath(Environment.GetCommandLineArgs()[0])), imagePath);
             Assert.Equal(imagePath.Substring(0, imagePath.Length - program.Length), Native.ReadEkaWideString(folder));
             Assert.EndsWith(@"\", Native.ReadEkaWideString(folder));
             Native.FreeEkaWideString(image);

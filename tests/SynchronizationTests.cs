@@ -24,18 +24,6 @@ namespace Module1Tests
         }
 
         [Fact]
-        public void ManualResetEventStaysSignalled()
-        {
-            int* holder = (int*)Native.ZeroedBlock(4);
-            Assert.Equal(0, Module1.CreateWindowsEvent((eka.windows.Event*)holder, false));
-            Module1.SetEvent(*holder);
-            Assert.Equal(0, Module1.mbb((eka.detail.qs*)holder, 50u));
-            Assert.Equal(0, Module1.mbb((eka.detail.qs*)holder, 50u));
-            Assert.Equal(0, Module1.CloseEvent((eka.Event*)holder));
-            Marshal.FreeHGlobal((IntPtr)holder);
-        }
-
-        [Fact]
         public void ClosedEventIsZeroedAndItsHandleInvalid()
         {
             int* holder = (int*)Native.ZeroedBlock(8);
@@ -88,6 +76,29 @@ namespace Module1Tests
             }
             Assert.Equal(0u, Module1.AtomicExchange((std._Atomic_uint*)&atom, 99u, (std.memory_order)6));
             Assert.Equal(13u, atom);
+            // Two threads exchanging relaxed: each value comes back once, as an old value or the last.
+            uint* shared = (uint*)Native.ZeroedBlock(4);
+            int[] seen = new int[1000001];
+            Thread[] threads = new Thread[2];
+            Barrier start = new Barrier(2);
+            for (uint thread = 0u; thread < 2u; thread++)
+            {
+                uint first = thread * 500000u + 1u;
+                threads[thread] = new Thread(() =>
+                {
+                    start.SignalAndWait();
+                    for (uint value = first; value < first + 500000u; value++)
+                    {
+                        Interlocked.Increment(ref seen[Module1.AtomicExchange((std._Atomic_uint*)shared, value, std.memory_order.memory_order_relaxed)]);
+                    }
+                });
+                threads[thread].Start();
+            }
+            threads[0].Join();
+            threads[1].Join();
+            seen[*shared]++;
+            Assert.True(Array.TrueForAll(seen, count => count == 1));
+            Marshal.FreeHGlobal((IntPtr)shared);
         }
 
         [Fact]

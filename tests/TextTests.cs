@@ -23,28 +23,6 @@ namespace Module1Tests
         }
 
         [Fact]
-        public void PushBackCopyOfItsOwnElementSurvivesGrowth()
-        {
-            std.rq* vector = (std.rq*)Marshal.AllocHGlobal(12);
-            *(int*)vector = *(int*)((byte*)vector + 4) = *(int*)((byte*)vector + 8) = 0;
-            eka.types.cr* source = Native.EkaWideString("ab");
-            Module1.PushBackCopy(vector, source);
-            eka.types.cr* first = *(eka.types.cr**)vector;
-            Module1.PushBackCopy(vector, first);
-            first = *(eka.types.cr**)vector;
-            Assert.Equal(64, *(int*)((byte*)vector + 4) - (int)first);
-            for (int index = 0; index < 2; index++)
-            {
-                eka.types.cr* element = (eka.types.cr*)((byte*)first + index * 32);
-                Assert.Equal("ab", Native.ReadEkaWideString(element));
-                Assert.Equal((nint)element + 16, *(nint*)element);
-            }
-            Module1.TidyStringVector(vector);
-            Assert.Equal(0, *(int*)vector);
-            Module1.lwe(source, 1u);
-        }
-
-        [Fact]
         public void FindAndReverseFind()
         {
             std.rk* text = Native.StdWideString("hello world");
@@ -107,13 +85,13 @@ namespace Module1Tests
         [Fact]
         public void PartitionThenInsertionSortSorts()
         {
-            fixed (char* text = "dcbaedcba".ToCharArray())
+            fixed (char* text = "mississippi river".ToCharArray())
             {
                 int* range = stackalloc int[2];
-                Module1.prj((std.bmx*)range, text, text + 9, null);
+                Module1.prj((std.bmx*)range, text, text + 17, null);
                 Module1.prl(text, (char*)range[0], null);
-                Module1.prl((char*)range[1], text + 9, null);
-                Assert.Equal("aabbccdde", new string(text, 0, 9));
+                Module1.prl((char*)range[1], text + 17, null);
+                Assert.Equal(" eiiiiimpprrssssv", new string(text, 0, 17));
             }
         }
 

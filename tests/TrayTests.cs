@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Xunit;
 
 namespace Module1Tests
@@ -21,12 +22,9 @@ namespace Module1Tests
         [Fact]
         public void PopupMenuHoldsItsEntriesInOrder()
         {
-            int handle = *(int*)Menu();
-            Assert.Equal(4, Module1.GetMenuItemCount(handle));
-            Assert.Equal(new uint[] { 10u, 11u, 0u, 0u }, new[] { Module1.GetMenuItemID(handle, 0), Module1.GetMenuItemID(handle, 1), Module1.GetMenuItemID(handle, 2), Module1.GetMenuItemID(handle, 3) });
-            Assert.Equal(0u, Module1.GetMenuState(handle, 0u, 0x400u));
-            Assert.Equal(0x800u, Module1.GetMenuState(handle, 2u, 0x400u));
-            Assert.Equal(1u, Module1.GetMenuState(handle, 3u, 0x400u));
+            // The stand-in's record of the menu: each item's flags, command id and text.
+            List<(uint Flags, uint Id, string Text)> items = Module1.HandleObject<List<(uint Flags, uint Id, string Text)>>((void*)*(int*)Menu());
+            Assert.Equal(new[] { (0u, 10u, "Open"), (0u, 11u, "Exit"), (0x800u, 0u, null), (1u, 0u, "Off") }, items);
         }
 
         [Fact]
