@@ -77,8 +77,7 @@ internal partial class Module1
         *(uint*)((nint)slot + 8) = 7u;
         *(int*)((nint)slot + 12) = *(int*)((nint)source + 12);
         *(char*)((nint)slot + 16) = '\0';
-        mac(slot, *(char**)source, *(uint*)((nint)source + 4));
-        return slot;
+        return maa(slot, source);
     }
 
     internal static unsafe eka.types.cr* sps(eka.types.cr* slot, eka.types.cr* source)
