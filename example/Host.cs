@@ -18,9 +18,9 @@ internal static class Host
             Console.WriteLine("CreateInstance: " + result);
             if (result == 0)
             {
-                Module1.lou(instance);
+                Module1.ReleaseInterface(instance);
             }
-            Module1.lou(factory);
+            Module1.ReleaseInterface(factory);
         }
         Console.WriteLine("ekaGetObjectFactory(12345): " + Module1.ekaGetObjectFactory(null, 12345u, (eka.IObjectFactory**)&factory));
 

@@ -3,7 +3,7 @@ internal partial class Module1
     /// <summary>
     /// Swaps the member at offset 12 first, then the three words at 0, 4 and 8.
     /// </summary>
-    internal static unsafe void lpd(eka.types.sm* self, eka.types.sm* other) {
+    internal static unsafe void Swap(eka.types.sm* self, eka.types.sm* other) {
         eka.types.sm* otherTail;
         if (other != null) {
             otherTail = (eka.types.sm*)((nint)other + 12);
@@ -16,7 +16,7 @@ internal partial class Module1
         } else {
             selfTail = 0;
         }
-        lse((eka.tv*)selfTail, (eka.tv*)otherTail);
+        SwapAllocator((eka.tv*)selfTail, (eka.tv*)otherTail);
         int first = *(int*)self;
         *(int*)self = *(int*)other;
         *(int*)other = first;
@@ -27,7 +27,7 @@ internal partial class Module1
         *(int*)((nint)self + 8) = *(int*)((nint)other + 8);
         *(int*)((nint)other + 8) = end;
     }
-    internal static unsafe void lpe(eka.types.sn* self, eka.types.sn* other) {
+    internal static unsafe void Swap(eka.types.sn* self, eka.types.sn* other) {
         eka.types.sn* otherTail;
         if (other != null) {
             otherTail = (eka.types.sn*)((nint)other + 12);
@@ -40,7 +40,7 @@ internal partial class Module1
         } else {
             selfTail = 0;
         }
-        lsf((eka.tx*)selfTail, (eka.tx*)otherTail);
+        SwapAllocator((eka.tx*)selfTail, (eka.tx*)otherTail);
         int first = *(int*)self;
         *(int*)self = *(int*)other;
         *(int*)other = first;
@@ -51,7 +51,7 @@ internal partial class Module1
         *(int*)((nint)self + 8) = *(int*)((nint)other + 8);
         *(int*)((nint)other + 8) = end;
     }
-    internal static unsafe void lpf(eka.types.so* self, eka.types.so* other) {
+    internal static unsafe void Swap(eka.types.so* self, eka.types.so* other) {
         eka.types.so* otherTail;
         if (other != null) {
             otherTail = (eka.types.so*)((nint)other + 12);
@@ -64,7 +64,7 @@ internal partial class Module1
         } else {
             selfTail = 0;
         }
-        lsg((eka.tz*)selfTail, (eka.tz*)otherTail);
+        SwapAllocator((eka.tz*)selfTail, (eka.tz*)otherTail);
         int first = *(int*)self;
         *(int*)self = *(int*)other;
         *(int*)other = first;
@@ -75,7 +75,7 @@ internal partial class Module1
         *(int*)((nint)self + 8) = *(int*)((nint)other + 8);
         *(int*)((nint)other + 8) = end;
     }
-    internal static unsafe std.po* lpq(std.pw* tree, std.po* result) {
+    internal static unsafe std.po* GetEnd(std.pw* tree, std.po* result) {
         *(int*)result = *(int*)((nint)tree + 4);
         return result;
     }
@@ -83,51 +83,51 @@ internal partial class Module1
     /// The counter at offset 4 of the stored value is released before the 16-byte node is freed,
     /// because that value lives inside the node.
     /// </summary>
-    internal static unsafe void lps(std.xn* tree, std.ws* _Pnode) {
+    internal static unsafe void FreeNode(std.xn* tree, std.ws* _Pnode) {
         boost.wr* value = (boost.wr*)((nint)_Pnode + 8);
         uint counter = (uint)(*(int*)((nint)value + 4));
         if (counter != 0u) {
-            lht(counter);
+            ReleaseUseReference(counter);
         }
-        kwb((void*)_Pnode, 1u, 16u);
+        Deallocate((void*)_Pnode, 1u, 16u);
     }
-    internal static unsafe std.pq* lpz(std.pz* tree, std.pq* result) {
+    internal static unsafe std.pq* GetEnd(std.pz* tree, std.pq* result) {
         *(int*)result = *(int*)((nint)tree + 4);
         return result;
     }
-    internal static unsafe void lqb(std.xq* tree, std.ww* _Pnode) {
+    internal static unsafe void FreeNode(std.xq* tree, std.ww* _Pnode) {
         boost.wv* value = (boost.wv*)((nint)_Pnode + 8);
         uint counter = (uint)(*(int*)((nint)value + 4));
         if (counter != 0u) {
-            lht(counter);
+            ReleaseUseReference(counter);
         }
-        kwb((void*)_Pnode, 1u, 16u);
+        Deallocate((void*)_Pnode, 1u, 16u);
     }
-    internal static unsafe void lqg(std.xn* list) {
-        kwb((void*)*(int*)list, 1u, 16u);
+    internal static unsafe void FreeSentinel(std.xn* list) {
+        Deallocate((void*)*(int*)list, 1u, 16u);
     }
-    internal static unsafe void lqh(std.xq* list) {
-        kwb((void*)*(int*)list, 1u, 16u);
+    internal static unsafe void FreeSentinel(std.xq* list) {
+        Deallocate((void*)*(int*)list, 1u, 16u);
     }
-    internal static unsafe void lqk(std.xm* tree) {
-        kwb((void*)*(int*)((nint)tree + 4), 1u, 32u);
+    internal static unsafe void FreeSentinel(std.xm* tree) {
+        Deallocate((void*)*(int*)((nint)tree + 4), 1u, 32u);
     }
-    internal static unsafe std.xb* lpq(std.pw* tree, std.xb* result) {
+    internal static unsafe std.xb* GetEnd(std.pw* tree, std.xb* result) {
         *(int*)result = *(int*)((nint)tree + 4);
         return result;
     }
-    internal static unsafe std.pp* lqm(std.wl* iterator, std.pp* result) {
+    internal static unsafe std.pp* CopyIterator(std.wl* iterator, std.pp* result) {
         *(int*)result = *(int*)iterator;
         return result;
     }
-    internal static unsafe void lqn(std.xp* tree) {
-        kwb((void*)*(int*)((nint)tree + 4), 1u, 32u);
+    internal static unsafe void FreeSentinel(std.xp* tree) {
+        Deallocate((void*)*(int*)((nint)tree + 4), 1u, 32u);
     }
-    internal static unsafe std.xe* lpz(std.pz* tree, std.xe* result) {
+    internal static unsafe std.xe* GetEnd(std.pz* tree, std.xe* result) {
         *(int*)result = *(int*)((nint)tree + 4);
         return result;
     }
-    internal static unsafe std.pt* lqp(std.wm* iterator, std.pt* result) {
+    internal static unsafe std.pt* CopyIterator(std.wm* iterator, std.pt* result) {
         *(int*)result = *(int*)iterator;
         return result;
     }
@@ -136,65 +136,65 @@ internal partial class Module1
     /// does nothing. The function recurses on the child at offset 8 and loops down the child at
     /// offset 0, so recursion depth grows only along the offset-8 links.
     /// </summary>
-    internal static unsafe void lqu(std.pw* tree, std.xk* _Rootnode) {
+    internal static unsafe void EraseSubtree(std.pw* tree, std.xk* _Rootnode) {
         std.xk* node = _Rootnode;
         if (*(sbyte*)((nint)_Rootnode + 13) == 0) {
             do {
-                lqu(tree, (std.xk*)*(int*)((nint)node + 8));
+                EraseSubtree(tree, (std.xk*)*(int*)((nint)node + 8));
                 // The next node is read before the current one is freed, because the link is gone
-                // after kwb.
+                // after Deallocate.
                 node = (std.xk*)*(int*)node;
-                kwb((void*)_Rootnode, 1u, 32u);
+                Deallocate((void*)_Rootnode, 1u, 32u);
                 _Rootnode = node;
             } while (*(sbyte*)((nint)node + 13) == 0);
         }
     }
-    internal static unsafe void lqv(std.pz* tree, std.xi* _Rootnode) {
+    internal static unsafe void EraseSubtree(std.pz* tree, std.xi* _Rootnode) {
         std.xi* node = _Rootnode;
         if (*(sbyte*)((nint)_Rootnode + 13) == 0) {
             do {
-                lqv(tree, (std.xi*)*(int*)((nint)node + 8));
+                EraseSubtree(tree, (std.xi*)*(int*)((nint)node + 8));
                 node = (std.xi*)*(int*)node;
-                kwb((void*)_Rootnode, 1u, 32u);
+                Deallocate((void*)_Rootnode, 1u, 32u);
                 _Rootnode = node;
             } while (*(sbyte*)((nint)node + 13) == 0);
         }
     }
-    internal static unsafe void lqx() {
-        _atexit_m((delegate*<void>)(&lsl));
+    internal static unsafe void RegisterEmptyExitHandler() {
+        _atexit_m((delegate*<void>)(&EmptyExitHandler));
     }
-    internal static unsafe void lsa(eka.types.su* vector, eka.vector_detail.ur* inserter, uint n) {
+    internal static unsafe void AppendKeyValuePairs(eka.types.su* vector, eka.vector_detail.ur* inserter, uint n) {
         // 67108863 is the largest n for which n * 64 fits in 32 bits. Larger n, or too little room
-        // between the end (offset 4) and the capacity end (offset 8), goes to lud.
+        // between the end (offset 4) and the capacity end (offset 8), goes to ReallocAppendKeyValuePair.
         if (n <= 67108863u) {
             uint end = (uint)(*(int*)((nint)vector + 4));
             uint bytes = n * 64u;
             if ((uint)(*(int*)((nint)vector + 8) - (int)end) >= bytes) {
                 app_core.environment.KeyValuePair* slot = (app_core.environment.KeyValuePair*)end;
                 if (slot != null) {
-                    lyn(slot, (app_core.environment.KeyValuePair*)*(int*)inserter);
+                    CopyKeyValuePair(slot, (app_core.environment.KeyValuePair*)*(int*)inserter);
                 }
                 *(int*)((nint)vector + 4) = *(int*)((nint)vector + 4) + (int)bytes;
                 return;
             }
         }
-        lud(vector, inserter, n);
+        ReallocAppendKeyValuePair(vector, inserter, n);
     }
-    internal static unsafe void lsc(eka.types.tq* vector, eka.vector_detail.uq* inserter, uint n) {
-        // 119304647 is the largest n for which n * 36 fits in 32 bits. Otherwise lue handles the
+    internal static unsafe void AppendConfigFiles(eka.types.tq* vector, eka.vector_detail.uq* inserter, uint n) {
+        // 119304647 is the largest n for which n * 36 fits in 32 bits. Otherwise ReallocAppendConfigFile handles the
         // insert.
         if (n <= 119304647u) {
             uint end = (uint)(*(int*)((nint)vector + 4));
             uint bytes = n * 36u;
             if ((uint)(*(int*)((nint)vector + 8) - (int)end) >= bytes) {
-                lyd((app_core.service_manager.ConfigFile*)end, (app_core.service_manager.ConfigFile*)*(int*)inserter);
+                CopyConfigFile((app_core.service_manager.ConfigFile*)end, (app_core.service_manager.ConfigFile*)*(int*)inserter);
                 *(int*)((nint)vector + 4) = *(int*)((nint)vector + 4) + (int)bytes;
                 return;
             }
         }
-        lue(vector, inserter, n);
+        ReallocAppendConfigFile(vector, inserter, n);
     }
-    internal static unsafe void lsd(boost.qi* variant, boost.detail.variant.destroyer* visitor) {
+    internal static unsafe void DestroyWeakVariant(boost.qi* variant, boost.detail.variant.destroyer* visitor) {
         // A negative index marks backup storage. The logical index is -1 - which, e.g. -3 maps to
         // 2. The stored value starts at offset 4.
         int which = *(int*)variant;
@@ -206,81 +206,81 @@ internal partial class Module1
         }
         boost.qi.has_fallback_type_ fallback = default;
         boost.mpl.pu tag = default;
-        lvu(which, logicalWhich, visitor, (void*)((nint)variant + 4), tag, fallback, null, null);
+        DestroyWeakVariantValue(which, logicalWhich, visitor, (void*)((nint)variant + 4), tag, fallback, null, null);
     }
-    internal static void lsl() {
+    internal static void EmptyExitHandler() {
     }
-    internal static unsafe void ltc(boost.wr* pointer) {
+    internal static unsafe void DestroySharedPtr(boost.wr* pointer) {
         uint counter = (uint)(*(int*)((nint)pointer + 4));
         if (counter != 0u) {
-            lht(counter);
+            ReleaseUseReference(counter);
         }
     }
-    internal static unsafe void ltd(boost.wv* pointer) {
+    internal static unsafe void DestroySharedPtr(boost.wv* pointer) {
         uint counter = (uint)(*(int*)((nint)pointer + 4));
         if (counter != 0u) {
-            lht(counter);
+            ReleaseUseReference(counter);
         }
     }
-    internal static unsafe void ltf(boost.signals2.slot_base* slot) {
-        ltn((std.qx*)slot);
+    internal static unsafe void DestroySlotBase(boost.signals2.slot_base* slot) {
+        DestroyTrackedObjects((std.qx*)slot);
     }
-    internal static unsafe void ltg(boost.yi* function) {
-        ltl((boost.yl*)function);
+    internal static unsafe void DestroyFunction(boost.yi* function) {
+        DestroyFunction((boost.yl*)function);
     }
-    internal static unsafe void lth(boost.yj* function) {
-        ltm((boost.ym*)function);
+    internal static unsafe void DestroyFunction(boost.yj* function) {
+        DestroyFunction((boost.ym*)function);
     }
-    internal static unsafe void lti(boost.yl* function) {
-        ltl(function);
+    internal static unsafe void DestroyFunctionBase(boost.yl* function) {
+        DestroyFunction(function);
     }
-    internal static unsafe void ltj(boost.ym* function) {
-        ltm(function);
+    internal static unsafe void DestroyFunctionBase(boost.ym* function) {
+        DestroyFunction(function);
     }
-    internal static unsafe eka.tz* ltr(eka.tz* self, eka.tz* other) {
-        kuj((eka.dp*)self, (eka.dp*)other);
+    internal static unsafe eka.tz* AssignAllocatorHolder(eka.tz* self, eka.tz* other) {
+        AssignAllocator((eka.dp*)self, (eka.dp*)other);
         return self;
     }
-    internal static unsafe eka.tx* lts(eka.tx* self, eka.tx* other) {
-        kuj((eka.dp*)self, (eka.dp*)other);
+    internal static unsafe eka.tx* AssignAllocatorHolder(eka.tx* self, eka.tx* other) {
+        AssignAllocator((eka.dp*)self, (eka.dp*)other);
         return self;
     }
-    internal static unsafe eka.tv* ltt(eka.tv* self, eka.tv* other) {
-        kuj((eka.dp*)self, (eka.dp*)other);
+    internal static unsafe eka.tv* AssignAllocatorHolder(eka.tv* self, eka.tv* other) {
+        AssignAllocator((eka.dp*)self, (eka.dp*)other);
         return self;
     }
-    internal static unsafe void ltw(eka.types.su* vector, eka.vector_detail.yf* inserter, uint n) {
-        // Same bound as lsa for 64-byte elements. Here lyj fills the whole range [slot, slot +
+    internal static unsafe void AppendKeyValuePairsFilled(eka.types.su* vector, eka.vector_detail.yf* inserter, uint n) {
+        // Same bound as AppendKeyValuePairs for 64-byte elements. Here FillKeyValuePairs fills the whole range [slot, slot +
         // bytes) before the end advances.
         if (n <= 67108863u) {
             uint end = (uint)(*(int*)((nint)vector + 4));
             uint bytes = n * 64u;
             if ((uint)(*(int*)((nint)vector + 8) - (int)end) >= bytes) {
                 app_core.environment.KeyValuePair* slot = (app_core.environment.KeyValuePair*)end;
-                lyj(slot, (app_core.environment.KeyValuePair*)((int)bytes + (nint)slot), *(int*)inserter);
+                FillKeyValuePairs(slot, (app_core.environment.KeyValuePair*)((int)bytes + (nint)slot), *(int*)inserter);
                 *(int*)((nint)vector + 4) = *(int*)((nint)vector + 4) + (int)bytes;
                 return;
             }
         }
-        lvl(vector, inserter, n);
+        ReallocFillKeyValuePairs(vector, inserter, n);
     }
     /// <summary>
     /// Returns 0 on success, otherwise the converted GetLastError, which must be read straight
     /// after the call.
     /// </summary>
-    internal static unsafe int ltx(eka.types.cr* path) {
+    internal static unsafe int RemoveFile(eka.types.cr* path) {
         int result;
         if (DeleteFileW((char*)*(int*)path) != 0) {
             result = 0;
         } else {
-            result = kwr(GetLastError());
+            result = HResultFromWin32(GetLastError());
         }
         return result;
     }
     /// <summary>
     /// Uppercases each byte with toupper and returns the end of the output.
     /// </summary>
-    internal static unsafe sbyte* ltz(sbyte* _First, sbyte* _Last, sbyte* _Dest, kpm.ad.af.__l5.oy* _Func)
+    internal static unsafe sbyte* TransformToUpper(sbyte* _First, sbyte* _Last, sbyte* _Dest, kpm.ad.af.__l5.oy* _Func)
     {
         sbyte* initialFirst = _First;
 
@@ -295,30 +295,30 @@ internal partial class Module1
 
         return _Dest;
     }
-    internal static unsafe int lua(eka.types.cr* from, eka.types.cr* to) {
+    internal static unsafe int RenameFile(eka.types.cr* from, eka.types.cr* to) {
         char* target = (char*)*(int*)to;
         int result;
         if (MoveFileW((char*)*(int*)from, target) != 0) {
             result = 0;
         } else {
-            result = kwr(GetLastError());
+            result = HResultFromWin32(GetLastError());
         }
         return result;
     }
     /// <summary>
     /// The flag crosses as one byte and reaches CopyFileW as 1 or 0.
     /// </summary>
-    internal static unsafe int lub(eka.types.cr* source, eka.types.cr* destination, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool bFailIfExists) {
+    internal static unsafe int CopyFileTo(eka.types.cr* source, eka.types.cr* destination, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool bFailIfExists) {
         char* target = (char*)*(int*)destination;
         int result;
         if (CopyFileW((char*)*(int*)source, target, bFailIfExists ? 1 : 0) != 0) {
             result = 0;
         } else {
-            result = kwr(GetLastError());
+            result = HResultFromWin32(GetLastError());
         }
         return result;
     }
-    internal static unsafe void luj(boost.qh* variant, boost.detail.variant.copy_into* visitor) {
+    internal static unsafe void CopySharedVariantValue(boost.qh* variant, boost.detail.variant.copy_into* visitor) {
         int which = *(int*)variant;
         int logicalWhich;
         if (which < 0) {
@@ -328,55 +328,55 @@ internal partial class Module1
         }
         boost.qh.has_fallback_type_ fallback = default;
         boost.mpl.pu tag = default;
-        lxf(which, logicalWhich, visitor, (void*)((nint)variant + 4), tag, fallback, null, null);
+        CopySharedAlternative(which, logicalWhich, visitor, (void*)((nint)variant + 4), tag, fallback, null, null);
     }
     /// <summary>
     /// Destroys 64-byte elements from the last back to the first. A null begin means there is
     /// nothing to destroy.
     /// </summary>
-    internal static unsafe void luo(eka.yz* range) {
+    internal static unsafe void DestroyKeyValuePairRange(eka.yz* range) {
         uint first = (uint)(*(int*)range);
         if (first != 0u) {
             app_core.environment.KeyValuePair* begin = (app_core.environment.KeyValuePair*)first;
             app_core.environment.KeyValuePair* current = (app_core.environment.KeyValuePair*)*(int*)((nint)range + 4);
             while (current != begin) {
                 current = (app_core.environment.KeyValuePair*)((nint)current - 64);
-                ljv(current);
+                DestroyKeyValuePair(current);
             }
         }
     }
     /// <summary>
     /// Reverse destruction over 36-byte elements. A null begin does nothing.
     /// </summary>
-    internal static unsafe void lus(eka.zc* range) {
+    internal static unsafe void DestroyConfigFileRange(eka.zc* range) {
         uint first = (uint)(*(int*)range);
         if (first != 0u) {
             app_core.service_manager.ConfigFile* begin = (app_core.service_manager.ConfigFile*)first;
             app_core.service_manager.ConfigFile* current = (app_core.service_manager.ConfigFile*)*(int*)((nint)range + 4);
             while (current != begin) {
                 current = (app_core.service_manager.ConfigFile*)((nint)current - 36);
-                lxh(current, 0u);
+                DestroyConfigFile(current, 0u);
             }
         }
     }
     /// <summary>
-    /// Bit 0 of the word at offset 60 marks a buffer to free. Its end is sdi when sea is non-null,
-    /// otherwise sdk, and the count is in 2-byte units. The pointers are cleared and the bit
+    /// Bit 0 of the word at offset 60 marks a buffer to free. Its end is GetWriteEnd when GetWritePosition is non-null,
+    /// otherwise GetReadEnd, and the count is in 2-byte units. The pointers are cleared and the bit
     /// dropped afterwards, so a second call frees nothing.
     /// </summary>
-    internal static unsafe void lvg(std.zh* buffer) {
+    internal static unsafe void TidyStringBuffer(std.zh* buffer) {
         if ((*(int*)((nint)buffer + 60) & 1) != 0) {
             char* end;
-            if (sea((std.zj*)buffer) != null) {
-                end = sdi((std.zj*)buffer);
+            if (GetWritePosition((std.zj*)buffer) != null) {
+                end = GetWriteEnd((std.zj*)buffer);
             } else {
-                end = sdk((std.zj*)buffer);
+                end = GetReadEnd((std.zj*)buffer);
             }
-            uint count = (uint)(int)((nint)end - (nint)sdm((std.zj*)buffer) >> 1);
-            kwb((void*)sdm((std.zj*)buffer), count, 2u);
+            uint count = (uint)(int)((nint)end - (nint)GetReadStart((std.zj*)buffer) >> 1);
+            Deallocate((void*)GetReadStart((std.zj*)buffer), count, 2u);
         }
-        sdj((std.zj*)buffer, null, null, null);
-        sdh((std.zj*)buffer, null, null);
+        SetReadArea((std.zj*)buffer, null, null, null);
+        SetWriteArea((std.zj*)buffer, null, null);
         *(int*)((nint)buffer + 56) = 0;
         *(int*)((nint)buffer + 60) = *(int*)((nint)buffer + 60) & -2;
     }
@@ -384,7 +384,7 @@ internal partial class Module1
     /// Maps mode bits to state bits. Bit 1 clear gives 4, bit 2 clear adds 2, bit 8 adds 8, and bit
     /// 4 adds 16. Example: mode 9 gives 0 | 2 | 8 = 10.
     /// </summary>
-    internal static unsafe int lvi(std.zh* buffer, int _Mode) {
+    internal static unsafe int GetStringBufferState(std.zh* buffer, int _Mode) {
         int state = 0;
         int readState;
         if ((_Mode & 1) != 0) {
@@ -408,27 +408,27 @@ internal partial class Module1
     /// The raw attribute word is stored even on failure (0xFFFFFFFF, INVALID_FILE_ATTRIBUTES), so
     /// callers must check the result before using type.
     /// </summary>
-    internal static unsafe int lvo(eka.types.cr* path, eka.windows.filesystem.FileType* type) {
+    internal static unsafe int QueryFileType(eka.types.cr* path, eka.windows.filesystem.FileType* type) {
         char* pathChars = (char*)*(int*)path;
         int result = 0;
         uint attributes = GetFileAttributesW(pathChars);
         *(int*)type = (int)attributes;
         if (uint.MaxValue == attributes) {
-            result = kwr(GetLastError());
+            result = HResultFromWin32(GetLastError());
         }
         return result;
     }
-    internal static unsafe void lvu(int internal_which, int logical_which, boost.detail.variant.destroyer* visitor, void* storage, boost.mpl.pu __unnamed004, boost.qi.has_fallback_type_ no_backup_flag, boost.mpl.zl* __unnamed006, boost.detail.variant.zn* __unnamed007) {
+    internal static unsafe void DestroyWeakVariantValue(int internal_which, int logical_which, boost.detail.variant.destroyer* visitor, void* storage, boost.mpl.pu __unnamed004, boost.qi.has_fallback_type_ no_backup_flag, boost.mpl.zl* __unnamed006, boost.detail.variant.zn* __unnamed007) {
         // Only indices 0 to 2 are valid. Any other value aborts the process.
         switch (logical_which) {
             case 0:
-                lhz((boost.qv*)storage);
+                DestroyWeakPtr((boost.qv*)storage);
                 break;
             case 1:
-                lia((boost.qy*)storage);
+                DestroyWeakPtr((boost.qy*)storage);
                 break;
             case 2:
-                lyo((boost.signals2.detail.foreign_void_weak_ptr*)storage, 0u);
+                DestroyForeignWeakPtr((boost.signals2.detail.foreign_void_weak_ptr*)storage, 0u);
                 break;
             default:
                 abort();
@@ -438,36 +438,36 @@ internal partial class Module1
     /// <summary>
     /// Byte distance halved gives the count of wide characters.
     /// </summary>
-    internal static unsafe uint lww(eka.types.xx* path) {
+    internal static unsafe uint GetPathLength(eka.types.xx* path) {
         return (uint)(*(int*)((nint)path + 4) - *(int*)path >> 1);
     }
-    internal static unsafe void lxu(eka.types.aal* buffer) {
+    internal static unsafe void FreeAalBuffer(eka.types.aal* buffer) {
         uint data = (uint)(*(int*)buffer);
         if (data != 0u) {
-            sca(*(int*)((nint)buffer + 12), data);
+            FreeWithAllocator(*(int*)((nint)buffer + 12), data);
         }
     }
     /// <summary>
     /// Destroys the member at offset 4 of each 20-byte record, then sets the end equal to the begin
     /// so the range reads as empty.
     /// </summary>
-    internal static unsafe void lxw(eka.types.aak* keys) {
+    internal static unsafe void ClearKeyData(eka.types.aak* keys) {
         crypto.KeyData* end = (crypto.KeyData*)*(int*)((nint)keys + 4);
         crypto.KeyData* current = (crypto.KeyData*)*(int*)keys;
         while (current != end) {
-            lng((eka.types.jj*)((nint)current + 4));
+            DestroyByteVector((eka.types.jj*)((nint)current + 4));
             current = (crypto.KeyData*)((nint)current + 20);
         }
         *(int*)((nint)keys + 4) = *(int*)keys;
     }
     /// <summary>
-    /// Returns the end of a path root. If lyh finds none, a path of at least two characters whose
+    /// Returns the end of a path root. If SkipNetworkRoot finds none, a path of at least two characters whose
     /// second one is ':' yields begin + 2, e.g. "C:foo" points at 'f'. The first character is not
     /// checked.
     /// </summary>
-    internal static unsafe char* lxx(char* begin, char* end) {
+    internal static unsafe char* FindRootNameEnd(char* begin, char* end) {
         eka.filesystem.detail.bz.NameSeparatorCompare compare = default;
-        char* rootEnd = lyh(begin, end, compare);
+        char* rootEnd = SkipNetworkRoot(begin, end, compare);
         if (begin != rootEnd) {
             return rootEnd;
         }
@@ -482,23 +482,23 @@ internal partial class Module1
         return begin;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static bool lxy(char ch) {
+    internal static bool IsPathSeparator(char ch) {
         return '\\' == ch || '/' == ch;
     }
-    internal static unsafe app_core.environment.KeyValuePair* lyc(app_core.environment.KeyValuePair* begin, app_core.environment.KeyValuePair* end, app_core.environment.KeyValuePair* @out) {
+    internal static unsafe app_core.environment.KeyValuePair* RelocateKeyValuePairs(app_core.environment.KeyValuePair* begin, app_core.environment.KeyValuePair* end, app_core.environment.KeyValuePair* @out) {
         app_core.environment.KeyValuePair* destination = @out;
         if (begin != end) {
             nint offset = (nint)begin - (nint)@out;
             do {
                 if (destination != null) {
-                    lyn(destination, (app_core.environment.KeyValuePair*)(offset + (nint)destination));
+                    CopyKeyValuePair(destination, (app_core.environment.KeyValuePair*)(offset + (nint)destination));
                 }
                 destination = (app_core.environment.KeyValuePair*)((nint)destination + 64);
             } while (offset + (nint)destination != (nint)end);
         }
         app_core.environment.KeyValuePair* source = begin;
         while (source != end) {
-            ljv(source);
+            DestroyKeyValuePair(source);
             source = (app_core.environment.KeyValuePair*)((nint)source + 64);
         }
         return destination;
@@ -507,7 +507,7 @@ internal partial class Module1
     /// Scans a fixed 13-character field. Without a terminator it returns the field end (26 bytes
     /// on).
     /// </summary>
-    internal static unsafe char* lym(g.fd* path) {
+    internal static unsafe char* FindLiteralEnd(g.fd* path) {
         char* current = (char*)path;
         for (uint remaining = 13u; remaining > 0u; remaining--) {
             if (*current == '\0') {
@@ -520,7 +520,7 @@ internal partial class Module1
     /// <summary>
     /// memmove allows the ranges to overlap. The return value is _Dest + bytes.
     /// </summary>
-    internal static unsafe char* lyp(char* _First, char* _Last, char* _Dest) {
+    internal static unsafe char* CopyCharRange(char* _First, char* _Last, char* _Dest) {
         uint bytes = (uint)(int)((nint)_Last - (nint)_First);
         memmove((void*)_Dest, (void*)_First, bytes);
         return (char*)((int)bytes + (nint)_Dest);
@@ -528,11 +528,11 @@ internal partial class Module1
     /// <summary>
     /// Copies 36-byte elements one by one and returns one past the last written.
     /// </summary>
-    internal static unsafe app_core.service_manager.ConfigFile* lyr(app_core.service_manager.ConfigFile* begin, app_core.service_manager.ConfigFile* end, app_core.service_manager.ConfigFile* @out) {
+    internal static unsafe app_core.service_manager.ConfigFile* CopyConfigFiles(app_core.service_manager.ConfigFile* begin, app_core.service_manager.ConfigFile* end, app_core.service_manager.ConfigFile* @out) {
         app_core.service_manager.ConfigFile* destination = @out;
         app_core.service_manager.ConfigFile* source = begin;
         while (source != end) {
-            lyd(destination, source);
+            CopyConfigFile(destination, source);
             source = (app_core.service_manager.ConfigFile*)((nint)source + 36);
             destination = (app_core.service_manager.ConfigFile*)((nint)destination + 36);
         }
@@ -541,7 +541,7 @@ internal partial class Module1
     /// <summary>
     /// Returns a pointer to the terminator. Null input returns null.
     /// </summary>
-    internal static unsafe char* lzb(char* text) {
+    internal static unsafe char* FindTerminator(char* text) {
         uint length;
         if (text != null) {
             char* cursor = text;
@@ -558,7 +558,7 @@ internal partial class Module1
         }
         return (char*)((int)(length * 2u) + (nint)text);
     }
-    internal static unsafe void lze(boost.qi* variant, boost.detail.variant.copy_into* visitor) {
+    internal static unsafe void CopyWeakVariantValue(boost.qi* variant, boost.detail.variant.copy_into* visitor) {
         int which = *(int*)variant;
         int logicalWhich;
         if (which < 0) {
@@ -568,9 +568,9 @@ internal partial class Module1
         }
         boost.qi.has_fallback_type_ fallback = default;
         boost.mpl.pu tag = default;
-        lzi(which, logicalWhich, visitor, (void*)((nint)variant + 4), tag, fallback, null, null);
+        CopyWeakAlternative(which, logicalWhich, visitor, (void*)((nint)variant + 4), tag, fallback, null, null);
     }
-    internal static unsafe char* lzf(char* text) {
+    internal static unsafe char* FindTextEnd(char* text) {
         uint length;
         if (text != null) {
             if (*text == '\0') {
@@ -592,7 +592,7 @@ internal partial class Module1
     /// Below that they are inline in the object. The result is begin plus size (offset 16) in wide
     /// units, e.g. size 5 gives chars + 10 bytes.
     /// </summary>
-    internal static unsafe std.bo* lzg(std.rk* str, std.bo* result) {
+    internal static unsafe std.bo* WStringEnd(std.rk* str, std.bo* result) {
         char* chars;
         if (8u <= (uint)(*(int*)((nint)str + 20))) {
             chars = (char*)*(int*)str;
@@ -602,7 +602,7 @@ internal partial class Module1
         *(int*)result = (int)(*(int*)((nint)str + 16) * 2 + (nint)chars);
         return result;
     }
-    internal static unsafe std.bo* lzh(std.rk* str, std.bo* result) {
+    internal static unsafe std.bo* WStringBegin(std.rk* str, std.bo* result) {
         char* chars;
         if (8u <= (uint)(*(int*)((nint)str + 20))) {
             chars = (char*)*(int*)str;
@@ -615,7 +615,7 @@ internal partial class Module1
     /// <summary>
     /// Narrow variant. The inline limit is 16 characters instead of 8.
     /// </summary>
-    internal static unsafe std.br* kuh(std.dl* str, std.br* result) {
+    internal static unsafe std.br* StringBegin(std.dl* str, std.br* result) {
         sbyte* chars;
         if (16u <= (uint)(*(int*)((nint)str + 20))) {
             chars = (sbyte*)*(int*)str;
@@ -625,7 +625,7 @@ internal partial class Module1
         *(int*)result = (int)chars;
         return result;
     }
-    internal static unsafe std.bq* lzg(std.rk* str, std.bq* result) {
+    internal static unsafe std.bq* WStringEnd(std.rk* str, std.bq* result) {
         char* chars;
         if (8u <= (uint)(*(int*)((nint)str + 20))) {
             chars = (char*)*(int*)str;
@@ -636,11 +636,11 @@ internal partial class Module1
         return result;
     }
     /// <summary>
-    /// Same rule as lxx, with lzm finding the separator root.
+    /// Same rule as FindRootNameEnd, with SkipNetworkRootVariant finding the separator root.
     /// </summary>
-    internal static unsafe char* lzn(char* begin, char* end) {
+    internal static unsafe char* SkipRootName(char* begin, char* end) {
         eka.filesystem.detail.bz.NameSeparatorCompare compare = default;
-        char* rootEnd = lzm(begin, end, compare);
+        char* rootEnd = SkipNetworkRootVariant(begin, end, compare);
         if (begin != rootEnd) {
             return rootEnd;
         }
@@ -654,10 +654,10 @@ internal partial class Module1
         return begin;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static bool lzo([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U2)] char ch) {
+    internal static bool IsSlashOrBackslash([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U2)] char ch) {
         return '\\' == ch || '/' == ch;
     }
-    internal static unsafe std.bq* lzh(std.rk* str, std.bq* result) {
+    internal static unsafe std.bq* WStringBegin(std.rk* str, std.bq* result) {
         char* chars;
         if (8u <= (uint)(*(int*)((nint)str + 20))) {
             chars = (char*)*(int*)str;
@@ -667,7 +667,7 @@ internal partial class Module1
         *(int*)result = (int)chars;
         return result;
     }
-    internal static unsafe char* lzr(char* _First, char* _Last, char* _Dest) {
+    internal static unsafe char* MoveCharRange(char* _First, char* _Last, char* _Dest) {
         uint bytes = (uint)(int)((nint)_Last - (nint)_First);
         memmove((void*)_Dest, (void*)_First, bytes);
         return (char*)((int)bytes + (nint)_Dest);
@@ -677,7 +677,7 @@ internal partial class Module1
     /// (including the terminator) are copied. Otherwise target takes the heap pointer and the
     /// source's pointer is zeroed, so the block has one holder.
     /// </summary>
-    internal static unsafe void lzt(std.rk* target, std.rk* _Right) {
+    internal static unsafe void AssignRvalueWString(std.rk* target, std.rk* _Right) {
         if ((uint)(*(int*)((nint)_Right + 20)) < 8u) {
             uint count = (uint)(*(int*)((nint)_Right + 16) + 1);
             if (count != 0u) {
@@ -691,12 +691,12 @@ internal partial class Module1
         }
         *(int*)((nint)target + 16) = *(int*)((nint)_Right + 16);
         *(int*)((nint)target + 20) = *(int*)((nint)_Right + 20);
-        maz(_Right, false, 0u);
+        TidyWString(_Right, false, 0u);
     }
     /// <summary>
-    /// Same as lzt for narrow strings. Here the inline limit is 16 bytes.
+    /// Same as AssignRvalueWString for narrow strings. Here the inline limit is 16 bytes.
     /// </summary>
-    internal static unsafe void lzx(std.dl* target, std.dl* _Right) {
+    internal static unsafe void AssignRvalueString(std.dl* target, std.dl* _Right) {
         if ((uint)(*(int*)((nint)_Right + 20)) < 16u) {
             uint count = (uint)(*(int*)((nint)_Right + 16) + 1);
             if (count != 0u) {
@@ -710,12 +710,12 @@ internal partial class Module1
         }
         *(int*)((nint)target + 16) = *(int*)((nint)_Right + 16);
         *(int*)((nint)target + 20) = *(int*)((nint)_Right + 20);
-        kwc(_Right, false, 0u);
+        TidyNarrowString(_Right, false, 0u);
     }
     /// <summary>
     /// Null or empty text gives length 0.
     /// </summary>
-    internal static unsafe eka.types.cr* maa(eka.types.cr* target, char* s) {
+    internal static unsafe eka.types.cr* AssignEkaString(eka.types.cr* target, char* s) {
         char* cursor = s;
         uint length = 0u;
         if (s != null && *s != '\0') {
@@ -724,7 +724,7 @@ internal partial class Module1
                 cursor = (char*)((nint)cursor + 2);
             } while (*cursor != '\0');
         }
-        mac(target, s, length);
+        AssignChars(target, s, length);
         return target;
     }
     /// <summary>
@@ -732,7 +732,7 @@ internal partial class Module1
     /// Zero still writes "0". A uint needs room for up to 10 digits. Example: 305 writes
     /// '3','0','5'.
     /// </summary>
-    internal static unsafe sbyte* mad(sbyte* _RNext, uint _UVal) {
+    internal static unsafe sbyte* WriteUnsignedDigits(sbyte* _RNext, uint _UVal) {
         uint a = _UVal;
         do
         {
@@ -752,7 +752,7 @@ internal partial class Module1
     /// else, including a lone surrogate, is returned as is. s must be below e, since *s is always
     /// read.
     /// </summary>
-    internal static unsafe uint mai(char* s, char* e, uint* wc) {
+    internal static unsafe uint DecodeUtf16(char* s, char* e, uint* wc) {
         ushort high = *(ushort*)s;
         if (high >= 55296u && high <= 56319u) {
             char* next = (char*)((nint)s + 2);
@@ -767,18 +767,18 @@ internal partial class Module1
         *(int*)wc = high;
         return 1u;
     }
-    internal static unsafe void mau(std.acw._Bxty* buffer) {
+    internal static unsafe void DestroyStringBuffer(std.acw._Bxty* buffer) {
     }
-    internal static unsafe void mav(std.acu* value) {
+    internal static unsafe void DestroyAcu(std.acu* value) {
     }
-    internal static unsafe void may(std.aax* value, char** _Ptr) {
+    internal static unsafe void DestroyCharPointer(std.aax* value, char** _Ptr) {
     }
     /// <summary>
     /// Waits without a timeout and without alerts. WAIT_OBJECT_0 (0) gives 0 and WAIT_ABANDONED
     /// (128) gives a fixed code. Any other result, including WAIT_FAILED, is converted from
     /// GetLastError.
     /// </summary>
-    internal static unsafe int mbb(eka.detail.qs* handle) {
+    internal static unsafe int WaitOnHandle(eka.detail.qs* handle) {
         int result;
         uint wait = WaitForSingleObjectEx(*(int*)handle, uint.MaxValue, 0);
         switch (wait) {
@@ -789,13 +789,13 @@ internal partial class Module1
                 result = -2147417850;
                 break;
             default:
-                result = kwr(GetLastError());
+                result = HResultFromWin32(GetLastError());
                 break;
         }
         return result;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool mbd(eka.types.cr* x, eka.types.cr* y) {
+    internal static unsafe bool AreEkaStringsEqual(eka.types.cr* x, eka.types.cr* y) {
         uint length = (uint)(*(int*)((nint)y + 4));
         if (*(int*)((nint)x + 4) != (int)length) {
             return false;
@@ -809,8 +809,8 @@ internal partial class Module1
         }
         return true;
     }
-    internal static unsafe eka.he* mbe(eka.he* self, eka.he* other) {
-        kuj((eka.dp*)self, (eka.dp*)other);
+    internal static unsafe eka.he* AssignAllocatorHolder(eka.he* self, eka.he* other) {
+        AssignAllocator((eka.dp*)self, (eka.dp*)other);
         return self;
     }
     /// <summary>
@@ -818,14 +818,14 @@ internal partial class Module1
     /// pointers and lengths are saved first, because the fields are swapped before any character is
     /// moved.
     /// </summary>
-    internal static unsafe void mbg(eka.types.cr* self, eka.types.cr* other) {
+    internal static unsafe void SwapEkaString(eka.types.cr* self, eka.types.cr* other) {
         char* selfChars = (char*)*(int*)self;
         uint selfLength = (uint)(*(int*)((nint)self + 4));
         char* selfBuffer = (char*)((nint)self + 16);
         char* otherChars = (char*)*(int*)other;
         uint otherLength = (uint)(*(int*)((nint)other + 4));
         char* otherBuffer = (char*)((nint)other + 16);
-        mbf((eka.he*)((nint)self + 12), (eka.he*)((nint)other + 12));
+        SwapAllocator((eka.he*)((nint)self + 12), (eka.he*)((nint)other + 12));
         int capacity = *(int*)((nint)self + 8);
         *(int*)((nint)self + 8) = *(int*)((nint)other + 8);
         *(int*)((nint)other + 8) = capacity;
@@ -895,25 +895,25 @@ internal partial class Module1
     /// <summary>
     /// A zero handle is skipped. A failed close is converted, but the result is dropped.
     /// </summary>
-    internal static unsafe void mbh(eka.detail.qs* handle) {
+    internal static unsafe void CloseHeldHandle(eka.detail.qs* handle) {
         uint value = (uint)(*(int*)handle);
         if (value != 0u && CloseHandle(value) == 0) {
-            kwr(GetLastError());
+            HResultFromWin32(GetLastError());
         }
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool mbi(kpm.CustomConfig* config) {
+    internal static unsafe bool IsCustomConfigIncomplete(kpm.CustomConfig* config) {
         return *(int*)((nint)config + 108) == 0 || *(int*)((nint)config + 140) == 0;
     }
-    internal static unsafe void mbo(JSONNode* node) {
+    internal static unsafe void DestroyJsonNode(JSONNode* node) {
         if (*(int*)node != 0) {
-            mbq(node);
+            ReleaseJsonNodeData(node);
         }
     }
-    internal static unsafe void mca(eka.aem* holder) {
-        mcv((eka.detail.aex*)holder);
+    internal static unsafe void DestroyObjectHolder(eka.aem* holder) {
+        ReleaseHeldObject((eka.detail.aex*)holder);
     }
-    internal static unsafe kpm.ui.proxy.IProxySettingController* mcg(eka.aen* holder) {
+    internal static unsafe kpm.ui.proxy.IProxySettingController* GetProxySettingController(eka.aen* holder) {
         return (kpm.ui.proxy.IProxySettingController*)*(int*)holder;
     }
 }

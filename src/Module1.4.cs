@@ -13,187 +13,187 @@ using System.Runtime.InteropServices;
 
 internal partial class Module1
 {
-	internal unsafe static void* msd([In] boost.detail.aag* self, [In] type_info* type)
+	internal unsafe static void* GetLocalDeleter([In] boost.detail.aag* self, [In] type_info* type)
 	{
 		return null;
 	}
 
-	internal unsafe static void mse([In] boost.detail.aag* self)
+	internal unsafe static void Dispose([In] boost.detail.aag* self)
 	{
-		mth(*(boost.signals2.detail.uw.invocation_state**)((IntPtr)self + 12));
+		DeleteInvocationState(*(boost.signals2.detail.uw.invocation_state**)((IntPtr)self + 12));
 	}
 
-	internal unsafe static void* msf([In] boost.detail.aah* self)
-	{
-		return null;
-	}
-
-	internal unsafe static void* msh([In] boost.detail.aah* self, [In] type_info* type)
+	internal unsafe static void* GetUntypedDeleter([In] boost.detail.aah* self)
 	{
 		return null;
 	}
 
-	internal unsafe static void* msi([In] boost.detail.aah* self, [In] type_info* type)
+	internal unsafe static void* GetDeleter([In] boost.detail.aah* self, [In] type_info* type)
 	{
 		return null;
 	}
 
-	internal unsafe static void msj([In] boost.detail.aah* self)
+	internal unsafe static void* GetLocalDeleter([In] boost.detail.aah* self, [In] type_info* type)
 	{
-		mtg(*(boost.signals2.detail.uv.invocation_state**)((IntPtr)self + 12));
+		return null;
 	}
 
-	internal unsafe static void* msk([In] boost.detail.aai* self)
+	internal unsafe static void Dispose([In] boost.detail.aah* self)
+	{
+		DeleteInvocationState(*(boost.signals2.detail.uv.invocation_state**)((IntPtr)self + 12));
+	}
+
+	internal unsafe static void* GetStoredDeleter([In] boost.detail.aai* self)
 	{
 		return (void*)((IntPtr)self + 16);
 	}
 
-	internal unsafe static void mso([In] agz* self)
+	internal unsafe static void DestroyRangeGuard([In] agz* self)
 	{
 		uint buffer = (uint)(*(int*)self);
 		if (buffer != 0u)
 		{
-			mvt(buffer, *(int*)((IntPtr)self + 4));
+			DestroyAgzRange(buffer, *(int*)((IntPtr)self + 4));
 		}
 	}
 
-	internal unsafe static void msq([In] pw* self, [In] xk* _Newnode)
+	internal unsafe static void FreeNode([In] pw* self, [In] xk* _Newnode)
 	{
-		kwb((void*)_Newnode, 1u, 32u);
+		Deallocate((void*)_Newnode, 1u, 32u);
 	}
 
-	internal unsafe static void msr([In] pz* self, [In] xi* _Newnode)
+	internal unsafe static void FreeNode([In] pz* self, [In] xi* _Newnode)
 	{
-		kwb((void*)_Newnode, 1u, 32u);
+		Deallocate((void*)_Newnode, 1u, 32u);
 	}
 
-	internal unsafe static void mte([In] boost._bi.ago* self, [In] boost.signals2.detail.tracked_objects_visitor* v)
+	internal unsafe static void VisitTrackedObjects([In] boost._bi.ago* self, [In] boost.signals2.detail.tracked_objects_visitor* v)
 	{
 	}
 
-	internal unsafe static void mtf([In] boost._bi.agp* self, [In] boost.signals2.detail.tracked_objects_visitor* v)
+	internal unsafe static void VisitTrackedObjects([In] boost._bi.agp* self, [In] boost.signals2.detail.tracked_objects_visitor* v)
 	{
 	}
 
 	/// <summary>
 	/// Null is allowed. The object is destroyed before its 16 bytes are freed.
 	/// </summary>
-	internal unsafe static void mtg([In] boost.signals2.detail.uv.invocation_state* x)
+	internal unsafe static void DeleteInvocationState([In] boost.signals2.detail.uv.invocation_state* x)
 	{
 		if (x != null)
 		{
-			mtu(x);
+			DestroyInvocationState(x);
 			delete((void*)x, 16u);
 		}
 	}
 
-	internal unsafe static void mth([In] boost.signals2.detail.uw.invocation_state* x)
+	internal unsafe static void DeleteInvocationState([In] boost.signals2.detail.uw.invocation_state* x)
 	{
 		if (x != null)
 		{
-			mtv(x);
+			DestroyInvocationState(x);
 			delete((void*)x, 16u);
 		}
 	}
 
-	internal unsafe static void* mtw([In] boost.detail.aao* self)
+	internal unsafe static void* GetUntypedDeleter([In] boost.detail.aao* self)
 	{
 		return null;
 	}
 
-	internal unsafe static void* mtx([In] boost.detail.aao* self, [In] type_info* type)
+	internal unsafe static void* GetDeleter([In] boost.detail.aao* self, [In] type_info* type)
 	{
 		return null;
 	}
 
-	internal unsafe static void* mty([In] boost.detail.aao* self, [In] type_info* type)
+	internal unsafe static void* GetLocalDeleter([In] boost.detail.aao* self, [In] type_info* type)
 	{
 		return null;
 	}
 
-	internal unsafe static void mtz([In] boost.detail.aao* self)
+	internal unsafe static void Dispose([In] boost.detail.aao* self)
 	{
 		delete(*(void**)((IntPtr)self + 12), 1u);
 	}
 
-	internal unsafe static void* mua([In] boost.detail.aaq* self)
+	internal unsafe static void* GetUntypedDeleter([In] boost.detail.aaq* self)
 	{
 		return null;
 	}
 
-	internal unsafe static void* mub([In] boost.detail.aaq* self, [In] type_info* type)
+	internal unsafe static void* GetDeleter([In] boost.detail.aaq* self, [In] type_info* type)
 	{
 		return null;
 	}
 
-	internal unsafe static void* muc([In] boost.detail.aaq* self, [In] type_info* type)
+	internal unsafe static void* GetLocalDeleter([In] boost.detail.aaq* self, [In] type_info* type)
 	{
 		return null;
 	}
 
-	internal unsafe static void mud([In] boost.detail.aaq* self)
+	internal unsafe static void Dispose([In] boost.detail.aaq* self)
 	{
-		mvc(*(boost.signals2.mutex**)((IntPtr)self + 12));
+		DeleteSignalMutex(*(boost.signals2.mutex**)((IntPtr)self + 12));
 	}
 
-	internal unsafe static void* mue([In] boost.detail.aas* self)
+	internal unsafe static void* GetUntypedDeleter([In] boost.detail.aas* self)
 	{
 		return null;
 	}
 
-	internal unsafe static void* muf([In] boost.detail.aas* self, [In] type_info* type)
+	internal unsafe static void* GetDeleter([In] boost.detail.aas* self, [In] type_info* type)
 	{
 		return null;
 	}
 
-	internal unsafe static void* mug([In] boost.detail.aas* self, [In] type_info* type)
+	internal unsafe static void* GetLocalDeleter([In] boost.detail.aas* self, [In] type_info* type)
 	{
 		return null;
 	}
 
-	internal unsafe static void muh([In] boost.detail.aas* self)
+	internal unsafe static void Dispose([In] boost.detail.aas* self)
 	{
-		mvb(*(boost.signals2.detail.uw**)((IntPtr)self + 12));
+		DeleteSignalImpl(*(boost.signals2.detail.uw**)((IntPtr)self + 12));
 	}
 
 	/// <summary>
 	/// Drops the counted reference at node offset 24 if one is present, then frees the 28-byte
 	/// node.
 	/// </summary>
-	internal unsafe static void muj([In] tf* self, [In] vw* _Newnode)
+	internal unsafe static void FreeNode([In] tf* self, [In] vw* _Newnode)
 	{
 		wy* value = (wy*)((IntPtr)_Newnode + 16);
 		boost.ye* counted = (boost.ye*)((IntPtr)value + 4);
 		uint counter = (uint)(*(int*)((IntPtr)counted + 4));
 		if (counter != 0u)
 		{
-			lht(counter);
+			ReleaseUseReference(counter);
 		}
-		kwb((void*)_Newnode, 1u, 28u);
+		Deallocate((void*)_Newnode, 1u, 28u);
 	}
 
-	internal unsafe static boost.qh* mut([In] boost.qh* self, int logicalWhich, [In] boost.detail.variant.yy* visitor, void* storage, [In] boost.detail.variant.apply_visitor_unrolled* unrolled, boost.qi.has_fallback_type_ fallback, int internalWhich)
+	internal unsafe static boost.qh* InvokeLockVisitorUnrolled([In] boost.qh* self, int logicalWhich, [In] boost.detail.variant.yy* visitor, void* storage, [In] boost.detail.variant.apply_visitor_unrolled* unrolled, boost.qi.has_fallback_type_ fallback, int internalWhich)
 	{
 		abort();
 		return null;
 	}
 
-	internal unsafe static boost.qh* mux([In] boost.qh* self, int internalWhich, int logicalWhich, [In] boost.detail.variant.yy* visitor, void* storage, boost.mpl.qj isUnrolled, boost.qi.has_fallback_type_ fallback, boost.mpl.aed* which, [In] boost.detail.variant.zz* step)
+	internal unsafe static boost.qh* LockVisitationPastEnd([In] boost.qh* self, int internalWhich, int logicalWhich, [In] boost.detail.variant.yy* visitor, void* storage, boost.mpl.qj isUnrolled, boost.qi.has_fallback_type_ fallback, boost.mpl.aed* which, [In] boost.detail.variant.zz* step)
 	{
 		abort();
 		return null;
 	}
 
-	internal unsafe static void mvb([In] boost.signals2.detail.uw* x)
+	internal unsafe static void DeleteSignalImpl([In] boost.signals2.detail.uw* x)
 	{
 		if (x != null)
 		{
-			mvf(x);
+			DestroySignalImpl(x);
 			delete((void*)x, 20u);
 		}
 	}
 
-	internal unsafe static void mvc([In] boost.signals2.mutex* x)
+	internal unsafe static void DeleteSignalMutex([In] boost.signals2.mutex* x)
 	{
 		// The critical section is deleted before its memory is freed.
 		if (x != null)
@@ -203,12 +203,12 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static void mvd([In] boost.signals2.vs* x)
+	internal unsafe static void DeleteCombiner([In] boost.signals2.vs* x)
 	{
 		delete((void*)x, 1u);
 	}
 
-	internal unsafe static rk* mvs([In] rk* begin, [In] rk* end, [In] rk* @out)
+	internal unsafe static rk* RelocateWStrings([In] rk* begin, [In] rk* end, [In] rk* @out)
 	{
 		rk* source = begin;
 		rk* destination = @out;
@@ -216,14 +216,14 @@ internal partial class Module1
 		{
 			do
 			{
-				mwk(destination, source);
+				MoveConstructWString(destination, source);
 				source = (rk*)((IntPtr)source + 24);
 				destination = (rk*)((IntPtr)destination + 24);
 			}
 			while ((IntPtr)source != (IntPtr)end);
 		}
-		// mpv runs only after every element has gone through mwk.
-		mpv(begin, end);
+		// DestroyWStringRange runs only after every element has gone through MoveConstructWString.
+		DestroyWStringRange(begin, end);
 		return destination;
 	}
 
@@ -231,7 +231,7 @@ internal partial class Module1
 	/// Releases the count word of each 8-byte element in [_First, _Last). The elements themselves
 	/// are not freed.
 	/// </summary>
-	internal unsafe static void mwj([In] boost.qw* _First, [In] boost.qw* _Last)
+	internal unsafe static void DestroySharedPointers([In] boost.qw* _First, [In] boost.qw* _Last)
 	{
 		boost.qw* current = _First;
 		if ((IntPtr)_First != (IntPtr)_Last)
@@ -241,7 +241,7 @@ internal partial class Module1
 				uint counter = (uint)(*(int*)((IntPtr)current + 4));
 				if (counter != 0u)
 				{
-					lht(counter);
+					ReleaseUseReference(counter);
 				}
 				current = (boost.qw*)((IntPtr)current + 8);
 			}
@@ -253,7 +253,7 @@ internal partial class Module1
 	/// Returns -1, 0 or 1 by unsigned UTF-16 code-unit order over exactly _Count chars. A NUL does
 	/// not stop it, and a zero count gives 0.
 	/// </summary>
-	internal unsafe static int mwl([In] char* _First1, [In] char* _First2, uint _Count)
+	internal unsafe static int CompareWide([In] char* _First1, [In] char* _First2, uint _Count)
 	{
 		char* left = _First1;
 		char* right = _First2;
@@ -269,12 +269,12 @@ internal partial class Module1
 		return 0;
 	}
 
-	internal unsafe static void mwm([In] ahg* self)
+	internal unsafe static void DestroyCharVector([In] ahg* self)
 	{
-		mwn(self);
+		TidyCharVector(self);
 	}
 
-	internal unsafe static void mwn([In] ahg* self)
+	internal unsafe static void TidyCharVector([In] ahg* self)
 	{
 		uint first = (uint)(*(int*)self);
 		if (first != 0u)
@@ -282,7 +282,7 @@ internal partial class Module1
 			// The third word is the capacity end, so (end - begin) >> 1 is the capacity in 2-byte
 			// elements. Example: begin 0x1000, end 0x1010 gives 8 elements freed. The three words
 			// are then zeroed so a second call does nothing.
-			kwb((void*)first, (uint)((int)((uint)(*(int*)((IntPtr)self + 8)) - first) >> 1), 2u);
+			Deallocate((void*)first, (uint)((int)((uint)(*(int*)((IntPtr)self + 8)) - first) >> 1), 2u);
 			*(int*)self = 0;
 			*(int*)((IntPtr)self + 4) = 0;
 			*(int*)((IntPtr)self + 8) = 0;
@@ -293,7 +293,7 @@ internal partial class Module1
 	/// Writes one UTF-32 code point as UTF-16 at s and returns the units written: 1 for the BMP, 2
 	/// for a surrogate pair, 0 past 0x10FFFF. The caller must leave room for two chars.
 	/// </summary>
-	internal unsafe static uint mwt(uint wc, [In] char* s)
+	internal unsafe static uint CodePointToUtf16(uint wc, [In] char* s)
 	{
 		if (wc <= 65535u)
 		{
@@ -318,7 +318,7 @@ internal partial class Module1
 	/// Fills _Count chars from _Off with _Ch. There is no bounds check, so _Off + _Count must lie
 	/// within the current capacity.
 	/// </summary>
-	internal unsafe static void mwu([In] rk* self, uint _Off, uint _Count, [In][MarshalAs(UnmanagedType.U2)] char _Ch)
+	internal unsafe static void FillWStringChars([In] rk* self, uint _Off, uint _Count, [In][MarshalAs(UnmanagedType.U2)] char _Ch)
 	{
 		char* data;
 		// The capacity word at offset 20 picks the storage. At 8 or more the characters sit in a
@@ -348,9 +348,9 @@ internal partial class Module1
 
 	/// <summary>
 	/// Resizes the string. Shrinking stores the new length and writes a terminator at
-	/// data[_Newsize]. Growing hands the extra (_Newsize - size) chars of _Ch to mwv.
+	/// data[_Newsize]. Growing hands the extra (_Newsize - size) chars of _Ch to AppendRepeatedChar.
 	/// </summary>
-	internal unsafe static void mww([In] rk* self, uint _Newsize, [In][MarshalAs(UnmanagedType.U2)] char _Ch)
+	internal unsafe static void ResizeWString([In] rk* self, uint _Newsize, [In][MarshalAs(UnmanagedType.U2)] char _Ch)
 	{
 		uint size = (uint)(*(int*)((IntPtr)self + 16));
 		if (_Newsize <= size)
@@ -369,11 +369,11 @@ internal partial class Module1
 		}
 		else
 		{
-			mwv(self, _Newsize - size, _Ch);
+			AppendRepeatedChar(self, _Newsize - size, _Ch);
 		}
 	}
 
-	internal unsafe static sbyte* mwz([In] sbyte* _Ptr, sbyte* __unnamed001, [In] _Cvtvec* __unnamed002)
+	internal unsafe static sbyte* MakeLocaleString([In] sbyte* _Ptr, sbyte* __unnamed001, [In] _Cvtvec* __unnamed002)
 	{
 		sbyte* end = _Ptr;
 		while (*end != 0)
@@ -386,9 +386,9 @@ internal partial class Module1
 		sbyte* copy = (sbyte*)calloc(length, 1u);
 		if (copy == null)
 		{
-			// sbj is called on allocation failure. If it returns, the loop below writes through
+			// ThrowBadAlloc is called on allocation failure. If it returns, the loop below writes through
 			// null.
-			sbj();
+			ThrowBadAlloc();
 		}
 		for (uint index = 0u; index < length; index++)
 		{
@@ -397,25 +397,25 @@ internal partial class Module1
 		return copy;
 	}
 
-	internal unsafe static kpm.FileSignatureChecker* mxg([In] kpm.FileSignatureChecker* self)
+	internal unsafe static kpm.FileSignatureChecker* ConstructFileSignatureChecker([In] kpm.FileSignatureChecker* self)
 	{
-		mxt((ahj*)self, 3, 1);
+		ConstructWStringStream((ahj*)self, 3, 1);
 		return self;
 	}
 
-	internal unsafe static void mxh([In] ahj* self)
+	internal unsafe static void DestroyWStringStream([In] ahj* self)
 	{
 		ahj* inner = (ahj*)((IntPtr)self + 104);
-		mxs(inner);
-		sgt((zk*)inner);
+		DestroyWStringStreamAtIos(inner);
+		DestroyBasicIos((zk*)inner);
 	}
 
-	internal unsafe static void mxl([In] eka.filesystem.ahk* self)
+	internal unsafe static void DestroyFileWalker([In] eka.filesystem.ahk* self)
 	{
-		mxo((eka.filesystem.ahk.Stack*)((IntPtr)self + 4));
+		DestroyFindStack((eka.filesystem.ahk.Stack*)((IntPtr)self + 4));
 	}
 
-	internal unsafe static eka.filesystem.FileFind* mxq([In] eka.filesystem.ahk* self)
+	internal unsafe static eka.filesystem.FileFind* GetCurrentSearch([In] eka.filesystem.ahk* self)
 	{
 		// When the count at offset 20 is zero the stack is empty and null is returned instead of
 		// reading the top.
@@ -424,25 +424,25 @@ internal partial class Module1
 			return null;
 		}
 		ahl* stack = (ahl*)((IntPtr)self + 4);
-		return *(eka.filesystem.FileFind**)spx(stack);
+		return *(eka.filesystem.FileFind**)DequeBack(stack);
 	}
 
-	internal unsafe static void mxx([In] eka.filesystem.ahk.Stack* self)
+	internal unsafe static void PopSearch([In] eka.filesystem.ahk.Stack* self)
 	{
 		// The top search is closed before it is freed, and only then is the entry popped. Freeing
 		// first would leak the native search handle.
-		eka.filesystem.FileFind* top = *(eka.filesystem.FileFind**)myd((ahl*)self);
+		eka.filesystem.FileFind* top = *(eka.filesystem.FileFind**)StackTop((ahl*)self);
 		if (top != null)
 		{
-			myf((ahq*)top);
+			CloseFindHandle((ahq*)top);
 			delete((void*)top, 596u);
 		}
-		myc((ahl*)self);
+		PopBack((ahl*)self);
 	}
 
-	internal unsafe static void mxy([In] zh* self, [In] rk* _Newstr)
+	internal unsafe static void SetStringBufferText([In] zh* self, [In] rk* _Newstr)
 	{
-		lvg(self);
+		TidyStringBuffer(self);
 		char* data;
 		uint length = (uint)(*(int*)((IntPtr)_Newstr + 16));
 		if (8u <= (uint)(*(int*)((IntPtr)_Newstr + 20)))
@@ -453,52 +453,52 @@ internal partial class Module1
 		{
 			data = (char*)_Newstr;
 		}
-		lvj(self, data, length, *(int*)((IntPtr)self + 60));
+		InitStringBuffer(self, data, length, *(int*)((IntPtr)self + 60));
 	}
 
-	internal unsafe static void mxz([In] aho* self)
+	internal unsafe static void DestroyAho([In] aho* self)
 	{
 	}
 
-	internal unsafe static void mya([In] ahm* self)
+	internal unsafe static void FreeContainerProxy([In] ahm* self)
 	{
-		kwb(*(void**)self, 1u, 8u);
+		Deallocate(*(void**)self, 1u, 8u);
 		*(int*)self = 0;
 	}
 
 	/// <summary>
 	/// A handle of 0xFFFFFFFF (INVALID_HANDLE_VALUE) was never opened and is not closed. A failed
-	/// FindClose is passed to kwr with the Win32 error.
+	/// FindClose is passed to HResultFromWin32 with the Win32 error.
 	/// </summary>
-	internal unsafe static void myf([In] ahq* self)
+	internal unsafe static void CloseFindHandle([In] ahq* self)
 	{
 		uint handle = (uint)(*(int*)self);
 		bool isValid = handle != uint.MaxValue;
 		if (isValid && FindClose(handle) == 0)
 		{
-			kwr(GetLastError());
+			HResultFromWin32(GetLastError());
 		}
 	}
 
-	internal unsafe static void myg([In] ahr* self)
+	internal unsafe static void DestroyAhr([In] ahr* self)
 	{
 	}
 
-	internal unsafe static void myh([In] ahs* self)
+	internal unsafe static void DestroyAhs([In] ahs* self)
 	{
 	}
 
-	internal unsafe static void mym([In] aht* self)
+	internal unsafe static void DestroyFileFindPointer([In] aht* self)
 	{
 		eka.filesystem.FileFind* find = *(eka.filesystem.FileFind**)self;
 		if (find != null)
 		{
-			myf((ahq*)find);
+			CloseFindHandle((ahq*)find);
 			delete((void*)find, 596u);
 		}
 	}
 
-	internal unsafe static void myy([In] ahv* self, [In] ahx* deleter)
+	internal unsafe static void ReleaseBuffer([In] ahv* self, [In] ahx* deleter)
 	{
 		uint length = (uint)(*(int*)((IntPtr)self + 8));
 		// A heap buffer is in use only when the length is non-zero and the data pointer differs
@@ -514,25 +514,25 @@ internal partial class Module1
 				ahv* allocator = (ahv*)((IntPtr)self + 12);
 				uint count = length;
 				char* buffer = *(char**)self;
-				mzf(deleter);
+				FreeDeleterBuffer(deleter);
 				*(char**)deleter = buffer;
 				*(ahv**)((IntPtr)deleter + 4) = allocator;
 				*(int*)((IntPtr)deleter + 8) = (int)count + 1;
 			}
 			else
 			{
-				sca(*(int*)((IntPtr)self + 12), *(int*)self);
+				FreeWithAllocator(*(int*)((IntPtr)self + 12), *(int*)self);
 			}
 		}
 	}
 
-	internal unsafe static void mzd([In] ahx* self)
+	internal unsafe static void DestroyDeleter([In] ahx* self)
 	{
-		mzf(self);
+		FreeDeleterBuffer(self);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool mzp([In] xx* l, [In] xx* r)
+	internal unsafe static bool AreRangesEqual([In] xx* l, [In] xx* r)
 	{
 		bool result;
 		int leftEnd = *(int*)((IntPtr)l + 4);
@@ -550,16 +550,16 @@ internal partial class Module1
 		}
 		else
 		{
-			result = mzy((char*)leftBegin, (char*)leftEnd, (char*)rightBegin);
+			result = EqualChars((char*)leftBegin, (char*)leftEnd, (char*)rightBegin);
 		}
 		return result;
 	}
 
-	internal unsafe static void mzr([In] aat* self)
+	internal unsafe static void DestroyAat([In] aat* self)
 	{
 	}
 
-	internal unsafe static int mzx([In] eka.windows.File* self, [In] char** name, [In] AccessMode accessMode, [In] CreateDisposition createDisposition, [In] FileFlags flags)
+	internal unsafe static int OpenFileHandle([In] eka.windows.File* self, [In] char** name, [In] AccessMode accessMode, [In] CreateDisposition createDisposition, [In] FileFlags flags)
 	{
 		char* fileName = *name;
 		uint disposition;
@@ -586,26 +586,26 @@ internal partial class Module1
 				disposition = 3u;
 				break;
 		}
-		uint flagsAndAttributes = kum(flags);
-		uint dwShareMode = kul(accessMode);
-		uint dwDesiredAccess = kuk(accessMode);
+		uint flagsAndAttributes = ConvertToFileAttributes(flags);
+		uint dwShareMode = ConvertToShareMode(accessMode);
+		uint dwDesiredAccess = ConvertToDesiredAccess(accessMode);
 		void* handle = CreateFileW(fileName, dwDesiredAccess, dwShareMode, null, disposition, flagsAndAttributes, null);
 		// Any handle already held is released before the new one is stored, including when the
 		// open failed. On failure the object holds INVALID_HANDLE_VALUE.
-		kwq((eka.detail.gl*)self);
+		CloseFileHandle((eka.detail.gl*)self);
 		*(void**)self = handle;
 		if ((IntPtr)handle != new IntPtr(-1))
 		{
 			return 0;
 		}
-		// Returns 0 on success, otherwise the Win32 error translated by kwr.
-		return kwr(GetLastError());
+		// Returns 0 on success, otherwise the Win32 error translated by HResultFromWin32.
+		return HResultFromWin32(GetLastError());
 	}
 
 	/// <summary>
 	/// Counts in bytes, not chars. memmove is used, so source and destination may overlap.
 	/// </summary>
-	internal unsafe static char* nab([In] char* _First, [In] char* _Last, [In] char* _Dest)
+	internal unsafe static char* CopyChars([In] char* _First, [In] char* _Last, [In] char* _Dest)
 	{
 		uint length = (uint)(int)((byte*)_Last - (byte*)_First);
 		memmove((void*)_Dest, (void*)_First, length);
@@ -613,10 +613,10 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool nah([In] cr* path)
+	internal unsafe static bool IsAbsolutePath([In] cr* path)
 	{
 		int result;
-		if (!nag(path) && !nam(path))
+		if (!HasNetworkRoot(path) && !HasDriveRoot(path))
 		{
 			result = 0;
 		}
@@ -627,7 +627,7 @@ internal partial class Module1
 		return (byte)result != 0;
 	}
 
-	internal unsafe static eka.filesystem.ahk.Stack.Entry** nan([In] eka.filesystem.ahk.Stack.Entry** _First, [In] eka.filesystem.ahk.Stack.Entry** _Last, [In] eka.filesystem.ahk.Stack.Entry** _Dest)
+	internal unsafe static eka.filesystem.ahk.Stack.Entry** CopyPointers([In] eka.filesystem.ahk.Stack.Entry** _First, [In] eka.filesystem.ahk.Stack.Entry** _Last, [In] eka.filesystem.ahk.Stack.Entry** _Dest)
 	{
 		uint length = (uint)(int)((byte*)_Last - (byte*)_First);
 		memmove((void*)_Dest, (void*)_First, length);
@@ -635,7 +635,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool naq([In] char* _First1, [In] char* _Last1, [In] char* _First2, [In] bw* _Pred)
+	internal unsafe static bool EqualChars([In] char* _First1, [In] char* _Last1, [In] char* _First2, [In] bw* _Pred)
 	{
 		// Compares byte by byte over the span of the first range. _Pred is never consulted, so the
 		// result is exact equality only.
@@ -654,7 +654,7 @@ internal partial class Module1
 		return true;
 	}
 
-	internal unsafe static int nat([In] char* inPath, [In] cr* outPath)
+	internal unsafe static int AssignCString([In] char* inPath, [In] cr* outPath)
 	{
 		// A null or empty inPath gives length 0, so outPath receives an empty string. This path
 		// always returns 0.
@@ -669,15 +669,15 @@ internal partial class Module1
 			}
 			while (*cursor != '\0');
 		}
-		mac(outPath, inPath, length);
+		AssignChars(outPath, inPath, length);
 		return 0;
 	}
 
-	internal unsafe static void naw([In] _Iterator_base12* self)
+	internal unsafe static void DestroyIteratorBase([In] _Iterator_base12* self)
 	{
 	}
 
-	internal unsafe static int nax([In] eka.windows.filesystem.FileFind* self)
+	internal unsafe static int FindNextEntry([In] eka.windows.filesystem.FileFind* self)
 	{
 		int result;
 		if (FindNextFileW(*(int*)self, (_WIN32_FIND_DATAW*)((IntPtr)self + 4)) != 0)
@@ -688,14 +688,14 @@ internal partial class Module1
 		{
 			uint lastError = GetLastError();
 			// Error 18 is ERROR_NO_MORE_FILES, which marks the normal end of the listing and maps
-			// to 1. Any other error goes through kwr.
-			result = ((18u != lastError) ? kwr(lastError) : 1);
+			// to 1. Any other error goes through HResultFromWin32.
+			result = ((18u != lastError) ? HResultFromWin32(lastError) : 1);
 		}
 		return result;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool nay([In] eka.windows.filesystem.FileType* self)
+	internal unsafe static bool IsDirectory([In] eka.windows.filesystem.FileType* self)
 	{
 		int result;
 		uint attributes = (uint)(*(int*)self);
@@ -713,7 +713,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool naz([In] eka.windows.filesystem.FileType* self)
+	internal unsafe static bool IsRegularFile([In] eka.windows.filesystem.FileType* self)
 	{
 		uint attributes = (uint)(*(int*)self);
 		// A regular file here is neither a directory nor a reparse point, so symlinks to files are
@@ -723,23 +723,23 @@ internal partial class Module1
 		return !isReparsePoint && !isDirectory;
 	}
 
-	internal unsafe static void ndi([In] GroupableEntity* self)
+	internal unsafe static void DestroyGroupableEntity([In] GroupableEntity* self)
 	{
-		ndj((Entity*)self);
+		DestroyEntity((Entity*)self);
 	}
 
-	internal unsafe static void nej([In] PermanentSettings* self)
+	internal unsafe static void DestroyPermanentSettings([In] PermanentSettings* self)
 	{
-		nlk((amb*)self);
+		DestroyPermanentSettingsBase((amb*)self);
 	}
 
-	internal unsafe static void nek([In] aiw* self)
+	internal unsafe static void DestroyAiw([In] aiw* self)
 	{
-		nlk((amb*)self);
+		DestroyPermanentSettingsBase((amb*)self);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool net([In] WebAccountProviderImpl* self, [In] List<string> ignoredAccounts, string url)
+	internal unsafe static bool IsUrlIgnored([In] WebAccountProviderImpl* self, [In] List<string> ignoredAccounts, string url)
 	{
 		if (string.IsNullOrWhiteSpace(url))
 		{
@@ -755,7 +755,7 @@ internal partial class Module1
 		return false;
 	}
 
-	internal unsafe static string neu([In] WebAccountProviderImpl* self, string url)
+	internal unsafe static string NormalizeUrl([In] WebAccountProviderImpl* self, string url)
 	{
 		Uri uri = null;
 		string result;
@@ -802,18 +802,18 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool net([In] WebAccountProviderImpl* self, [In] cr* url)
+	internal unsafe static bool IsUrlIgnored([In] WebAccountProviderImpl* self, [In] cr* url)
 	{
 		// The url is normalised before matching. An empty result always counts as not ignored.
-		List<string> list = nev(self);
-		string normalizedUrl = neu(self, new string(*(char**)url, 0, *(int*)((nint)url + 4) & int.MaxValue));
-		return net(self, list, normalizedUrl);
+		List<string> list = GetIgnoredUrlPrefixes(self);
+		string normalizedUrl = NormalizeUrl(self, new string(*(char**)url, 0, *(int*)((nint)url + 4) & int.MaxValue));
+		return IsUrlIgnored(self, list, normalizedUrl);
 	}
 
 	/// <summary>
 	/// Zeroes only selected fields at offsets 0 to 76. Other bytes are left as they are.
 	/// </summary>
-	internal unsafe static LoginValidationResult* nfe([In] LoginValidationResult* self)
+	internal unsafe static LoginValidationResult* ConstructLoginValidationResult([In] LoginValidationResult* self)
 	{
 		*(int*)self = 0;
 		*(int*)((IntPtr)self + 12) = 0;
@@ -830,24 +830,24 @@ internal partial class Module1
 		return self;
 	}
 
-	internal unsafe static void nfi([In] OperateByCurrentUserImpl* self)
+	internal unsafe static void DestroyOperateByCurrentUser([In] OperateByCurrentUserImpl* self)
 	{
-		nkz((alw*)self);
+		DestroyOperateByCurrentUserBase((alw*)self);
 	}
 
-	internal unsafe static void nfj([In] aje* self)
+	internal unsafe static void DestroyAje([In] aje* self)
 	{
-		nkz((alw*)self);
+		DestroyOperateByCurrentUserBase((alw*)self);
 	}
 
-	internal unsafe static void nfl([In] SettingsExporter* self)
+	internal unsafe static void DestroySettingsExporter([In] SettingsExporter* self)
 	{
-		nku((alu*)self);
+		DestroySettingsExporterBase((alu*)self);
 	}
 
-	internal unsafe static void nfm([In] ajf* self)
+	internal unsafe static void DestroyAjf([In] ajf* self)
 	{
-		nku((alu*)self);
+		DestroySettingsExporterBase((alu*)self);
 	}
 
 	internal static int ekaCanUnloadModule()
@@ -855,7 +855,7 @@ internal partial class Module1
 		// Returns 1 while the lock count is non-zero. The module may be unloaded only when this
 		// returns 0.
 		uint lockCount = crl;
-		pdi(std.memory_order.memory_order_acquire);
+		AtomicThreadFence(std.memory_order.memory_order_acquire);
 		int result;
 		if (lockCount != 0u)
 		{
@@ -868,12 +868,12 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static void nfn()
+	internal unsafe static void RegisterStaticCleanup()
 	{
-		_atexit_m(&nfo);
+		_atexit_m(&StaticCleanup);
 	}
 
-	internal static void nfo()
+	internal static void StaticCleanup()
 	{
 	}
 
@@ -907,292 +907,292 @@ internal partial class Module1
 		// interface id.
 		if (clsid == 1470658538u)
 		{
-			return oos(sl, 2147973683u, (void**)factory);
+			return GetFactory57A877EA(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 1510447525u)
 		{
-			return oot(sl, 2147973683u, (void**)factory);
+			return GetFactory5A0799A5(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 1809857201u)
 		{
-			return oou(sl, 2147973683u, (void**)factory);
+			return GetFactory6BE03AB1(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 2400996014u)
 		{
-			return oov(sl, 2147973683u, (void**)factory);
+			return GetFactory8F1C4AAE(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 2932935460u)
 		{
-			return oow(sl, 2147973683u, (void**)factory);
+			return GetFactoryAED10B24(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 379580740u)
 		{
-			return oox(sl, 2147973683u, (void**)factory);
+			return GetFactory169FF144(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 3575710580u)
 		{
-			return ooy(sl, 2147973683u, (void**)factory);
+			return GetFactoryD5210374(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 982657519u)
 		{
-			return ooz(sl, 2147973683u, (void**)factory);
+			return GetFactory3A9229EF(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 3230339171u)
 		{
-			return opa(sl, 2147973683u, (void**)factory);
+			return GetFactoryC08B1063(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 3299311771u)
 		{
-			return opb(sl, 2147973683u, (void**)factory);
+			return GetFactoryC4A7809B(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 1256473296u)
 		{
-			return opc(sl, 2147973683u, (void**)factory);
+			return GetFactory4AE442D0(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 4189667023u)
 		{
-			return opd(sl, 2147973683u, (void**)factory);
+			return GetFactoryF9B93ECF(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 3768741915u)
 		{
-			return ope(sl, 2147973683u, (void**)factory);
+			return GetFactoryE0A2701B(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 1149550052u)
 		{
-			return opf(sl, 2147973683u, (void**)factory);
+			return GetFactory4484BDE4(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 716782886u)
 		{
-			return opg(sl, 2147973683u, (void**)factory);
+			return GetFactory2AB93D26(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 2265324845u)
 		{
-			return oph(sl, 2147973683u, (void**)factory);
+			return GetFactory87061D2D(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 3121910765u)
 		{
-			return opi(sl, 2147973683u, (void**)factory);
+			return GetFactoryBA1493ED(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 600693029u)
 		{
-			return opj(sl, 2147973683u, (void**)factory);
+			return GetFactory23CDD925(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 1367478742u)
 		{
-			return opk(sl, 2147973683u, (void**)factory);
+			return GetFactory518211D6(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 4122418309u)
 		{
-			return opl(sl, 2147973683u, (void**)factory);
+			return GetFactoryF5B71C85(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 166668413u)
 		{
-			return opm(sl, 2147973683u, (void**)factory);
+			return GetFactory09EF287D(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 4025149117u)
 		{
-			return opn(sl, 2147973683u, (void**)factory);
+			return GetFactoryEFEAE6BD(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 4003329965u)
 		{
-			return opo(sl, 2147973683u, (void**)factory);
+			return GetFactoryEE9DF7AD(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 1018526953u)
 		{
-			return opp(sl, 2147973683u, (void**)factory);
+			return GetFactory3CB57CE9(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 1757585512u)
 		{
-			return opq(sl, 2147973683u, (void**)factory);
+			return GetFactory68C2A068(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 566742664u)
 		{
-			return opr(sl, 2147973683u, (void**)factory);
+			return GetFactory21C7CE88(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 1028005911u)
 		{
-			return ops(sl, 2147973683u, (void**)factory);
+			return GetFactory3D462017(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 1510805495u)
 		{
-			return opt(sl, 2147973683u, (void**)factory);
+			return GetFactory5A0D0FF7(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 3620474709u)
 		{
-			return opu(sl, 2147973683u, (void**)factory);
+			return GetFactoryD7CC0F55(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 1107798356u)
 		{
-			return opv(sl, 2147973683u, (void**)factory);
+			return GetFactory4207A954(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 3751125748u)
 		{
-			return opw(sl, 2147973683u, (void**)factory);
+			return GetFactoryDF95A2F4(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 2423310454u)
 		{
-			return opx(sl, 2147973683u, (void**)factory);
+			return GetFactory9070C876(sl, 2147973683u, (void**)factory);
 		}
 		if (clsid == 4184810710u)
 		{
-			return opy(sl, 2147973683u, (void**)factory);
+			return GetFactoryF96F24D6(sl, 2147973683u, (void**)factory);
 		}
 		*(int*)factory = 0;
 		return -2147483581;
 	}
 
-	internal unsafe static int nfs([In] ajh* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] ajh* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
-		return nwc(sl, iid, @out);
+		return CreateObject57A877EA(sl, iid, @out);
 	}
 
-	internal unsafe static int nfw([In] ajj* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] ajj* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
-		return nwe(sl, iid, @out);
+		return CreateObject5A0799A5(sl, iid, @out);
 	}
 
-	internal unsafe static int nga([In] ajl* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] ajl* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
-		return nwh(sl, iid, @out);
+		return CreateObject6BE03AB1(sl, iid, @out);
 	}
 
-	internal unsafe static int nge([In] ajn* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] ajn* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
-		return nwk(sl, iid, @out);
+		return CreateObject8F1C4AAE(sl, iid, @out);
 	}
 
-	internal unsafe static int ngi([In] ajp* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] ajp* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
-		return nwn(sl, iid, @out);
+		return CreateObjectAED10B24(sl, iid, @out);
 	}
 
-	internal unsafe static int ngm([In] ajr* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] ajr* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
-		return nwq(sl, iid, @out);
+		return CreateObject169FF144(sl, iid, @out);
 	}
 
-	internal unsafe static int ngq([In] ajt* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] ajt* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
-		return nws(sl, iid, @out);
+		return CreateObjectD5210374(sl, iid, @out);
 	}
 
-	internal unsafe static int ngu([In] ajv* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] ajv* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
-		return nwv(sl, iid, @out);
+		return CreateObject3A9229EF(sl, iid, @out);
 	}
 
-	internal unsafe static int ngy([In] ajx* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] ajx* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
-		return nwy(sl, iid, @out);
+		return CreateObjectC08B1063(sl, iid, @out);
 	}
 
-	internal unsafe static int nhc([In] ajz* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] ajz* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
-		return nxa(sl, iid, @out);
+		return CreateObjectC4A7809B(sl, iid, @out);
 	}
 
-	internal unsafe static int nhg([In] akb* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] akb* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
-		return nxc(sl, iid, @out);
+		return CreateObject4AE442D0(sl, iid, @out);
 	}
 
-	internal unsafe static int nhk([In] akd* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] akd* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
-		return nxe(sl, iid, @out);
+		return CreateObjectF9B93ECF(sl, iid, @out);
 	}
 
-	internal unsafe static int nho([In] akf* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] akf* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
-		return nxg(sl, iid, @out);
+		return CreateObjectE0A2701B(sl, iid, @out);
 	}
 
-	internal unsafe static int nhs([In] akh* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] akh* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
-		return nxi(sl, iid, @out);
+		return CreateObject4484BDE4(sl, iid, @out);
 	}
 
-	internal unsafe static int nhw([In] akj* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] akj* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
-		return nxk(sl, iid, @out);
+		return CreateObject2AB93D26(sl, iid, @out);
 	}
 
-	internal unsafe static int nia([In] akl* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] akl* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
-		return nxm(sl, iid, @out);
+		return CreateObject87061D2D(sl, iid, @out);
 	}
 
-	internal unsafe static int nie([In] akn* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] akn* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
-		return nxo(sl, iid, @out);
+		return CreateObjectBA1493ED(sl, iid, @out);
 	}
 
-	internal unsafe static int nii([In] akp* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] akp* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
-		return nxq(sl, iid, @out);
+		return CreateObject23CDD925(sl, iid, @out);
 	}
 
-	internal unsafe static int nim([In] akr* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] akr* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
-		return nxs(sl, iid, @out);
+		return CreateObject518211D6(sl, iid, @out);
 	}
 
-	internal unsafe static int niq([In] akt* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] akt* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
-		return nxu(sl, iid, @out);
+		return CreateObjectF5B71C85(sl, iid, @out);
 	}
 
-	internal unsafe static int niu([In] akv* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] akv* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
-		return nxw(sl, iid, @out);
+		return CreateObject09EF287D(sl, iid, @out);
 	}
 
-	internal unsafe static int niy([In] akx* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] akx* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
-		return nxy(sl, iid, @out);
+		return CreateObjectEFEAE6BD(sl, iid, @out);
 	}
 
-	internal unsafe static int njc([In] akz* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] akz* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
-		return nya(sl, iid, @out);
+		return CreateObjectEE9DF7AD(sl, iid, @out);
 	}
 
-	internal unsafe static int njg([In] alb* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] alb* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
-		return nyd(sl, iid, @out);
+		return CreateObject3CB57CE9(sl, iid, @out);
 	}
 
-	internal unsafe static int njk([In] ald* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] ald* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
-		return nyf(sl, iid, @out);
+		return CreateObject68C2A068(sl, iid, @out);
 	}
 
-	internal unsafe static int njo([In] alf* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] alf* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
-		return nyh(sl, iid, @out);
+		return CreateObject21C7CE88(sl, iid, @out);
 	}
 
-	internal unsafe static int njs([In] alh* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] alh* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
-		return nyj(sl, iid, @out);
+		return CreateObject3D462017(sl, iid, @out);
 	}
 
-	internal unsafe static int njw([In] alj* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] alj* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
-		return nyl(sl, iid, @out);
+		return CreateObject5A0D0FF7(sl, iid, @out);
 	}
 
-	internal unsafe static int nka([In] all* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] all* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
-		return nyn(sl, iid, @out);
+		return CreateObjectD7CC0F55(sl, iid, @out);
 	}
 
-	internal unsafe static int nke([In] aln* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] aln* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
-		return nyp(sl, iid, @out);
+		return CreateObject4207A954(sl, iid, @out);
 	}
 
-	internal unsafe static int nki([In] alp* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] alp* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
-		return nys(sl, iid, @out);
+		return CreateObjectDF95A2F4(sl, iid, @out);
 	}
 }

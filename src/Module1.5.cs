@@ -16,7 +16,7 @@ internal partial class Module1
 		uint num = (uint)(*(int*)((int)pointer + 4));
 		if (num != 0u)
 		{
-			Module1.lht(num);
+			Module1.ReleaseUseReference(num);
 		}
 	}
 
@@ -109,7 +109,7 @@ internal partial class Module1
 
 	internal unsafe static void Dispose(boost.detail.aac* counted)
 	{
-		Module1.qwl(*(int*)((int)counted + 12));
+		Module1.UnmapSharedBlock(*(int*)((int)counted + 12));
 	}
 
 	internal unsafe static void* GetUntypedDeleter(boost.detail.aae* counted)
@@ -186,9 +186,9 @@ internal partial class Module1
 		uint num = (uint)(*(int*)((int)ptr2 + 4));
 		if (num != 0u)
 		{
-			Module1.lht(num);
+			Module1.ReleaseUseReference(num);
 		}
-		Module1.kwb((void*)_Newnode, 1u, 28u);
+		Module1.Deallocate((void*)_Newnode, 1u, 28u);
 	}
 
 	/// <summary>
@@ -198,7 +198,7 @@ internal partial class Module1
 	{
 		if (impl != null)
 		{
-			Module1.qxj(impl);
+			Module1.DestroySignalImpl(impl);
 			Module1.delete((void*)impl, 20u);
 		}
 	}
@@ -218,7 +218,7 @@ internal partial class Module1
 		{
 			// Keeps waiting while the loop helper returns true after input arrives. A failed wait
 			// exits through the check below.
-			while (num != 0u || Module1.qxp(loop))
+			while (num != 0u || Module1.DispatchPendingMessages(loop))
 			{
 				num = Module1.MsgWaitForMultipleObjects(0u, null, 0, uint.MaxValue, 1535u);
 				if (num == 4294967295u)
@@ -271,7 +271,7 @@ internal partial class Module1
 			}
 			char* current = data + position;
 			// The first-character test skips the full compare on most positions.
-			while (*current != *_Ptr || Module1.mwl(current, _Ptr, _Count) != 0)
+			while (*current != *_Ptr || Module1.CompareWide(current, _Ptr, _Count) != 0)
 			{
 				// Reaching the first character without a match ends the search. This avoids
 				// stepping before the buffer.
@@ -341,7 +341,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void ReleaseBuffer(std.bvz* buffer)
 	{
-		Module1.kwb((void*)(*(int*)buffer), 1u, 8u);
+		Module1.Deallocate((void*)(*(int*)buffer), 1u, 8u);
 		*(int*)buffer = 0;
 	}
 
@@ -377,15 +377,15 @@ internal partial class Module1
 
 	internal unsafe static std.bq* Copy(std.bq* result, std.bq _First, std.bq _Last, std.bq _Dest)
 	{
-		Module1.rai(result, _First, _Last, _Dest);
+		Module1.CopyCharsUnchecked(result, _First, _Last, _Dest);
 		return result;
 	}
 
 	internal unsafe static void AppendRange(std.rk* str, std.bvs _First, std.bvs _Last, std.forward_iterator_tag tag)
 	{
-		uint newsize = (uint)Module1.raq(_First, _Last);
-		Module1.pne(str, newsize);
-		Module1.rao(str, _First, _Last, default(std.input_iterator_tag));
+		uint newsize = (uint)Module1.CharDistance(_First, _Last);
+		Module1.ReserveWString(str, newsize);
+		Module1.AppendEachChar(str, _First, _Last, default(std.input_iterator_tag));
 	}
 
 	/// <summary>
@@ -421,7 +421,7 @@ internal partial class Module1
 
 	internal unsafe static kpm.ui.tray.PopupMenu* ConstructPopupMenu(kpm.ui.tray.PopupMenu* menu, kpm.ui.tray.Localizer* localizer)
 	{
-		Module1.ras((kpm.ui.tray.Submenu*)menu, Module1.CreatePopupMenu(), localizer);
+		Module1.ConstructSubmenu((kpm.ui.tray.Submenu*)menu, Module1.CreatePopupMenu(), localizer);
 		return menu;
 	}
 
@@ -447,7 +447,7 @@ internal partial class Module1
 		{
 			do
 			{
-				Module1.rcl(ptr3, 0u);
+				Module1.DestroySubmenu(ptr3, 0u);
 				ptr3 = (kpm.ui.tray.Submenu*)((int)ptr3 + 44);
 			}
 			while (ptr3 != ptr2);
@@ -476,26 +476,26 @@ internal partial class Module1
 			uint num2 = (uint)(((int)_Val - *(int*)vector) / 44);
 			if ((int)num == *(int*)((int)vector + 8))
 			{
-				Module1.rbw(vector, 1u);
+				Module1.GrowSubmenuVector(vector, 1u);
 			}
 			kpm.ui.tray.Submenu* ptr2 = (kpm.ui.tray.Submenu*)(*(int*)((int)vector + 4));
 			if (ptr2 != null)
 			{
 				// The source is found again from the saved index, using the begin pointer as it is
 				// after any growth.
-				Module1.sqo(ptr2, (kpm.ui.tray.Submenu*)((int)(num2 * 44u) + *(int*)vector));
+				Module1.CopySubmenu(ptr2, (kpm.ui.tray.Submenu*)((int)(num2 * 44u) + *(int*)vector));
 			}
 			*(int*)((int)vector + 4) = *(int*)((int)vector + 4) + 44;
 			return;
 		}
 		if ((int)num == *(int*)((int)vector + 8))
 		{
-			Module1.rbw(vector, 1u);
+			Module1.GrowSubmenuVector(vector, 1u);
 		}
 		kpm.ui.tray.Submenu* ptr = (kpm.ui.tray.Submenu*)(*(int*)((int)vector + 4));
 		if (ptr != null)
 		{
-			Module1.sqo(ptr, _Val);
+			Module1.CopySubmenu(ptr, _Val);
 		}
 		*(int*)((int)vector + 4) = *(int*)((int)vector + 4) + 44;
 	}
@@ -549,13 +549,13 @@ internal partial class Module1
 			{
 				do
 				{
-					Module1.rcl(ptr2, 0u);
+					Module1.DestroySubmenu(ptr2, 0u);
 					ptr2 = (kpm.ui.tray.Submenu*)((int)ptr2 + 44);
 				}
 				while (ptr2 != ptr);
 			}
 			num = (uint)(*(int*)vector);
-			Module1.kwb((void*)num, (uint)((*(int*)((int)vector + 8) - (int)num) / 44), 44u);
+			Module1.Deallocate((void*)num, (uint)((*(int*)((int)vector + 8) - (int)num) / 44), 44u);
 			*(int*)vector = 0;
 			*(int*)((int)vector + 4) = 0;
 			*(int*)((int)vector + 8) = 0;
@@ -570,7 +570,7 @@ internal partial class Module1
 		uint num = (uint)(*(int*)vector);
 		if (num != 0u)
 		{
-			Module1.kwb((void*)num, (uint)((int)((uint)(*(int*)((int)vector + 8)) - num) >> 2), 4u);
+			Module1.Deallocate((void*)num, (uint)((int)((uint)(*(int*)((int)vector + 8)) - num) >> 2), 4u);
 			*(int*)vector = 0;
 			*(int*)((int)vector + 4) = 0;
 			*(int*)((int)vector + 8) = 0;
@@ -582,7 +582,7 @@ internal partial class Module1
 		uint num = (uint)(*(int*)vector);
 		if (num != 0u)
 		{
-			Module1.kwb((void*)num, (uint)((int)((uint)(*(int*)((int)vector + 8)) - num) >> 2), 4u);
+			Module1.Deallocate((void*)num, (uint)((int)((uint)(*(int*)((int)vector + 8)) - num) >> 2), 4u);
 			*(int*)vector = 0;
 			*(int*)((int)vector + 4) = 0;
 			*(int*)((int)vector + 8) = 0;
@@ -645,7 +645,7 @@ internal partial class Module1
 		uint num = (uint)(*(int*)((int)pointer + 4));
 		if (num != 0u)
 		{
-			Module1.lht(num);
+			Module1.ReleaseUseReference(num);
 		}
 	}
 
@@ -693,8 +693,8 @@ internal partial class Module1
 		// order.
 		if (*(byte*)((int)trayIcon + 84) != 0)
 		{
-			Module1.rde(trayIcon);
-			Module1.rdd(trayIcon);
+			Module1.RemoveTrayIcon(trayIcon);
+			Module1.AddTrayIcon(trayIcon);
 		}
 	}
 
@@ -708,7 +708,7 @@ internal partial class Module1
 	{
 		*(int*)list = 0;
 		*(int*)((int)list + 4) = 0;
-		*(int*)list = (int)Module1.reg((std.bxg*)list);
+		*(int*)list = (int)Module1.BuyListHead((std.bxg*)list);
 		return list;
 	}
 
@@ -720,19 +720,19 @@ internal partial class Module1
 
 	internal unsafe static void FreeSentinel(std.bxb* container)
 	{
-		Module1.kwb((void*)(*(int*)container), 1u, 32u);
+		Module1.Deallocate((void*)(*(int*)container), 1u, 32u);
 	}
 
 	internal unsafe static void FreeSentinel(std.bxg* container)
 	{
-		Module1.kwb((void*)(*(int*)container), 1u, 32u);
+		Module1.Deallocate((void*)(*(int*)container), 1u, 32u);
 	}
 
 	internal unsafe static std.bxd* Construct(std.bxd* map)
 	{
 		*(int*)map = 0;
 		*(int*)((int)map + 4) = 0;
-		*(int*)map = (int)Module1.ree(map, 0, 0);
+		*(int*)map = (int)Module1.BuyHashListNode(map, 0, 0);
 		return map;
 	}
 
@@ -753,7 +753,7 @@ internal partial class Module1
 				// itself.
 				std.bwz* value = (std.bwz*)((int)_Rootnode + 16);
 				Module1.Tidy((std.bwk*)((int)value + 4));
-				Module1.kwb((void*)_Rootnode, 1u, 32u);
+				Module1.Deallocate((void*)_Rootnode, 1u, 32u);
 				_Rootnode = ptr;
 			}
 			while (*(sbyte*)((int)ptr + 13) == 0);
@@ -770,7 +770,7 @@ internal partial class Module1
 	{
 		std.bwz* value = (std.bwz*)((int)_Newnode + 16);
 		Module1.Tidy((std.bwk*)((int)value + 4));
-		Module1.kwb((void*)_Newnode, 1u, 32u);
+		Module1.Deallocate((void*)_Newnode, 1u, 32u);
 	}
 
 	internal unsafe static void VisitTrackedObjects(boost._bi.bwt* binder, boost.signals2.detail.tracked_objects_visitor* visitor)
@@ -786,7 +786,7 @@ internal partial class Module1
 		uint num = (uint)(*(int*)((int)pointer + 4));
 		if (num != 0u)
 		{
-			Module1.lht(num);
+			Module1.ReleaseUseReference(num);
 		}
 	}
 
@@ -795,7 +795,7 @@ internal partial class Module1
 		uint num = (uint)(*(int*)((int)pointer + 4));
 		if (num != 0u)
 		{
-			Module1.lht(num);
+			Module1.ReleaseUseReference(num);
 		}
 	}
 
@@ -804,7 +804,7 @@ internal partial class Module1
 		uint num = (uint)(*(int*)((int)pointer + 4));
 		if (num != 0u)
 		{
-			Module1.lht(num);
+			Module1.ReleaseUseReference(num);
 		}
 	}
 
@@ -813,7 +813,7 @@ internal partial class Module1
 		uint num = (uint)(*(int*)((int)pointer + 4));
 		if (num != 0u)
 		{
-			Module1.lht(num);
+			Module1.ReleaseUseReference(num);
 		}
 	}
 
@@ -825,7 +825,7 @@ internal partial class Module1
 			int index = ((int)_Val - *(int*)vector) / 24;
 			if (num == *(int*)((int)vector + 8))
 			{
-				Module1.pre(vector, 1u);
+				Module1.GrowWStringVector(vector, 1u);
 			}
 			std.rk* slot = (std.rk*)(*(int*)((int)vector + 4));
 			std.rk* source = (std.rk*)(index * 24 + *(int*)vector);
@@ -833,7 +833,7 @@ internal partial class Module1
 			{
 				try
 				{
-					Module1.lzu(slot, source);
+					Module1.CopyConstructWString(slot, source);
 				}
 				catch
 				{
@@ -848,9 +848,9 @@ internal partial class Module1
 		}
 		if (num == *(int*)((int)vector + 8))
 		{
-			Module1.pre(vector, 1u);
+			Module1.GrowWStringVector(vector, 1u);
 		}
-		Module1.rhm((std.blu*)vector, *(int*)((int)vector + 4), _Val);
+		Module1.ConstructWStringCopy((std.blu*)vector, *(int*)((int)vector + 4), _Val);
 		*(int*)((int)vector + 4) = *(int*)((int)vector + 4) + 24;
 	}
 
@@ -863,7 +863,7 @@ internal partial class Module1
 		{
 			do
 			{
-				Module1.rhx(ptr3, 0u);
+				Module1.DestroyRecentAccountData(ptr3, 0u);
 				ptr3 = (kpm.ui.tray.RecentAccountData*)((int)ptr3 + 52);
 			}
 			while (ptr3 != ptr2);
@@ -902,7 +902,7 @@ internal partial class Module1
 
 	internal unsafe static void Destroy(std.bks* vector)
 	{
-		Module1.rgz(vector);
+		Module1.DestroyRecentAccountVector(vector);
 	}
 
 	/// <summary>
@@ -919,13 +919,13 @@ internal partial class Module1
 			{
 				do
 				{
-					Module1.rhx(ptr2, 0u);
+					Module1.DestroyRecentAccountData(ptr2, 0u);
 					ptr2 = (kpm.ui.tray.RecentAccountData*)((int)ptr2 + 52);
 				}
 				while (ptr2 != ptr);
 			}
 			num = (uint)(*(int*)vector);
-			Module1.kwb((void*)num, (uint)((*(int*)((int)vector + 8) - (int)num) / 52), 52u);
+			Module1.Deallocate((void*)num, (uint)((*(int*)((int)vector + 8) - (int)num) / 52), 52u);
 			*(int*)vector = 0;
 			*(int*)((int)vector + 4) = 0;
 			*(int*)((int)vector + 8) = 0;
@@ -1000,34 +1000,34 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static int GetKnownFolderPath(_GUID* id, int csidl, eka.types.cr* path)
 	{
-		int num = Module1.rif(id, csidl, path);
+		int num = Module1.GetShellFolderPath(id, csidl, path);
 		if (num < 0)
 		{
 			return num;
 		}
-		if (!Module1.nam(path))
+		if (!Module1.HasDriveRoot(path))
 		{
 			return -2147417847;
 		}
-		Module1.lgc(path, 2u, '\0');
+		Module1.EnsureTrailingSeparator(path, 2u, '\0');
 		return 0;
 	}
 
 	internal unsafe static int GetStartImagePath(eka.types.cr* path)
 	{
 		eka.windows.filesystem.detail.GetStartImagePathImpl getStartImagePathImpl = default(eka.windows.filesystem.detail.GetStartImagePathImpl);
-		return Module1.rkp(path, getStartImagePathImpl);
+		return Module1.QueryStartImagePath(path, getStartImagePathImpl);
 	}
 
 	internal unsafe static int GetStartDirectory(eka.types.cr* path)
 	{
 		eka.windows.filesystem.detail.GetStartDirectoryImpl getStartDirectoryImpl = default(eka.windows.filesystem.detail.GetStartDirectoryImpl);
-		return Module1.lvt(path, getStartDirectoryImpl);
+		return Module1.QueryStartDirectory(path, getStartDirectoryImpl);
 	}
 
 	internal unsafe static void Destroy(std.bxy* map)
 	{
-		Module1.ris((std.byb*)map);
+		Module1.DestroyHashSet((std.byb*)map);
 	}
 
 	/// <summary>
@@ -1058,7 +1058,7 @@ internal partial class Module1
 
 	internal unsafe static void FreeSentinel(std.byl* list)
 	{
-		Module1.kwb((void*)(*(int*)list), 1u, 72u);
+		Module1.Deallocate((void*)(*(int*)list), 1u, 72u);
 	}
 
 	internal unsafe static void Tidy(std.byf* vector)
@@ -1066,7 +1066,7 @@ internal partial class Module1
 		uint num = (uint)(*(int*)vector);
 		if (num != 0u)
 		{
-			Module1.kwb((void*)num, (uint)((int)((uint)(*(int*)((int)vector + 8)) - num) >> 2), 4u);
+			Module1.Deallocate((void*)num, (uint)((int)((uint)(*(int*)((int)vector + 8)) - num) >> 2), 4u);
 			*(int*)vector = 0;
 			*(int*)((int)vector + 4) = 0;
 			*(int*)((int)vector + 8) = 0;
@@ -1081,8 +1081,8 @@ internal partial class Module1
 
 	internal unsafe static void FreeNode(std.byl* list, std.byg* _Pnode)
 	{
-		Module1.rks((std.bya*)((int)_Pnode + 8));
-		Module1.kwb((void*)_Pnode, 1u, 72u);
+		Module1.DestroyHashValue((std.bya*)((int)_Pnode + 8));
+		Module1.Deallocate((void*)_Pnode, 1u, 72u);
 	}
 
 	/// <summary>
@@ -1105,8 +1105,8 @@ internal partial class Module1
 				newBuckets <<= 1;
 			}
 			// The bucket table is resized first and then refilled.
-			Module1.rje(hashSet, newBuckets);
-			Module1.rkj(hashSet);
+			Module1.InitBuckets(hashSet, newBuckets);
+			Module1.ReinsertNodes(hashSet);
 		}
 	}
 
@@ -1116,9 +1116,9 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static eka.types.cr* RemoveTrailingSeparator(eka.types.cr* path)
 	{
-		if (Module1.lxb(path))
+		if (Module1.EndsWithSeparator(path))
 		{
-			Module1.lyb(path, (uint)((*(int*)((int)path + 4) << 1 >> 1) - 1));
+			Module1.SetStringLength(path, (uint)((*(int*)((int)path + 4) << 1 >> 1) - 1));
 		}
 		return path;
 	}
@@ -1127,7 +1127,7 @@ internal partial class Module1
 	{
 		std._Any_tag _Any_tag = default(std._Any_tag);
 		std._General_ptr_iterator_tag _General_ptr_iterator_tag = default(std._General_ptr_iterator_tag);
-		return Module1.rku(_First, _Last, _Dest, _Al, _General_ptr_iterator_tag, _Any_tag);
+		return Module1.UninitializedCopyTrivial(_First, _Last, _Dest, _Al, _General_ptr_iterator_tag, _Any_tag);
 	}
 
 	/// <summary>
@@ -1136,7 +1136,7 @@ internal partial class Module1
 	internal unsafe static uint HashString(eka.types.cr* s)
 	{
 		uint num = (uint)(*(int*)((int)s + 4));
-		return Module1.rkw(*(int*)s, num << 1, 3339675911u);
+		return Module1.MurmurHash2(*(int*)s, num << 1, 3339675911u);
 	}
 
 	internal unsafe static void DestroyRefCounter(eka.detail.RefCounter* counter)
@@ -1150,11 +1150,11 @@ internal partial class Module1
 	{
 		if (proxyStabClsId != 0u)
 		{
-			Module1.rry(loader, proxyStabClsId, name);
+			Module1.RegisterProxyStubClass(loader, proxyStabClsId, name);
 		}
 		if (structsClsId != 0u)
 		{
-			Module1.rrz(loader, structsClsId, name);
+			Module1.RegisterStructsClass(loader, structsClsId, name);
 		}
 	}
 
@@ -1178,7 +1178,7 @@ internal partial class Module1
 		uint num = (uint)(*(int*)((int)pointer + 4));
 		if (num != 0u)
 		{
-			Module1.lht(num);
+			Module1.ReleaseUseReference(num);
 		}
 	}
 
@@ -1187,7 +1187,7 @@ internal partial class Module1
 		uint num = (uint)(*(int*)((int)pointer + 4));
 		if (num != 0u)
 		{
-			Module1.lht(num);
+			Module1.ReleaseUseReference(num);
 		}
 	}
 
@@ -1206,7 +1206,7 @@ internal partial class Module1
 		uint num = (uint)(*(int*)((int)pointer + 4));
 		if (num != 0u)
 		{
-			Module1.lht(num);
+			Module1.ReleaseUseReference(num);
 		}
 	}
 
@@ -1217,7 +1217,7 @@ internal partial class Module1
 	{
 		if (*(int*)holder != 0)
 		{
-			Module1.kwr(0u);
+			Module1.HResultFromWin32(0u);
 		}
 	}
 
@@ -1225,7 +1225,7 @@ internal partial class Module1
 	{
 		if (*(int*)holder != 0)
 		{
-			Module1.kwr(0u);
+			Module1.HResultFromWin32(0u);
 		}
 	}
 

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 internal partial class Module1
 {
     // The localizer's shared count block (boost.detail.bmu, +12 the localizer): dtor, dispose,
-    // destroy, get_deleter, get_local_deleter, get_untyped_deleter. lht frees the block itself, so
+    // destroy, get_deleter, get_local_deleter, get_untyped_deleter. ReleaseUseReference frees the block itself, so
     // no dtor or destroy is called.
     private static unsafe int* localizerCountTable;
 
@@ -15,7 +15,7 @@ internal partial class Module1
     /// and shuts the UI down. Returns 0 or the first failing code. The loader and reporter are the
     /// host's, and no first-commit line calls on them, so the run leaves them be.
     /// </summary>
-    internal static unsafe int lki(kpm.Application* application, app_core.loader.IApplicationInfrastructureLoader* applicationInfrastructureLoader, app_core.loader.IApplicationStateReporter* applicationStateReporter)
+    internal static unsafe int RunApplicationImpl(kpm.Application* application, app_core.loader.IApplicationInfrastructureLoader* applicationInfrastructureLoader, app_core.loader.IApplicationStateReporter* applicationStateReporter)
     {
         HWND__* window;
         fixed (char* className = "STATIC")
@@ -25,12 +25,12 @@ internal partial class Module1
         }
         if (window == null)
         {
-            return kwr(GetLastError());
+            return HResultFromWin32(GetLastError());
         }
         kpm.DuplicateProcessManager* dpm = (kpm.DuplicateProcessManager*)malloc(60u);
         ConstructDuplicateProcessManager(dpm, window);
         int result = 0;
-        if (mja(dpm))
+        if (IsAnotherInstanceRunning(dpm))
         {
             byte* cmdLine = stackalloc byte[24];
             string line = Environment.CommandLine;
@@ -38,12 +38,12 @@ internal partial class Module1
             {
                 AssignWString((std.rk*)cmdLine, chars, (uint)line.Length);
             }
-            miz(dpm, (std.rk*)cmdLine);
+            HandOverCommandLine(dpm, (std.rk*)cmdLine);
             TidyWString((std.kp*)cmdLine, true, 0u);
         }
         else
         {
-            miy(dpm);
+            StartAsRunningInstance(dpm);
             // boost::shared_ptr<Localizer>: +0 the localizer, +4 its count block. No file shows the
             // localizer's members: one zeroed word.
             int* localizer = stackalloc int[2];
@@ -51,10 +51,10 @@ internal partial class Module1
             if (localizerCountTable == null)
             {
                 localizerCountTable = (int*)calloc(6u, 4u);
-                localizerCountTable[1] = (int)(delegate*<boost.detail.bmu*, void>)&pov;
-                localizerCountTable[3] = (int)(delegate*<boost.detail.bmu*, type_info*, void*>)&pot;
-                localizerCountTable[4] = (int)(delegate*<boost.detail.bmu*, type_info*, void*>)&pou;
-                localizerCountTable[5] = (int)(delegate*<boost.detail.bmu*, void*>)&por;
+                localizerCountTable[1] = (int)(delegate*<boost.detail.bmu*, void>)&Dispose;
+                localizerCountTable[3] = (int)(delegate*<boost.detail.bmu*, type_info*, void*>)&GetDeleter;
+                localizerCountTable[4] = (int)(delegate*<boost.detail.bmu*, type_info*, void*>)&GetLocalDeleter;
+                localizerCountTable[5] = (int)(delegate*<boost.detail.bmu*, void*>)&GetUntypedDeleter;
             }
             localizer[1] = (int)NewSharedCount(localizerCountTable, (void*)localizer[0]);
             // The description names the files whose signatures are checked, one a line: the
@@ -92,20 +92,20 @@ internal partial class Module1
                 {
                     FillMenu((kpm.ui.tray.TrayIcon*)trayIcon, (kpm.ui.tray.Submenu*)menu);
                 }
-                rdd((kpm.ui.tray.TrayIcon*)trayIcon);
+                AddTrayIcon((kpm.ui.tray.TrayIcon*)trayIcon);
                 RunMessageLoop((kpm.ui.MessageLoop*)&loop);
-                rde((kpm.ui.tray.TrayIcon*)trayIcon);
-                rcl((kpm.ui.tray.Submenu*)menu, 0u);
+                RemoveTrayIcon((kpm.ui.tray.TrayIcon*)trayIcon);
+                DestroySubmenu((kpm.ui.tray.Submenu*)menu, 0u);
                 result = Shutdown((kpm.ui.NewUiProviderImpl*)&uiCore);
                 if (result == 0)
                 {
                     // The loop may have ended while a hand-over was being taken.
-                    result = mjb(dpm);
+                    result = GetHandOverStatus(dpm);
                 }
             }
             TidyWString((std.kp*)description, true, 0u);
-            lwe((eka.types.cr*)image, 0u);
-            piv((boost.bkd*)localizer);
+            DestroyEkaString((eka.types.cr*)image, 0u);
+            ReleaseSharedCount((boost.bkd*)localizer);
         }
         DestroyDuplicateProcessManagerPointer((std.ta*)&dpm);
         return result;
@@ -143,14 +143,14 @@ internal partial class Module1
         InitText((eka.types.cr*)folder);
         int attributes = 0;
         // FILE_ATTRIBUTE_DIRECTORY is 16.
-        bool access = GetStartDirectory((eka.types.cr*)folder) == 0 && lvo((eka.types.cr*)folder, (eka.windows.filesystem.FileType*)&attributes) == 0 && (attributes & 16) != 0;
-        lwe((eka.types.cr*)folder, 0u);
+        bool access = GetStartDirectory((eka.types.cr*)folder) == 0 && QueryFileType((eka.types.cr*)folder, (eka.windows.filesystem.FileType*)&attributes) == 0 && (attributes & 16) != 0;
+        DestroyEkaString((eka.types.cr*)folder, 0u);
         return access;
     }
 
     /// <summary>
     /// Every file the description names, one a line, has to pass the trust check. The description
-    /// is read through the file signature checker, a wide string stream (mxg): the description
+    /// is read through the file signature checker, a wide string stream (ConstructFileSignatureChecker): the description
     /// becomes the text of its string buffer at +24. No file reads the stream past that buffer, so
     /// its first 104 bytes are all it is given here.
     /// </summary>
@@ -158,12 +158,12 @@ internal partial class Module1
     internal static unsafe bool CheckSignatures(boost.bkd* localizer, std.rk* fileSignatureCheckerDescription)
     {
         byte* checker = stackalloc byte[104];
-        mxg((kpm.FileSignatureChecker*)checker);
+        ConstructFileSignatureChecker((kpm.FileSignatureChecker*)checker);
         std.zh* buffer = (std.zh*)(checker + 24);
-        mxy(buffer, fileSignatureCheckerDescription);
-        // The read area: +20 the read position; sdk gives its end.
+        SetStringBufferText(buffer, fileSignatureCheckerDescription);
+        // The read area: +20 the read position; GetReadEnd gives its end.
         char* next = *(char**)((nint)buffer + 20);
-        char* end = sdk((std.zj*)buffer);
+        char* end = GetReadEnd((std.zj*)buffer);
         bool trusted = true;
         while (trusted && next < end)
         {
@@ -178,7 +178,7 @@ internal partial class Module1
             }
             next++;
         }
-        piw((kpm.FileSignatureChecker*)checker);
+        DestroyFileSignatureChecker((kpm.FileSignatureChecker*)checker);
         return trusted;
     }
 
@@ -186,7 +186,7 @@ internal partial class Module1
     {
         byte* path = stackalloc byte[32];
         InitText((eka.types.cr*)path);
-        mac((eka.types.cr*)path, name, length);
+        AssignChars((eka.types.cr*)path, name, length);
         // WINTRUST_FILE_INFO: +0 its size, +4 the path, +8 no open handle, +12 no known subject.
         int* file = stackalloc int[4];
         file[0] = 16;
@@ -208,31 +208,31 @@ internal partial class Module1
         int* action = stackalloc int[] { 0x00AAC56B, 0x11D0CD44, unchecked((int)0xC000C28C), unchecked((int)0xEE95C24F) };
         // INVALID_HANDLE_VALUE as the window: no one to ask.
         int status = WinVerifyTrust((HWND__*)(-1), (_GUID*)action, data);
-        lwe((eka.types.cr*)path, 0u);
+        DestroyEkaString((eka.types.cr*)path, 0u);
         return status == 0;
     }
 
     /// <summary>
     /// Builds the file signature checker, a wide string stream: the input and output parts from +0,
-    /// the string buffer at +24 (64 bytes), basic_ios at +104 (Module1.Text.cs, mxs). No file shows
+    /// the string buffer at +24 (64 bytes), basic_ios at +104 (Module1.Text.cs, DestroyWStringStreamAtIos). No file shows
     /// the parts around the buffer, so they start zeroed, and the basic_ios part, built when the last
     /// argument is 1, has nothing to set. The buffer starts empty, in the state that mode gives.
     /// </summary>
-    internal static unsafe void mxt(std.ahj* self, int mode, int constructVirtualBases)
+    internal static unsafe void ConstructWStringStream(std.ahj* self, int mode, int constructVirtualBases)
     {
         for (int offset = 0; offset < 104; offset += 4)
         {
             *(int*)((nint)self + offset) = 0;
         }
         std.zh* buffer = (std.zh*)((nint)self + 24);
-        lvj(buffer, null, 0u, lvi(buffer, mode));
+        InitStringBuffer(buffer, null, 0u, GetStringBufferState(buffer, mode));
     }
 
     /// <summary>
     /// Initialises the UI core: the UI is handed its tracer. No file shows the UI core's members,
     /// and the module has no managed tracer to give, so the UI gets none, with tracing or without.
     /// </summary>
-    internal static unsafe void rpd(kpm.ui.UiCore* uicore, [MarshalAs(UnmanagedType.U1)] bool trace)
+    internal static unsafe void InitializeUiCore(kpm.ui.UiCore* uicore, [MarshalAs(UnmanagedType.U1)] bool trace)
     {
         ConfigureTracer((kpm.ui.NewUiProviderImpl*)uicore, null);
     }
@@ -242,15 +242,15 @@ internal partial class Module1
     private static readonly int[] facadeTexts = { 8, 40, 72, 112, 144, 176, 208, 240, 392, 424, 492, 524, 556 };
     private static readonly int[] facadeData = { 272, 320, 352, 588, 620, 652 };
 
-    internal static unsafe void ljx(ucp.facade.FacadeParameters* parameters)
+    internal static unsafe void DestroyFacadeParameters(ucp.facade.FacadeParameters* parameters)
     {
         foreach (int offset in facadeTexts)
         {
-            lwe((eka.types.cr*)((nint)parameters + offset), 0u);
+            DestroyEkaString((eka.types.cr*)((nint)parameters + offset), 0u);
         }
         foreach (int offset in facadeData)
         {
-            mfz((eka.types.da*)((nint)parameters + offset), 0u);
+            DestroyEkaString((eka.types.da*)((nint)parameters + offset), 0u);
         }
     }
 
@@ -258,13 +258,13 @@ internal partial class Module1
     /// The extended environment, an eka vector of 64-byte key/value pairs (+12 its allocator): the
     /// pairs are destroyed, then the storage is freed.
     /// </summary>
-    internal static unsafe void lml(eka.types.su* vector)
+    internal static unsafe void DestroyKeyValueVector(eka.types.su* vector)
     {
         ClearKeyValuePairs(vector);
         void* first = *(void**)vector;
         if (first != null)
         {
-            sca(*(void**)((nint)vector + 12), first);
+            FreeWithAllocator(*(void**)((nint)vector + 12), first);
         }
     }
 
@@ -272,37 +272,37 @@ internal partial class Module1
     // settings, the profile database config or the read buffer: they are plain bytes, and their
     // destroys have nothing to free. A file channel config is 80 bytes (its optional's flag is at
     // +80). Nothing shows the KSN settings' size, so its copy has no bytes it can move.
-    internal static unsafe void lox(ksn.KsnSettings* target, ksn.KsnSettings* source)
+    internal static unsafe void CopyKsnSettings(ksn.KsnSettings* target, ksn.KsnSettings* source)
     {
     }
 
-    internal static unsafe void lja(ksn.KsnSettings* settings)
+    internal static unsafe void DestroyKsnSettings(ksn.KsnSettings* settings)
     {
     }
 
-    internal static unsafe void lks(app_core.tracer_controller.FileChannelConfig* target, app_core.tracer_controller.FileChannelConfig* source)
-    {
-        memmove(target, source, 80u);
-    }
-
-    internal static unsafe void lnn(app_core.tracer_controller.FileChannelConfig* target, app_core.tracer_controller.FileChannelConfig* source)
+    internal static unsafe void CopyConstructFileChannelConfig(app_core.tracer_controller.FileChannelConfig* target, app_core.tracer_controller.FileChannelConfig* source)
     {
         memmove(target, source, 80u);
     }
 
-    internal static unsafe void lkt(app_core.tracer_controller.FileChannelConfig* config)
+    internal static unsafe void AssignFileChannelConfig(app_core.tracer_controller.FileChannelConfig* target, app_core.tracer_controller.FileChannelConfig* source)
+    {
+        memmove(target, source, 80u);
+    }
+
+    internal static unsafe void DestroyFileChannelConfig(app_core.tracer_controller.FileChannelConfig* config)
     {
     }
 
-    internal static unsafe void lwl(eka.tracer.RotationSettings* settings)
+    internal static unsafe void DestroyRotationSettings(eka.tracer.RotationSettings* settings)
     {
     }
 
-    internal static unsafe void lkq(app_core.task_manager.v2.ProfileDatabaseConfiguration* configuration)
+    internal static unsafe void DestroyProfileDatabaseConfiguration(app_core.task_manager.v2.ProfileDatabaseConfiguration* configuration)
     {
     }
 
-    internal static unsafe void lmy(eka.detail.td* buffer)
+    internal static unsafe void DestroyReadBufferImpl(eka.detail.td* buffer)
     {
     }
 }

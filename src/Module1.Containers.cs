@@ -5,7 +5,7 @@ internal partial class Module1
     // and aqq 4) show their members in no file. They are plain bytes: a copy or move takes as many
     // bytes as their callers step by, and a destroy has nothing to free.
 
-    internal static unsafe licensing.agreements.AcceptanceFact* lek(licensing.agreements.AcceptanceFact* begin, licensing.agreements.AcceptanceFact* end, licensing.agreements.AcceptanceFact* @out)
+    internal static unsafe licensing.agreements.AcceptanceFact* UninitializedCopyAcceptanceFacts(licensing.agreements.AcceptanceFact* begin, licensing.agreements.AcceptanceFact* end, licensing.agreements.AcceptanceFact* @out)
     {
         uint bytes = (uint)((nint)end - (nint)begin);
         memmove(@out, begin, bytes);
@@ -15,7 +15,7 @@ internal partial class Module1
     /// <summary>
     /// Bit 0 of flags also frees the 48-byte object itself.
     /// </summary>
-    internal static unsafe void ldm(licensing.agreements.AcceptanceFact* fact, uint flags)
+    internal static unsafe void DestroyAcceptanceFact(licensing.agreements.AcceptanceFact* fact, uint flags)
     {
         if ((flags & 1u) != 0u)
         {
@@ -23,7 +23,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void lyn(app_core.environment.KeyValuePair* slot, app_core.environment.KeyValuePair* source)
+    internal static unsafe void CopyKeyValuePair(app_core.environment.KeyValuePair* slot, app_core.environment.KeyValuePair* source)
     {
         memmove(slot, source, 64u);
     }
@@ -31,7 +31,7 @@ internal partial class Module1
     /// <summary>
     /// Fills [first, last) with copies of the pair that value points at.
     /// </summary>
-    internal static unsafe void lyj(app_core.environment.KeyValuePair* first, app_core.environment.KeyValuePair* last, int value)
+    internal static unsafe void FillKeyValuePairs(app_core.environment.KeyValuePair* first, app_core.environment.KeyValuePair* last, int value)
     {
         for (nint current = (nint)first; current != (nint)last; current += 64)
         {
@@ -39,16 +39,16 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void ljv(app_core.environment.KeyValuePair* pair)
+    internal static unsafe void DestroyKeyValuePair(app_core.environment.KeyValuePair* pair)
     {
     }
 
-    internal static unsafe void lyd(app_core.service_manager.ConfigFile* slot, app_core.service_manager.ConfigFile* source)
+    internal static unsafe void CopyConfigFile(app_core.service_manager.ConfigFile* slot, app_core.service_manager.ConfigFile* source)
     {
         memmove(slot, source, 36u);
     }
 
-    internal static unsafe void lxh(app_core.service_manager.ConfigFile* file, uint flags)
+    internal static unsafe void DestroyConfigFile(app_core.service_manager.ConfigFile* file, uint flags)
     {
         if ((flags & 1u) != 0u)
         {
@@ -56,33 +56,33 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void lxc(ksn.secman.CryptoKeyInfo* info)
+    internal static unsafe void DestroyCryptoKeyInfo(ksn.secman.CryptoKeyInfo* info)
     {
     }
 
-    internal static unsafe void lxk(ksn.ServiceRoute* route)
+    internal static unsafe void DestroyServiceRoute(ksn.ServiceRoute* route)
     {
     }
 
-    internal static unsafe void pex(network_services.HttpHeaderItem* item)
+    internal static unsafe void DestroyHttpHeaderItem(network_services.HttpHeaderItem* item)
     {
     }
 
-    internal static unsafe void mgb(agreements_manager.AgreementInfo* info)
+    internal static unsafe void DestroyAgreementInfo(agreements_manager.AgreementInfo* info)
     {
     }
 
-    internal static unsafe void pbd(int first, int last, eka.guid_t* ptr)
-    {
-        memmove(ptr, (void*)first, (uint)(last - first));
-    }
-
-    internal static unsafe void pbe(int first, int last, eka.aqo* ptr)
+    internal static unsafe void UninitializedCopyGuids(int first, int last, eka.guid_t* ptr)
     {
         memmove(ptr, (void*)first, (uint)(last - first));
     }
 
-    internal static unsafe void pbg(int first, int last, eka.aqq* ptr)
+    internal static unsafe void UninitializedCopyAqo(int first, int last, eka.aqo* ptr)
+    {
+        memmove(ptr, (void*)first, (uint)(last - first));
+    }
+
+    internal static unsafe void UninitializedCopyAqq(int first, int last, eka.aqq* ptr)
     {
         memmove(ptr, (void*)first, (uint)(last - first));
     }
@@ -90,7 +90,7 @@ internal partial class Module1
     /// <summary>
     /// Fills [first, last) with the 4-byte value that value points at.
     /// </summary>
-    internal static unsafe void pey(network_services.HttpsEncryptionInfo* first, network_services.HttpsEncryptionInfo* last, int value)
+    internal static unsafe void FillHttpsEncryptionInfos(network_services.HttpsEncryptionInfo* first, network_services.HttpsEncryptionInfo* last, int value)
     {
         for (int* current = (int*)first; current != (int*)last; current++)
         {
@@ -99,74 +99,74 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Destroy [first, last) for the guards mso, ozu and ozv. What these ranges hold shows in no
+    /// Destroy [first, last) for the guards DestroyRangeGuard, DestroyGuardedRange and DestroyGuardedRange. What these ranges hold shows in no
     /// file: plain bytes, nothing to destroy.
     /// </summary>
-    internal static unsafe void mvt(uint first, int last)
+    internal static unsafe void DestroyAgzRange(uint first, int last)
     {
     }
 
-    internal static unsafe void pat(uint first, int last)
+    internal static unsafe void DestroyBbmRange(uint first, int last)
     {
     }
 
-    internal static unsafe void pau(uint first, int last)
+    internal static unsafe void DestroyBbnRange(uint first, int last)
     {
     }
 
     /// <summary>
     /// An eka byte vector: +0 first, +12 allocator. Its storage goes back through that allocator.
     /// </summary>
-    internal static unsafe void lng(eka.types.jj* vector)
+    internal static unsafe void DestroyByteVector(eka.types.jj* vector)
     {
         int data = *(int*)vector;
         if (data != 0)
         {
-            sca(*(int*)((nint)vector + 12), data);
+            FreeWithAllocator(*(int*)((nint)vector + 12), data);
         }
     }
 
     /// <summary>
-    /// The allocator holder of an eka vector is one pointer, swapped as mbf swaps it.
+    /// The allocator holder of an eka vector is one pointer, swapped as SwapAllocator swaps it.
     /// </summary>
-    internal static unsafe void lse(eka.tv* self, eka.tv* other)
+    internal static unsafe void SwapAllocator(eka.tv* self, eka.tv* other)
     {
-        mbf((eka.he*)self, (eka.he*)other);
+        SwapAllocator((eka.he*)self, (eka.he*)other);
     }
 
-    internal static unsafe void lsf(eka.tx* self, eka.tx* other)
+    internal static unsafe void SwapAllocator(eka.tx* self, eka.tx* other)
     {
-        mbf((eka.he*)self, (eka.he*)other);
+        SwapAllocator((eka.he*)self, (eka.he*)other);
     }
 
-    internal static unsafe void lsg(eka.tz* self, eka.tz* other)
+    internal static unsafe void SwapAllocator(eka.tz* self, eka.tz* other)
     {
-        mbf((eka.he*)self, (eka.he*)other);
+        SwapAllocator((eka.he*)self, (eka.he*)other);
     }
 
     /// <summary>
     /// A string buffer's deleter: +0 the buffer, +4 a pointer to the owner's allocator (+12 of the
     /// string), +8 the count. A held buffer goes back through that allocator.
     /// </summary>
-    internal static unsafe void lha(eka.types.hd* deleter)
+    internal static unsafe void FreeDeleterBuffer(eka.types.hd* deleter)
     {
         void* data = *(void**)deleter;
         if (data != null)
         {
-            sca(**(void***)((nint)deleter + 4), data);
+            FreeWithAllocator(**(void***)((nint)deleter + 4), data);
         }
     }
 
-    internal static unsafe void mzf(std.ahx* deleter)
+    internal static unsafe void FreeDeleterBuffer(std.ahx* deleter)
     {
-        lha((eka.types.hd*)deleter);
+        FreeDeleterBuffer((eka.types.hd*)deleter);
     }
 
     /// <summary>
     /// The node's internal node (+0) shows its members, its count among them, in no file: the node
     /// is taken as its one holder, so the block is freed.
     /// </summary>
-    internal static unsafe void mbq(JSONNode* node)
+    internal static unsafe void ReleaseJsonNodeData(JSONNode* node)
     {
         free(*(void**)node);
     }
@@ -174,12 +174,12 @@ internal partial class Module1
     /// <summary>
     /// The object pointer holder drops its reference as ReleaseRlObject does.
     /// </summary>
-    internal static unsafe void mcv(eka.detail.aex* holder)
+    internal static unsafe void ReleaseHeldObject(eka.detail.aex* holder)
     {
         void* instance = *(void**)holder;
         if (instance != null)
         {
-            lou(instance);
+            ReleaseInterface(instance);
         }
     }
 
@@ -187,7 +187,7 @@ internal partial class Module1
     /// checked_delete of an object whose members show in no file: nothing inside to destroy, the
     /// block itself is freed.
     /// </summary>
-    internal static unsafe void mto(int x)
+    internal static unsafe void CheckedDelete(int x)
     {
         free(x);
     }
@@ -205,14 +205,14 @@ internal partial class Module1
         uint capacity = (*(uint*)((nint)vector + 8) - first) / elementSize;
         if (n > uint.MaxValue / elementSize - size)
         {
-            sbj();
+            ThrowBadAlloc();
         }
         uint grown = capacity + capacity / 2u;
         if (grown < size + n)
         {
             grown = size + n;
         }
-        nint storage = (nint)kuw(grown, elementSize, false);
+        nint storage = (nint)Allocate(grown, elementSize, false);
         *storageEnd = storage + (nint)(grown * elementSize);
         return storage;
     }
@@ -226,7 +226,7 @@ internal partial class Module1
         int first = *(int*)vector;
         if (first != 0)
         {
-            sca(*(int*)((nint)vector + 12), first);
+            FreeWithAllocator(*(int*)((nint)vector + 12), first);
         }
         *(int*)vector = (int)storage;
         *(int*)((nint)vector + 4) = (int)last;
@@ -237,94 +237,94 @@ internal partial class Module1
     // paths do at the end, and only then move the old ones: the inserter's source may be an element
     // of the vector itself.
 
-    internal static unsafe void lud(eka.types.su* vector, eka.vector_detail.ur* inserter, uint n)
+    internal static unsafe void ReallocAppendKeyValuePair(eka.types.su* vector, eka.vector_detail.ur* inserter, uint n)
     {
         nint storageEnd;
         nint storage = GrowEkaVector(vector, n, 64u, &storageEnd);
         nint slot = storage + *(int*)((nint)vector + 4) - *(int*)vector;
         for (uint index = 0u; index < n; index++)
         {
-            lyn((app_core.environment.KeyValuePair*)(slot + (nint)(index * 64u)), (app_core.environment.KeyValuePair*)*(int*)inserter);
+            CopyKeyValuePair((app_core.environment.KeyValuePair*)(slot + (nint)(index * 64u)), (app_core.environment.KeyValuePair*)*(int*)inserter);
         }
-        lyc(*(app_core.environment.KeyValuePair**)vector, *(app_core.environment.KeyValuePair**)((nint)vector + 4), (app_core.environment.KeyValuePair*)storage);
+        RelocateKeyValuePairs(*(app_core.environment.KeyValuePair**)vector, *(app_core.environment.KeyValuePair**)((nint)vector + 4), (app_core.environment.KeyValuePair*)storage);
         TakeEkaStorage(vector, storage, slot + (nint)(n * 64u), storageEnd);
     }
 
-    internal static unsafe void lvl(eka.types.su* vector, eka.vector_detail.yf* inserter, uint n)
+    internal static unsafe void ReallocFillKeyValuePairs(eka.types.su* vector, eka.vector_detail.yf* inserter, uint n)
     {
         nint storageEnd;
         nint storage = GrowEkaVector(vector, n, 64u, &storageEnd);
         nint slot = storage + *(int*)((nint)vector + 4) - *(int*)vector;
         nint last = slot + (nint)(n * 64u);
-        lyj((app_core.environment.KeyValuePair*)slot, (app_core.environment.KeyValuePair*)last, *(int*)inserter);
-        lyc(*(app_core.environment.KeyValuePair**)vector, *(app_core.environment.KeyValuePair**)((nint)vector + 4), (app_core.environment.KeyValuePair*)storage);
+        FillKeyValuePairs((app_core.environment.KeyValuePair*)slot, (app_core.environment.KeyValuePair*)last, *(int*)inserter);
+        RelocateKeyValuePairs(*(app_core.environment.KeyValuePair**)vector, *(app_core.environment.KeyValuePair**)((nint)vector + 4), (app_core.environment.KeyValuePair*)storage);
         TakeEkaStorage(vector, storage, last, storageEnd);
     }
 
-    internal static unsafe void lue(eka.types.tq* vector, eka.vector_detail.uq* inserter, uint n)
+    internal static unsafe void ReallocAppendConfigFile(eka.types.tq* vector, eka.vector_detail.uq* inserter, uint n)
     {
         nint storageEnd;
         nint storage = GrowEkaVector(vector, n, 36u, &storageEnd);
         nint slot = storage + *(int*)((nint)vector + 4) - *(int*)vector;
         for (uint index = 0u; index < n; index++)
         {
-            lyd((app_core.service_manager.ConfigFile*)(slot + (nint)(index * 36u)), (app_core.service_manager.ConfigFile*)*(int*)inserter);
+            CopyConfigFile((app_core.service_manager.ConfigFile*)(slot + (nint)(index * 36u)), (app_core.service_manager.ConfigFile*)*(int*)inserter);
         }
-        lyr(*(app_core.service_manager.ConfigFile**)vector, *(app_core.service_manager.ConfigFile**)((nint)vector + 4), (app_core.service_manager.ConfigFile*)storage);
+        CopyConfigFiles(*(app_core.service_manager.ConfigFile**)vector, *(app_core.service_manager.ConfigFile**)((nint)vector + 4), (app_core.service_manager.ConfigFile*)storage);
         ClearConfigFiles(vector);
         TakeEkaStorage(vector, storage, slot + (nint)(n * 36u), storageEnd);
     }
 
-    internal static unsafe void mrd(eka.types.ags* vector, eka.vector_detail.agy* inserter, uint n)
+    internal static unsafe void ReallocAppendWStrings(eka.types.ags* vector, eka.vector_detail.agy* inserter, uint n)
     {
         nint storageEnd;
         nint storage = GrowEkaVector(vector, n, 24u, &storageEnd);
         nint slot = storage + *(int*)((nint)vector + 4) - *(int*)vector;
-        mrc(inserter, (std.rk*)slot, n);
-        mvs(*(std.rk**)vector, *(std.rk**)((nint)vector + 4), (std.rk*)storage);
+        ConstructFromInserter(inserter, (std.rk*)slot, n);
+        RelocateWStrings(*(std.rk**)vector, *(std.rk**)((nint)vector + 4), (std.rk*)storage);
         TakeEkaStorage(vector, storage, slot + (nint)(n * 24u), storageEnd);
     }
 
-    internal static unsafe void paj(eka.types.aru* self, eka.vector_detail.azw* inserter, uint n)
+    internal static unsafe void ReallocAppendAqo(eka.types.aru* self, eka.vector_detail.azw* inserter, uint n)
     {
         nint storageEnd;
         nint storage = GrowEkaVector(self, n, 4u, &storageEnd);
         nint slot = storage + *(int*)((nint)self + 4) - *(int*)self;
-        pab(inserter, (eka.aqo*)slot, n);
-        pbe(*(int*)self, *(int*)((nint)self + 4), (eka.aqo*)storage);
+        ConstructFromInserter(inserter, (eka.aqo*)slot, n);
+        UninitializedCopyAqo(*(int*)self, *(int*)((nint)self + 4), (eka.aqo*)storage);
         TakeEkaStorage(self, storage, slot + (nint)(n * 4u), storageEnd);
     }
 
-    internal static unsafe void pak(eka.types.arw* self, eka.vector_detail.azv* inserter, uint n)
+    internal static unsafe void ReallocAppendAqq(eka.types.arw* self, eka.vector_detail.azv* inserter, uint n)
     {
         nint storageEnd;
         nint storage = GrowEkaVector(self, n, 4u, &storageEnd);
         nint slot = storage + *(int*)((nint)self + 4) - *(int*)self;
-        pae(inserter, (eka.aqq*)slot, n);
-        pbg(*(int*)self, *(int*)((nint)self + 4), (eka.aqq*)storage);
+        ConstructFromInserter(inserter, (eka.aqq*)slot, n);
+        UninitializedCopyAqq(*(int*)self, *(int*)((nint)self + 4), (eka.aqq*)storage);
         TakeEkaStorage(self, storage, slot + (nint)(n * 4u), storageEnd);
     }
 
-    internal static unsafe void peu(eka.types.bid* self, eka.vector_detail.bih* inserter, uint n)
+    internal static unsafe void ReallocFillHttpsEncryptionInfos(eka.types.bid* self, eka.vector_detail.bih* inserter, uint n)
     {
         nint storageEnd;
         nint storage = GrowEkaVector(self, n, 4u, &storageEnd);
         uint bytes = (uint)(*(int*)((nint)self + 4) - *(int*)self);
         nint slot = storage + (nint)bytes;
         nint last = slot + (nint)(n * 4u);
-        pey((network_services.HttpsEncryptionInfo*)slot, (network_services.HttpsEncryptionInfo*)last, *(int*)inserter);
+        FillHttpsEncryptionInfos((network_services.HttpsEncryptionInfo*)slot, (network_services.HttpsEncryptionInfo*)last, *(int*)inserter);
         memmove((void*)storage, *(void**)self, bytes);
         TakeEkaStorage(self, storage, last, storageEnd);
     }
 
-    internal static unsafe void pff(eka.types.jj* self, eka.vector_detail.bim* inserter, uint n)
+    internal static unsafe void ReallocAppendBytes(eka.types.jj* self, eka.vector_detail.bim* inserter, uint n)
     {
         nint storageEnd;
         nint storage = GrowEkaVector(self, n, 1u, &storageEnd);
         nint slot = storage + *(int*)((nint)self + 4) - *(int*)self;
         int source = *(int*)inserter;
-        pfg(source, source + (int)n, (char*)slot);
-        pfg(*(int*)self, *(int*)((nint)self + 4), (char*)storage);
+        UninitializedCopyBytes(source, source + (int)n, (char*)slot);
+        UninitializedCopyBytes(*(int*)self, *(int*)((nint)self + 4), (char*)storage);
         TakeEkaStorage(self, storage, slot + (nint)n, storageEnd);
     }
 }

@@ -5,7 +5,7 @@ internal partial class Module1
     /// <summary>
     /// Read and Write give GENERIC_READ (0x80000000) and GENERIC_WRITE (0x40000000).
     /// </summary>
-    internal static uint kuk(AccessMode accessMode)
+    internal static uint ConvertToDesiredAccess(AccessMode accessMode)
     {
         uint access = 0u;
         if ((accessMode & AccessMode.Read) != 0)
@@ -22,7 +22,7 @@ internal partial class Module1
     /// <summary>
     /// The share bits give FILE_SHARE_READ 1, FILE_SHARE_WRITE 2 and FILE_SHARE_DELETE 4.
     /// </summary>
-    internal static uint kul(AccessMode accessMode)
+    internal static uint ConvertToShareMode(AccessMode accessMode)
     {
         uint share = 0u;
         if ((accessMode & AccessMode.ShareRead) != 0)
@@ -44,7 +44,7 @@ internal partial class Module1
     /// FILE_ATTRIBUTE_NORMAL (0x80) with FILE_FLAG_WRITE_THROUGH (0x80000000) and
     /// FILE_FLAG_DELETE_ON_CLOSE (0x04000000) as asked.
     /// </summary>
-    internal static uint kum(FileFlags flags)
+    internal static uint ConvertToFileAttributes(FileFlags flags)
     {
         uint attributes = 0x80u;
         if ((flags & FileFlags.WriteThrough) != 0)
@@ -62,7 +62,7 @@ internal partial class Module1
     /// The file object holds its handle at +0; INVALID_HANDLE_VALUE (-1) was never opened. The
     /// object is left holding -1.
     /// </summary>
-    internal static unsafe void kwq(eka.detail.gl* self)
+    internal static unsafe void CloseFileHandle(eka.detail.gl* self)
     {
         int handle = *(int*)self;
         if (handle != -1)
@@ -78,7 +78,7 @@ internal partial class Module1
     /// <summary>
     /// The slot of the last element. Callers check the count first.
     /// </summary>
-    internal static unsafe eka.filesystem.FileFind** spx(std.ahl* stack)
+    internal static unsafe eka.filesystem.FileFind** DequeBack(std.ahl* stack)
     {
         uint index = (uint)(*(int*)((nint)stack + 12) + *(int*)((nint)stack + 16) - 1);
         uint block = index / 4u;
@@ -90,16 +90,16 @@ internal partial class Module1
         return (eka.filesystem.FileFind**)(*(int*)(*(int*)((nint)stack + 4) + (int)block * 4)) + index % 4u;
     }
 
-    internal static unsafe eka.filesystem.FileFind** myd(std.ahl* stack)
+    internal static unsafe eka.filesystem.FileFind** StackTop(std.ahl* stack)
     {
-        return spx(stack);
+        return DequeBack(stack);
     }
 
     /// <summary>
     /// Drops the last element (a plain pointer, nothing to destroy); an empty deque starts again
     /// at offset 0.
     /// </summary>
-    internal static unsafe void myc(std.ahl* stack)
+    internal static unsafe void PopBack(std.ahl* stack)
     {
         if (*(int*)((nint)stack + 16) != 0 && --*(int*)((nint)stack + 16) == 0)
         {
@@ -111,11 +111,11 @@ internal partial class Module1
     /// Closes and frees every open search from the top down, then frees the blocks, the map and
     /// the container proxy.
     /// </summary>
-    internal static unsafe void mxo(eka.filesystem.ahk.Stack* self)
+    internal static unsafe void DestroyFindStack(eka.filesystem.ahk.Stack* self)
     {
         while (*(int*)((nint)self + 16) != 0)
         {
-            mxx(self);
+            PopSearch(self);
         }
         int map = *(int*)((nint)self + 4);
         uint mapSize = (uint)(*(int*)((nint)self + 8));
@@ -124,28 +124,28 @@ internal partial class Module1
             int storage = *(int*)(map + (int)(block - 1u) * 4);
             if (storage != 0)
             {
-                kwb(storage, 4u, 4u);
+                Deallocate(storage, 4u, 4u);
             }
         }
         if (map != 0)
         {
-            kwb(map, mapSize, 4u);
+            Deallocate(map, mapSize, 4u);
         }
         *(int*)((nint)self + 4) = 0;
         *(int*)((nint)self + 8) = 0;
-        mya((std.ahm*)self);
+        FreeContainerProxy((std.ahm*)self);
     }
 
     /// <summary>
     /// 0 when the path names an existing file or directory, otherwise the converted Win32 error.
     /// The std string holds its chars inline below capacity 8.
     /// </summary>
-    internal static unsafe int siz(std.rk* path)
+    internal static unsafe int CheckPathExists(std.rk* path)
     {
         char* chars = 8u <= (uint)(*(int*)((nint)path + 20)) ? *(char**)path : (char*)path;
         if (GetFileAttributesW(chars) == uint.MaxValue)
         {
-            return kwr(GetLastError());
+            return HResultFromWin32(GetLastError());
         }
         return 0;
     }

@@ -11,11 +11,11 @@ internal partial class Module1
     /// std::allocator allocate: count elements of size bytes. A count past what 32 bits can hold
     /// goes to the allocation failure handler.
     /// </summary>
-    internal static unsafe void* kuw(uint count, uint size, bool unused)
+    internal static unsafe void* Allocate(uint count, uint size, bool unused)
     {
         if (count != 0u && size > uint.MaxValue / count)
         {
-            sbj();
+            ThrowBadAlloc();
         }
         return malloc(count * size);
     }
@@ -23,12 +23,12 @@ internal partial class Module1
     /// <summary>
     /// std::allocator deallocate: the count and size only say how large the block was.
     /// </summary>
-    internal static unsafe void kwb(void* block, uint count, uint size)
+    internal static unsafe void Deallocate(void* block, uint count, uint size)
     {
         free(block);
     }
 
-    internal static unsafe void kwb(int block, uint count, uint size)
+    internal static unsafe void Deallocate(int block, uint count, uint size)
     {
         free((void*)block);
     }
@@ -37,17 +37,17 @@ internal partial class Module1
     /// Frees through the eka allocator held at +12 of the owner. Every allocator here is the C
     /// heap, so the holder is not consulted.
     /// </summary>
-    internal static unsafe void sca(void* allocator, void* data)
+    internal static unsafe void FreeWithAllocator(void* allocator, void* data)
     {
         free(data);
     }
 
-    internal static unsafe void sca(int allocator, int data)
+    internal static unsafe void FreeWithAllocator(int allocator, int data)
     {
         free((void*)data);
     }
 
-    internal static unsafe void sca(int allocator, uint data)
+    internal static unsafe void FreeWithAllocator(int allocator, uint data)
     {
         free((void*)data);
     }
@@ -55,7 +55,7 @@ internal partial class Module1
     /// <summary>
     /// Frees a block of the C++ library's own buffers (the stringbuf and find iterator storage).
     /// </summary>
-    internal static unsafe void sbw(uint block)
+    internal static unsafe void DeleteArray(uint block)
     {
         free((void*)block);
     }
@@ -63,7 +63,7 @@ internal partial class Module1
     /// <summary>
     /// The allocation failure handler: there is no way on after a failed allocation.
     /// </summary>
-    internal static void sbj()
+    internal static void ThrowBadAlloc()
     {
         throw new System.OutOfMemoryException();
     }
@@ -73,7 +73,7 @@ internal partial class Module1
     /// use count of 0 the block disposes its object through slot 1 of its vtable and drops the weak
     /// reference that all users share; at a weak count of 0 the block is freed.
     /// </summary>
-    internal static unsafe void lht(void* counter)
+    internal static unsafe void ReleaseUseReference(void* counter)
     {
         if (Interlocked.Decrement(ref *(int*)((nint)counter + 4)) == 0)
         {
@@ -85,33 +85,33 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void lht(uint counter)
+    internal static unsafe void ReleaseUseReference(uint counter)
     {
-        lht((void*)counter);
+        ReleaseUseReference((void*)counter);
     }
 
-    internal static unsafe void lht(int counter)
+    internal static unsafe void ReleaseUseReference(int counter)
     {
-        lht((void*)counter);
+        ReleaseUseReference((void*)counter);
     }
 
     /// <summary>
     /// The eka exception's destructor. No file shows the exception's members, so it is plain bytes
     /// and there is nothing to free.
     /// </summary>
-    internal static unsafe void lhd(eka.Exception* exception)
+    internal static unsafe void DestroyEkaException(eka.Exception* exception)
     {
     }
 
     /// <summary>
     /// Assigns the allocator holder of an eka string or vector: one pointer.
     /// </summary>
-    internal static unsafe void kuj(eka.dp* self, eka.dp* other)
+    internal static unsafe void AssignAllocator(eka.dp* self, eka.dp* other)
     {
         *(int*)self = *(int*)other;
     }
 
-    internal static unsafe void mbf(eka.he* self, eka.he* other)
+    internal static unsafe void SwapAllocator(eka.he* self, eka.he* other)
     {
         int allocator = *(int*)self;
         *(int*)self = *(int*)other;
@@ -121,7 +121,7 @@ internal partial class Module1
     /// <summary>
     /// The fence that orders the read of the lock count before what follows it.
     /// </summary>
-    internal static void pdi(std.memory_order order)
+    internal static void AtomicThreadFence(std.memory_order order)
     {
         if (order != std.memory_order.memory_order_relaxed)
         {
@@ -132,23 +132,23 @@ internal partial class Module1
     /// <summary>
     /// Every memory order's exchange is one atomic step; the stronger orders add nothing to it here.
     /// </summary>
-    internal static unsafe uint sda(uint* atom, uint value)
+    internal static unsafe uint ExchangeRelaxed(uint* atom, uint value)
     {
         return (uint)Interlocked.Exchange(ref *(int*)atom, (int)value);
     }
 
-    internal static unsafe uint sdb(uint* atom, uint value)
+    internal static unsafe uint ExchangeAcquire(uint* atom, uint value)
     {
-        return sda(atom, value);
+        return ExchangeRelaxed(atom, value);
     }
 
-    internal static unsafe uint sdc(uint* atom, uint value)
+    internal static unsafe uint ExchangeRelease(uint* atom, uint value)
     {
-        return sda(atom, value);
+        return ExchangeRelaxed(atom, value);
     }
 
-    internal static unsafe uint sdd(uint* atom, uint value)
+    internal static unsafe uint ExchangeSeqCst(uint* atom, uint value)
     {
-        return sda(atom, value);
+        return ExchangeRelaxed(atom, value);
     }
 }

@@ -4,31 +4,31 @@ internal partial class Module1
 {
     /// <summary>
     /// End of a separator root: a path that starts with two separators (\\server\share, \\?\C:)
-    /// has its root skipped by pqw. Otherwise begin. The compare object is empty; lxy is its test.
+    /// has its root skipped by SkipServerShare. Otherwise begin. The compare object is empty; IsPathSeparator is its test.
     /// </summary>
-    internal static unsafe char* lyh(char* begin, char* end, eka.filesystem.detail.bz.NameSeparatorCompare compare)
+    internal static unsafe char* SkipNetworkRoot(char* begin, char* end, eka.filesystem.detail.bz.NameSeparatorCompare compare)
     {
-        if (((nint)end - (nint)begin & -2) >= 4 && lxy(*begin) && lxy(begin[1]))
+        if (((nint)end - (nint)begin & -2) >= 4 && IsPathSeparator(*begin) && IsPathSeparator(begin[1]))
         {
-            return pqw(begin, end);
+            return SkipServerShare(begin, end);
         }
         return begin;
     }
 
-    internal static unsafe char* lzm(char* begin, char* end, eka.filesystem.detail.bz.NameSeparatorCompare compare)
+    internal static unsafe char* SkipNetworkRootVariant(char* begin, char* end, eka.filesystem.detail.bz.NameSeparatorCompare compare)
     {
-        return lyh(begin, end, compare);
+        return SkipNetworkRoot(begin, end, compare);
     }
 
     /// <summary>
     /// Start of the last component: just after the last separator in [begin, end), or begin when
     /// there is none.
     /// </summary>
-    internal static unsafe char* prv(char* begin, char* end, eka.filesystem.detail.bz.NameSeparatorCompare compare)
+    internal static unsafe char* FindAfterLastSeparator(char* begin, char* end, eka.filesystem.detail.bz.NameSeparatorCompare compare)
     {
         for (char* position = end; position != begin; position--)
         {
-            if (lxy(position[-1]))
+            if (IsPathSeparator(position[-1]))
             {
                 return position;
             }
@@ -40,17 +40,17 @@ internal partial class Module1
     /// Skips the two leading separators, the server name, one separator and the share name. The
     /// result is the separator after the share, or end. "\\server\share\x" points at "\x".
     /// </summary>
-    internal static unsafe char* pqw(char* begin, char* end)
+    internal static unsafe char* SkipServerShare(char* begin, char* end)
     {
         char* position = begin + 2;
-        while (position != end && !lxy(*position))
+        while (position != end && !IsPathSeparator(*position))
         {
             position++;
         }
         if (position != end)
         {
             position++;
-            while (position != end && !lxy(*position))
+            while (position != end && !IsPathSeparator(*position))
             {
                 position++;
             }
@@ -62,7 +62,7 @@ internal partial class Module1
     /// Erases count chars at offset (both in chars), moving the tail and its terminator down. The
     /// length's top bit is kept.
     /// </summary>
-    internal static unsafe void pqs(eka.types.cr* path, uint offset, uint count)
+    internal static unsafe void EraseChars(eka.types.cr* path, uint offset, uint count)
     {
         char* data = *(char**)path;
         uint length = (uint)(*(int*)((nint)path + 4) & int.MaxValue);
@@ -74,33 +74,33 @@ internal partial class Module1
     /// A network or device root: the path starts with two separators.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool nag(eka.types.cr* path)
+    internal static unsafe bool HasNetworkRoot(eka.types.cr* path)
     {
         char* data = *(char**)path;
-        return (*(int*)((nint)path + 4) & int.MaxValue) >= 2 && lxy(data[0]) && lxy(data[1]);
+        return (*(int*)((nint)path + 4) & int.MaxValue) >= 2 && IsPathSeparator(data[0]) && IsPathSeparator(data[1]);
     }
 
     /// <summary>
     /// A drive path: "X:" then a separator. The letter is not checked.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool nam(eka.types.cr* path)
+    internal static unsafe bool HasDriveRoot(eka.types.cr* path)
     {
         char* data = *(char**)path;
-        return (*(int*)((nint)path + 4) & int.MaxValue) >= 3 && data[1] == ':' && lxy(data[2]);
+        return (*(int*)((nint)path + 4) & int.MaxValue) >= 3 && data[1] == ':' && IsPathSeparator(data[2]);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool lxb(eka.types.cr* path)
+    internal static unsafe bool EndsWithSeparator(eka.types.cr* path)
     {
         uint length = (uint)(*(int*)((nint)path + 4) & int.MaxValue);
-        return length != 0u && lxy((*(char**)path)[length - 1u]);
+        return length != 0u && IsPathSeparator((*(char**)path)[length - 1u]);
     }
 
     /// <summary>
     /// Sets the length (callers only shorten) and writes the terminator. The top bit is kept.
     /// </summary>
-    internal static unsafe void lyb(eka.types.cr* path, uint length)
+    internal static unsafe void SetStringLength(eka.types.cr* path, uint length)
     {
         *(int*)((nint)path + 4) = *(int*)((nint)path + 4) & int.MinValue | (int)length;
         (*(char**)path)[length] = '\0';
@@ -110,9 +110,9 @@ internal partial class Module1
     /// Appends a separator unless the path already ends with one. A '\0' separator asks for the
     /// native one, '\'; style 2 (Windows) names the same.
     /// </summary>
-    internal static unsafe void lgc(eka.types.cr* path, uint style, char separator)
+    internal static unsafe void EnsureTrailingSeparator(eka.types.cr* path, uint style, char separator)
     {
-        if (!lxb(path))
+        if (!EndsWithSeparator(path))
         {
             char ch = separator != '\0' ? separator : '\\';
             AppendChars(path, &ch, &ch + 1, default(std.forward_iterator_tag));
@@ -123,7 +123,7 @@ internal partial class Module1
     /// The shell's lookup: by known-folder id when one is given, otherwise by CSIDL. Returns the
     /// shell's HRESULT; path is assigned only on success.
     /// </summary>
-    internal static unsafe int rif(_GUID* id, int csidl, eka.types.cr* path)
+    internal static unsafe int GetShellFolderPath(_GUID* id, int csidl, eka.types.cr* path)
     {
         int result;
         if (id != null)
@@ -132,7 +132,7 @@ internal partial class Module1
             result = SHGetKnownFolderPath(id, 0u, null, &folder);
             if (result >= 0)
             {
-                nat(folder, path);
+                AssignCString(folder, path);
             }
             CoTaskMemFree(folder);
         }
@@ -143,7 +143,7 @@ internal partial class Module1
             result = SHGetFolderPathW(null, csidl, null, 0u, buffer);
             if (result >= 0)
             {
-                nat(buffer, path);
+                AssignCString(buffer, path);
             }
         }
         return result;
@@ -153,7 +153,7 @@ internal partial class Module1
     /// The running program's image path. A result equal to the buffer size means it was cut
     /// short, so the buffer doubles and the call is repeated.
     /// </summary>
-    internal static unsafe int rkp(eka.types.cr* path, eka.windows.filesystem.detail.GetStartImagePathImpl impl)
+    internal static unsafe int QueryStartImagePath(eka.types.cr* path, eka.windows.filesystem.detail.GetStartImagePathImpl impl)
     {
         uint size = 260u;
         while (true)
@@ -163,11 +163,11 @@ internal partial class Module1
             int result = 0;
             if (length == 0u)
             {
-                result = kwr(GetLastError());
+                result = HResultFromWin32(GetLastError());
             }
             else if (length < size)
             {
-                mac(path, buffer, length);
+                AssignChars(path, buffer, length);
             }
             free(buffer);
             if (length != size)
@@ -181,14 +181,14 @@ internal partial class Module1
     /// <summary>
     /// The image path cut after its last separator, so the folder keeps its trailing '\'.
     /// </summary>
-    internal static unsafe int lvt(eka.types.cr* path, eka.windows.filesystem.detail.GetStartDirectoryImpl impl)
+    internal static unsafe int QueryStartDirectory(eka.types.cr* path, eka.windows.filesystem.detail.GetStartDirectoryImpl impl)
     {
-        int result = rkp(path, default(eka.windows.filesystem.detail.GetStartImagePathImpl));
+        int result = QueryStartImagePath(path, default(eka.windows.filesystem.detail.GetStartImagePathImpl));
         if (result == 0)
         {
             char* data = *(char**)path;
-            char* name = pro(data, data + (*(int*)((nint)path + 4) & int.MaxValue));
-            lyb(path, (uint)((nint)name - (nint)data >> 1));
+            char* name = FindLastComponent(data, data + (*(int*)((nint)path + 4) & int.MaxValue));
+            SetStringLength(path, (uint)((nint)name - (nint)data >> 1));
         }
         return result;
     }

@@ -3,7 +3,7 @@ using System.Threading;
 internal partial class Module1
 {
     // boost.signals2, its variants and the library containers under them. A shared_ptr or weak_ptr
-    // is +0 the object and +4 its count block (+4 use count, +8 weak count), the block lht releases.
+    // is +0 the object and +4 its count block (+4 use count, +8 weak count), the block ReleaseUseReference releases.
     // The records whose members show in no file (foreign_void_shared_ptr, foreign_void_weak_ptr, the
     // function objects yl and ym, the signal impls uv and uw, their invocation states, the
     // comparers vl and vr, bjg, bjs, bkj, bya, the exceptions) are plain bytes: a copy moves the
@@ -29,7 +29,7 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// weak_ptr's destructor: the block is freed with its last weak reference, as lht frees it.
+    /// weak_ptr's destructor: the block is freed with its last weak reference, as ReleaseUseReference frees it.
     /// </summary>
     internal static unsafe void ReleaseWeakReference(int counter)
     {
@@ -43,10 +43,10 @@ internal partial class Module1
     /// The variant's copy constructor: the copy_into visitor (+0 the new storage) copies x's value
     /// into where_ + 4, and where_ takes x's logical index.
     /// </summary>
-    internal static unsafe void lte(boost.qh* where_, boost.qh* x)
+    internal static unsafe void CopySharedVariant(boost.qh* where_, boost.qh* x)
     {
         void* storage = (void*)((nint)where_ + 4);
-        luj(x, (boost.detail.variant.copy_into*)&storage);
+        CopySharedVariantValue(x, (boost.detail.variant.copy_into*)&storage);
         int which = *(int*)x;
         *(int*)where_ = which < 0 ? -1 - which : which;
     }
@@ -54,7 +54,7 @@ internal partial class Module1
     /// <summary>
     /// copy_into on variant&lt;shared_ptr&lt;void&gt;, foreign_void_shared_ptr&gt;: 8 bytes of storage.
     /// </summary>
-    internal static unsafe void lxf(int internal_which, int logical_which, boost.detail.variant.copy_into* visitor, void* storage, boost.mpl.pu tag, boost.qh.has_fallback_type_ no_backup_flag, boost.mpl.zl* first, boost.detail.variant.zm* last)
+    internal static unsafe void CopySharedAlternative(int internal_which, int logical_which, boost.detail.variant.copy_into* visitor, void* storage, boost.mpl.pu tag, boost.qh.has_fallback_type_ no_backup_flag, boost.mpl.zl* first, boost.detail.variant.zm* last)
     {
         void* target = *(void**)visitor;
         switch (logical_which)
@@ -76,7 +76,7 @@ internal partial class Module1
     /// <summary>
     /// copy_into on variant&lt;weak_ptr, weak_ptr, foreign_void_weak_ptr&gt;: 8 bytes of storage.
     /// </summary>
-    internal static unsafe void lzi(int internal_which, int logical_which, boost.detail.variant.copy_into* visitor, void* storage, boost.mpl.pu tag, boost.qi.has_fallback_type_ no_backup_flag, boost.mpl.zl* first, boost.detail.variant.zn* last)
+    internal static unsafe void CopyWeakAlternative(int internal_which, int logical_which, boost.detail.variant.copy_into* visitor, void* storage, boost.mpl.pu tag, boost.qi.has_fallback_type_ no_backup_flag, boost.mpl.zl* first, boost.detail.variant.zn* last)
     {
         void* target = *(void**)visitor;
         switch (logical_which)
@@ -99,7 +99,7 @@ internal partial class Module1
     /// The expired visitor: a weak_ptr has expired once its count block holds no use. Nothing
     /// shows a foreign weak pointer expired.
     /// </summary>
-    internal static unsafe bool mtd(int internal_which, int logical_which, boost.detail.variant.yx* visitor, void* storage, boost.mpl.pu tag, boost.qi.has_fallback_type_ no_backup_flag, boost.mpl.zl* first, boost.detail.variant.zn* last)
+    internal static unsafe bool IsWeakAlternativeExpired(int internal_which, int logical_which, boost.detail.variant.yx* visitor, void* storage, boost.mpl.pu tag, boost.qi.has_fallback_type_ no_backup_flag, boost.mpl.zl* first, boost.detail.variant.zn* last)
     {
         switch (logical_which)
         {
@@ -117,12 +117,12 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void lhz(boost.qv* pointer)
+    internal static unsafe void DestroyWeakPtr(boost.qv* pointer)
     {
         ReleaseWeakReference(*(int*)((nint)pointer + 4));
     }
 
-    internal static unsafe void lia(boost.qy* pointer)
+    internal static unsafe void DestroyWeakPtr(boost.qy* pointer)
     {
         ReleaseWeakReference(*(int*)((nint)pointer + 4));
     }
@@ -130,7 +130,7 @@ internal partial class Module1
     /// <summary>
     /// Bit 0 of flags also frees the object: the 8 bytes of variant storage it fills.
     /// </summary>
-    internal static unsafe void lyo(boost.signals2.detail.foreign_void_weak_ptr* pointer, uint flags)
+    internal static unsafe void DestroyForeignWeakPtr(boost.signals2.detail.foreign_void_weak_ptr* pointer, uint flags)
     {
         if ((flags & 1u) != 0u)
         {
@@ -138,7 +138,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void mve(boost.signals2.detail.foreign_void_shared_ptr* pointer, int flags)
+    internal static unsafe void DestroyForeignSharedPtr(boost.signals2.detail.foreign_void_shared_ptr* pointer, int flags)
     {
         if ((flags & 1) != 0)
         {
@@ -146,56 +146,56 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void ltl(boost.yl* function)
+    internal static unsafe void DestroyFunction(boost.yl* function)
     {
     }
 
-    internal static unsafe void ltm(boost.ym* function)
+    internal static unsafe void DestroyFunction(boost.ym* function)
     {
     }
 
     /// <summary>
     /// The slot's vector of tracked objects: only its storage (+0 first, +8 end of storage) is freed.
     /// </summary>
-    internal static unsafe void ltn(std.qx* vector)
+    internal static unsafe void DestroyTrackedObjects(std.qx* vector)
     {
         int first = *(int*)vector;
         if (first != 0)
         {
-            kwb(first, (uint)(*(int*)((nint)vector + 8) - first), 1u);
+            Deallocate(first, (uint)(*(int*)((nint)vector + 8) - first), 1u);
         }
     }
 
-    internal static unsafe void mtu(boost.signals2.detail.uv.invocation_state* state)
+    internal static unsafe void DestroyInvocationState(boost.signals2.detail.uv.invocation_state* state)
     {
     }
 
-    internal static unsafe void mtv(boost.signals2.detail.uw.invocation_state* state)
+    internal static unsafe void DestroyInvocationState(boost.signals2.detail.uw.invocation_state* state)
     {
     }
 
-    internal static unsafe void mvf(boost.signals2.detail.uw* impl)
+    internal static unsafe void DestroySignalImpl(boost.signals2.detail.uw* impl)
     {
     }
 
-    internal static unsafe void qxj(boost.signals2.detail.uv* impl)
+    internal static unsafe void DestroySignalImpl(boost.signals2.detail.uv* impl)
     {
     }
 
-    internal static unsafe void mpq(boost.signals2.detail.vl* comparer)
+    internal static unsafe void DestroyConnectionList(boost.signals2.detail.vl* comparer)
     {
     }
 
-    internal static unsafe void mpr(boost.signals2.detail.vr* comparer)
+    internal static unsafe void DestroyConnectionList(boost.signals2.detail.vr* comparer)
     {
     }
 
     /// <summary>
     /// auto_buffer's reserve for 12-byte variants (+120 capacity, +124 storage, +128 size): four
     /// times the capacity, or n when that is more. The elements are copied to the new heap storage
-    /// before mms destroys them and frees the old.
+    /// before DestroyVariantBuffer destroys them and frees the old.
     /// </summary>
-    internal static unsafe void moh(boost.signals2.detail.wn* buffer, uint n)
+    internal static unsafe void ReserveAutoBuffer(boost.signals2.detail.wn* buffer, uint n)
     {
         uint capacity = *(uint*)((nint)buffer + 120);
         if (n <= capacity)
@@ -203,23 +203,23 @@ internal partial class Module1
             return;
         }
         uint grown = capacity * 4u < n ? n : capacity * 4u;
-        nint storage = (nint)kuw(grown, 12u, true);
+        nint storage = (nint)Allocate(grown, 12u, true);
         nint first = *(int*)((nint)buffer + 124);
         uint size = *(uint*)((nint)buffer + 128);
         for (uint index = 0u; index < size; index++)
         {
-            lte((boost.qh*)(storage + (nint)(index * 12u)), (boost.qh*)(first + (nint)(index * 12u)));
+            CopySharedVariant((boost.qh*)(storage + (nint)(index * 12u)), (boost.qh*)(first + (nint)(index * 12u)));
         }
-        mms(buffer, null);
+        DestroyVariantBuffer(buffer, null);
         *(int*)((nint)buffer + 124) = (int)storage;
         *(uint*)((nint)buffer + 120) = grown;
     }
 
     /// <summary>
-    /// The same reserve for 8-byte shared_ptrs (+80 capacity, +84 storage, +88 size) through mou
-    /// and mlg.
+    /// The same reserve for 8-byte shared_ptrs (+80 capacity, +84 storage, +88 size) through CopyToNewStorage
+    /// and DestroyAutoBuffer.
     /// </summary>
-    internal static unsafe void moj(boost.signals2.detail.tl* buffer, uint n)
+    internal static unsafe void ReserveAutoBuffer(boost.signals2.detail.tl* buffer, uint n)
     {
         uint capacity = *(uint*)((nint)buffer + 80);
         if (n <= capacity)
@@ -227,8 +227,8 @@ internal partial class Module1
             return;
         }
         uint grown = capacity * 4u < n ? n : capacity * 4u;
-        boost.qw* storage = mou(buffer, grown, null);
-        mlg(buffer, null);
+        boost.qw* storage = CopyToNewStorage(buffer, grown, null);
+        DestroyAutoBuffer(buffer, null);
         *(int*)((nint)buffer + 84) = (int)storage;
         *(uint*)((nint)buffer + 80) = grown;
     }
@@ -236,7 +236,7 @@ internal partial class Module1
     /// <summary>
     /// Copies x into the slot at index size, which the caller has made room for.
     /// </summary>
-    internal static unsafe void mok(boost.signals2.detail.tl* buffer, boost.qw* x)
+    internal static unsafe void UncheckedPushBack(boost.signals2.detail.tl* buffer, boost.qw* x)
     {
         uint* size = (uint*)((nint)buffer + 88);
         nint where_ = *(int*)((nint)buffer + 84) + (nint)(*size * 8u);
@@ -248,7 +248,7 @@ internal partial class Module1
     /// <summary>
     /// Copies the shared_ptrs of [first, last) into raw slots from dest on.
     /// </summary>
-    internal static unsafe boost.qw* mtq(byte* first, byte* last, boost.qw* dest)
+    internal static unsafe boost.qw* UninitializedCopySharedPtrs(byte* first, byte* last, boost.qw* dest)
     {
         for (byte* source = first; source != last; source += 8)
         {
@@ -260,34 +260,34 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Destroys the last n of the size variants, from the back, as mlv does for shared_ptrs.
+    /// Destroys the last n of the size variants, from the back, as DestroyLastSharedPointers does for shared_ptrs.
     /// </summary>
-    internal static unsafe void mmv(boost.signals2.detail.wn* buffer, uint n, boost.wa* tag)
+    internal static unsafe void DestroyBackVariants(boost.signals2.detail.wn* buffer, uint n, boost.wa* tag)
     {
         nint p = *(int*)((nint)buffer + 124) + (nint)(*(uint*)((nint)buffer + 128) * 12u) - 12;
         nint limit = p - (nint)(n * 12u);
         boost.detail.variant.destroyer visitor = default;
         while (p > limit)
         {
-            mng((boost.qh*)p, &visitor);
+            DestroySharedVariant((boost.qh*)p, &visitor);
             p -= 12;
         }
     }
 
-    internal static unsafe void pim(boost.bjg* finder)
+    internal static unsafe void DestroyEscapedListSeparator(boost.bjg* finder)
     {
     }
 
     /// <summary>
     /// Destroys a vector of 24-byte std wide strings and frees its storage.
     /// </summary>
-    internal static unsafe void pku(std.bkq* vector)
+    internal static unsafe void Tidy(std.bkq* vector)
     {
         int first = *(int*)vector;
         if (first != 0)
         {
-            mpv((std.rk*)first, *(std.rk**)((nint)vector + 4));
-            kwb(first, (uint)((*(int*)((nint)vector + 8) - first) / 24), 24u);
+            DestroyWStringRange((std.rk*)first, *(std.rk**)((nint)vector + 4));
+            Deallocate(first, (uint)((*(int*)((nint)vector + 8) - first) / 24), 24u);
             *(int*)vector = 0;
             *(int*)((nint)vector + 4) = 0;
             *(int*)((nint)vector + 8) = 0;
@@ -296,21 +296,21 @@ internal partial class Module1
 
     /// <summary>
     /// A tree's head node: +0 left, +4 parent and +8 right point at itself, +12 colour black (1),
-    /// +13 is-nil set. Nodes are 64 bytes here (pki frees the head), 48 in plr (pkm).
+    /// +13 is-nil set. Nodes are 64 bytes here (FreeSentinel frees the head), 48 in BuyHeadNode (FreeSentinel).
     /// </summary>
-    internal static unsafe int pln(std.blb* tree)
+    internal static unsafe int BuyHeadNode(std.blb* tree)
     {
         return BuyTreeHead(64u);
     }
 
-    internal static unsafe int plr(std.blg* tree)
+    internal static unsafe int BuyHeadNode(std.blg* tree)
     {
         return BuyTreeHead(48u);
     }
 
     internal static unsafe int BuyTreeHead(uint nodeSize)
     {
-        nint head = (nint)kuw(1u, nodeSize, false);
+        nint head = (nint)Allocate(1u, nodeSize, false);
         *(int*)head = (int)head;
         *(int*)(head + 4) = (int)head;
         *(int*)(head + 8) = (int)head;
@@ -319,14 +319,14 @@ internal partial class Module1
         return (int)head;
     }
 
-    internal static unsafe void ply(ATL.bjs* self)
+    internal static unsafe void DestroyAtlBase(ATL.bjs* self)
     {
     }
 
     /// <summary>
     /// Bit 0 of flags also frees the 48-byte value (a 64-byte node from +16).
     /// </summary>
-    internal static unsafe void pop(std.bkj* value, uint flags)
+    internal static unsafe void DestroyTreeValue(std.bkj* value, uint flags)
     {
         if ((flags & 1u) != 0u)
         {
@@ -334,7 +334,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void pfq(code_contracts.ContractViolationException* exception)
+    internal static unsafe void DestroyContractViolationException(code_contracts.ContractViolationException* exception)
     {
     }
 
@@ -342,10 +342,10 @@ internal partial class Module1
     /// Inserts a copy of _Val into the set of narrow eka strings unless an equal one is there;
     /// result gets the node (+0) and whether it is new (+4). The set: +0 its head, whose parent
     /// (+4) is the root, left (+0) the leftmost and right (+8) the rightmost node, and which is
-    /// every leaf; +4 the size. Nodes are 48 bytes, the string at +16; ppb orders them. _Leftish
+    /// every leaf; +4 the size. Nodes are 48 bytes, the string at +16; CompareNarrow orders them. _Leftish
     /// puts an equal key's search to the left. The new red node is balanced as a red-black tree.
     /// </summary>
-    internal static unsafe std.blx* png(std.bkl* tree, std.blx* result, bool _Leftish, eka.types.da* _Val, std._Nil nil)
+    internal static unsafe std.blx* InsertIntoStringSet(std.bkl* tree, std.blx* result, bool _Leftish, eka.types.da* _Val, std._Nil nil)
     {
         nint head = *(int*)tree;
         nint where_ = head;
@@ -354,7 +354,7 @@ internal partial class Module1
         while (*(byte*)(node + 13) == 0)
         {
             where_ = node;
-            addLeft = _Leftish ? ppb((eka.types.da*)(node + 16), _Val) >= 0 : ppb(_Val, (eka.types.da*)(node + 16)) < 0;
+            addLeft = _Leftish ? CompareNarrow((eka.types.da*)(node + 16), _Val) >= 0 : CompareNarrow(_Val, (eka.types.da*)(node + 16)) < 0;
             node = *(int*)(node + (addLeft ? 0 : 8));
         }
         nint before = where_;
@@ -362,14 +362,14 @@ internal partial class Module1
         {
             before = where_ == *(int*)head ? 0 : Predecessor(where_);
         }
-        if (before != 0 && ppb((eka.types.da*)(before + 16), _Val) >= 0)
+        if (before != 0 && CompareNarrow((eka.types.da*)(before + 16), _Val) >= 0)
         {
             *(int*)result = (int)before;
             *(byte*)((nint)result + 4) = 0;
             return result;
         }
 
-        nint added = (nint)kuw(1u, 48u, false);
+        nint added = (nint)Allocate(1u, 48u, false);
         *(int*)added = (int)head;
         *(int*)(added + 4) = (int)where_;
         *(int*)(added + 8) = (int)head;
@@ -381,7 +381,7 @@ internal partial class Module1
         *(int*)(added + 24) = 15;
         *(int*)(added + 28) = *(int*)((nint)_Val + 12);
         *(byte*)(added + 32) = 0;
-        ksj((eka.types.da*)(added + 16), _Val);
+        AssignNarrowString((eka.types.da*)(added + 16), _Val);
         *(int*)((nint)tree + 4) += 1;
         if (where_ == head)
         {
@@ -497,7 +497,7 @@ internal partial class Module1
     /// <summary>
     /// A list's head node, 32 bytes as FreeSentinel frees it: +0 next and +4 prev point at itself.
     /// </summary>
-    internal static unsafe void* reg(std.bxg* list)
+    internal static unsafe void* BuyListHead(std.bxg* list)
     {
         return BuyListNode(32u, 0, 0);
     }
@@ -506,14 +506,14 @@ internal partial class Module1
     /// A node of the hash map's list (72 bytes, as FreeSentinel frees its head) with the given
     /// links; 0 links it to itself, which makes the head.
     /// </summary>
-    internal static unsafe void* ree(std.bxd* list, int next, int prev)
+    internal static unsafe void* BuyHashListNode(std.bxd* list, int next, int prev)
     {
         return BuyListNode(72u, next, prev);
     }
 
     internal static unsafe void* BuyListNode(uint nodeSize, int next, int prev)
     {
-        nint node = (nint)kuw(1u, nodeSize, false);
+        nint node = (nint)Allocate(1u, nodeSize, false);
         if (next == 0)
         {
             next = (int)node;
@@ -533,14 +533,14 @@ internal partial class Module1
     /// <summary>
     /// Sets up buckets empty buckets; the list is left as it is.
     /// </summary>
-    internal static unsafe void rje(std.byb* hashSet, uint buckets)
+    internal static unsafe void InitBuckets(std.byb* hashSet, uint buckets)
     {
         uint count = buckets * 2u;
         int* first = *(int**)((nint)hashSet + 12);
         if ((uint)(*(int*)((nint)hashSet + 20) - (int)first) >> 2 < count)
         {
             Tidy((std.byf*)((nint)hashSet + 12));
-            first = (int*)kuw(count, 4u, false);
+            first = (int*)Allocate(count, 4u, false);
             *(int*)((nint)hashSet + 12) = (int)first;
             *(int*)((nint)hashSet + 20) = (int)(first + count);
         }
@@ -559,7 +559,7 @@ internal partial class Module1
     /// front of its bucket's first node, or to the list's end when the bucket is empty. The keys
     /// are already unique, so none is compared.
     /// </summary>
-    internal static unsafe void rkj(std.byb* hashSet)
+    internal static unsafe void ReinsertNodes(std.byb* hashSet)
     {
         nint head = *(int*)((nint)hashSet + 4);
         if (*(int*)head == head)
@@ -599,7 +599,7 @@ internal partial class Module1
     /// <summary>
     /// Destroys the hash set: its bucket vector, every node of its list, then the list's head.
     /// </summary>
-    internal static unsafe void ris(std.byb* hashSet)
+    internal static unsafe void DestroyHashSet(std.byb* hashSet)
     {
         Tidy((std.byf*)((nint)hashSet + 12));
         std.byl* list = (std.byl*)((nint)hashSet + 4);
@@ -617,12 +617,12 @@ internal partial class Module1
     /// <summary>
     /// The hash node's value starts with its eka string key.
     /// </summary>
-    internal static unsafe void rks(std.bya* value)
+    internal static unsafe void DestroyHashValue(std.bya* value)
     {
-        lwe((eka.types.cr*)value, 0u);
+        DestroyEkaString((eka.types.cr*)value, 0u);
     }
 
-    internal static unsafe std.bxu* rku(std.bxu* _First, std.bxu* _Last, std.bxu* _Dest, std.byo* _Al, std._General_ptr_iterator_tag tag, std._Any_tag any)
+    internal static unsafe std.bxu* UninitializedCopyTrivial(std.bxu* _First, std.bxu* _Last, std.bxu* _Dest, std.byo* _Al, std._General_ptr_iterator_tag tag, std._Any_tag any)
     {
         uint bytes = (uint)((nint)_Last - (nint)_First);
         memmove(_Dest, _First, bytes);

@@ -1,10 +1,10 @@
 using System.Runtime.InteropServices;
 using System.Threading;
 
-// The duplicate process manager (60 bytes): +0 set while a hand-over is being taken (miv), +4 the
+// The duplicate process manager (60 bytes): +0 set while a hand-over is being taken (NotifyHandOverState), +4 the
 // shared block, +8 the window, +12 the guard and +16 its shared count (zw), +20 the check's state
 // (1 checking, 2 asked to stop, 0 stopped), +24 the last command line taken (a C heap text),
-// +28 set while this copy holds the hand-over channel, +56 the interprocess messaging (mjg). No
+// +28 set while this copy holds the hand-over channel, +56 the interprocess messaging (ConstructMessagingPointer). No
 // function reads +32 to +55; they stay zero.
 // The shared block is the view of a named mapping that every copy of the application opens:
 // +0 set while a running instance takes hand-overs, +4 signals not yet taken, +8 the hand-over
@@ -18,7 +18,7 @@ internal partial class Module1
     private const uint HandOverCapacity = (SharedBlockSize - 16u) / 2u;
 
     // The counted blocks' vtables (dtor, dispose, destroy, get_deleter, get_local_deleter,
-    // get_untyped_deleter). lht frees a block itself, so no dtor or destroy is called.
+    // get_untyped_deleter). ReleaseUseReference frees a block itself, so no dtor or destroy is called.
     private static unsafe int* guardCountTable;
     private static unsafe int* sharedBlockCountTable;
 
@@ -64,7 +64,7 @@ internal partial class Module1
         int* messaging = (int*)calloc(4u, 4u);
         messaging[2] = (int)shared;
         messaging[3] = (int)NewSharedCount(sharedBlockCountTable, shared);
-        mjg((boost.agu*)((nint)dpm + 56), (kpm.ui.InterprocessMessaging*)messaging);
+        ConstructMessagingPointer((boost.agu*)((nint)dpm + 56), (kpm.ui.InterprocessMessaging*)messaging);
     }
 
     // A shared count block: +0 vtable, +4 use count, +8 weak count, +12 the object.
@@ -82,7 +82,7 @@ internal partial class Module1
     /// Stops a running check and takes this copy's mark off the shared block, then lets the
     /// messaging (the view), the guard (the mapping) and the last command line taken go.
     /// </summary>
-    internal static unsafe void mip(kpm.DuplicateProcessManager* dpm)
+    internal static unsafe void DestroyDuplicateProcessManager(kpm.DuplicateProcessManager* dpm)
     {
         if (Interlocked.CompareExchange(ref *(int*)((nint)dpm + 20), 2, 1) == 1)
         {
@@ -92,13 +92,13 @@ internal partial class Module1
             }
             Volatile.Write(ref *(int*)*(int*)((nint)dpm + 4), 0);
         }
-        mjf((boost.agu*)((nint)dpm + 56));
-        lht(*(int*)((nint)dpm + 16));
+        DestroyMessagingPointer((boost.agu*)((nint)dpm + 56));
+        ReleaseUseReference(*(int*)((nint)dpm + 16));
         free(*(int*)((nint)dpm + 24));
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool qtn(int shared)
+    internal static unsafe bool HasRunningInstance(int shared)
     {
         return Volatile.Read(ref *(int*)shared) != 0;
     }
@@ -107,7 +107,7 @@ internal partial class Module1
     /// Adds count to the signals the running instance has not taken yet; previous, when not 0, is
     /// where the count before goes.
     /// </summary>
-    internal static unsafe void qtm(int shared, int count, int previous)
+    internal static unsafe void AddPendingSignals(int shared, int count, int previous)
     {
         int before = Interlocked.Add(ref *(int*)(shared + 4), count) - count;
         if (previous != 0)
@@ -119,7 +119,7 @@ internal partial class Module1
     /// <summary>
     /// Takes the hand-over channel when no other copy holds it.
     /// </summary>
-    internal static unsafe void miq(kpm.DuplicateProcessManager* dpm)
+    internal static unsafe void TakeHandOverChannel(kpm.DuplicateProcessManager* dpm)
     {
         if (Interlocked.CompareExchange(ref *(int*)(*(int*)((nint)dpm + 4) + 8), 1, 0) == 0)
         {
@@ -128,7 +128,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool mis(kpm.DuplicateProcessManager* dpm, std.rk* cmdLine)
+    internal static unsafe bool CanHandOver(kpm.DuplicateProcessManager* dpm, std.rk* cmdLine)
     {
         return *(int*)((nint)dpm + 28) != 0 && *(uint*)((nint)cmdLine + 16) <= HandOverCapacity;
     }
@@ -137,7 +137,7 @@ internal partial class Module1
     /// Writes the command line into the shared block and signals; the running instance frees the
     /// channel once it has read it.
     /// </summary>
-    internal static unsafe void miw(kpm.DuplicateProcessManager* dpm, std.rk* cmdLine)
+    internal static unsafe void WriteHandOver(kpm.DuplicateProcessManager* dpm, std.rk* cmdLine)
     {
         byte* shared = *(byte**)((nint)dpm + 4);
         uint length = *(uint*)((nint)cmdLine + 16);
@@ -147,13 +147,13 @@ internal partial class Module1
         *(uint*)(shared + 12) = length;
         Volatile.Write(ref *(int*)(shared + 8), 2);
         *(int*)((nint)dpm + 28) = 0;
-        qtm((int)shared, 1, 0);
+        AddPendingSignals((int)shared, 1, 0);
     }
 
     /// <summary>
     /// Gives back a channel this copy took and wrote nothing to. The command line stays the caller's.
     /// </summary>
-    internal static unsafe void mix(kpm.DuplicateProcessManager* dpm, std.rk* cmdLine)
+    internal static unsafe void ReleaseHandOverChannel(kpm.DuplicateProcessManager* dpm, std.rk* cmdLine)
     {
         if (*(int*)((nint)dpm + 28) != 0)
         {
@@ -165,7 +165,7 @@ internal partial class Module1
     /// <summary>
     /// The messaging marks its shared block: this copy is the running instance and takes hand-overs.
     /// </summary>
-    internal static unsafe void qxo(int messaging)
+    internal static unsafe void MarkRunningInstance(int messaging)
     {
         Volatile.Write(ref *(int*)*(int*)(messaging + 8), 1);
     }
@@ -173,7 +173,7 @@ internal partial class Module1
     /// <summary>
     /// What the shared block's count holds is the view: it is unmapped.
     /// </summary>
-    internal static unsafe void qwl(int shared)
+    internal static unsafe void UnmapSharedBlock(int shared)
     {
         UnmapViewOfFile((void*)shared);
     }

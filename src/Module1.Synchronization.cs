@@ -6,13 +6,13 @@ internal partial class Module1
     /// Closes the handle the holder keeps (+0) and zeroes it. A zero handle is skipped; a failed
     /// close is converted from GetLastError.
     /// </summary>
-    internal static unsafe int mbc(eka.detail.qs* handle)
+    internal static unsafe int CloseEventHandle(eka.detail.qs* handle)
     {
         int result = 0;
         int value = *(int*)handle;
         if (value != 0 && CloseHandle(value) == 0)
         {
-            result = kwr(GetLastError());
+            result = HResultFromWin32(GetLastError());
         }
         *(int*)handle = 0;
         return result;
@@ -22,7 +22,7 @@ internal partial class Module1
     /// Whether the object behind a count block is still alive: its use count (+4) is not 0.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool mhm(uint count)
+    internal static unsafe bool HasUseReferences(uint count)
     {
         return *(int*)((nint)count + 4) != 0;
     }
@@ -32,14 +32,14 @@ internal partial class Module1
     /// cleared and its reference dropped. The lock shows no members, so the slot goes here rather
     /// than into the lock's garbage.
     /// </summary>
-    internal static unsafe void mpx(boost.signals2.detail.connection_body_base* body, boost.signals2.detail.vg* lock_arg)
+    internal static unsafe void ReleaseConnectionSlot(boost.signals2.detail.connection_body_base* body, boost.signals2.detail.vg* lock_arg)
     {
         uint count = *(uint*)((nint)body + 20);
         *(int*)((nint)body + 16) = 0;
         *(int*)((nint)body + 20) = 0;
         if (count != 0u)
         {
-            lht(count);
+            ReleaseUseReference(count);
         }
     }
 
@@ -47,7 +47,7 @@ internal partial class Module1
     /// A connection is a weak pointer to its body: +0 object, +4 count block. Destroying it drops
     /// the weak count (+8); at 0 the block is freed.
     /// </summary>
-    internal static unsafe void lib(boost.ra* connection)
+    internal static unsafe void DestroyConnection(boost.ra* connection)
     {
         ReleaseWeakReference(*(int*)((nint)connection + 4));
     }

@@ -7,7 +7,7 @@ internal partial class Module1
     /// +16 inline buffer of 7 chars and the terminator). Past the capacity the text moves to a new
     /// heap block, filled before the old block is freed because s may point into it.
     /// </summary>
-    internal static unsafe void mac(eka.types.cr* target, char* s, uint length)
+    internal static unsafe void AssignChars(eka.types.cr* target, char* s, uint length)
     {
         char* data = *(char**)target;
         if (*(uint*)((nint)target + 8) < length)
@@ -16,7 +16,7 @@ internal partial class Module1
             MoveChars(grown, s, length);
             if (data != (char*)((nint)target + 16))
             {
-                sca(*(void**)((nint)target + 12), data);
+                FreeWithAllocator(*(void**)((nint)target + 12), data);
             }
             *(char**)target = data = grown;
             *(uint*)((nint)target + 8) = length;
@@ -32,10 +32,10 @@ internal partial class Module1
     /// <summary>
     /// Assigns another eka string's text by its stored length, so embedded '\0' chars come along.
     /// </summary>
-    internal static unsafe eka.types.cr* maa(eka.types.cr* target, eka.types.cr* source)
+    internal static unsafe eka.types.cr* AssignEkaString(eka.types.cr* target, eka.types.cr* source)
     {
         // The length's top bit is reserved (RemoveTrailingSeparator).
-        mac(target, *(char**)source, *(uint*)((nint)source + 4) & int.MaxValue);
+        AssignChars(target, *(char**)source, *(uint*)((nint)source + 4) & int.MaxValue);
         return target;
     }
 
@@ -43,7 +43,7 @@ internal partial class Module1
     /// Makes room for count more chars, keeping the text and its terminator. The capacity grows by
     /// half, or to exactly what is needed when that is more. The only caller passes 0 in the middle.
     /// </summary>
-    internal static unsafe void lgv(eka.types.cr* text, int unused, uint count)
+    internal static unsafe void ReserveExtraChars(eka.types.cr* text, int unused, uint count)
     {
         uint length = *(uint*)((nint)text + 4);
         uint capacity = *(uint*)((nint)text + 8);
@@ -59,7 +59,7 @@ internal partial class Module1
             MoveChars(block, data, length + 1u);
             if (data != (char*)((nint)text + 16))
             {
-                sca(*(void**)((nint)text + 12), data);
+                FreeWithAllocator(*(void**)((nint)text + 12), data);
             }
             *(char**)text = block;
             *(uint*)((nint)text + 8) = grown;
@@ -70,31 +70,31 @@ internal partial class Module1
     /// Copy-constructs an eka wide string in a raw slot: a fresh string on the source's allocator,
     /// then the source's text.
     /// </summary>
-    internal static unsafe eka.types.cr* lfo(eka.types.cr* slot, eka.types.cr* source)
+    internal static unsafe eka.types.cr* CopyConstructEkaString(eka.types.cr* slot, eka.types.cr* source)
     {
         *(char**)slot = (char*)((nint)slot + 16);
         *(uint*)((nint)slot + 4) = 0u;
         *(uint*)((nint)slot + 8) = 7u;
         *(int*)((nint)slot + 12) = *(int*)((nint)source + 12);
         *(char*)((nint)slot + 16) = '\0';
-        return maa(slot, source);
+        return AssignEkaString(slot, source);
     }
 
-    internal static unsafe eka.types.cr* sps(eka.types.cr* slot, eka.types.cr* source)
+    internal static unsafe eka.types.cr* AllocatorConstructEkaString(eka.types.cr* slot, eka.types.cr* source)
     {
-        return lfo(slot, source);
+        return CopyConstructEkaString(slot, source);
     }
 
     /// <summary>
     /// Destroys an eka wide string: a heap block goes back through its allocator. Bit 0 of flags
     /// also frees the 32-byte object.
     /// </summary>
-    internal static unsafe void lwe(eka.types.cr* text, uint flags)
+    internal static unsafe void DestroyEkaString(eka.types.cr* text, uint flags)
     {
         void* data = *(void**)text;
         if (data != (void*)((nint)text + 16))
         {
-            sca(*(void**)((nint)text + 12), data);
+            FreeWithAllocator(*(void**)((nint)text + 12), data);
         }
         if ((flags & 1u) != 0u)
         {
@@ -103,17 +103,17 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// The narrow twin of lwe: the same 32-byte layout, so the same destroy.
+    /// The narrow twin of DestroyEkaString: the same 32-byte layout, so the same destroy.
     /// </summary>
-    internal static unsafe void mfz(eka.types.da* text, uint flags)
+    internal static unsafe void DestroyEkaString(eka.types.da* text, uint flags)
     {
-        lwe((eka.types.cr*)text, flags);
+        DestroyEkaString((eka.types.cr*)text, flags);
     }
 
     /// <summary>
-    /// Assigns one narrow eka string to another, as mac does for wide ones.
+    /// Assigns one narrow eka string to another, as AssignChars does for wide ones.
     /// </summary>
-    internal static unsafe void ksj(eka.types.da* target, eka.types.da* source)
+    internal static unsafe void AssignNarrowString(eka.types.da* target, eka.types.da* source)
     {
         uint length = *(uint*)((nint)source + 4);
         byte* from = *(byte**)source;
@@ -124,7 +124,7 @@ internal partial class Module1
             memmove(grown, from, length);
             if (data != (byte*)((nint)target + 16))
             {
-                sca(*(void**)((nint)target + 12), data);
+                FreeWithAllocator(*(void**)((nint)target + 12), data);
             }
             *(byte**)target = data = grown;
             *(uint*)((nint)target + 8) = length;
@@ -137,7 +137,7 @@ internal partial class Module1
         *(uint*)((nint)target + 4) = length;
     }
 
-    internal static unsafe void maz(std.rk* text, bool _Built, uint _Newsize)
+    internal static unsafe void TidyWString(std.rk* text, bool _Built, uint _Newsize)
     {
         TidyWString((std.kp*)text, _Built, _Newsize);
     }
@@ -146,7 +146,7 @@ internal partial class Module1
     /// TidyWString for the narrow std string: heap from capacity 16, 15 bytes inline plus the
     /// terminator, the block freed with capacity + 1 bytes.
     /// </summary>
-    internal static unsafe void kwc(std.dl* text, bool _Built, uint _Newsize)
+    internal static unsafe void TidyNarrowString(std.dl* text, bool _Built, uint _Newsize)
     {
         if (_Built && 16u <= *(uint*)((nint)text + 20))
         {
@@ -155,7 +155,7 @@ internal partial class Module1
             {
                 ((byte*)text)[index] = heap[index];
             }
-            kwb((void*)heap, *(uint*)((nint)text + 20) + 1u, 1u);
+            Deallocate((void*)heap, *(uint*)((nint)text + 20) + 1u, 1u);
         }
         *(int*)((nint)text + 20) = 15;
         *(int*)((nint)text + 16) = (int)_Newsize;
@@ -167,7 +167,7 @@ internal partial class Module1
     /// or half as much again as the capacity when that is more, and keeps the text; with _Trim a
     /// size under 8 goes back inline. Returns whether _Newsize is above 0.
     /// </summary>
-    internal static unsafe bool mba(std.rk* self, uint _Newsize, bool _Trim)
+    internal static unsafe bool GrowWString(std.rk* self, uint _Newsize, bool _Trim)
     {
         uint capacity = *(uint*)((nint)self + 20);
         uint size = *(uint*)((nint)self + 16);
@@ -179,11 +179,11 @@ internal partial class Module1
             {
                 newCapacity = capacity + capacity / 2u;
             }
-            char* grown = (char*)kuw(newCapacity + 1u, 2u, false);
+            char* grown = (char*)Allocate(newCapacity + 1u, 2u, false);
             memmove(grown, data, size * 2u);
             if (8u <= capacity)
             {
-                kwb((void*)data, capacity + 1u, 2u);
+                Deallocate((void*)data, capacity + 1u, 2u);
             }
             *(char**)self = grown;
             *(uint*)((nint)self + 20) = newCapacity;
@@ -204,13 +204,13 @@ internal partial class Module1
     /// <summary>
     /// Appends _Count copies of _Ch to a std wide string.
     /// </summary>
-    internal static unsafe std.rk* mwv(std.rk* self, uint _Count, char _Ch)
+    internal static unsafe std.rk* AppendRepeatedChar(std.rk* self, uint _Count, char _Ch)
     {
         uint size = *(uint*)((nint)self + 16);
         uint newSize = size + _Count;
-        if (_Count != 0u && mba(self, newSize, false))
+        if (_Count != 0u && GrowWString(self, newSize, false))
         {
-            mwu(self, size, _Count, _Ch);
+            FillWStringChars(self, size, _Count, _Ch);
             *(uint*)((nint)self + 16) = newSize;
             char* data = 8u <= *(uint*)((nint)self + 20) ? *(char**)self : (char*)self;
             data[newSize] = '\0';
@@ -222,11 +222,11 @@ internal partial class Module1
     /// Copy-constructs a std wide string in a raw slot: an empty inline string, then the source's
     /// text.
     /// </summary>
-    internal static unsafe void lzu(std.rk* slot, std.rk* source)
+    internal static unsafe void CopyConstructWString(std.rk* slot, std.rk* source)
     {
         TidyWString((std.kp*)slot, false, 0u);
         uint size = *(uint*)((nint)source + 16);
-        if (mba(slot, size, false))
+        if (GrowWString(slot, size, false))
         {
             char* from = 8u <= *(uint*)((nint)source + 20) ? *(char**)source : (char*)source;
             char* to = 8u <= *(uint*)((nint)slot + 20) ? *(char**)slot : (char*)slot;
@@ -237,15 +237,15 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Move-constructs a std wide string in a raw slot. lzt writes every field of the target and
+    /// Move-constructs a std wide string in a raw slot. AssignRvalueWString writes every field of the target and
     /// leaves the source empty.
     /// </summary>
-    internal static unsafe void mwk(std.rk* slot, std.rk* source)
+    internal static unsafe void MoveConstructWString(std.rk* slot, std.rk* source)
     {
-        lzt(slot, source);
+        AssignRvalueWString(slot, source);
     }
 
-    internal static unsafe void mpv(std.rk* begin, std.rk* end)
+    internal static unsafe void DestroyWStringRange(std.rk* begin, std.rk* end)
     {
         for (std.rk* current = begin; current != end; current = (std.rk*)((nint)current + 24))
         {
@@ -257,11 +257,11 @@ internal partial class Module1
     /// Copies the 24-byte std wide strings of [first, last) into raw slots from ptr on and returns
     /// the end of the copies.
     /// </summary>
-    internal static unsafe std.rk* mvr(int first, int last, std.rk* ptr)
+    internal static unsafe std.rk* UninitializedCopyWStrings(int first, int last, std.rk* ptr)
     {
         for (int source = first; source != last; source += 24)
         {
-            lzu(ptr, (std.rk*)source);
+            CopyConstructWString(ptr, (std.rk*)source);
             ptr = (std.rk*)((nint)ptr + 24);
         }
         return ptr;
@@ -271,7 +271,7 @@ internal partial class Module1
     /// Copies the chars of [_First, _Last) to _Dest (the ranges may overlap) and stores the end of
     /// the copy in result.
     /// </summary>
-    internal static unsafe std.bq* rai(std.bq* result, std.bq _First, std.bq _Last, std.bq _Dest)
+    internal static unsafe std.bq* CopyCharsUnchecked(std.bq* result, std.bq _First, std.bq _Last, std.bq _Dest)
     {
         uint bytes = (uint)(*(int*)&_Last - *(int*)&_First);
         memmove(*(void**)&_Dest, *(void**)&_First, bytes);
@@ -279,15 +279,15 @@ internal partial class Module1
         return result;
     }
 
-    internal static unsafe void rao(std.rk* str, std.bvs _First, std.bvs _Last, std.input_iterator_tag tag)
+    internal static unsafe void AppendEachChar(std.rk* str, std.bvs _First, std.bvs _Last, std.input_iterator_tag tag)
     {
         for (char* current = *(char**)&_First; current != *(char**)&_Last; current++)
         {
-            mwv(str, 1u, *current);
+            AppendRepeatedChar(str, 1u, *current);
         }
     }
 
-    internal static unsafe int raq(std.bvs _First, std.bvs _Last)
+    internal static unsafe int CharDistance(std.bvs _First, std.bvs _Last)
     {
         return (int)(*(char**)&_Last - *(char**)&_First);
     }
@@ -295,7 +295,7 @@ internal partial class Module1
     /// <summary>
     /// The 32-bit MurmurHash2 of bytes bytes at data.
     /// </summary>
-    internal static unsafe uint rkw(int data, uint bytes, uint seed)
+    internal static unsafe uint MurmurHash2(int data, uint bytes, uint seed)
     {
         const uint m = 0x5BD1E995u;
         uint hash = seed ^ bytes;
@@ -326,7 +326,7 @@ internal partial class Module1
     /// Compares count bytes of a narrow eka string from offset (cut to what the string holds) with
     /// otherCount bytes at other: the first differing byte decides, then the shorter is less.
     /// </summary>
-    internal static unsafe int ppb(eka.types.da* self, uint offset, uint count, int other, uint otherCount)
+    internal static unsafe int CompareNarrow(eka.types.da* self, uint offset, uint count, int other, uint otherCount)
     {
         uint length = *(uint*)((nint)self + 4);
         if (length - offset < count)
@@ -345,7 +345,7 @@ internal partial class Module1
         return count < otherCount ? -1 : count == otherCount ? 0 : 1;
     }
 
-    internal static unsafe bool mzy(char* _First1, char* _Last1, char* _First2)
+    internal static unsafe bool EqualChars(char* _First1, char* _Last1, char* _First2)
     {
         for (; _First1 != _Last1; _First1++, _First2++)
         {
@@ -358,12 +358,12 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// The token function of the token iterator (plb, pna): an escaped list separator, three std
+    /// The token function of the token iterator (InitTokenIterator, AdvanceTokenIterator): an escaped list separator, three std
     /// wide strings of escape chars (+0), separators (+24) and quotes (+48), and at +72 whether the
     /// last token ended at a separator (one more, empty, token follows). Reads the next token from
     /// *next into tok and moves *next past it; returns whether there was a token.
     /// </summary>
-    internal static unsafe bool pmy(boost.bjg* self, std.bo* next, std.bo end, std.rk* tok)
+    internal static unsafe bool NextEscapedToken(boost.bjg* self, std.bo* next, std.bo end, std.rk* tok)
     {
         char** position = (char**)next;
         char* last = *(char**)&end;
@@ -395,7 +395,7 @@ internal partial class Module1
                 {
                     throw new FormatException("unknown escape sequence");
                 }
-                mwv(tok, 1u, ch);
+                AppendRepeatedChar(tok, 1u, ch);
             }
             else if (IsIn(24, ch))
             {
@@ -405,7 +405,7 @@ internal partial class Module1
                     *separatorLast = 1;
                     return true;
                 }
-                mwv(tok, 1u, ch);
+                AppendRepeatedChar(tok, 1u, ch);
             }
             else if (IsIn(48, ch))
             {
@@ -413,24 +413,24 @@ internal partial class Module1
             }
             else
             {
-                mwv(tok, 1u, ch);
+                AppendRepeatedChar(tok, 1u, ch);
             }
         }
         return true;
 
         bool IsIn(int offset, char c)
         {
-            return mkg((std.rk*)((nint)self + offset), &c, 0u, 1u) != uint.MaxValue;
+            return Find((std.rk*)((nint)self + offset), &c, 0u, 1u) != uint.MaxValue;
         }
     }
 
     /// <summary>
-    /// The token finder the find iterators call (prc): a set of chars (the is-any-of predicate:
+    /// The token finder the find iterators call (InvokeTokenFinder): a set of chars (the is-any-of predicate:
     /// sorted chars inline at +0 while the count at +16 is 8 or less, else behind the pointer at
     /// +0) and at +20 the compress mode (0: a run of set chars is one match). Sets result to the
     /// first match in [a0, a1), or to (a1, a1) when there is none.
     /// </summary>
-    internal static unsafe boost.bmp* pom(boost.algorithm.detail.bmb* self, boost.bmp* result, std.bo a0, std.bo a1)
+    internal static unsafe boost.bmp* FindAnyOfToken(boost.algorithm.detail.bmb* self, boost.bmp* result, std.bo a0, std.bo a1)
     {
         uint count = *(uint*)((nint)self + 16);
         char* set = count > 8u ? *(char**)self : (char*)self;
@@ -477,7 +477,7 @@ internal partial class Module1
     /// Destroys the finder function the find iterators hold at +0: +0 its manager table (bit 0 set:
     /// nothing to destroy), +4 the function's buffer. Slot 0 is the manager; operation 2 destroys.
     /// </summary>
-    internal static unsafe void pob(boost.bmo* self)
+    internal static unsafe void ClearFunction(boost.bmo* self)
     {
         int table = *(int*)self;
         if (table != 0)
@@ -495,7 +495,7 @@ internal partial class Module1
     /// Puts the median of _First, _Mid and _Last at _Mid (the sort's pivot guess). Above 40 chars
     /// it takes the median of three medians of three (Tukey's ninther).
     /// </summary>
-    internal static unsafe void prs(char* _First, char* _Mid, char* _Last, std.bv* _Pred)
+    internal static unsafe void GuessMedian(char* _First, char* _Mid, char* _Last, std.bv* _Pred)
     {
         int count = (int)(_Last - _First);
         if (40 < count)
@@ -539,7 +539,7 @@ internal partial class Module1
     /// <summary>
     /// Copies the bytes of [first, last) into raw slots at dest and returns their end.
     /// </summary>
-    internal static unsafe char* pfg(int first, int last, char* dest)
+    internal static unsafe char* UninitializedCopyBytes(int first, int last, char* dest)
     {
         memmove(dest, (void*)first, (uint)(last - first));
         return (char*)((nint)dest + (last - first));
@@ -549,34 +549,34 @@ internal partial class Module1
     // buffer start, +8 write buffer start, +20 read position, +24 write position, +36 chars left
     // to read, +40 chars left to write.
 
-    internal static unsafe char* sea(std.zj* buffer)
+    internal static unsafe char* GetWritePosition(std.zj* buffer)
     {
         return *(char**)((nint)buffer + 24);
     }
 
-    internal static unsafe char* sdi(std.zj* buffer)
+    internal static unsafe char* GetWriteEnd(std.zj* buffer)
     {
         return *(char**)((nint)buffer + 24) + *(int*)((nint)buffer + 40);
     }
 
-    internal static unsafe char* sdk(std.zj* buffer)
+    internal static unsafe char* GetReadEnd(std.zj* buffer)
     {
         return *(char**)((nint)buffer + 20) + *(int*)((nint)buffer + 36);
     }
 
-    internal static unsafe char* sdm(std.zj* buffer)
+    internal static unsafe char* GetReadStart(std.zj* buffer)
     {
         return *(char**)((nint)buffer + 4);
     }
 
-    internal static unsafe void sdj(std.zj* buffer, char* first, char* next, char* last)
+    internal static unsafe void SetReadArea(std.zj* buffer, char* first, char* next, char* last)
     {
         *(char**)((nint)buffer + 4) = first;
         *(char**)((nint)buffer + 20) = next;
         *(int*)((nint)buffer + 36) = (int)(last - next);
     }
 
-    internal static unsafe void sdh(std.zj* buffer, char* first, char* last)
+    internal static unsafe void SetWriteArea(std.zj* buffer, char* first, char* last)
     {
         *(char**)((nint)buffer + 8) = first;
         *(char**)((nint)buffer + 24) = first;
@@ -584,28 +584,28 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Fills the string buffer with a copy of length chars at data. State bits (lvi): 1 the buffer
+    /// Fills the string buffer with a copy of length chars at data. State bits (GetStringBufferState): 1 the buffer
     /// is allocated, 2 no writing, 4 no reading, 8 append, 16 at end (both write from the end).
     /// +56 holds the end of the text written so far.
     /// </summary>
-    internal static unsafe void lvj(std.zh* self, char* data, uint length, int state)
+    internal static unsafe void InitStringBuffer(std.zh* self, char* data, uint length, int state)
     {
         std.zj* buffer = (std.zj*)self;
         *(int*)((nint)self + 56) = 0;
         *(int*)((nint)self + 60) = state;
         if (length != 0u && (state & 6) != 6)
         {
-            char* copy = (char*)kuw(length, 2u, false);
+            char* copy = (char*)Allocate(length, 2u, false);
             memmove(copy, data, length * 2u);
             char* high = copy + length;
             *(char**)((nint)self + 56) = high;
             if ((state & 4) == 0)
             {
-                sdj(buffer, copy, copy, high);
+                SetReadArea(buffer, copy, copy, high);
             }
             if ((state & 2) == 0)
             {
-                sdh(buffer, copy, high);
+                SetWriteArea(buffer, copy, high);
                 if ((state & 24) != 0)
                 {
                     *(char**)((nint)self + 24) = high;
@@ -613,7 +613,7 @@ internal partial class Module1
                 }
                 if ((state & 4) != 0)
                 {
-                    sdj(buffer, copy, null, copy);
+                    SetReadArea(buffer, copy, null, copy);
                 }
             }
             *(int*)((nint)self + 60) = state | 1;
@@ -622,18 +622,18 @@ internal partial class Module1
 
     /// <summary>
     /// The wide string stream's destructor, entered at its basic_ios part 104 bytes into the
-    /// object (mxh, piw). The stream's string buffer sits at +24 of the object, after the input
+    /// object (DestroyWStringStream, DestroyFileSignatureChecker). The stream's string buffer sits at +24 of the object, after the input
     /// and output parts, so 80 bytes before; its text is freed.
     /// </summary>
-    internal static unsafe void mxs(std.ahj* self)
+    internal static unsafe void DestroyWStringStreamAtIos(std.ahj* self)
     {
-        lvg((std.zh*)((nint)self - 80));
+        TidyStringBuffer((std.zh*)((nint)self - 80));
     }
 
     /// <summary>
     /// basic_ios: no file shows its members, so it is plain bytes with nothing to free.
     /// </summary>
-    internal static unsafe void sgt(std.zk* self)
+    internal static unsafe void DestroyBasicIos(std.zk* self)
     {
     }
 
@@ -642,7 +642,7 @@ internal partial class Module1
     /// capacity, or what is needed when that is more. The strings move bitwise; one whose data
     /// points at its own inline buffer (+16) is pointed at its new one.
     /// </summary>
-    internal static unsafe void loa(std.rq* vector, uint n)
+    internal static unsafe void GrowStringVector(std.rq* vector, uint n)
     {
         nint first = *(nint*)vector;
         uint size = (uint)((*(nint*)((nint)vector + 4) - first) >> 5);
@@ -654,7 +654,7 @@ internal partial class Module1
             {
                 grown = size + n;
             }
-            nint storage = (nint)kuw(grown, 32u, false);
+            nint storage = (nint)Allocate(grown, 32u, false);
             memmove((void*)storage, (void*)first, size * 32u);
             for (uint index = 0u; index < size; index++)
             {
@@ -666,7 +666,7 @@ internal partial class Module1
             }
             if (first != 0)
             {
-                kwb((void*)first, capacity, 32u);
+                Deallocate((void*)first, capacity, 32u);
             }
             *(nint*)vector = storage;
             *(nint*)((nint)vector + 4) = storage + (nint)(size * 32u);

@@ -4,7 +4,7 @@ internal partial class Module1
     /// Builds a 44-byte submenu: +0 the menu handle (AddItem and ShowPopupMenu read it), +4 the
     /// localizer. No file shows the other 36 bytes; they start zeroed.
     /// </summary>
-    internal static unsafe kpm.ui.tray.Submenu* ras(kpm.ui.tray.Submenu* self, int menu, kpm.ui.tray.Localizer* localizer)
+    internal static unsafe kpm.ui.tray.Submenu* ConstructSubmenu(kpm.ui.tray.Submenu* self, int menu, kpm.ui.tray.Localizer* localizer)
     {
         for (int offset = 8; offset < 44; offset += 4)
         {
@@ -18,7 +18,7 @@ internal partial class Module1
     // A submenu, a recent-account record (52 bytes) and the localizer are plain bytes as far as
     // any file shows: a copy moves the bytes, a destroy frees nothing but, with bit 0 of flags,
     // the object itself.
-    internal static unsafe void* rcl(kpm.ui.tray.Submenu* self, uint flags)
+    internal static unsafe void* DestroySubmenu(kpm.ui.tray.Submenu* self, uint flags)
     {
         if ((flags & 1u) != 0u)
         {
@@ -27,13 +27,13 @@ internal partial class Module1
         return self;
     }
 
-    internal static unsafe kpm.ui.tray.Submenu* sqo(kpm.ui.tray.Submenu* self, kpm.ui.tray.Submenu* other)
+    internal static unsafe kpm.ui.tray.Submenu* CopySubmenu(kpm.ui.tray.Submenu* self, kpm.ui.tray.Submenu* other)
     {
         memmove(self, other, 44u);
         return self;
     }
 
-    internal static unsafe void* rhx(kpm.ui.tray.RecentAccountData* self, uint flags)
+    internal static unsafe void* DestroyRecentAccountData(kpm.ui.tray.RecentAccountData* self, uint flags)
     {
         if ((flags & 1u) != 0u)
         {
@@ -42,7 +42,7 @@ internal partial class Module1
         return self;
     }
 
-    internal static unsafe void* ppu(kpm.ui.tray.Localizer* self, uint flags)
+    internal static unsafe void* DestroyLocalizer(kpm.ui.tray.Localizer* self, uint flags)
     {
         if ((flags & 1u) != 0u)
         {
@@ -51,18 +51,18 @@ internal partial class Module1
         return self;
     }
 
-    internal static unsafe void rgz(std.bks* vector)
+    internal static unsafe void DestroyRecentAccountVector(std.bks* vector)
     {
         // The vector of recent-account records: each 52-byte record is destroyed, then the storage freed.
         Tidy((std.bkr*)vector);
     }
 
-    internal static unsafe void rbw(std.bwh* vector, uint count)
+    internal static unsafe void GrowSubmenuVector(std.bwh* vector, uint count)
     {
         GrowVector(vector, count, 44u);
     }
 
-    internal static unsafe void pre(std.bkq* vector, uint count)
+    internal static unsafe void GrowWStringVector(std.bkq* vector, uint count)
     {
         GrowVector(vector, count, 24u);
     }
@@ -82,11 +82,11 @@ internal partial class Module1
         {
             newCapacity = used + count;
         }
-        byte* storage = (byte*)kuw(newCapacity, size, false);
+        byte* storage = (byte*)Allocate(newCapacity, size, false);
         if (first != 0u)
         {
             memmove(storage, (void*)first, used * size);
-            kwb((void*)first, capacity, size);
+            Deallocate((void*)first, capacity, size);
         }
         *(int*)vector = (int)storage;
         *(int*)((nint)vector + 4) = (int)(storage + used * size);
@@ -96,16 +96,16 @@ internal partial class Module1
     /// <summary>
     /// Builds a copy of the std wide string _Val at where, the vector's end.
     /// </summary>
-    internal static unsafe void rhm(std.blu* vector, int where, std.rk* _Val)
+    internal static unsafe void ConstructWStringCopy(std.blu* vector, int where, std.rk* _Val)
     {
-        lzu((std.rk*)where, _Val);
+        CopyConstructWString((std.rk*)where, _Val);
     }
 
     // No file shows the tray icon's members before its flags at +84 and +85: the icon it shows is
     // kept at +80, and the tray icon's own address is its id in the notification area (no window).
-    // Refreshing takes the icon out of the notification area (rde) and puts it back (rdd), so the
+    // Refreshing takes the icon out of the notification area (RemoveTrayIcon) and puts it back (AddTrayIcon), so the
     // shell shows it anew.
-    internal static unsafe void rde(kpm.ui.tray.TrayIcon* trayIcon)
+    internal static unsafe void RemoveTrayIcon(kpm.ui.tray.TrayIcon* trayIcon)
     {
         // NOTIFYICONDATAW, first version (152 bytes): +0 size, +4 window, +8 id, +12 flags, +20 icon.
         byte* data = stackalloc byte[152];
@@ -114,7 +114,7 @@ internal partial class Module1
         Shell_NotifyIconW(2u, data);
     }
 
-    internal static unsafe void rdd(kpm.ui.tray.TrayIcon* trayIcon)
+    internal static unsafe void AddTrayIcon(kpm.ui.tray.TrayIcon* trayIcon)
     {
         byte* data = stackalloc byte[152];
         *(int*)data = 152;

@@ -7,7 +7,7 @@ internal partial class Module1
     /// which ends RunMessageLoop; an emptied queue returns true, and the loop waits again.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool qxp(kpm.ui.MessageLoop* loop)
+    internal static unsafe bool DispatchPendingMessages(kpm.ui.MessageLoop* loop)
     {
         // An MSG is 28 bytes: +0 hwnd, +4 message, +8 wParam, +12 lParam, +16 time, +20 point.
         byte* msg = stackalloc byte[28];

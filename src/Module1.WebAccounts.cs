@@ -7,7 +7,7 @@ internal partial class Module1
     /// The provider's ignored URL prefixes. The native provider holds the managed List&lt;string&gt;
     /// through a GCHandle at +4 (its vtable is at +0).
     /// </summary>
-    internal static unsafe List<string> nev(kpm.WebAccountProviderImpl* self)
+    internal static unsafe List<string> GetIgnoredUrlPrefixes(kpm.WebAccountProviderImpl* self)
     {
         return (List<string>)GCHandle.FromIntPtr(*(System.IntPtr*)((nint)self + 4)).Target;
     }
@@ -15,29 +15,29 @@ internal partial class Module1
     // No file shows the members of a web account entity (172 bytes), an entity, the settings
     // records or the exporters: they are plain bytes, so destroying one frees nothing and a move
     // copies its bytes.
-    internal static unsafe void nfg(kpm.bl.entity.WebAccountEntity* self)
+    internal static unsafe void DestroyWebAccountEntity(kpm.bl.entity.WebAccountEntity* self)
     {
     }
 
-    internal static unsafe kpm.bl.entity.WebAccountEntity* pbj(kpm.bl.entity.WebAccountEntity* self, kpm.bl.entity.WebAccountEntity* other)
+    internal static unsafe kpm.bl.entity.WebAccountEntity* MoveWebAccountEntity(kpm.bl.entity.WebAccountEntity* self, kpm.bl.entity.WebAccountEntity* other)
     {
         memmove(self, other, 172u);
         return self;
     }
 
-    internal static unsafe void ndj(kpm.bl.entity.Entity* self)
+    internal static unsafe void DestroyEntity(kpm.bl.entity.Entity* self)
     {
     }
 
-    internal static unsafe void nlk(kpm.amb* self)
+    internal static unsafe void DestroyPermanentSettingsBase(kpm.amb* self)
     {
     }
 
-    internal static unsafe void nkz(kpm.alw* self)
+    internal static unsafe void DestroyOperateByCurrentUserBase(kpm.alw* self)
     {
     }
 
-    internal static unsafe void nku(kpm.alu* self)
+    internal static unsafe void DestroySettingsExporterBase(kpm.alu* self)
     {
     }
 }

@@ -4,10 +4,10 @@ internal partial class Module1
 {
     internal static unsafe licensing.agreements.AcceptanceFact* MoveAcceptanceFacts(licensing.agreements.AcceptanceFact* begin, licensing.agreements.AcceptanceFact* end, licensing.agreements.AcceptanceFact* @out)
     {
-        licensing.agreements.AcceptanceFact* result = lek(begin, end, @out);
+        licensing.agreements.AcceptanceFact* result = UninitializedCopyAcceptanceFacts(begin, end, @out);
         for (licensing.agreements.AcceptanceFact* current = begin; current != end; current = (licensing.agreements.AcceptanceFact*)((nint)current + 48))
         {
-            ldm(current, 0u);
+            DestroyAcceptanceFact(current, 0u);
         }
         return result;
     }
@@ -63,17 +63,17 @@ internal partial class Module1
                 }
             }
         }
-        return lfx(os, options, str, length, 0, 0u);
+        return AppendPadded(os, options, str, length, 0, 0u);
     }
 
     internal static unsafe void DestroyGetInterfaceException(eka.GetInterfaceException* exception)
     {
-        lhd((eka.Exception*)exception);
+        DestroyEkaException((eka.Exception*)exception);
     }
 
     internal static unsafe void DestroyMxException(eka.mx* exception)
     {
-        lhd((eka.Exception*)exception);
+        DestroyEkaException((eka.Exception*)exception);
     }
 
     /// <summary>
@@ -133,7 +133,7 @@ internal partial class Module1
             }
             // The block is freed with capacity + 1 elements of 2 bytes each, which counts the slot
             // for the terminator.
-            kwb((void*)heap, *(uint*)((nint)text + 20) + 1u, 2u);
+            Deallocate((void*)heap, *(uint*)((nint)text + 20) + 1u, 2u);
         }
         *(int*)((nint)text + 20) = 7;
         *(int*)((nint)text + 16) = (int)_Newsize;
@@ -149,15 +149,15 @@ internal partial class Module1
         switch (_Order)
         {
             case std.memory_order.memory_order_relaxed:
-                return sda((uint*)_Atom, _Value);
+                return ExchangeRelaxed((uint*)_Atom, _Value);
             case std.memory_order.memory_order_consume:
             case std.memory_order.memory_order_acquire:
-                return sdb((uint*)_Atom, _Value);
+                return ExchangeAcquire((uint*)_Atom, _Value);
             case std.memory_order.memory_order_release:
-                return sdc((uint*)_Atom, _Value);
+                return ExchangeRelease((uint*)_Atom, _Value);
             case std.memory_order.memory_order_acq_rel:
             case std.memory_order.memory_order_seq_cst:
-                return sdd((uint*)_Atom, _Value);
+                return ExchangeSeqCst((uint*)_Atom, _Value);
             default:
                 return 0u;
         }
@@ -165,18 +165,18 @@ internal partial class Module1
 
     internal static unsafe eka.detail.TraceStream2* WriteTraceString(eka.detail.TraceStream2* os, eka.types.da* str)
     {
-        kvv(os, 0, 0u, *(sbyte**)str, *(uint*)((nint)str + 4));
+        WriteTraceChars(os, 0, 0u, *(sbyte**)str, *(uint*)((nint)str + 4));
         return os;
     }
 
     internal static unsafe void DestroyCheckResultFailedException(eka.CheckResultFailedException* exception)
     {
-        lhd((eka.Exception*)exception);
+        DestroyEkaException((eka.Exception*)exception);
     }
 
     internal static unsafe void DestroyNuException(eka.nu* exception)
     {
-        lhd((eka.Exception*)exception);
+        DestroyEkaException((eka.Exception*)exception);
     }
 
     /// <summary>
@@ -188,7 +188,7 @@ internal partial class Module1
         uint count = (uint)(last - first);
         if (count > 0u)
         {
-            lgv(text, 0, count);
+            ReserveExtraChars(text, 0, count);
             char* output = *(char**)text + *(int*)((nint)text + 4);
             while (first != last)
             {
@@ -243,17 +243,17 @@ internal partial class Module1
 
     internal static unsafe void DestroyNtException(eka.nt* exception)
     {
-        lhd((eka.Exception*)exception);
+        DestroyEkaException((eka.Exception*)exception);
     }
 
     internal static unsafe void DestroyResultCodeException(eka.ResultCodeException* exception)
     {
-        lhd((eka.Exception*)exception);
+        DestroyEkaException((eka.Exception*)exception);
     }
 
     internal static unsafe void DestroyRuntimeError(eka.RuntimeError* exception)
     {
-        lhd((eka.Exception*)exception);
+        DestroyEkaException((eka.Exception*)exception);
     }
 
     internal static unsafe void DestroyString(eka.types.cr* text)
@@ -262,7 +262,7 @@ internal partial class Module1
 
     internal static unsafe void DestroyDeleter(eka.types.hd* deleter)
     {
-        lha(deleter);
+        FreeDeleterBuffer(deleter);
     }
 
     /// <summary>
@@ -280,21 +280,21 @@ internal partial class Module1
             {
                 // Whatever the deleter already held is released first, so overwriting its fields
                 // does not leak it.
-                lha(deleter);
+                FreeDeleterBuffer(deleter);
                 *(char**)deleter = data;
                 *(void**)((nint)deleter + 4) = (void*)((nint)buffer + 12);
                 *(int*)((nint)deleter + 8) = (int)size + 1;
             }
             else
             {
-                sca(*(void**)((nint)buffer + 12), (void*)data);
+                FreeWithAllocator(*(void**)((nint)buffer + 12), (void*)data);
             }
         }
     }
 
     internal static unsafe void DestroyObException(eka.ob* exception)
     {
-        lhd((eka.Exception*)exception);
+        DestroyEkaException((eka.Exception*)exception);
     }
 
     internal static unsafe int RunNotImplemented(app_core.loader.IApplicationController* controller, app_core.loader.IApplicationStateReporter* applicationStateReporter)
@@ -317,16 +317,16 @@ internal partial class Module1
     {
         int manualReset = auto_reset ? 0 : 1;
         void* handle = CreateEventW(0, manualReset, 0, 0);
-        mbc((eka.detail.qs*)eventObject);
+        CloseEventHandle((eka.detail.qs*)eventObject);
         *(void**)eventObject = handle;
         // GetLastError is read straight after the calls above, before anything else can overwrite
         // it.
-        return handle != null ? 0 : kwr(GetLastError());
+        return handle != null ? 0 : HResultFromWin32(GetLastError());
     }
 
     internal static unsafe int CloseEvent(eka.Event* eventObject)
     {
-        return mbc((eka.detail.qs*)eventObject);
+        return CloseEventHandle((eka.detail.qs*)eventObject);
     }
 
     internal static unsafe void ReleaseSharedCount(boost.detail.shared_count* count)
@@ -334,7 +334,7 @@ internal partial class Module1
         void* counter = *(void**)count;
         if (counter != null)
         {
-            lht(counter);
+            ReleaseUseReference(counter);
         }
     }
 
@@ -440,32 +440,32 @@ internal partial class Module1
 
     internal static unsafe void DestroyExtendEnvironment(kpm.ad.ServiceManagerInitializer.ExtendEnvironment* environment)
     {
-        lml((eka.types.su*)environment);
+        DestroyKeyValueVector((eka.types.su*)environment);
     }
 
     internal static unsafe void DestroyFacadeParametersProvider(kpm.ad.ServiceManagerInitializer.rn* provider)
     {
-        ljx((ucp.facade.FacadeParameters*)provider);
+        DestroyFacadeParameters((ucp.facade.FacadeParameters*)provider);
     }
 
     internal static unsafe void DestroyKsnSettingsProvider(kpm.ad.ServiceManagerInitializer.ro* provider)
     {
-        lja((ksn.KsnSettings*)provider);
+        DestroyKsnSettings((ksn.KsnSettings*)provider);
     }
 
     internal static unsafe void DestroyReadBuffer(eka.ru* buffer)
     {
-        lmy((eka.detail.td*)buffer);
+        DestroyReadBufferImpl((eka.detail.td*)buffer);
     }
 
     internal static unsafe void ConstructEvent(eka.Event* eventObject)
     {
-        mbh((eka.detail.qs*)eventObject);
+        CloseHeldHandle((eka.detail.qs*)eventObject);
     }
 
     internal static unsafe int RunApplication(kpm.Application* application, app_core.loader.IApplicationInfrastructureLoader* applicationInfrastructureLoader, app_core.loader.IApplicationStateReporter* applicationStateReporter)
     {
-        int result = lki(application, applicationInfrastructureLoader, applicationStateReporter);
+        int result = RunApplicationImpl(application, applicationInfrastructureLoader, applicationStateReporter);
         if (result == 0)
         {
             return 697761792;
@@ -477,7 +477,7 @@ internal partial class Module1
 
     internal static unsafe void DestroyTaskManagerConfiguration(app_core.task_manager.v2.TaskManagerConfiguration* configuration)
     {
-        lkq((app_core.task_manager.v2.ProfileDatabaseConfiguration*)((nint)configuration + 8));
+        DestroyProfileDatabaseConfiguration((app_core.task_manager.v2.ProfileDatabaseConfiguration*)((nint)configuration + 8));
     }
 
     internal static unsafe void ReleaseLoaderFactory(app_core.loader.LoaderFactory* factory)
@@ -485,7 +485,7 @@ internal partial class Module1
         void* instance = *(void**)factory;
         if (instance != null)
         {
-            lou(instance);
+            ReleaseInterface(instance);
         }
     }
 
@@ -494,7 +494,7 @@ internal partial class Module1
         void* instance = *(void**)holder;
         if (instance != null)
         {
-            lou(instance);
+            ReleaseInterface(instance);
         }
     }
 
@@ -563,25 +563,25 @@ internal partial class Module1
             // happens only then.
             if (last == *(eka.types.cr**)((nint)vector + 8))
             {
-                loa(vector, 1u);
+                GrowStringVector(vector, 1u);
             }
             eka.types.cr* slot = *(eka.types.cr**)((nint)vector + 4);
             eka.types.cr* source = (eka.types.cr*)(index * 32 + (nint)(*(eka.types.cr**)vector));
             if (slot != null)
             {
-                lfo(slot, source);
+                CopyConstructEkaString(slot, source);
             }
         }
         else
         {
             if (last == *(eka.types.cr**)((nint)vector + 8))
             {
-                loa(vector, 1u);
+                GrowStringVector(vector, 1u);
             }
             eka.types.cr* slot = *(eka.types.cr**)((nint)vector + 4);
             if (slot != null)
             {
-                lfo(slot, _Val);
+                CopyConstructEkaString(slot, _Val);
             }
         }
         *(int*)((nint)vector + 4) += 32;
@@ -605,10 +605,10 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Same aliasing-safe append as PushBackCopy. The only difference is that sps builds the new
+    /// Same aliasing-safe append as PushBackCopy. The only difference is that AllocatorConstructEkaString builds the new
     /// element.
     /// </summary>
-    internal static unsafe void spt(std.rq* vector, eka.types.cr* _Val)
+    internal static unsafe void PushBack(std.rq* vector, eka.types.cr* _Val)
     {
         eka.types.cr* last = *(eka.types.cr**)((nint)vector + 4);
         eka.types.cr* first = *(eka.types.cr**)vector;
@@ -617,24 +617,24 @@ internal partial class Module1
             nint index = ((nint)_Val - (nint)first) >> 5;
             if (last == *(eka.types.cr**)((nint)vector + 8))
             {
-                loa(vector, 1u);
+                GrowStringVector(vector, 1u);
             }
             eka.types.cr* slot = *(eka.types.cr**)((nint)vector + 4);
             if (slot != null)
             {
-                sps(slot, (eka.types.cr*)(index * 32 + (nint)(*(eka.types.cr**)vector)));
+                AllocatorConstructEkaString(slot, (eka.types.cr*)(index * 32 + (nint)(*(eka.types.cr**)vector)));
             }
         }
         else
         {
             if (last == *(eka.types.cr**)((nint)vector + 8))
             {
-                loa(vector, 1u);
+                GrowStringVector(vector, 1u);
             }
             eka.types.cr* slot = *(eka.types.cr**)((nint)vector + 4);
             if (slot != null)
             {
-                sps(slot, _Val);
+                AllocatorConstructEkaString(slot, _Val);
             }
         }
         *(int*)((nint)vector + 4) += 32;
@@ -653,7 +653,7 @@ internal partial class Module1
     {
         if (*(byte*)((nint)optional + 112) != 0)
         {
-            lwl((eka.tracer.RotationSettings*)((nint)optional + 8));
+            DestroyRotationSettings((eka.tracer.RotationSettings*)((nint)optional + 8));
         }
     }
 
@@ -670,11 +670,11 @@ internal partial class Module1
         byte* engaged = (byte*)((nint)optional + 80);
         if (*engaged != 0)
         {
-            lnn((app_core.tracer_controller.FileChannelConfig*)optional, other);
+            AssignFileChannelConfig((app_core.tracer_controller.FileChannelConfig*)optional, other);
         }
         else
         {
-            lks((app_core.tracer_controller.FileChannelConfig*)optional, other);
+            CopyConstructFileChannelConfig((app_core.tracer_controller.FileChannelConfig*)optional, other);
             *engaged = 1;
         }
         return optional;
@@ -684,7 +684,7 @@ internal partial class Module1
     {
         if (*(byte*)((nint)optional + 80) != 0)
         {
-            lkt((app_core.tracer_controller.FileChannelConfig*)optional);
+            DestroyFileChannelConfig((app_core.tracer_controller.FileChannelConfig*)optional);
         }
     }
 
@@ -700,7 +700,7 @@ internal partial class Module1
         kpm.DuplicateProcessManager* manager = *(kpm.DuplicateProcessManager**)pointer;
         if (manager != null)
         {
-            mip(manager);
+            DestroyDuplicateProcessManager(manager);
             delete((void*)manager, 60u);
         }
     }
@@ -719,7 +719,7 @@ internal partial class Module1
 
     internal static unsafe int GetKsnSettings(kpm.ad.ServiceManagerInitializer.ro* provider, ksn.KsnSettings* settings)
     {
-        lox(settings, (ksn.KsnSettings*)provider);
+        CopyKsnSettings(settings, (ksn.KsnSettings*)provider);
         return 0;
     }
 
@@ -742,12 +742,12 @@ internal partial class Module1
             eka.types.cr* last = *(eka.types.cr**)((nint)vector + 4);
             for (eka.types.cr* current = first; current != last; current = (eka.types.cr*)((nint)current + 32))
             {
-                lwe(current, 0u);
+                DestroyEkaString(current, 0u);
             }
             // first is read again from the vector rather than reused from before the loop.
             first = *(eka.types.cr**)vector;
             uint capacity = (uint)(((nint)(*(eka.types.cr**)((nint)vector + 8)) - (nint)first) >> 5);
-            kwb((void*)first, capacity, 32u);
+            Deallocate((void*)first, capacity, 32u);
             *(int*)vector = 0;
             *(int*)((nint)vector + 4) = 0;
             *(int*)((nint)vector + 8) = 0;
@@ -759,7 +759,7 @@ internal partial class Module1
         void* data = *(void**)buffer;
         if (data != null)
         {
-            sca(*(void**)((nint)buffer + 12), data);
+            FreeWithAllocator(*(void**)((nint)buffer + 12), data);
         }
     }
 
@@ -772,7 +772,7 @@ internal partial class Module1
         ksn.secman.CryptoKeyInfo* last = *(ksn.secman.CryptoKeyInfo**)((nint)vector + 4);
         for (ksn.secman.CryptoKeyInfo* current = *(ksn.secman.CryptoKeyInfo**)vector; current != last; current = (ksn.secman.CryptoKeyInfo*)((nint)current + 48))
         {
-            lxc(current);
+            DestroyCryptoKeyInfo(current);
         }
         *(int*)((nint)vector + 4) = *(int*)vector;
     }
@@ -782,7 +782,7 @@ internal partial class Module1
         void* data = *(void**)buffer;
         if (data != null)
         {
-            sca(*(void**)((nint)buffer + 12), data);
+            FreeWithAllocator(*(void**)((nint)buffer + 12), data);
         }
     }
 
@@ -791,7 +791,7 @@ internal partial class Module1
         ksn.ServiceRoute* last = *(ksn.ServiceRoute**)((nint)vector + 4);
         for (ksn.ServiceRoute* current = *(ksn.ServiceRoute**)vector; current != last; current = (ksn.ServiceRoute*)((nint)current + 104))
         {
-            lxk(current);
+            DestroyServiceRoute(current);
         }
         *(int*)((nint)vector + 4) = *(int*)vector;
     }
@@ -801,7 +801,7 @@ internal partial class Module1
         void* data = *(void**)buffer;
         if (data != null)
         {
-            sca(*(void**)((nint)buffer + 12), data);
+            FreeWithAllocator(*(void**)((nint)buffer + 12), data);
         }
     }
 
@@ -810,7 +810,7 @@ internal partial class Module1
         ksn.UserAdditionalData* last = *(ksn.UserAdditionalData**)((nint)vector + 4);
         for (ksn.UserAdditionalData* current = *(ksn.UserAdditionalData**)vector; current != last; current = (ksn.UserAdditionalData*)((nint)current + 20))
         {
-            lng((eka.types.jj*)((nint)current + 4));
+            DestroyByteVector((eka.types.jj*)((nint)current + 4));
         }
         *(int*)((nint)vector + 4) = *(int*)vector;
     }
@@ -820,7 +820,7 @@ internal partial class Module1
         void* data = *(void**)buffer;
         if (data != null)
         {
-            sca(*(void**)((nint)buffer + 12), data);
+            FreeWithAllocator(*(void**)((nint)buffer + 12), data);
         }
     }
 
@@ -829,7 +829,7 @@ internal partial class Module1
         app_core.environment.KeyValuePair* last = *(app_core.environment.KeyValuePair**)((nint)vector + 4);
         for (app_core.environment.KeyValuePair* current = *(app_core.environment.KeyValuePair**)vector; current != last; current = (app_core.environment.KeyValuePair*)((nint)current + 64))
         {
-            ljv(current);
+            DestroyKeyValuePair(current);
         }
         *(int*)((nint)vector + 4) = *(int*)vector;
     }
@@ -843,7 +843,7 @@ internal partial class Module1
         void* data = *(void**)buffer;
         if (data != null)
         {
-            sca(*(void**)((nint)buffer + 12), data);
+            FreeWithAllocator(*(void**)((nint)buffer + 12), data);
         }
     }
 
@@ -852,7 +852,7 @@ internal partial class Module1
         app_core.service_manager.ConfigFile* last = *(app_core.service_manager.ConfigFile**)((nint)vector + 4);
         for (app_core.service_manager.ConfigFile* current = *(app_core.service_manager.ConfigFile**)vector; current != last; current = (app_core.service_manager.ConfigFile*)((nint)current + 36))
         {
-            lxh(current, 0u);
+            DestroyConfigFile(current, 0u);
         }
         *(int*)((nint)vector + 4) = *(int*)vector;
     }
@@ -862,7 +862,7 @@ internal partial class Module1
         void* data = *(void**)buffer;
         if (data != null)
         {
-            sca(*(void**)((nint)buffer + 12), data);
+            FreeWithAllocator(*(void**)((nint)buffer + 12), data);
         }
     }
 
@@ -877,8 +877,8 @@ internal partial class Module1
 
         void CopyInt(int offset) { *(int*)(to + offset) = *(int*)(from + offset); }
         void CopyByte(int offset) { *(byte*)(to + offset) = *(byte*)(from + offset); }
-        void CopyText(int offset) { maa((eka.types.cr*)(to + offset), (eka.types.cr*)(from + offset)); }
-        void CopyData(int offset) { ksj((eka.types.da*)(to + offset), (eka.types.da*)(from + offset)); }
+        void CopyText(int offset) { AssignEkaString((eka.types.cr*)(to + offset), (eka.types.cr*)(from + offset)); }
+        void CopyData(int offset) { AssignNarrowString((eka.types.da*)(to + offset), (eka.types.da*)(from + offset)); }
 
         CopyInt(0);
         CopyInt(4);

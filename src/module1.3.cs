@@ -1,45 +1,45 @@
 using System.Runtime.InteropServices;
 
 internal unsafe partial class Module1 {
-	internal static unsafe kpm.ipm.IClient* mci(eka.aeo* holder) { 	
+	internal static unsafe kpm.ipm.IClient* GetClient(eka.aeo* holder) { 	
 		return *(kpm.ipm.IClient**)holder; }
 
-	internal static unsafe std.aee* mcx(std.aey* vector, std.aee* result) { 	
+	internal static unsafe std.aee* GetEnd(std.aey* vector, std.aee* result) { 	
 		*(int*)result = *(int*)((byte*)vector + 4);
 		return result; }
 
-	internal static unsafe std.aee* mcy(std.aey* vector, std.aee* result) { 	
+	internal static unsafe std.aee* GetBegin(std.aey* vector, std.aee* result) { 	
 		*(int*)result = *(int*)vector;
 		return result; }
 
-	internal static unsafe void mcz(std.aey* vector) { 	
-		mdt(vector); }
+	internal static unsafe void Destroy(std.aey* vector) { 	
+		Tidy(vector); }
 
-	internal static unsafe void mdd(eka.afa* holder) { 	
+	internal static unsafe void DestroyAfaHolder(eka.afa* holder) { 	
 
 	}
 
-	internal static unsafe eka.afb* mde(eka.afb* holder, kpm.ipm.mode.Enum value) { 	
+	internal static unsafe eka.afb* ConstructModeHolder(eka.afb* holder, kpm.ipm.mode.Enum value) { 	
 		*(int*)holder = (int)value;
 		return holder; }
 
-	internal static unsafe std.qn* mdh(eka.types.cr* range, std.qn* result) { 	
+	internal static unsafe std.qn* EkaStringEnd(eka.types.cr* range, std.qn* result) { 	
 		*(int*)result = *(int*)((byte*)range + 4) * 2 + *(int*)range;
 		return result; }
 
-	internal static unsafe void mdp(eka.types.afd* vector) { 	
+	internal static unsafe void FreeAfdBuffer(eka.types.afd* vector) { 	
 		var data = (uint)(*(int*)vector);
 		if (data != 0) 
-			sca(*(int*)((byte*)vector + 12), data); }
+			FreeWithAllocator(*(int*)((byte*)vector + 12), data); }
 
 	/// <summary>
 	/// Frees the buffer from its start to its capacity end (offset 8), then zeroes all three
 	/// pointers so a second call does nothing.
 	/// </summary>
-	internal static unsafe void mdt(std.aey* vector) { 	
+	internal static unsafe void Tidy(std.aey* vector) { 	
 		var first = (uint)(*(int*)vector);
 		if (first != 0) { 	
-			kwb((void*)first, (uint)(*(int*)((byte*)vector + 8)) - first, 1);
+			Deallocate((void*)first, (uint)(*(int*)((byte*)vector + 8)) - first, 1);
 			*(int*)vector = 0;
 			*(int*)((byte*)vector + 4) = 0;
 			*(int*)((byte*)vector + 8) = 0; } }
@@ -48,33 +48,33 @@ internal unsafe partial class Module1 {
 	/// Destroys each 104-byte element in order, then sets end back to begin. The storage itself
 	/// stays allocated.
 	/// </summary>
-	internal static unsafe void mdv(eka.types.od* vector) { 	
+	internal static unsafe void ClearAgreementInfos(eka.types.od* vector) { 	
 		var current = *(agreements_manager.AgreementInfo**)vector;
 		var end = *(agreements_manager.AgreementInfo**)((byte*)vector + 4);
 		while (current != end) { 	
-			mgb(current);
+			DestroyAgreementInfo(current);
 			current = (agreements_manager.AgreementInfo*)((byte*)current + 104); }
 		*(int*)((byte*)vector + 4) = *(int*)vector; }
 
-	internal static unsafe void mdw(eka.types.aff* vector) { 	
+	internal static unsafe void FreeAffBuffer(eka.types.aff* vector) { 	
 		var data = (uint)(*(int*)vector);
 		if (data != 0) 
-			sca(*(int*)((byte*)vector + 12), data); }
+			FreeWithAllocator(*(int*)((byte*)vector + 12), data); }
 
-	internal static unsafe void mdy(eka.types.afc* vector) { 	
+	internal static unsafe void ClearNarrowStrings(eka.types.afc* vector) { 	
 		var current = *(eka.types.da**)vector;
 		var end = *(eka.types.da**)((byte*)vector + 4);
 		while (current != end) { 	
-			mfz(current, 0);
+			DestroyEkaString(current, 0);
 			current = (eka.types.da*)((byte*)current + 32); }
 		*(int*)((byte*)vector + 4) = *(int*)vector; }
 
-	internal static unsafe void med() { 	
-		delegate*<void> cleanup = &mfr;
+	internal static unsafe void RegisterAtExitCleanup() { 	
+		delegate*<void> cleanup = &AtExitCleanup;
 		_atexit_m(cleanup); }
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool ktp(eka.types.da* text, sbyte* literal) { 	
+	internal static unsafe bool NarrowStringEquals(eka.types.da* text, sbyte* literal) { 	
 		uint length = 0;
 		if (literal != null) 
 			while (literal[length] != 0) 
@@ -87,22 +87,22 @@ internal unsafe partial class Module1 {
 				return false;
 		return true; }
 
-	internal static void mfr() { 	
+	internal static void AtExitCleanup() { 	
 
 	}
 
 	/// <summary>
 	/// Destroys 32-byte elements from the back toward the front, as for a partially built range.
 	/// </summary>
-	internal static unsafe void mfu(eka.aga* range) { 	
+	internal static unsafe void DestroyNarrowStringRange(eka.aga* range) { 	
 		var first = *(eka.types.da**)range;
 		if (first != null) { 	
 			var current = *(eka.types.da**)((byte*)range + 4);
 			while (current != first) { 	
 				current = (eka.types.da*)((byte*)current - 32);
-				mfz(current, 0); } } }
+				DestroyEkaString(current, 0); } } }
 
-	internal static unsafe byte* mgg(byte* _First, byte* _Last, byte* _Dest) { 	
+	internal static unsafe byte* CopyBytes(byte* _First, byte* _Last, byte* _Dest) { 	
 		var _Count = (uint)(_Last - _First);
 		Module1.memmove(_Dest, _First, _Count);
 		return _Dest + _Count; }
@@ -112,7 +112,7 @@ internal unsafe partial class Module1 {
 	/// invalid or the sequence would run past e. Continuation bytes are not checked for the
 	/// 10xxxxxx pattern; only their low six bits are used.
 	/// </summary>
-	internal static unsafe uint mgh(sbyte* s, sbyte* e, uint* wc) { 	
+	internal static unsafe uint DecodeUtf8(sbyte* s, sbyte* e, uint* wc) { 	
 		var _S0 = *s;
 		// _S0 is signed, so any byte of 0x80 or above is negative here and fails this test; an
 		// ASCII byte such as 0x41 gives wc 0x41 and length 1.
@@ -151,10 +151,10 @@ internal unsafe partial class Module1 {
 		return 0; }
 
 	/// <summary>
-	/// Returns how many UTF-8 bytes mgk writes for wc. The ranges match mgk, so callers can size a
+	/// Returns how many UTF-8 bytes EncodeUtf8 writes for wc. The ranges match EncodeUtf8, so callers can size a
 	/// buffer first.
 	/// </summary>
-	internal static uint mgj(uint wc) { 	
+	internal static uint Utf8Length(uint wc) { 	
 		if (wc <= 0x7f) 		/* single byte sequence */
 			return 1;
 		else if (wc <= 0x7ff) 		/* two byte sequence */
@@ -163,7 +163,7 @@ internal unsafe partial class Module1 {
 			return 3;
 		else if (wc <= 0x10ffff) 		/* four byte sequence */
 			return 4;
-		// Values above 0x10FFFF count as one byte, while mgk writes nothing for them and returns
+		// Values above 0x10FFFF count as one byte, while EncodeUtf8 writes nothing for them and returns
 		// 0.
 		return 1; }
 
@@ -171,7 +171,7 @@ internal unsafe partial class Module1 {
 	/// Encodes wc as UTF-8 at s and returns the byte count. The caller must provide room for up to
 	/// four bytes.
 	/// </summary>
-	internal static unsafe uint mgk(uint wc, sbyte *s) { 	
+	internal static unsafe uint EncodeUtf8(uint wc, sbyte *s) { 	
 		if (wc <= 0x7f) { 	/* single byte sequence */
 			*s = (sbyte)wc;
 			return 1; }
@@ -201,27 +201,27 @@ internal unsafe partial class Module1 {
 			return 4; }
 		return 0; }
 
-	internal static unsafe sbyte* mgo(sbyte* str) { 	
+	internal static unsafe sbyte* CStringEnd(sbyte* str) { 	
 		uint sz = 0;
 		if (str != null) 
 			while (str[sz] != 0) 
 				sz++;
 		return str + sz; }
 
-	internal static unsafe int mas(eka.ITracer* tracer, sbyte* traceHeader) { 	
-		return mas(tracer, eka.ITracer.TraceLevel.Info, traceHeader); }
+	internal static unsafe int TraceHeader(eka.ITracer* tracer, sbyte* traceHeader) { 	
+		return TraceHeader(tracer, eka.ITracer.TraceLevel.Info, traceHeader); }
 
-	internal static unsafe void mgw(eka.CheckFailedException *x) { 	
-		lhd((eka.Exception*)x); }
+	internal static unsafe void DestroyCheckFailedException(eka.CheckFailedException *x) { 	
+		DestroyEkaException((eka.Exception*)x); }
 
-	internal static unsafe void mgx(eka.agj *x) { 	
-		lhd((eka.Exception*)x); }
+	internal static unsafe void DestroyAgjException(eka.agj *x) { 	
+		DestroyEkaException((eka.Exception*)x); }
 
 	/// <summary>
 	/// Maps the wait result to a status. 0 is signalled, 128 is an abandoned mutex and gets its own
 	/// error code, and 258 is a timeout reported as 1. Anything else is taken from GetLastError.
 	/// </summary>
-	internal static unsafe int mbb(eka.detail.qs *handle, uint timeout) { 	
+	internal static unsafe int WaitOnHandle(eka.detail.qs *handle, uint timeout) { 	
 		switch (WaitForSingleObjectEx(*(void**)handle, timeout, 0)) { 	
 
 		case 0 : 
@@ -234,11 +234,11 @@ internal unsafe partial class Module1 {
 			return 1;
 		
 		default: 
-			return kwr(GetLastError());
+			return HResultFromWin32(GetLastError());
 		} }
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool mhc(boost.typeindex.stl_type_index *lhs, boost.typeindex.stl_type_index *rhs) { 	
+	internal static unsafe bool TypeIndexEquals(boost.typeindex.stl_type_index *lhs, boost.typeindex.stl_type_index *rhs) { 	
 		var lhsInfo = *(type_info**)lhs;
 		var rhsInfo = *(type_info**)rhs;
 		if (0 != 
@@ -248,31 +248,31 @@ internal unsafe partial class Module1 {
 			return false;
 		return true; }
 
-	internal static unsafe void mhf(boost.multi_index.detail.scope_guard_impl_base *guard) { 	
+	internal static unsafe void DestroyScopeGuard(boost.multi_index.detail.scope_guard_impl_base *guard) { 	
 
 	}
 
-	internal static unsafe void mhl(boost.qw *shm) { 	
+	internal static unsafe void ReleaseSharedCount(boost.qw *shm) { 	
 		var count = *(uint*)((byte*)shm + 4);
 		if (count != 0) 
-			lht(count); }
+			ReleaseUseReference(count); }
 
-	internal static unsafe void mhs(boost.signals2.connection *connection) { 	
-		lib((boost.ra*)connection); }
+	internal static unsafe void DestroyConnection(boost.signals2.connection *connection) { 	
+		DestroyConnection((boost.ra*)connection); }
 
-	internal static unsafe void mib(eka.CriticalSection *cs) { 	
+	internal static unsafe void DestroyCriticalSection(eka.CriticalSection *cs) { 	
 		DeleteCriticalSection((_RTL_CRITICAL_SECTION*)cs); }
 
-	internal static unsafe void mic(boost.rh *flag) { 	
+	internal static unsafe void ResetOptional(boost.rh *flag) { 	
 		if (*(byte*)flag != 0) 
 			*(sbyte*)flag = 0; }
 
-	internal static unsafe void mif(boost.ri *wrapper) { 	
+	internal static unsafe void ReleaseSharedCount(boost.ri *wrapper) { 	
 		var count = *(uint*)((byte*)wrapper + 4);
 		if (count != 0) 
-			lht(count); }
+			ReleaseUseReference(count); }
 
-	internal static unsafe void miu(kpm.DuplicateProcessManager *dpm) { 	
+	internal static unsafe void PostQuitToWindow(kpm.DuplicateProcessManager *dpm) { 	
 		PostMessageW(*(HWND__**)((byte*)dpm + 8), 
 			18, 
 			0, 0); }
@@ -281,7 +281,7 @@ internal unsafe partial class Module1 {
 	/// Only messages 13, 14 and 16 change the running flag and notify the window. Any other wParam
 	/// returns without posting anything.
 	/// </summary>
-	internal static unsafe void miv(kpm.DuplicateProcessManager *dpm, uint wParam, int lParam) { 	
+	internal static unsafe void NotifyHandOverState(kpm.DuplicateProcessManager *dpm, uint wParam, int lParam) { 	
 		switch (wParam) { 	
 
 		case 13 : 
@@ -303,67 +303,67 @@ internal unsafe partial class Module1 {
 				32770, 
 				0, 0); }
 
-	internal static unsafe void miy(kpm.DuplicateProcessManager *dpm) { 	
+	internal static unsafe void StartAsRunningInstance(kpm.DuplicateProcessManager *dpm) { 	
 		new System.Threading.Thread(new System.Threading.ThreadStart(new kpm.DuplicateChecker(dpm).StartDuplcatedProcessCheck)).Start();
-		qxo(*(int*)((byte*)dpm + 56)); }
+		MarkRunningInstance(*(int*)((byte*)dpm + 56)); }
 
 	/// <summary>
 	/// When the shared object is available, this copy hands the command line over to the running
-	/// instance through miw if mis allows it, and otherwise signals through qtm. mix runs in every
+	/// instance through WriteHandOver if CanHandOver allows it, and otherwise signals through AddPendingSignals. ReleaseHandOverChannel runs in every
 	/// case.
 	/// </summary>
-	internal static unsafe void miz(kpm.DuplicateProcessManager *dpm, std.rk *cmdLine) { 	
-		if (qtn(*(int*)((byte*)dpm + 4))) { 	
-			miq(dpm);
-			if (mis(dpm, cmdLine)) 
-				miw(dpm, cmdLine);
+	internal static unsafe void HandOverCommandLine(kpm.DuplicateProcessManager *dpm, std.rk *cmdLine) { 	
+		if (HasRunningInstance(*(int*)((byte*)dpm + 4))) { 	
+			TakeHandOverChannel(dpm);
+			if (CanHandOver(dpm, cmdLine)) 
+				WriteHandOver(dpm, cmdLine);
 			else 
-				qtm(*(int*)((byte*)dpm + 4), 1, 0);
+				AddPendingSignals(*(int*)((byte*)dpm + 4), 1, 0);
 		}
-		mix(dpm, cmdLine); }
+		ReleaseHandOverChannel(dpm, cmdLine); }
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool mja(kpm.DuplicateProcessManager *dpm) { 	
-		if (qtn(*(int*)((byte*)dpm + 4))) 
+	internal static unsafe bool IsAnotherInstanceRunning(kpm.DuplicateProcessManager *dpm) { 	
+		if (HasRunningInstance(*(int*)((byte*)dpm + 4))) 
 			return true;
 		return false; }
 
 	/// <summary>
 	/// A non-zero flag, set by message 13, is reported as a failure code.
 	/// </summary>
-	internal static unsafe int mjb(kpm.DuplicateProcessManager *dpm) { 	
+	internal static unsafe int GetHandOverStatus(kpm.DuplicateProcessManager *dpm) { 	
 		if (*(int*)dpm != 0) 
 			return -2147483573;
 		return 0; }
 
-	internal static unsafe void mjd(std.agt *holder) { 	
+	internal static unsafe void DestroyAgtPointer(std.agt *holder) { 	
 		var ptr = *(void**)holder;
 		if (ptr != null) 
 			delete(ptr, 1); }
 
-	internal static unsafe void mjf(boost.agu *ptr) { 	
-		mnd(*(kpm.ui.InterprocessMessaging**)ptr); }
+	internal static unsafe void DestroyMessagingPointer(boost.agu *ptr) { 	
+		DeleteInterprocessMessaging(*(kpm.ui.InterprocessMessaging**)ptr); }
 
-	internal static unsafe boost.agu *mjg(boost.agu *ptr, kpm.ui.InterprocessMessaging *p) { 	
+	internal static unsafe boost.agu *ConstructMessagingPointer(boost.agu *ptr, kpm.ui.InterprocessMessaging *p) { 	
 		*(kpm.ui.InterprocessMessaging**)ptr = p;
 		return ptr; }
 
-	internal static unsafe void mjs(boost.signals2.detail.tl.members_type *members) { 	
+	internal static unsafe void DestroyBufferMembers(boost.signals2.detail.tl.members_type *members) { 	
 
 	}
 
-	internal static unsafe void mju(eka.types.agw *combinedCriteriaVector) { 	
+	internal static unsafe void FreeCombinedCriteriaBuffer(eka.types.agw *combinedCriteriaVector) { 	
 		var data = (uint)(*(int*)combinedCriteriaVector);
 		if (data != 0) 
-			sca(*(int*)((byte*)combinedCriteriaVector + 12), data); }
+			FreeWithAllocator(*(int*)((byte*)combinedCriteriaVector + 12), data); }
 
-	internal static unsafe void mjy(std.ux *node) { 	
-		kwb(*(void**)node, 1, 28); }
+	internal static unsafe void FreeSentinel(std.ux *node) { 	
+		Deallocate(*(void**)node, 1, 28); }
 
-	internal static unsafe void mka(std.uy *node) { 	
-		kwb(*(void**)node, 1, 28); }
+	internal static unsafe void FreeSentinel(std.uy *node) { 	
+		Deallocate(*(void**)node, 1, 28); }
 
-	internal static unsafe void mkc(boost.uz *holder) { 	
+	internal static unsafe void DestroyUzHolder(boost.uz *holder) { 	
 
 	}
 
@@ -372,7 +372,7 @@ internal unsafe partial class Module1 {
 	/// the match index, or uint.MaxValue when there is none. An empty pattern matches at _Off as
 	/// long as _Off is not past the end.
 	/// </summary>
-	internal static unsafe uint mkg(std.rk *str, char *_Ptr, uint _Off, uint _Count) { 
+	internal static unsafe uint Find(std.rk *str, char *_Ptr, uint _Off, uint _Count) { 
 		var size = *(uint*)((byte*)str + 16);
 		if (_Count == 0 && _Off <= size) 
 			return _Off;
@@ -395,7 +395,7 @@ internal unsafe partial class Module1 {
 						match++;
 						if (--left == 0) 
 							return uint.MaxValue; }
-					if (mwl(match, _Ptr, _Count) == 0) 
+					if (CompareWide(match, _Ptr, _Count) == 0) 
 						return (uint)(match - data);
 					// Skips past the failed candidate, so remaining always counts the start
 					// positions not yet tried.
@@ -403,27 +403,27 @@ internal unsafe partial class Module1 {
 					position = match + 1; } } }
 		return uint.MaxValue; }
 
-	internal static unsafe void mkh(boost.vf *wrapper) { 	
+	internal static unsafe void ReleaseSharedCount(boost.vf *wrapper) { 	
 		var count = *(uint*)((byte*)wrapper + 4);
 		if (count != 0) 
-			lht(count); }
+			ReleaseUseReference(count); }
 
-	internal static unsafe void mkj(boost.vh *x) { 	
+	internal static unsafe void ReleaseSharedCount(boost.vh *x) { 	
 		var count = *(uint*)((byte*)x + 4);
 		if (count != 0) 
-			lht(count); }
+			ReleaseUseReference(count); }
 
-	internal static unsafe void mkt(boost.signals2.detail.vu *body) { 	
+	internal static unsafe void UnlockMutex(boost.signals2.detail.vu *body) { 	
 		LeaveCriticalSection(*(_RTL_CRITICAL_SECTION**)((byte*)body + 28)); }
 
-	internal static unsafe void mku(boost.signals2.detail.vu *body) { 	
+	internal static unsafe void LockMutex(boost.signals2.detail.vu *body) { 	
 		EnterCriticalSection(*(_RTL_CRITICAL_SECTION**)((byte*)body + 28)); }
 
-	internal static unsafe std.vx *mlb(std.tf *tree, std.vx *result) { 	
+	internal static unsafe std.vx *GetEnd(std.tf *tree, std.vx *result) { 	
 		*(int*)result = *(int*)tree;
 		return result; }
 
-	internal static unsafe std.vz *mle(std.th *tree, std.vz *result) { 	
+	internal static unsafe std.vz *GetEnd(std.th *tree, std.vz *result) { 	
 		*(int*)result = *(int*)tree;
 		return result; }
 
@@ -431,34 +431,34 @@ internal unsafe partial class Module1 {
 	/// Releases the held elements first. The heap block is freed only when capacity exceeds the 10
 	/// inline slots, because at 10 or fewer the storage is embedded in the buffer.
 	/// </summary>
-	internal static unsafe void mlg(boost.signals2.detail.tl *buffer, boost.wa *x) { 	
+	internal static unsafe void DestroyAutoBuffer(boost.signals2.detail.tl *buffer, boost.wa *x) { 	
 		var count = *(uint*)((byte*)buffer + 88);
 		if (0 != count) 
-			mlv(buffer, count, x);
+			DestroyLastSharedPointers(buffer, count, x);
 		var capacity = *(uint*)((byte*)buffer + 80);
 		if (capacity > 10) 
-			kwb(*(void**)((byte*)buffer + 84), capacity, 8);
+			Deallocate(*(void**)((byte*)buffer + 84), capacity, 8);
 	}
 
-	internal static unsafe void mlh(boost.vp *ptr_closed_holder) { 	
+	internal static unsafe void ReleaseSharedCount(boost.vp *ptr_closed_holder) { 	
 		var count = *(uint*)((byte*)ptr_closed_holder + 4);
 		if (count != 0) 
-			lht(count); }
+			ReleaseUseReference(count); }
 
-	internal static unsafe void mlj(boost.wd *x) { 	
+	internal static unsafe void ReleaseSharedCount(boost.wd *x) { 	
 		var count = *(uint*)((byte*)x + 4);
 		if (count != 0) 
-			lht(count); }
+			ReleaseUseReference(count); }
 
-	internal static unsafe void mlk(boost.we *flag) { 	
+	internal static unsafe void ClearFlag(boost.we *flag) { 	
 		if (*(byte*)flag != 0) 
 			*(sbyte*)flag = 0; }
 
-	internal static unsafe std.pg *lqm(std.wl *source, std.pg *result) { 	
+	internal static unsafe std.pg *CopyIterator(std.wl *source, std.pg *result) { 	
 		*(int*)result = *(int*)source;
 		return result; }
 
-	internal static unsafe std.pi *lqp(std.wm *source, std.pi *result) { 	
+	internal static unsafe std.pi *CopyIterator(std.wm *source, std.pi *result) { 	
 		*(int*)result = *(int*)source;
 		return result; }
 
@@ -466,19 +466,19 @@ internal unsafe partial class Module1 {
 	/// Walks backward from the last of the size elements (8 bytes each) and releases n of them, so
 	/// destruction runs in reverse order of construction.
 	/// </summary>
-	internal static unsafe void mlv(boost.signals2.detail.tl *buffer, uint n, boost.wa *tag) { 	
+	internal static unsafe void DestroyLastSharedPointers(boost.signals2.detail.tl *buffer, uint n, boost.wa *tag) { 	
 		var p = (boost.qw*)(*(byte**)((byte*)buffer + 84) + *(uint*)((byte*)buffer + 88) * 8 - 8);
 		var limit = (boost.qw*)((byte*)p - n * 8);
 
 		while (p > limit) {
 			var count = *(uint*)((byte*)p + 4);
 			if (count != 0) 
-				lht(count);
+				ReleaseUseReference(count);
 			p = (boost.qw*)((byte*)p - 8);
 		}
 	}
 
-	internal static unsafe void mlw(boost.signals2.detail.wn.members_type *members) { 	
+	internal static unsafe void DestroyBufferMembers(boost.signals2.detail.wn.members_type *members) { 	
 
 	}
 
@@ -486,75 +486,75 @@ internal unsafe partial class Module1 {
 	/// Frees a red-black subtree: it recurses into the right child, then loops down the left.
 	/// Offset 13 is the sentinel flag that ends each branch.
 	/// </summary>
-	internal static unsafe void mmg(std.tf *tree, std.vw *_Rootnode) { 	
+	internal static unsafe void EraseSubtree(std.tf *tree, std.vw *_Rootnode) { 	
 		var _Pnode = _Rootnode;
 		while (*(sbyte*)((byte*)_Pnode + 13) == 0) { 	
-			mmg(tree, *(std.vw**)((byte*)_Pnode + 8));
+			EraseSubtree(tree, *(std.vw**)((byte*)_Pnode + 8));
 			var next = *(std.vw**)_Pnode;
 			var count = *(uint*)((byte*)_Pnode + 24);
 			if (count != 0) 
-				lht(count);
-			kwb(_Pnode, 1, 28);
+				ReleaseUseReference(count);
+			Deallocate(_Pnode, 1, 28);
 			_Pnode = next; } }
 
-	internal static unsafe void mmk(std.th *tree, std.vy *_Rootnode) { 	
+	internal static unsafe void EraseSubtree(std.th *tree, std.vy *_Rootnode) { 	
 		var _Pnode = _Rootnode;
 		while (*(sbyte*)((byte*)_Pnode + 13) == 0) { 	
-			mmk(tree, *(std.vy**)((byte*)_Pnode + 8));
+			EraseSubtree(tree, *(std.vy**)((byte*)_Pnode + 8));
 			var next = *(std.vy**)_Pnode;
 			var count = *(uint*)((byte*)_Pnode + 24);
 			if (count != 0) 
-				lht(count);
-			kwb(_Pnode, 1, 28);
+				ReleaseUseReference(count);
+			Deallocate(_Pnode, 1, 28);
 			_Pnode = next; } }
 
-	internal static unsafe void mml(boost.xa *holder) { 	
+	internal static unsafe void Destroy(boost.xa *holder) { 	
 
 	}
 
-	internal static unsafe void mmm(boost.wk *wrapper) { 	
+	internal static unsafe void ReleaseSharedCount(boost.wk *wrapper) { 	
 		var count = *(uint*)((byte*)wrapper + 4);
 		if (count != 0) 
-			lht(count); }
+			ReleaseUseReference(count); }
 
-	internal static unsafe void mmn(boost.wh *wrapper) { 	
+	internal static unsafe void ReleaseSharedCount(boost.wh *wrapper) { 	
 		var count = *(uint*)((byte*)wrapper + 4);
 		if (count != 0) 
-			lht(count); }
+			ReleaseUseReference(count); }
 
 	/// <summary>
-	/// Same as mlg, but for 12-byte elements with size at offset 128 and capacity at offset 120.
+	/// Same as DestroyAutoBuffer, but for 12-byte elements with size at offset 128 and capacity at offset 120.
 	/// </summary>
-	internal static unsafe void mms(boost.signals2.detail.wn *buffer, boost.wa *x) { 	
+	internal static unsafe void DestroyVariantBuffer(boost.signals2.detail.wn *buffer, boost.wa *x) { 	
 		var count = *(uint*)((byte*)buffer + 128);
 		if (0 != count) 
-			mmv(buffer, count, x);
+			DestroyBackVariants(buffer, count, x);
 		var capacity = *(uint*)((byte*)buffer + 120);
 		if (capacity > 10) 
-			kwb(*(void**)((byte*)buffer + 124), capacity, 12);
+			Deallocate(*(void**)((byte*)buffer + 124), capacity, 12);
 		return;  }
 
-	internal static unsafe void mmw(boost.signals2.detail.wn *buffer, boost.qh *where, uint capacity_arg) { 	
+	internal static unsafe void FreeVariantStorage(boost.signals2.detail.wn *buffer, boost.qh *where, uint capacity_arg) { 	
 		if (capacity_arg > 10) 
-			kwb(where, capacity_arg, 12); }
+			Deallocate(where, capacity_arg, 12); }
 
-	internal static unsafe void mnd(kpm.ui.InterprocessMessaging *x) {
+	internal static unsafe void DeleteInterprocessMessaging(kpm.ui.InterprocessMessaging *x) {
 		if (x != null) { 	
 			var count = *(uint*)((byte*)x + 12);
 			if (count != 0) 
-				lht(count);
+				ReleaseUseReference(count);
 			delete(x, 16); } }
 
 	/// <summary>
 	/// A negative which marks backup storage, and -1 - which recovers the logical index. For
 	/// example, -1 maps to 0.
 	/// </summary>
-	internal static unsafe void mng(boost.qh *x, boost.detail.variant.destroyer *visitor) { 	
+	internal static unsafe void DestroySharedVariant(boost.qh *x, boost.detail.variant.destroyer *visitor) { 	
 		var which = *(int*)x;
 		var w = which < 0 ? -1 - which : which;
-		mpw(which, w, visitor, (byte*)x + 4, default(boost.mpl.pu), default(boost.qh.has_fallback_type_), null, null); }
+		DestroySharedAlternative(which, w, visitor, (byte*)x + 4, default(boost.mpl.pu), default(boost.qh.has_fallback_type_), null, null); }
 
-	internal static unsafe std.wf *mni(std.wf *pair, uint *second, int *first) { 	
+	internal static unsafe std.wf *ConstructPair(std.wf *pair, uint *second, int *first) { 	
 		*(int**)pair = first;
 		*(uint**)((byte*)pair + 4) = second;
 		return pair;
@@ -562,43 +562,43 @@ internal unsafe partial class Module1 {
 
 	/// <summary>
 	/// Only when the lock is held and the connection is still marked connected: the flag is cleared
-	/// first so that the release in mpx runs once.
+	/// first so that the release in ReleaseConnectionSlot runs once.
 	/// </summary>
-	internal static unsafe void mnm(boost.signals2.detail.vn *body, boost.signals2.detail.vg *lock_arg) { 	
+	internal static unsafe void NolockDisconnect(boost.signals2.detail.vn *body, boost.signals2.detail.vg *lock_arg) { 	
 		var l = *(uint*)((byte*)body + 20);
-		if (l != 0 && mhm(l) && *(byte*)((byte*)body + 12) != 0) { 	
+		if (l != 0 && HasUseReferences(l) && *(byte*)((byte*)body + 12) != 0) { 	
 			*(byte*)((byte*)body + 12) = 0;
-			mpx((boost.signals2.detail.connection_body_base*)body, lock_arg); } }
+			ReleaseConnectionSlot((boost.signals2.detail.connection_body_base*)body, lock_arg); } }
 
-	internal static unsafe void mnp(boost.signals2.detail.vu *body, boost.signals2.detail.vg *lock_arg) { 	
+	internal static unsafe void NolockDisconnect(boost.signals2.detail.vu *body, boost.signals2.detail.vg *lock_arg) { 	
 		var l = *(uint*)((byte*)body + 20);
-		if (l != 0 && mhm(l) && *(byte*)((byte*)body + 12) != 0) { 	
+		if (l != 0 && HasUseReferences(l) && *(byte*)((byte*)body + 12) != 0) { 	
 			*(byte*)((byte*)body + 12) = 0;
-			mpx((boost.signals2.detail.connection_body_base*)body, lock_arg); } }
+			ReleaseConnectionSlot((boost.signals2.detail.connection_body_base*)body, lock_arg); } }
 
-	internal static unsafe void mnu(boost.yd *wp) { 	
+	internal static unsafe void ReleaseSharedCount(boost.yd *wp) { 	
 		var count = *(uint*)((byte*)wp + 4);
 		if (count != 0) 
-			lht(count); }
+			ReleaseUseReference(count); }
 
-	internal static unsafe void mnv(boost.ye *wp) { 	
+	internal static unsafe void ReleaseSharedCount(boost.ye *wp) { 	
 		var count = *(uint*)((byte*)wp + 4);
 		if (count != 0) 
-			lht(count); }
+			ReleaseUseReference(count); }
 
-	internal static unsafe std.pj *mlb(std.tf *tree, std.pj *result) { 	
+	internal static unsafe std.pj *GetEnd(std.tf *tree, std.pj *result) { 	
 		*(int*)result = *(int*)tree;
 		return result; }
 
-	internal static unsafe std.pk *mle(std.th *tree, std.pk *result) { 	
+	internal static unsafe std.pk *GetEnd(std.th *tree, std.pk *result) { 	
 		*(int*)result = *(int*)tree;
 		return result; }
 
-	internal static unsafe void moa(eka.tk *cs) { 	
+	internal static unsafe void UnlockCriticalSection(eka.tk *cs) { 	
 		LeaveCriticalSection(*(_RTL_CRITICAL_SECTION**)cs); }
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool moc(boost.signals2.detail.yg *comparer, std.wu *key1, std.wu *key2) { 	
+	internal static unsafe bool IsGroupKeyLess(boost.signals2.detail.yg *comparer, std.wu *key1, std.wu *key2) { 	
 		var l = *(int*)key1;
 		var r = *(int*)key2;
 		if (l != r) 
@@ -613,35 +613,35 @@ internal unsafe partial class Module1 {
 	/// <summary>
 	/// When the buffer is full, it grows to at least one more slot before the element is placed.
 	/// </summary>
-	internal static unsafe void moe(boost.signals2.detail.wn *buffer, boost.qh *x) { 	
+	internal static unsafe void PushBack(boost.signals2.detail.wn *buffer, boost.qh *x) { 	
 		var sz = *(uint*)((byte*)buffer + 128);
 		if (sz == *(uint*)((byte*)buffer + 120)) { 	
-			moh(buffer, sz + 1);
-			moi(buffer, x); }
+			ReserveAutoBuffer(buffer, sz + 1);
+			UncheckedPushBack(buffer, x); }
 		else 
-			moi(buffer, x);
+			UncheckedPushBack(buffer, x);
 		return;  }
 
-	internal static unsafe void mof(boost.signals2.detail.tl *buffer, boost.qw *x) { 	
+	internal static unsafe void PushBack(boost.signals2.detail.tl *buffer, boost.qw *x) { 	
 		var sz = *(uint*)((byte*)buffer + 88);
 		if (sz == *(uint*)((byte*)buffer + 80)) { 	
-			moj(buffer, sz + 1);
-			mok(buffer, x); }
+			ReserveAutoBuffer(buffer, sz + 1);
+			UncheckedPushBack(buffer, x); }
 		else 
-			mok(buffer, x);
+			UncheckedPushBack(buffer, x);
 		return;  }
 
 	/// <summary>
 	/// Builds the new element in the slot at index size. If construction throws, the slot is
 	/// released and size is left unchanged.
 	/// </summary>
-	internal static unsafe void moi(boost.signals2.detail.wn *buffer, boost.qh *x) { 	
+	internal static unsafe void UncheckedPushBack(boost.signals2.detail.wn *buffer, boost.qh *x) { 	
 		var size = (int*)((byte*)buffer + 128);
 		var where_ = (boost.qh*)(*(byte**)((byte*)buffer + 124) + *size * 12);
 		var guard_ = false;
 		try { 	
 			if (where_ != null) 
-				lte(where_, x);
+				CopySharedVariant(where_, x);
 			guard_ = true; }
 		finally { 	
 			if (!guard_) 
@@ -653,18 +653,18 @@ internal unsafe partial class Module1 {
 	/// At 10 or fewer slots the buffer's inline storage is used, and above that heap storage is
 	/// allocated. The existing elements are copied into the chosen storage.
 	/// </summary>
-	internal static unsafe boost.qw *mou(boost.signals2.detail.tl *buffer, uint new_capacity, boost.yh *tag) { 	
+	internal static unsafe boost.qw *CopyToNewStorage(boost.signals2.detail.tl *buffer, uint new_capacity, boost.yh *tag) { 	
 		boost.qw *new_storage_;
 		if (new_capacity > 10) 
-			new_storage_ = (boost.qw*)kuw(new_capacity, 8, true);
+			new_storage_ = (boost.qw*)Allocate(new_capacity, 8, true);
 		else 
 			new_storage_ = (boost.qw*)buffer;
 		var first = *(byte**)((byte*)buffer + 84);
-		mtq(first, first + *(uint*)((byte*)buffer + 88) * 8, new_storage_);
+		UninitializedCopySharedPtrs(first, first + *(uint*)((byte*)buffer + 88) * 8, new_storage_);
 		return new_storage_; }
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool mow(boost.signals2.detail.vr *comparer, std.wu *arg1, std.wu *arg2) { 	
+	internal static unsafe bool AreGroupKeysEquivalent(boost.signals2.detail.vr *comparer, std.wu *arg1, std.wu *arg2) { 	
 		var l = *(int*)arg1;
 		var r = *(int*)arg2;
 
@@ -684,44 +684,44 @@ internal unsafe partial class Module1 {
 		return !greater; }
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool mpb(kpm.ah.__l2.agm *context, std.rk *pattern) { 	
+	internal static unsafe bool ContainsPattern(kpm.ah.__l2.agm *context, std.rk *pattern) { 	
 		var text = *(std.rk**)context;
 		var length = *(uint*)((byte*)pattern + 16);
 		var data = 8 <= *(uint*)((byte*)pattern + 20) ? *(char**)pattern : (char*)pattern;
-		return mkg(text, data, 0, length) != uint.MaxValue; }
+		return Find(text, data, 0, length) != uint.MaxValue; }
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool mpt(boost.qi *x, boost.detail.variant.yx *visitor) { 	
+	internal static unsafe bool IsTrackedObjectExpired(boost.qi *x, boost.detail.variant.yx *visitor) { 	
 		var which = *(int*)x;
 		var w = which < 0 ? -1 - which : which;
-		return mtd(which, w, visitor, (byte*)x + 4, default(boost.mpl.pu), default(boost.qi.has_fallback_type_), null, null); }
+		return IsWeakAlternativeExpired(which, w, visitor, (byte*)x + 4, default(boost.mpl.pu), default(boost.qi.has_fallback_type_), null, null); }
 
 	/// <summary>
 	/// Appends n elements of 24 bytes each. The fast path fills spare capacity in place. The limit
-	/// keeps n * 24 from overflowing uint; larger counts, or too little room, go to mrd.
+	/// keeps n * 24 from overflowing uint; larger counts, or too little room, go to ReallocAppendWStrings.
 	/// </summary>
-	internal static unsafe void mpu(eka.types.ags *vector, eka.vector_detail.agy *inserter, uint n) { 	
+	internal static unsafe void AppendElements(eka.types.ags *vector, eka.vector_detail.agy *inserter, uint n) { 	
 		if ((n <= 178956970)) { 	
 			var last = *(std.rk**)((byte*)vector + 4);
 			var _Tempsize = n * 24;
 			if ((uint)(*(byte**)((byte*)vector + 8) - (byte*)last) >= _Tempsize) { 	
-				mrc(inserter, last, n);
+				ConstructFromInserter(inserter, last, n);
 				*(int*)((byte*)vector + 4) = *(int*)((byte*)vector + 4) + (int)_Tempsize;
 				return; }
-		}mrd(vector, inserter, n);
+		}ReallocAppendWStrings(vector, inserter, n);
 		return;}
 
-	internal static unsafe void mpw(int internal_which, int logical_which, boost.detail.variant.destroyer *visitor, void *storage, boost.mpl.pu tag, boost.qh.has_fallback_type_ no_backup_flag, boost.mpl.zl *first, boost.detail.variant.zm *last) { 
+	internal static unsafe void DestroySharedAlternative(int internal_which, int logical_which, boost.detail.variant.destroyer *visitor, void *storage, boost.mpl.pu tag, boost.qh.has_fallback_type_ no_backup_flag, boost.mpl.zl *first, boost.detail.variant.zm *last) { 
 
 		switch (logical_which) { 	
 		case 0:
 		{ 	
 			var count = *(uint*)((byte*)storage + 4);
 			if (count != 0) 
-				lht(count);
+				ReleaseUseReference(count);
 			break; }
 		case 1:
-			mve((boost.signals2.detail.foreign_void_shared_ptr*)storage, 0);
+			DestroyForeignSharedPtr((boost.signals2.detail.foreign_void_shared_ptr*)storage, 0);
 			break;
 		// Only two alternatives exist, so any other index means corrupt state.
 		default:
@@ -729,81 +729,81 @@ internal unsafe partial class Module1 {
 			break;
 		} }
 
-	internal static unsafe std.zp *mqc(std.zp *holder, std.wu *p) { 	
+	internal static unsafe std.zp *WrapPointer(std.zp *holder, std.wu *p) { 	
 		*(std.wu**)holder = p;
 		return holder; }
 
-	internal static unsafe void *mqh(boost.detail.zr *holder) { 	
+	internal static unsafe void *GetUntypedDeleter(boost.detail.zr *holder) { 	
 		return null; }
 
-	internal static unsafe void *mqi(boost.detail.zr *holder, type_info *typeInfo) { 	
+	internal static unsafe void *GetDeleter(boost.detail.zr *holder, type_info *typeInfo) { 	
 		return null; }
 
-	internal static unsafe void *mqj(boost.detail.zr *holder, type_info *typeInfo) { 	
+	internal static unsafe void *GetLocalDeleter(boost.detail.zr *holder, type_info *typeInfo) { 	
 		return null; }
 
-	internal static unsafe void mqk(boost.detail.zr *holder) { 	
-		mrh(*(boost.signals2.detail.vr**)((byte*)holder + 12)); }
+	internal static unsafe void Dispose(boost.detail.zr *holder) { 	
+		DeleteGroupedList(*(boost.signals2.detail.vr**)((byte*)holder + 12)); }
 
-	internal static unsafe void *mql(boost.detail.zs *holder) { 	
+	internal static unsafe void *GetUntypedDeleter(boost.detail.zs *holder) { 	
 		return null; }
 
-	internal static unsafe void *mqm(boost.detail.zs *holder, type_info *typeInfo) { 	
+	internal static unsafe void *GetDeleter(boost.detail.zs *holder, type_info *typeInfo) { 	
 		return null; }
 
-	internal static unsafe void *mqn(boost.detail.zs *holder, type_info *typeInfo) { 	
+	internal static unsafe void *GetLocalDeleter(boost.detail.zs *holder, type_info *typeInfo) { 	
 		return null; }
 
-	internal static unsafe void mqo(boost.detail.zs *holder) { 	
-		mrg(*(boost.signals2.detail.vl**)((byte*)holder + 12)); }
+	internal static unsafe void Dispose(boost.detail.zs *holder) { 	
+		DeleteGroupedList(*(boost.signals2.detail.vl**)((byte*)holder + 12)); }
 
-	internal static unsafe void mrb(boost.ye *ppx, boost.signals2.tg *p) { 
+	internal static unsafe void EnableSharedFromThis(boost.ye *ppx, boost.signals2.tg *p) { 
 
 	}
 
-	internal static unsafe void mrc(eka.vector_detail.agy *inserter, std.rk *ptr, uint n) { 	
+	internal static unsafe void ConstructFromInserter(eka.vector_detail.agy *inserter, std.rk *ptr, uint n) { 	
 		var first = *(int*)inserter;
-		mvr(first, (int)(n * 24) + first, ptr);
+		UninitializedCopyWStrings(first, (int)(n * 24) + first, ptr);
 		return; }
 
-	internal static unsafe void mrg(boost.signals2.detail.vl *x) { 	
+	internal static unsafe void DeleteGroupedList(boost.signals2.detail.vl *x) { 	
 		if (x != null) { 	
-			mpq(x);
+			DestroyConnectionList(x);
 			delete(x, 24); } }
 
-	internal static unsafe void mrh(boost.signals2.detail.vr *x) { 	
+	internal static unsafe void DeleteGroupedList(boost.signals2.detail.vr *x) { 	
 		if (x != null) { 	
-			mpr(x);
+			DestroyConnectionList(x);
 			delete(x, 24); } }
 
-	internal static unsafe std.aaa *mrm(std.aaa *holder, uint *value) { 	
+	internal static unsafe std.aaa *WrapPointer(std.aaa *holder, uint *value) { 	
 		*(uint**)holder = value;
 		return holder; }
 
-	internal static unsafe void *mrt(boost.detail.aab *holder) { 	
+	internal static unsafe void *GetUntypedDeleter(boost.detail.aab *holder) { 	
 		return null; }
 
-	internal static unsafe void *mru(boost.detail.aab *holder, type_info *typeInfo) { 	
+	internal static unsafe void *GetDeleter(boost.detail.aab *holder, type_info *typeInfo) { 	
 		return null; }
 
-	internal static unsafe void *mrv(boost.detail.aab *holder, type_info *typeInfo) { 	
+	internal static unsafe void *GetLocalDeleter(boost.detail.aab *holder, type_info *typeInfo) { 	
 		return null; }
 
-	internal static unsafe void mrw(boost.detail.aab *holder) { 	
-		mto(*(int*)((byte*)holder + 12)); }
+	internal static unsafe void Dispose(boost.detail.aab *holder) { 	
+		CheckedDelete(*(int*)((byte*)holder + 12)); }
 
-	internal static unsafe void *mrx(boost.detail.aad *holder) { 	
+	internal static unsafe void *GetUntypedDeleter(boost.detail.aad *holder) { 	
 		return null; }
 
-	internal static unsafe void *mry(boost.detail.aad *holder, type_info *typeInfo) { 	
+	internal static unsafe void *GetDeleter(boost.detail.aad *holder, type_info *typeInfo) { 	
 		return null; }
 
-	internal static unsafe void *mrz(boost.detail.aad *holder, type_info *typeInfo) { 	
+	internal static unsafe void *GetLocalDeleter(boost.detail.aad *holder, type_info *typeInfo) { 	
 		return null; }
 
-	internal static unsafe void *msb(boost.detail.aag *holder) { 	
+	internal static unsafe void *GetUntypedDeleter(boost.detail.aag *holder) { 	
 		return null; }
 
-	internal static unsafe void *msc(boost.detail.aag *holder, type_info *typeInfo) { 	
+	internal static unsafe void *GetDeleter(boost.detail.aag *holder, type_info *typeInfo) { 	
 		return null; }
 }

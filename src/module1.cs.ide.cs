@@ -3,21 +3,21 @@ using System.Runtime.InteropServices;
 
 internal partial class Module1
 {
-    internal static unsafe void ozu(eka.bbm* self)
+    internal static unsafe void DestroyGuardedRange(eka.bbm* self)
     {
         uint handle = (uint)(*((int*)(self) + 0));
         if (handle != 0u)
         {
-            pat(handle, *((int*)(self) + 1));
+            DestroyBbmRange(handle, *((int*)(self) + 1));
         }
     }
 
-    internal static unsafe void ozv(eka.bbn* self)
+    internal static unsafe void DestroyGuardedRange(eka.bbn* self)
     {
         uint handle = (uint)(*((int*)(self) + 0));
         if (handle != 0u)
         {
-            pau(handle, *((int*)(self) + 1));
+            DestroyBbnRange(handle, *((int*)(self) + 1));
         }
     }
 
@@ -25,7 +25,7 @@ internal partial class Module1
     /// Destroys the elements in reverse order, walking back from the stored end to the first
     /// element in steps of 172 bytes. An empty or null range destroys nothing.
     /// </summary>
-    internal static unsafe void ozw(eka.bbo* self)
+    internal static unsafe void DestroyGuardedRange(eka.bbo* self)
     {
         uint handle = (uint)(*((int*)(self) + 0));
         if (handle != 0u)
@@ -37,36 +37,36 @@ internal partial class Module1
                 do
                 {
                     current = (kpm.bl.entity.WebAccountEntity*)((nint)current - 172);
-                    nfg(current);
+                    DestroyWebAccountEntity(current);
                 }
                 while (current != first);
             }
         }
     }
 
-    internal static unsafe void ozz(
+    internal static unsafe void ConstructFromInserter(
         eka.vector_detail.azx* self,
         eka.guid_t* ptr,
         uint n)
     {
         int first = *((int*)(self) + 0);
-        pbd(first, (int)(n * 16u) + first, ptr);
+        UninitializedCopyGuids(first, (int)(n * 16u) + first, ptr);
     }
 
-    internal static unsafe void pab(
+    internal static unsafe void ConstructFromInserter(
         eka.vector_detail.azw* self,
         eka.aqo* ptr,
         uint n)
     {
         int first = *((int*)(self) + 0);
-        pbe(first, (int)(n * 4u) + first, ptr);
+        UninitializedCopyAqo(first, (int)(n * 4u) + first, ptr);
     }
 
     /// <summary>
     /// The limit 1073741823 keeps n * 4 within uint. For example, 1073741823 * 4 = 4294967292,
     /// while anything larger would wrap and could pass the capacity test.
     /// </summary>
-    internal static unsafe void pad(
+    internal static unsafe void AppendElements(
         eka.types.aru* self,
         eka.vector_detail.azw* inserter,
         uint n)
@@ -76,33 +76,33 @@ internal partial class Module1
             uint end = (uint)(*((int*)(self) + 1));
             uint byteCount = n * 4u;
             // Free space is the capacity end minus the current end, in bytes. The elements are
-            // built in place only when all n fit; otherwise paj takes over.
+            // built in place only when all n fit; otherwise ReallocAppendAqo takes over.
             if ((uint)(*((int*)(self) + 2) - (int)end) >= byteCount)
             {
-                pab(inserter, (eka.aqo*)end, n);
+                ConstructFromInserter(inserter, (eka.aqo*)end, n);
                 *((int*)(self) + 1) = *((int*)(self) + 1) + (int)(byteCount);
             }
             else
             {
-                paj(self, inserter, n);
+                ReallocAppendAqo(self, inserter, n);
             }
         }
         else
         {
-            paj(self, inserter, n);
+            ReallocAppendAqo(self, inserter, n);
         }
     }
 
-    internal static unsafe void pae(
+    internal static unsafe void ConstructFromInserter(
         eka.vector_detail.azv* self,
         eka.aqq* ptr,
         uint n)
     {
         int first = *((int*)(self) + 0);
-        pbg(first, (int)(n * 4u) + first, ptr);
+        UninitializedCopyAqq(first, (int)(n * 4u) + first, ptr);
     }
 
-    internal static unsafe void pag(
+    internal static unsafe void AppendElements(
         eka.types.arw* self,
         eka.vector_detail.azv* inserter,
         uint n)
@@ -113,29 +113,29 @@ internal partial class Module1
             uint byteCount = n * 4u;
             if ((uint)(*((int*)(self) + 2) - (int)end) >= byteCount)
             {
-                pae(inserter, (eka.aqq*)end, n);
+                ConstructFromInserter(inserter, (eka.aqq*)end, n);
                 *((int*)(self) + 1) = *((int*)(self) + 1) + (int)(byteCount);
             }
             else
             {
-                pak(self, inserter, n);
+                ReallocAppendAqq(self, inserter, n);
             }
         }
         else
         {
-            pak(self, inserter, n);
+            ReallocAppendAqq(self, inserter, n);
         }
     }
 
-    internal static unsafe void pah(eka.bcs* self)
+    internal static unsafe void Destroy(eka.bcs* self)
     {
     }
 
-    internal static unsafe void pal(eka.bcw* self)
+    internal static unsafe void Destroy(eka.bcw* self)
     {
     }
 
-    internal static unsafe kpm.bl.entity.WebAccountEntity* paq(
+    internal static unsafe kpm.bl.entity.WebAccountEntity* MoveWebAccounts(
         kpm.bl.entity.WebAccountEntity* begin,
         kpm.bl.entity.WebAccountEntity* end,
         kpm.bl.entity.WebAccountEntity* @out)
@@ -149,7 +149,7 @@ internal partial class Module1
             {
                 if (result != null)
                 {
-                    pbj(result, (kpm.bl.entity.WebAccountEntity*)(distance + (nint)result));
+                    MoveWebAccountEntity(result, (kpm.bl.entity.WebAccountEntity*)(distance + (nint)result));
                 }
                 result = (kpm.bl.entity.WebAccountEntity*)((nint)result + 172);
             }
@@ -160,7 +160,7 @@ internal partial class Module1
         {
             do
             {
-                nfg(current);
+                DestroyWebAccountEntity(current);
                 current = (kpm.bl.entity.WebAccountEntity*)((nint)current + 172);
             }
             while (current != end);
@@ -168,33 +168,33 @@ internal partial class Module1
         return result;
     }
 
-    internal static unsafe void pbi(eka.memory_detail.bdd* self)
+    internal static unsafe void Destroy(eka.memory_detail.bdd* self)
     {
     }
 
-    internal static unsafe int pdx(
+    internal static unsafe int ForwardQueryInterface(
         eka.detail.alv* self,
         uint iid,
         void** obj)
     {
-        return pem(self, iid, obj);
+        return QueryInterfaceObject(self, iid, obj);
     }
 
-    internal static unsafe void pek(eka.types.bie* self)
+    internal static unsafe void FreeEkaStorage(eka.types.bie* self)
     {
         uint userFreeParam = (uint)(*((int*)(self) + 0));
         if (userFreeParam != 0u)
         {
-            sca(*((int*)(self) + 3), userFreeParam);
+            FreeWithAllocator(*((int*)(self) + 3), userFreeParam);
         }
     }
 
-    internal static unsafe void pen(eka.types.aoq* self)
+    internal static unsafe void FreeEkaStorage(eka.types.aoq* self)
     {
         uint userFreeParam = (uint)(*((int*)(self) + 0));
         if (userFreeParam != 0u)
         {
-            sca(*((int*)(self) + 3), userFreeParam);
+            FreeWithAllocator(*((int*)(self) + 3), userFreeParam);
         }
     }
 
@@ -202,7 +202,7 @@ internal partial class Module1
     /// Destroys every 64-byte header item and then sets the end back to the start, so the vector
     /// becomes empty while its storage is kept.
     /// </summary>
-    internal static unsafe void pep(eka.types.aob* self)
+    internal static unsafe void ClearHttpHeaderItems(eka.types.aob* self)
     {
         network_services.HttpHeaderItem* current;
         network_services.HttpHeaderItem* last;
@@ -212,7 +212,7 @@ internal partial class Module1
         {
             do
             {
-                pex(current);
+                DestroyHttpHeaderItem(current);
                 current = (network_services.HttpHeaderItem*)((nint)current + 64);
             }
             while (current != last);
@@ -220,7 +220,7 @@ internal partial class Module1
         *((int*)(self) + 1) = *((int*)(self) + 0);
     }
 
-    internal static unsafe void pet(
+    internal static unsafe void AppendElements(
         eka.types.bid* self,
         eka.vector_detail.bih* inserter,
         uint n)
@@ -232,29 +232,29 @@ internal partial class Module1
             if ((uint)(*((int*)(self) + 2) - (int)end) >= byteCount)
             {
                 network_services.HttpsEncryptionInfo* destination = (network_services.HttpsEncryptionInfo*)end;
-                pey(destination, (network_services.HttpsEncryptionInfo*)((int)byteCount + (nint)destination), *((int*)inserter + 0));
+                FillHttpsEncryptionInfos(destination, (network_services.HttpsEncryptionInfo*)((int)byteCount + (nint)destination), *((int*)inserter + 0));
                 *((int*)(self) + 1) = *((int*)(self) + 1) + (int)(byteCount);
             }
             else
             {
-                peu(self, inserter, n);
+                ReallocFillHttpsEncryptionInfos(self, inserter, n);
             }
         }
         else
         {
-            peu(self, inserter, n);
+            ReallocFillHttpsEncryptionInfos(self, inserter, n);
         }
     }
 
-    internal static unsafe void pev(eka.bij* self)
+    internal static unsafe void Destroy(eka.bij* self)
     {
     }
 
-    internal static unsafe void pez(eka.memory_detail.bil* self)
+    internal static unsafe void Destroy(eka.memory_detail.bil* self)
     {
     }
 
-    internal static unsafe void pfe(
+    internal static unsafe void AppendElements(
         eka.types.jj* self,
         eka.vector_detail.bim* inserter,
         uint n)
@@ -265,49 +265,49 @@ internal partial class Module1
             if ((uint)(*((int*)(self) + 2) - (int)end) >= n)
             {
                 int source = *((int*)inserter + 0);
-                pfg(source, source + (int)(n), (char*)end);
+                UninitializedCopyBytes(source, source + (int)(n), (char*)end);
                 *((int*)(self) + 1) = *((int*)(self) + 1) + (int)(n);
             }
             else
             {
-                pff(self, inserter, n);
+                ReallocAppendBytes(self, inserter, n);
             }
         }
         else
         {
-            pff(self, inserter, n);
+            ReallocAppendBytes(self, inserter, n);
         }
     }
 
-    internal static unsafe void pfh(eka.memory_detail.bin* self)
+    internal static unsafe void Destroy(eka.memory_detail.bin* self)
     {
     }
 
-    internal static unsafe void pfk(code_contracts.NonAssignable* self)
+    internal static unsafe void DestroyNonAssignable(code_contracts.NonAssignable* self)
     {
     }
 
-    internal static unsafe void pfn(code_contracts.SourceInfo* self)
+    internal static unsafe void DestroySourceInfo(code_contracts.SourceInfo* self)
     {
     }
 
-    internal static unsafe void pfs(code_contracts.FailureInfo* self)
+    internal static unsafe void DestroyFailureInfo(code_contracts.FailureInfo* self)
     {
     }
 
-    internal static unsafe void pfu(code_contracts.RequireViolationException* self)
+    internal static unsafe void DestroyRequireViolationException(code_contracts.RequireViolationException* self)
     {
-        pfq((code_contracts.ContractViolationException*)(self));
+        DestroyContractViolationException((code_contracts.ContractViolationException*)(self));
     }
 
-    internal static unsafe void pfv(ATL.CComObjectRootBase* self)
+    internal static unsafe void DestroyComObjectRootBase(ATL.CComObjectRootBase* self)
     {
     }
 
     /// <summary>
     /// The buffer is freed only when the size field is positive.
     /// </summary>
-    internal static unsafe void pfy(ATL.CComDynamicUnkArray* self)
+    internal static unsafe void DestroyDynamicUnkArray(ATL.CComDynamicUnkArray* self)
     {
         if (*((int*)(self) + 1) > 0)
         {
@@ -315,26 +315,26 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void pgb(bjr* self)
+    internal static unsafe void Destroy(bjr* self)
     {
-        ply((ATL.bjs*)(self));
+        DestroyAtlBase((ATL.bjs*)(self));
     }
 
-    internal static unsafe void pgc(eka.Mutex* self)
+    internal static unsafe void DestroyMutex(eka.Mutex* self)
     {
-        mbh((eka.detail.qs*)(self));
+        CloseHeldHandle((eka.detail.qs*)(self));
     }
 
-    internal static unsafe void pgg(code_contracts.bjt* self)
+    internal static unsafe void DestroyBjt(code_contracts.bjt* self)
     {
     }
 
-    internal static unsafe void pin(boost.bjy* self)
+    internal static unsafe void DestroyTokenizer(boost.bjy* self)
     {
-        pim((boost.bjg*)((nint)(self) + 8));
+        DestroyEscapedListSeparator((boost.bjg*)((nint)(self) + 8));
     }
 
-    internal static unsafe int pir(
+    internal static unsafe int GetAccountAccessorSettings(
         o.__l107.bjf* self,
         ucp.AccountAccessorSettings* settings)
     {
@@ -342,33 +342,33 @@ internal partial class Module1
         return 0;
     }
 
-    internal static unsafe void pis(boost.bkb* self)
+    internal static unsafe void ReleaseSharedCount(boost.bkb* self)
     {
         uint userFreeParam = (uint)(*((int*)(self) + 1));
         if (userFreeParam != 0u)
         {
-            lht(userFreeParam);
+            ReleaseUseReference(userFreeParam);
         }
     }
 
-    internal static unsafe void piu(app_core.detail.bkc* self)
+    internal static unsafe void DestroyBkc(app_core.detail.bkc* self)
     {
     }
 
-    internal static unsafe void piv(boost.bkd* self)
+    internal static unsafe void ReleaseSharedCount(boost.bkd* self)
     {
         uint userFreeParam = (uint)(*((int*)(self) + 1));
         if (userFreeParam != 0u)
         {
-            lht(userFreeParam);
+            ReleaseUseReference(userFreeParam);
         }
     }
 
-    internal static unsafe void piw(kpm.FileSignatureChecker* self)
+    internal static unsafe void DestroyFileSignatureChecker(kpm.FileSignatureChecker* self)
     {
         kpm.FileSignatureChecker* description = (kpm.FileSignatureChecker*)((nint)(self) + 104);
-        mxs((std.ahj*)(description));
-        sgt((std.zk*)(description));
+        DestroyWStringStreamAtIos((std.ahj*)(description));
+        DestroyBasicIos((std.zk*)(description));
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -381,14 +381,14 @@ internal partial class Module1
         eka.IServiceLocator* serviceLocator,
         kpm.ui.UiCore* uicore)
     {
-        rpd(uicore, false);
+        InitializeUiCore(uicore, false);
     }
 
     /// <summary>
     /// Every interface request fails with E_NOINTERFACE. AddRef and Release below return a constant
     /// 0 and change no state.
     /// </summary>
-    internal static unsafe int pjb(
+    internal static unsafe int QueryInterfaceBkc(
         app_core.detail.bkc* self,
         uint iid,
         void** @object)
@@ -396,17 +396,17 @@ internal partial class Module1
         return -2147483582;
     }
 
-    internal static unsafe uint pjc(app_core.detail.bkc* self)
+    internal static unsafe uint AddRefBkc(app_core.detail.bkc* self)
     {
         return 0u;
     }
 
-    internal static unsafe uint pjd(app_core.detail.bkc* self)
+    internal static unsafe uint ReleaseBkc(app_core.detail.bkc* self)
     {
         return 0u;
     }
 
-    internal static unsafe std.bki* pjj(
+    internal static unsafe std.bki* GetEnd(
         std.bkk* self,
         std.bki* result)
     {
@@ -417,19 +417,19 @@ internal partial class Module1
     /// <summary>
     /// Below this threshold the characters are stored inline, so there is nothing to free.
     /// </summary>
-    internal static unsafe void pjk(boost.algorithm.detail.bka* self)
+    internal static unsafe void DestroyIsAnyOfPredicate(boost.algorithm.detail.bka* self)
     {
         if ((uint)(*((int*)(self) + 4)) > 8u)
         {
             uint buffer = (uint)(*((int*)(self) + 0));
             if (buffer != 0u)
             {
-                sbw(buffer);
+                DeleteArray(buffer);
             }
         }
     }
 
-    internal static unsafe std.bjc* pjp(
+    internal static unsafe std.bjc* GetEnd(
         std.bkl* self,
         std.bjc* result)
     {
@@ -441,7 +441,7 @@ internal partial class Module1
     /// Revokes the class object only if it was registered, then waits for the configured pause when
     /// delayed shutdown is enabled, before the result is returned.
     /// </summary>
-    internal static unsafe int pjs(ATL.bkn* self)
+    internal static unsafe int PostMessageLoop(ATL.bkn* self)
     {
         uint registration;
         int result;
@@ -465,14 +465,14 @@ internal partial class Module1
     /// CoReleaseServerProcess returns the remaining server reference count, so zero means the last
     /// reference is gone and shutdown must begin.
     /// </summary>
-    internal static unsafe int pjv(ATL.bkn* self)
+    internal static unsafe int UnlockModule(ATL.bkn* self)
     {
         int hr;
         hr = (int)(CoReleaseServerProcess());
         if (hr == 0)
         {
             // With delayed shutdown, the flag at byte 61 is set and the event is signalled for the
-            // waiting thread in plm. Otherwise WM_QUIT (18) is posted straight to the server's
+            // waiting thread in MonitorShutdown. Otherwise WM_QUIT (18) is posted straight to the server's
             // message thread.
             if (*((byte*)(self) + 60) != 0)
             {
@@ -487,12 +487,12 @@ internal partial class Module1
         return hr;
     }
 
-    internal static unsafe int pjw(ATL.bkn* self)
+    internal static unsafe int LockModule(ATL.bkn* self)
     {
         return (int)(CoAddRefServerProcess());
     }
 
-    internal static unsafe void pjz(std.bko* self)
+    internal static unsafe void DestroyUniquePointer(std.bko* self)
     {
         int ptr;
         ptr = *((int*)(self) + 0);
@@ -502,41 +502,41 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void pkd(std.bkq* self)
+    internal static unsafe void Destroy(std.bkq* self)
     {
-        pku(self);
+        Tidy(self);
     }
 
-    internal static unsafe void pkf(code_contracts.bky* self)
+    internal static unsafe void DestroyBkyException(code_contracts.bky* self)
     {
-        pfq((code_contracts.ContractViolationException*)(self));
+        DestroyContractViolationException((code_contracts.ContractViolationException*)(self));
     }
 
-    internal static unsafe void pki(std.blb* self)
+    internal static unsafe void FreeSentinel(std.blb* self)
     {
-        kwb(*((int*)(self) + 0), 1u, 64u);
+        Deallocate(*((int*)(self) + 0), 1u, 64u);
     }
 
-    internal static unsafe void pkm(std.blg* self)
+    internal static unsafe void FreeSentinel(std.blg* self)
     {
-        kwb(*((int*)(self) + 0), 1u, 48u);
+        Deallocate(*((int*)(self) + 0), 1u, 48u);
     }
 
-    internal static unsafe std.blb* pky(
+    internal static unsafe std.blb* Construct(
         std.blb* self,
         std.blc* _Parg)
     {
         *((int*)(self) + 0) = 0;
         *((int*)(self) + 1) = 0;
-        *((int*)(self) + 0) = pln(self);
+        *((int*)(self) + 0) = BuyHeadNode(self);
         return self;
     }
 
     /// <summary>
     /// The search runs only while no match is recorded. An empty search range yields no match
-    /// without calling pmy.
+    /// without calling NextEscapedToken.
     /// </summary>
-    internal static unsafe void plb(boost.bjz* self)
+    internal static unsafe void InitTokenIterator(boost.bjz* self)
     {
         if (*((byte*)(self) + 84) == 0)
         {
@@ -548,7 +548,7 @@ internal partial class Module1
             searchBegin = (boost.bjz*)((nint)(self) + 76);
             if (*((int*)searchBegin) != *((int*)searchEnd))
             {
-                found = pmy((boost.bjg*)(self), (std.bo*)(searchBegin), *((std.bo*)(searchEnd)), (std.rk*)((nint)(self) + 88));
+                found = NextEscapedToken((boost.bjg*)(self), (std.bo*)(searchBegin), *((std.bo*)(searchEnd)), (std.rk*)((nint)(self) + 88));
             }
             else
             {
@@ -558,17 +558,17 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe std.blg* plc(
+    internal static unsafe std.blg* Construct(
         std.blg* self,
         std.blh* _Parg)
     {
         *((int*)(self) + 0) = 0;
         *((int*)(self) + 1) = 0;
-        *((int*)(self) + 0) = plr(self);
+        *((int*)(self) + 0) = BuyHeadNode(self);
         return self;
     }
 
-    internal static unsafe std.bjc* sqa(
+    internal static unsafe std.bjc* StringSetEnd(
         std.bkl* self,
         std.bjc* result)
     {
@@ -576,9 +576,9 @@ internal partial class Module1
         return result;
     }
 
-    internal static unsafe uint ple(void* pv)
+    internal static unsafe uint ShutdownMonitorThread(void* pv)
     {
-        plm((ATL.bkn*)(pv));
+        MonitorShutdown((ATL.bkn*)(pv));
         return 0u;
     }
 
@@ -586,7 +586,7 @@ internal partial class Module1
     /// Blocks without timeout until the shutdown event is set. The handle is zeroed after
     /// CloseHandle so it is not closed twice, and then WM_QUIT ends the message loop.
     /// </summary>
-    internal static unsafe void plm(ATL.bkn* self)
+    internal static unsafe void MonitorShutdown(ATL.bkn* self)
     {
         WaitForSingleObject(*((int*)(self) + 12), uint.MaxValue);
         CloseHandle(*((int*)(self) + 12));
@@ -596,10 +596,10 @@ internal partial class Module1
 
     /// <summary>
     /// Frees a tree without rebalancing. It recurses into the right child, destroys the value at
-    /// offset 16, frees the node (64 bytes here, 48 in plu), and then continues with the left
+    /// offset 16, frees the node (64 bytes here, 48 in EraseSubtree), and then continues with the left
     /// child. The walk stops at sentinel nodes, which have a nonzero byte at offset 13.
     /// </summary>
-    internal static unsafe void plq(
+    internal static unsafe void EraseSubtree(
         std.bkk* self,
         std.bla* _Rootnode)
     {
@@ -608,17 +608,17 @@ internal partial class Module1
         {
             do
             {
-                plq(self, (std.bla*)(*((int*)(node) + 2)));
+                EraseSubtree(self, (std.bla*)(*((int*)(node) + 2)));
                 node = (std.bla*)(*((int*)(node) + 0));
-                pop((std.bkj*)((nint)(_Rootnode) + 16), 0u);
-                kwb((void*)(_Rootnode), 1u, 64u);
+                DestroyTreeValue((std.bkj*)((nint)(_Rootnode) + 16), 0u);
+                Deallocate((void*)(_Rootnode), 1u, 64u);
                 _Rootnode = node;
             }
             while (*((sbyte*)(node) + 13) == 0);
         }
     }
 
-    internal static unsafe void plu(
+    internal static unsafe void EraseSubtree(
         std.bkl* self,
         std.blf* _Rootnode)
     {
@@ -627,36 +627,36 @@ internal partial class Module1
         {
             do
             {
-                plu(self, (std.blf*)(*((int*)(node) + 2)));
+                EraseSubtree(self, (std.blf*)(*((int*)(node) + 2)));
                 node = (std.blf*)(*((int*)(node) + 0));
-                mfz((eka.types.da*)((nint)(_Rootnode) + 16), 0u);
-                kwb((void*)(_Rootnode), 1u, 48u);
+                DestroyEkaString((eka.types.da*)((nint)(_Rootnode) + 16), 0u);
+                Deallocate((void*)(_Rootnode), 1u, 48u);
                 _Rootnode = node;
             }
             while (*((sbyte*)(node) + 13) == 0);
         }
     }
 
-    internal static unsafe std.blx* pmb(
+    internal static unsafe std.blx* InsertUniqueString(
         std.bkl* self,
         std.blx* result,
         eka.types.da* _Val)
     {
         std._Nil nil = default(std._Nil);
-        png(self, result, false, _Val, nil);
+        InsertIntoStringSet(self, result, false, _Val, nil);
         return result;
     }
 
-    internal static unsafe int pme(std.rk* path)
+    internal static unsafe int CheckPathPresence(std.rk* path)
     {
-        return siz(path);
+        return CheckPathExists(path);
     }
 
     /// <summary>
     /// Strings with a capacity field below 8 hold their characters inline, so the object's own
     /// address is the buffer. Otherwise the first field points to heap storage.
     /// </summary>
-    internal static unsafe eka.detail.TraceStream2* pmu(
+    internal static unsafe eka.detail.TraceStream2* WriteTraceString(
         eka.detail.TraceStream2* os,
         std.rk* str)
     {
@@ -670,28 +670,28 @@ internal partial class Module1
         {
             buffer = (char*)str;
         }
-        psx(os, 0, 0u, buffer, size);
+        WriteTraceWideChars(os, 0, 0u, buffer, size);
         return os;
     }
 
-    internal static unsafe void pmz(boost.algorithm.detail.bmb* self)
+    internal static unsafe void DestroyTokenFinder(boost.algorithm.detail.bmb* self)
     {
         if ((uint)(*((int*)(self) + 4)) > 8u)
         {
             uint buffer = (uint)(*((int*)(self) + 0));
             if (buffer != 0u)
             {
-                sbw(buffer);
+                DeleteArray(buffer);
             }
         }
     }
 
     /// <summary>
-    /// Recomputes the match unconditionally, unlike plb.
+    /// Recomputes the match unconditionally, unlike InitTokenIterator.
     /// </summary>
-    internal static unsafe void pna(boost.bjz* self)
+    internal static unsafe void AdvanceTokenIterator(boost.bjz* self)
     {
-        *((byte*)(self) + 84) = (byte)(pmy((boost.bjg*)(self), (std.bo*)((nint)(self) + 76), *((std.bo*)((nint)(self) + 80)), (std.rk*)((nint)(self) + 88)) ? 1 : 0);
+        *((byte*)(self) + 84) = (byte)(NextEscapedToken((boost.bjg*)(self), (std.bo*)((nint)(self) + 76), *((std.bo*)((nint)(self) + 80)), (std.rk*)((nint)(self) + 88)) ? 1 : 0);
     }
 
     /// <summary>
@@ -699,7 +699,7 @@ internal partial class Module1
     /// current capacity. After reallocation the size is restored and a terminating zero is written
     /// right after it. For example, size 5 puts the zero at byte offset 10.
     /// </summary>
-    internal static unsafe void pne(
+    internal static unsafe void ReserveWString(
         std.rk* self,
         uint _Newcap)
     {
@@ -709,7 +709,7 @@ internal partial class Module1
         if (size <= _Newcap && *((int*)(self) + 5) != (int)(_Newcap))
         {
             oldSize = size;
-            if (mba(self, _Newcap, true))
+            if (GrowWString(self, _Newcap, true))
             {
                 *((int*)(self) + 4) = (int)(oldSize);
                 if ((uint)(*((int*)(self) + 5)) >= 8u)
@@ -725,16 +725,16 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void pnf()
+    internal static unsafe void RegisterNoOpExitHandler()
     {
-        _atexit_m((delegate*<void>)&pnu);
+        _atexit_m((delegate*<void>)&NoOpExitHandler);
     }
 
     /// <summary>
     /// Scans to the terminating zero and stores [arr, terminator). The shift and multiply round the
     /// byte distance down to an even value.
     /// </summary>
-    internal static unsafe boost.bmi* pnh(
+    internal static unsafe boost.bmi* MakeLiteralRange(
         boost.bmi* self,
         g.aq* arr)
     {
@@ -753,7 +753,7 @@ internal partial class Module1
         return self;
     }
 
-    internal static unsafe eka.filesystem.detail.z.__l2.bmj* pnm(
+    internal static unsafe eka.filesystem.detail.z.__l2.bmj* CaptureWStringReference(
         eka.filesystem.detail.z.__l2.bmj* self,
         std.rk* source)
     {
@@ -761,26 +761,26 @@ internal partial class Module1
         return self;
     }
 
-    internal static void pnu()
+    internal static void NoOpExitHandler()
     {
     }
 
-    internal static unsafe void pnv(boost.algorithm.bml* self)
+    internal static unsafe void DestroySplitIterator(boost.algorithm.bml* self)
     {
-        pob((boost.bmo*)(self));
+        ClearFunction((boost.bmo*)(self));
     }
 
-    internal static unsafe void pnw(boost.iterators.bmm* self)
+    internal static unsafe void DestroyTransformIterator(boost.iterators.bmm* self)
     {
-        pob((boost.bmo*)(self));
+        ClearFunction((boost.bmo*)(self));
     }
 
-    internal static unsafe void pnx(boost.algorithm.detail.bmn* self)
+    internal static unsafe void DestroyFindIteratorBase(boost.algorithm.detail.bmn* self)
     {
-        pob((boost.bmo*)(self));
+        ClearFunction((boost.bmo*)(self));
     }
 
-    internal static unsafe std.bjb* pjj(
+    internal static unsafe std.bjb* GetEnd(
         std.bkk* self,
         std.bjb* result)
     {
@@ -792,7 +792,7 @@ internal partial class Module1
     /// Swapping an object with itself is skipped. Otherwise all three pointers are exchanged, so
     /// neither side allocates or frees.
     /// </summary>
-    internal static unsafe void pnz(
+    internal static unsafe void Swap(
         std.bkq* self,
         std.bkq* _Right)
     {
@@ -818,7 +818,7 @@ internal partial class Module1
     /// match bounds, at offsets 76 and 80, agree.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool poe(
+    internal static unsafe bool AreTokenIteratorsEqual(
         boost.bjz* other,
         boost.bjz* self)
     {
@@ -836,25 +836,25 @@ internal partial class Module1
         return equal;
     }
 
-    internal static unsafe std.bmr* pol(std.bmr* self, std.rk* source)
+    internal static unsafe std.bmr* WrapWStringReference(std.bmr* self, std.rk* source)
     {
         *((int*)(self) + 0) = (int)source;
         return self;
     }
 
-    internal static unsafe void* por(boost.detail.bmu* self)
+    internal static unsafe void* GetUntypedDeleter(boost.detail.bmu* self)
     {
         return null;
     }
 
-    internal static unsafe void* pot(
+    internal static unsafe void* GetDeleter(
         boost.detail.bmu* self,
         type_info* requestedType)
     {
         return null;
     }
 
-    internal static unsafe void* pou(
+    internal static unsafe void* GetLocalDeleter(
         boost.detail.bmu* self,
         type_info* requestedType)
     {
@@ -864,36 +864,36 @@ internal partial class Module1
     /// <summary>
     /// The localizer is released only when one is held.
     /// </summary>
-    internal static unsafe void pov(boost.detail.bmu* self)
+    internal static unsafe void Dispose(boost.detail.bmu* self)
     {
         kpm.ui.tray.Localizer* localizer;
         localizer = (kpm.ui.tray.Localizer*)(*((int*)(self) + 3));
         if (localizer != null)
         {
-            ppu(localizer, 1u);
+            DestroyLocalizer(localizer, 1u);
         }
     }
 
-    internal static unsafe void* pow(boost.detail.bmv* self)
+    internal static unsafe void* GetUntypedDeleter(boost.detail.bmv* self)
     {
         return null;
     }
 
-    internal static unsafe void* pox(
+    internal static unsafe void* GetDeleter(
         boost.detail.bmv* self,
         type_info* requestedType)
     {
         return null;
     }
 
-    internal static unsafe void* poy(
+    internal static unsafe void* GetLocalDeleter(
         boost.detail.bmv* self,
         type_info* requestedType)
     {
         return null;
     }
 
-    internal static unsafe std.sb* llu(
+    internal static unsafe std.sb* StringVectorEnd(
         std.rq* self,
         std.sb* result)
     {
@@ -901,7 +901,7 @@ internal partial class Module1
         return result;
     }
 
-    internal static unsafe std.sb* llv(
+    internal static unsafe std.sb* StringVectorBegin(
         std.rq* self,
         std.sb* result)
     {
@@ -909,24 +909,24 @@ internal partial class Module1
         return result;
     }
 
-    internal static unsafe int ppb(
+    internal static unsafe int CompareNarrow(
         eka.types.da* self,
         eka.types.da* other)
     {
-        return ppb(self, 0u, (uint)(*((int*)(self) + 1)), *((int*)(other) + 0), (uint)(*((int*)(other) + 1)));
+        return CompareNarrow(self, 0u, (uint)(*((int*)(self) + 1)), *((int*)(other) + 0), (uint)(*((int*)(other) + 1)));
     }
 
     /// <summary>
     /// Length in characters is the byte distance halved. For example, a distance of 10 bytes gives
     /// 5.
     /// </summary>
-    internal static unsafe uint ppk(eka.types.xx* path)
+    internal static unsafe uint PathRangeSize(eka.types.xx* path)
     {
         return (uint)(*((int*)(path) + 1) - *((int*)(path) + 0) >> 1);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool ppn(
+    internal static unsafe bool HasDevicePrefix(
         char* begin,
         char* end)
     {
@@ -944,10 +944,10 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Rewrites the path in place. The normalized tail is produced by pqx at the end of the buffer,
-    /// and pqs then removes the gap between the kept prefix and that tail.
+    /// Rewrites the path in place. The normalized tail is produced by NormalizeComponents at the end of the buffer,
+    /// and EraseChars then removes the gap between the kept prefix and that tail.
     /// </summary>
-    internal static unsafe eka.types.cr* pqk(eka.types.cr* path)
+    internal static unsafe eka.types.cr* NormalizePath(eka.types.cr* path)
     {
         int data = *((int*)(path) + 0);
         char* position = (char*)data;
@@ -955,13 +955,13 @@ internal partial class Module1
         if (position != last)
         {
             char* normalizedBegin;
-            if (nag(path))
+            if (HasNetworkRoot(path))
             {
-                position = pqw(position, last);
+                position = SkipServerShare(position, last);
                 if (!((nint)position == *((int*)(path) + 0)))
                 {
                     char ch = (char)(*((ushort*)(position) - 1));
-                    if (lxy(ch))
+                    if (IsPathSeparator(ch))
                     {
                         position = (char*)((nint)(position) - 2);
                     }
@@ -975,15 +975,15 @@ internal partial class Module1
                 {
                     return path;
                 }
-                if (nah(path))
+                if (IsAbsolutePath(path))
                 {
                     position = (char*)((nint)(position) + 4);
                 }
             }
-            normalizedBegin = pqx(position, last);
+            normalizedBegin = NormalizeComponents(position, last);
             // Both arguments are in characters, so byte distances are halved: the offset of the
             // prefix end and the number of characters to erase.
-            pqs(path, (uint)(int)((nint)(position) - *((int*)(path) + 0) >> 1), (uint)(int)((nint)normalizedBegin - (nint)position >> 1));
+            EraseChars(path, (uint)(int)((nint)(position) - *((int*)(path) + 0) >> 1), (uint)(int)((nint)normalizedBegin - (nint)position >> 1));
         }
         return path;
     }
@@ -994,7 +994,7 @@ internal partial class Module1
     /// ".." is counted before the names it cancels. For example, "a\b\..\c" gives "a\c" and
     /// "..\..\x" gives "..\..\x".
     /// </summary>
-    internal static unsafe char* pqx(
+    internal static unsafe char* NormalizeComponents(
         char* begin,
         char* end)
     {
@@ -1002,12 +1002,12 @@ internal partial class Module1
         uint level = 0u;
         if (begin != end)
         {
-            bool startsWithSeparator = lxy((char)(*((ushort*)(begin) + 0)));
+            bool startsWithSeparator = IsPathSeparator((char)(*((ushort*)(begin) + 0)));
             char* position = end;
             while (true)
             {
                 char* componentEnd = position;
-                position = pro(begin, position);
+                position = FindLastComponent(begin, position);
                 if (position != componentEnd)
                 {
                     int length = (int)((nint)componentEnd - (nint)position >> 1);
@@ -1036,9 +1036,9 @@ internal partial class Module1
                             // belongs and no copy is needed.
                             if (result != componentEnd)
                             {
-                                // prp copies with memmove because source and destination can
+                                // CopyBackward copies with memmove because source and destination can
                                 // overlap within the same buffer.
-                                prp(position, componentEnd, result);
+                                CopyBackward(position, componentEnd, result);
                                 result = (char*)(length * -2 + (nint)result);
                             }
                             else
@@ -1086,7 +1086,7 @@ internal partial class Module1
     /// Looks for a terminator within the first 37 characters only. If none is found it returns the
     /// pointer just past them, 37 * 2 = 74 bytes from the start, so the scan never reads further.
     /// </summary>
-    internal static unsafe char* pqz(g.hk* path)
+    internal static unsafe char* FindArrayStringEnd(g.hk* path)
     {
         uint remaining = 37u;
         char* current = (char*)path;
@@ -1103,13 +1103,13 @@ internal partial class Module1
         return (char*)((nint)path + 74);
     }
 
-    internal static unsafe boost.bmp* prc(
+    internal static unsafe boost.bmp* InvokeTokenFinder(
         boost.bmp* self,
         boost.detail.function.function_buffer* function_obj_ptr,
         std.bo a0,
         std.bo a1)
     {
-        pom((boost.algorithm.detail.bmb*)(function_obj_ptr), self, a0, a1);
+        FindAnyOfToken((boost.algorithm.detail.bmb*)(function_obj_ptr), self, a0, a1);
         return self;
     }
 
@@ -1117,7 +1117,7 @@ internal partial class Module1
     /// The heap buffer is released only when the field at offset 16 exceeds 8. Bit 1 of flags
     /// additionally frees the 24-byte object itself.
     /// </summary>
-    internal static unsafe void* pri(
+    internal static unsafe void* DeleteTokenFinder(
         boost.algorithm.detail.bmb* self,
         uint flags)
     {
@@ -1126,7 +1126,7 @@ internal partial class Module1
             uint buffer = (uint)(*((int*)(self) + 0));
             if (buffer != 0u)
             {
-                sbw(buffer);
+                DeleteArray(buffer);
             }
         }
         if ((flags & 1u) != 0u)
@@ -1141,7 +1141,7 @@ internal partial class Module1
     /// [pivotFirst, pivotLast) holding the run equal to the pivot, with smaller values before it
     /// and larger values after. Comparisons use the raw code unit values.
     /// </summary>
-    internal static unsafe std.bmx* prj(
+    internal static unsafe std.bmx* PartitionByMedian(
         std.bmx* self,
         char* _First,
         char* _Last,
@@ -1150,7 +1150,7 @@ internal partial class Module1
         // The middle element is found by halving the character count. For example, 10 characters
         // put mid at index 5.
         char* mid = (char*)(((nint)_Last - (nint)_First >> 1) / 2 * 2 + (nint)_First);
-        prs(_First, mid, (char*)((nint)_Last - 2), _Pred);
+        GuessMedian(_First, mid, (char*)((nint)_Last - 2), _Pred);
         char* pivotFirst = mid;
         char* pivotLast = (char*)((nint)mid + 2);
         while (_First < pivotFirst)
@@ -1270,7 +1270,7 @@ internal partial class Module1
     /// Insertion sort by raw code unit value. A value smaller than the first element shifts the
     /// whole sorted prefix right by one with memmove.
     /// </summary>
-    internal static unsafe void prl(
+    internal static unsafe void InsertionSort(
         char* _First,
         char* _Last,
         std.bv* _Pred)
@@ -1321,13 +1321,13 @@ internal partial class Module1
     /// and the range starts with "X:", the drive letter and colon are treated as their own
     /// component, so the remainder starts after them.
     /// </summary>
-    internal static unsafe char* pro(
+    internal static unsafe char* FindLastComponent(
         char* begin,
         char* end)
     {
         char* separatorPos;
         eka.filesystem.detail.bz.NameSeparatorCompare compare = default(eka.filesystem.detail.bz.NameSeparatorCompare);
-        separatorPos = prv(begin, end, compare);
+        separatorPos = FindAfterLastSeparator(begin, end, compare);
         if ((nint)(begin) != (nint)(separatorPos))
         {
             return separatorPos;
@@ -1348,7 +1348,7 @@ internal partial class Module1
     /// Copies [_First, _Last) so that it ends at _Dest and returns the new start. memmove keeps
     /// this correct for overlapping ranges.
     /// </summary>
-    internal static unsafe char* prp(
+    internal static unsafe char* CopyBackward(
         char* _First,
         char* _Last,
         char* _Dest)

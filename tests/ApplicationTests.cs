@@ -106,7 +106,7 @@ namespace Module1Tests
             Assert.Equal(123456, *(int*)(target + 696));
 
             Module1.DestroyFacadeParametersProvider((kpm.ad.ServiceManagerInitializer.rn*)source);
-            Module1.ljx((ucp.facade.FacadeParameters*)target);
+            Module1.DestroyFacadeParameters((ucp.facade.FacadeParameters*)target);
             Marshal.FreeHGlobal((IntPtr)source);
             Marshal.FreeHGlobal((IntPtr)target);
         }

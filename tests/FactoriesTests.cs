@@ -31,7 +31,7 @@ namespace Module1Tests
             void* same;
             Assert.Equal(0, QueryInterface(instance, 7u, &same));
             Assert.True(same == instance);
-            Module1.lou(same);
+            Module1.ReleaseInterface(same);
             void* other = (void*)1;
             Assert.Equal(-2147483582, QueryInterface(instance, 8u, &other));
             Assert.True(other == null);

@@ -42,22 +42,22 @@ namespace Module1Tests
         public void CopyMoveAttributesDelete()
         {
             eka.types.cr* a = EkaPath("a.txt"), b = EkaPath("b.txt"), c = EkaPath("c.txt"), dir = EkaPath("");
-            Assert.Equal(0, Module1.lub(a, b, true));
-            Assert.Equal(unchecked((int)0x80070050), Module1.lub(a, b, true));
-            Assert.Equal(0, Module1.lub(a, b, false));
-            Assert.Equal(0, Module1.lua(b, c));
+            Assert.Equal(0, Module1.CopyFileTo(a, b, true));
+            Assert.Equal(unchecked((int)0x80070050), Module1.CopyFileTo(a, b, true));
+            Assert.Equal(0, Module1.CopyFileTo(a, b, false));
+            Assert.Equal(0, Module1.RenameFile(b, c));
             Assert.False(File.Exists(Path.Combine(folder, "b.txt")));
             Assert.Equal("alpha", File.ReadAllText(Path.Combine(folder, "c.txt")));
             int type;
-            Assert.Equal(0, Module1.lvo(c, (eka.windows.filesystem.FileType*)&type));
-            Assert.True(Module1.naz((eka.windows.filesystem.FileType*)&type));
-            Assert.False(Module1.nay((eka.windows.filesystem.FileType*)&type));
-            Assert.Equal(0, Module1.lvo(dir, (eka.windows.filesystem.FileType*)&type));
-            Assert.True(Module1.nay((eka.windows.filesystem.FileType*)&type));
-            Assert.Equal(0, Module1.ltx(c));
-            Assert.Equal(unchecked((int)0x80070002), Module1.ltx(c));
-            Assert.Equal(unchecked((int)0x80070002), Module1.lua(b, c));
-            Assert.Equal(unchecked((int)0x80070002), Module1.lvo(c, (eka.windows.filesystem.FileType*)&type));
+            Assert.Equal(0, Module1.QueryFileType(c, (eka.windows.filesystem.FileType*)&type));
+            Assert.True(Module1.IsRegularFile((eka.windows.filesystem.FileType*)&type));
+            Assert.False(Module1.IsDirectory((eka.windows.filesystem.FileType*)&type));
+            Assert.Equal(0, Module1.QueryFileType(dir, (eka.windows.filesystem.FileType*)&type));
+            Assert.True(Module1.IsDirectory((eka.windows.filesystem.FileType*)&type));
+            Assert.Equal(0, Module1.RemoveFile(c));
+            Assert.Equal(unchecked((int)0x80070002), Module1.RemoveFile(c));
+            Assert.Equal(unchecked((int)0x80070002), Module1.RenameFile(b, c));
+            Assert.Equal(unchecked((int)0x80070002), Module1.QueryFileType(c, (eka.windows.filesystem.FileType*)&type));
             Assert.Equal(-1, type);
         }
 
@@ -65,9 +65,9 @@ namespace Module1Tests
         public void MissingFolderIsPathNotFound()
         {
             eka.types.cr* a = EkaPath("a.txt"), nowhere = EkaPath(@"no\x.txt"), empty = Native.EkaWideString("");
-            Assert.Equal(unchecked((int)0x80070003), Module1.ltx(nowhere));
-            Assert.Equal(unchecked((int)0x80070003), Module1.ltx(empty));
-            Assert.Equal(unchecked((int)0x80070003), Module1.lub(a, nowhere, false));
+            Assert.Equal(unchecked((int)0x80070003), Module1.RemoveFile(nowhere));
+            Assert.Equal(unchecked((int)0x80070003), Module1.RemoveFile(empty));
+            Assert.Equal(unchecked((int)0x80070003), Module1.CopyFileTo(a, nowhere, false));
         }
 
         [Fact]
@@ -76,17 +76,17 @@ namespace Module1Tests
             eka.types.cr* path = EkaPath("new.bin");
             int file = -1;
             char* name = *(char**)path;
-            Assert.Equal(0, Module1.mzx((eka.windows.File*)&file, &name, AccessMode.Read | AccessMode.Write, CreateDisposition.Create, 0));
+            Assert.Equal(0, Module1.OpenFileHandle((eka.windows.File*)&file, &name, AccessMode.Read | AccessMode.Write, CreateDisposition.Create, 0));
             Assert.NotEqual(-1, file);
             Assert.True(File.Exists(Path.Combine(folder, "new.bin")));
             // The failed open releases the handle held before and leaves INVALID_HANDLE_VALUE.
-            Assert.Equal(unchecked((int)0x80070050), Module1.mzx((eka.windows.File*)&file, &name, AccessMode.Read, CreateDisposition.Create, 0));
+            Assert.Equal(unchecked((int)0x80070050), Module1.OpenFileHandle((eka.windows.File*)&file, &name, AccessMode.Read, CreateDisposition.Create, 0));
             Assert.Equal(-1, file);
-            Assert.Equal(0, Module1.mzx((eka.windows.File*)&file, &name, AccessMode.Write, CreateDisposition.OpenExisting, FileFlags.DeleteOnClose));
-            Module1.kwq((eka.detail.gl*)&file);
+            Assert.Equal(0, Module1.OpenFileHandle((eka.windows.File*)&file, &name, AccessMode.Write, CreateDisposition.OpenExisting, FileFlags.DeleteOnClose));
+            Module1.CloseFileHandle((eka.detail.gl*)&file);
             Assert.Equal(-1, file);
             Assert.False(File.Exists(Path.Combine(folder, "new.bin")));
-            Assert.Equal(unchecked((int)0x80070002), Module1.mzx((eka.windows.File*)&file, &name, AccessMode.Read, CreateDisposition.TruncateExisting, 0));
+            Assert.Equal(unchecked((int)0x80070002), Module1.OpenFileHandle((eka.windows.File*)&file, &name, AccessMode.Read, CreateDisposition.TruncateExisting, 0));
         }
 
         [Fact]
@@ -96,14 +96,14 @@ namespace Module1Tests
             byte* record = StartSearch("*");
             var names = new List<string> { FoundName(record) };
             int result;
-            while ((result = Module1.nax((eka.windows.filesystem.FileFind*)record)) == 0)
+            while ((result = Module1.FindNextEntry((eka.windows.filesystem.FileFind*)record)) == 0)
             {
                 names.Add(FoundName(record));
             }
             Assert.Equal(1, result);
             names.Sort(StringComparer.Ordinal);
             Assert.Equal(new[] { ".", "..", "a.txt", "b.txt" }, names);
-            Module1.mym((std.aht*)&record);
+            Module1.DestroyFileFindPointer((std.aht*)&record);
         }
 
         [Fact]
@@ -125,14 +125,14 @@ namespace Module1Tests
             *(int*)(walker + 20) = 2;
             var self = (eka.filesystem.ahk*)walker;
             var stack = (eka.filesystem.ahk.Stack*)(walker + 4);
-            Assert.Equal((nint)second, (nint)Module1.mxq(self));
-            Module1.mxx(stack);
+            Assert.Equal((nint)second, (nint)Module1.GetCurrentSearch(self));
+            Module1.PopSearch(stack);
             Assert.Equal(1, *(int*)(walker + 20));
-            Assert.Equal((nint)first, (nint)Module1.mxq(self));
-            Module1.mxl(self);
+            Assert.Equal((nint)first, (nint)Module1.GetCurrentSearch(self));
+            Module1.DestroyFileWalker(self);
             Assert.Equal(0, *(int*)(walker + 20));
             Assert.Equal(0, *(int*)(walker + 8));
-            Assert.Equal((nint)0, (nint)Module1.mxq(self));
+            Assert.Equal((nint)0, (nint)Module1.GetCurrentSearch(self));
             Marshal.FreeHGlobal((IntPtr)walker);
         }
     }

@@ -35,8 +35,8 @@ namespace Module1Tests
         {
             eka.detail.TraceStream2* stream = (eka.detail.TraceStream2*)Native.EkaWideString("");
             // A std wide string short enough to sit inline, then one on the heap.
-            Module1.pmu(stream, Native.StdWideString("hi"));
-            Module1.pmu(stream, Native.StdWideString(", a long trace"));
+            Module1.WriteTraceString(stream, Native.StdWideString("hi"));
+            Module1.WriteTraceString(stream, Native.StdWideString(", a long trace"));
             byte* narrow = stackalloc byte[32];
             Module1.WriteTraceString(stream, Native.EkaNarrowStringAt(narrow, "; abc"));
             Assert.Equal("hi, a long trace; abc", Native.ReadEkaWideString(stream));
@@ -61,7 +61,7 @@ namespace Module1Tests
             *tracer = (int)vtable;
             fixed (byte* header = new byte[] { (byte)'h', (byte)'d', 0 })
             {
-                Assert.Equal(7, Module1.mas((eka.ITracer*)tracer, (sbyte*)header));
+                Assert.Equal(7, Module1.TraceHeader((eka.ITracer*)tracer, (sbyte*)header));
             }
             Assert.Equal(eka.ITracer.TraceLevel.Info, tracedLevel);
             Assert.Equal("hd", tracedHeader);

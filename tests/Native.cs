@@ -15,7 +15,7 @@ namespace Module1Tests
             return block;
         }
 
-        // A fresh eka wide string in place (+0 data = +16, +4 length 0, +8 capacity 7, +12 allocator 0), then mac.
+        // A fresh eka wide string in place (+0 data = +16, +4 length 0, +8 capacity 7, +12 allocator 0), then AssignChars.
         internal static eka.types.cr* EkaWideStringAt(byte* self, string text)
         {
             *(byte**)self = self + 16;
@@ -25,7 +25,7 @@ namespace Module1Tests
             *(char*)(self + 16) = '\0';
             fixed (char* chars = text)
             {
-                Module1.mac((eka.types.cr*)self, chars, (uint)text.Length);
+                Module1.AssignChars((eka.types.cr*)self, chars, (uint)text.Length);
             }
             return (eka.types.cr*)self;
         }
@@ -36,7 +36,7 @@ namespace Module1Tests
 
         internal static void FreeEkaWideString(eka.types.cr* text)
         {
-            Module1.lwe(text, 0u);
+            Module1.DestroyEkaString(text, 0u);
             Marshal.FreeHGlobal((System.IntPtr)text);
         }
 

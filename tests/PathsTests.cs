@@ -16,7 +16,7 @@ namespace Module1Tests
         public void NormalizeRewritesInPlace(string path, string expected)
         {
             eka.types.cr* text = Native.EkaWideString(path);
-            Module1.pqk(text);
+            Module1.NormalizePath(text);
             Assert.Equal(expected, Native.ReadEkaWideString(text));
             Assert.Equal('\0', (*(char**)text)[expected.Length]);
             Native.FreeEkaWideString(text);
@@ -27,12 +27,12 @@ namespace Module1Tests
         {
             fixed (char* drive = "C:foo", share = @"\\server\share\x", plain = @"\x", device = @"\\?\C:", dot = @"\\.\pipe", bad = @"\\a\b")
             {
-                Assert.Equal((nint)(drive + 2), (nint)Module1.lxx(drive, drive + 5));
-                Assert.Equal((nint)(share + 14), (nint)Module1.lzn(share, share + 16));
-                Assert.Equal((nint)plain, (nint)Module1.lxx(plain, plain + 2));
-                Assert.True(Module1.ppn(device, device + 6));
-                Assert.True(Module1.ppn(dot, dot + 8));
-                Assert.False(Module1.ppn(bad, bad + 5));
+                Assert.Equal((nint)(drive + 2), (nint)Module1.FindRootNameEnd(drive, drive + 5));
+                Assert.Equal((nint)(share + 14), (nint)Module1.SkipRootName(share, share + 16));
+                Assert.Equal((nint)plain, (nint)Module1.FindRootNameEnd(plain, plain + 2));
+                Assert.True(Module1.HasDevicePrefix(device, device + 6));
+                Assert.True(Module1.HasDevicePrefix(dot, dot + 8));
+                Assert.False(Module1.HasDevicePrefix(bad, bad + 5));
             }
         }
 

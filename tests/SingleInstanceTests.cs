@@ -45,17 +45,17 @@ namespace Module1Tests
         {
             HWND__* firstWindow, secondWindow, thirdWindow;
             var first = NewManager(&firstWindow);
-            Assert.False(Module1.mja(first));
-            Module1.miy(first);
+            Assert.False(Module1.IsAnotherInstanceRunning(first));
+            Module1.StartAsRunningInstance(first);
             var second = NewManager(&secondWindow);
             try
             {
-                Assert.True(Module1.mja(second));
-                Module1.miz(second, Native.StdWideString("/open https://example.org/login"));
+                Assert.True(Module1.IsAnotherInstanceRunning(second));
+                Module1.HandOverCommandLine(second, Native.StdWideString("/open https://example.org/login"));
 
                 Assert.Equal(2, TakeStateMessages(firstWindow, 2));
                 Assert.Equal("/open https://example.org/login", Taken(first));
-                Assert.Equal(0, Module1.mjb(first));
+                Assert.Equal(0, Module1.GetHandOverStatus(first));
             }
             finally
             {
@@ -63,7 +63,7 @@ namespace Module1Tests
             }
             // The first instance gone, one started next is alone, though the second still holds the mapping.
             var third = NewManager(&thirdWindow);
-            Assert.False(Module1.mja(third));
+            Assert.False(Module1.IsAnotherInstanceRunning(third));
             Destroy(third);
             Destroy(second);
         }
@@ -75,13 +75,13 @@ namespace Module1Tests
             var first = NewManager(&firstWindow);
             try
             {
-                Module1.miy(first);
+                Module1.StartAsRunningInstance(first);
                 var second = NewManager(&secondWindow);
-                Module1.miz(second, Native.StdWideString(new string('x', 40000)));
+                Module1.HandOverCommandLine(second, Native.StdWideString(new string('x', 40000)));
                 Assert.Equal(2, TakeStateMessages(firstWindow, 2));
                 Assert.Null(Taken(first));
 
-                Module1.miz(second, Native.StdWideString("/show vault"));
+                Module1.HandOverCommandLine(second, Native.StdWideString("/show vault"));
                 Destroy(second);
                 Assert.Equal(2, TakeStateMessages(firstWindow, 2));
                 Assert.Equal("/show vault", Taken(first));
@@ -99,12 +99,12 @@ namespace Module1Tests
             var dpm = NewManager(&window);
             try
             {
-                Module1.miv(dpm, 13u, 0);
-                Assert.Equal(-2147483573, Module1.mjb(dpm));
-                Module1.miv(dpm, 15u, 0);
-                Assert.Equal(-2147483573, Module1.mjb(dpm));
-                Module1.miv(dpm, 14u, 0);
-                Assert.Equal(0, Module1.mjb(dpm));
+                Module1.NotifyHandOverState(dpm, 13u, 0);
+                Assert.Equal(-2147483573, Module1.GetHandOverStatus(dpm));
+                Module1.NotifyHandOverState(dpm, 15u, 0);
+                Assert.Equal(-2147483573, Module1.GetHandOverStatus(dpm));
+                Module1.NotifyHandOverState(dpm, 14u, 0);
+                Assert.Equal(0, Module1.GetHandOverStatus(dpm));
                 // 13 and 14 each tell the window; 15 does not.
                 Assert.Equal(2, TakeStateMessages(window, 2));
                 byte* msg = stackalloc byte[28];

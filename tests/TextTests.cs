@@ -19,7 +19,7 @@ namespace Module1Tests
             Assert.Equal(10, *(int*)((byte*)text + 4));
             Assert.NotEqual((nint)text + 16, *(nint*)text);
             Assert.Equal('\0', (*(char**)text)[10]);
-            Module1.lwe(text, 1u);
+            Module1.DestroyEkaString(text, 1u);
         }
 
         [Fact]
@@ -28,10 +28,10 @@ namespace Module1Tests
             std.rk* text = Native.StdWideString("hello world");
             fixed (char* lo = "lo", xyz = "xyz", o = "o")
             {
-                Assert.Equal(3u, Module1.mkg(text, lo, 0u, 2u));
-                Assert.Equal(uint.MaxValue, Module1.mkg(text, xyz, 0u, 3u));
+                Assert.Equal(3u, Module1.Find(text, lo, 0u, 2u));
+                Assert.Equal(uint.MaxValue, Module1.Find(text, xyz, 0u, 3u));
                 // An empty pattern matches at the offset.
-                Assert.Equal(4u, Module1.mkg(text, xyz, 4u, 0u));
+                Assert.Equal(4u, Module1.Find(text, xyz, 4u, 0u));
                 Assert.Equal(7u, Module1.ReverseFind(text, o, uint.MaxValue, 1u));
             }
             Module1.TidyWString((std.kp*)text, true, 0u);
@@ -41,12 +41,12 @@ namespace Module1Tests
         public void ResizeGrowsWithFillAndShrinks()
         {
             std.rk* text = Native.StdWideString("ab");
-            Module1.mww(text, 5u, '*');
+            Module1.ResizeWString(text, 5u, '*');
             Assert.Equal("ab***", Native.ReadStdWideString(text));
-            Module1.mww(text, 12u, '-');
+            Module1.ResizeWString(text, 12u, '-');
             Assert.Equal("ab***-------", Native.ReadStdWideString(text));
             Assert.True(*(uint*)((byte*)text + 20) >= 12u);
-            Module1.mww(text, 2u, '*');
+            Module1.ResizeWString(text, 2u, '*');
             Assert.Equal("ab", Native.ReadStdWideString(text));
             Module1.TidyWString((std.kp*)text, true, 0u);
         }
@@ -59,16 +59,16 @@ namespace Module1Tests
             uint wc;
             foreach (uint code in new[] { 0xE9u, 0x1F600u })
             {
-                uint length = Module1.mgk(code, bytes);
-                Assert.Equal(Module1.mgj(code), length);
-                Assert.Equal(length, Module1.mgh(bytes, bytes + length, &wc));
+                uint length = Module1.EncodeUtf8(code, bytes);
+                Assert.Equal(Module1.Utf8Length(code), length);
+                Assert.Equal(length, Module1.DecodeUtf8(bytes, bytes + length, &wc));
                 Assert.Equal(code, wc);
                 uint count = Module1.EncodeUtf16(code, units);
-                Assert.Equal(count, Module1.mai(units, units + count, &wc));
+                Assert.Equal(count, Module1.DecodeUtf16(units, units + count, &wc));
                 Assert.Equal(code, wc);
             }
             // A truncated four-byte sequence decodes to nothing.
-            Assert.Equal(0u, Module1.mgh(bytes, bytes + 3, &wc));
+            Assert.Equal(0u, Module1.DecodeUtf8(bytes, bytes + 3, &wc));
         }
 
         [Fact]
@@ -77,9 +77,9 @@ namespace Module1Tests
             eka.types.cr* one = Native.EkaWideString("settings.json"), same = Native.EkaWideString("settings.json"), other = Native.EkaWideString("settings.jsoN");
             Assert.Equal(Module1.HashString(one), Module1.HashString(same));
             Assert.NotEqual(Module1.HashString(one), Module1.HashString(other));
-            Module1.lwe(one, 1u);
-            Module1.lwe(same, 1u);
-            Module1.lwe(other, 1u);
+            Module1.DestroyEkaString(one, 1u);
+            Module1.DestroyEkaString(same, 1u);
+            Module1.DestroyEkaString(other, 1u);
         }
 
         [Fact]
@@ -88,9 +88,9 @@ namespace Module1Tests
             fixed (char* text = "mississippi river".ToCharArray())
             {
                 int* range = stackalloc int[2];
-                Module1.prj((std.bmx*)range, text, text + 17, null);
-                Module1.prl(text, (char*)range[0], null);
-                Module1.prl((char*)range[1], text + 17, null);
+                Module1.PartitionByMedian((std.bmx*)range, text, text + 17, null);
+                Module1.InsertionSort(text, (char*)range[0], null);
+                Module1.InsertionSort((char*)range[1], text + 17, null);
                 Assert.Equal(" eiiiiimpprrssssv", new string(text, 0, 17));
             }
         }
@@ -113,12 +113,12 @@ namespace Module1Tests
                 *(char**)(self + 76) = text;
                 *(char**)(self + 80) = text + 12;
                 string[] expected = { "a", "b,c", "d\n", "" };
-                Module1.plb((boost.bjz*)self);
+                Module1.InitTokenIterator((boost.bjz*)self);
                 foreach (string token in expected)
                 {
                     Assert.Equal(1, *(self + 84));
                     Assert.Equal(token, Native.ReadStdWideString(self + 88));
-                    Module1.pna((boost.bjz*)self);
+                    Module1.AdvanceTokenIterator((boost.bjz*)self);
                 }
                 Assert.Equal(0, *(self + 84));
             }
@@ -139,11 +139,11 @@ namespace Module1Tests
                 std.bo first = default, last = default;
                 *(char**)&first = text;
                 *(char**)&last = text + 5;
-                Module1.prc((boost.bmp*)match, (boost.detail.function.function_buffer*)finder, first, last);
+                Module1.InvokeTokenFinder((boost.bmp*)match, (boost.detail.function.function_buffer*)finder, first, last);
                 Assert.Equal((int)(text + 2), match[0]);
                 Assert.Equal((int)(text + 4), match[1]);
                 *(char**)&first = text + 4;
-                Module1.prc((boost.bmp*)match, (boost.detail.function.function_buffer*)finder, first, last);
+                Module1.InvokeTokenFinder((boost.bmp*)match, (boost.detail.function.function_buffer*)finder, first, last);
                 Assert.Equal((int)(text + 5), match[0]);
             }
             Marshal.FreeHGlobal((IntPtr)finder);

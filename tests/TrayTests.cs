@@ -87,7 +87,7 @@ namespace Module1Tests
             kpm.ui.tray.Submenu* submenu = (kpm.ui.tray.Submenu*)Native.ZeroedBlock(44);
             for (int handle = 1; handle <= 3; handle++)
             {
-                Module1.ras(submenu, handle, null);
+                Module1.ConstructSubmenu(submenu, handle, null);
                 Module1.PushBack(vector, submenu);
             }
             // An element of the vector itself, while the vector grows under it.

@@ -16,16 +16,16 @@ namespace Module1Tests
             eka.types.cr* url = Native.EkaWideString("https://www.Example.com/login/");
             // The length's top bit is reserved and is no part of the length.
             *(uint*)((byte*)url + 4) |= 0x80000000u;
-            Assert.True(Module1.net(provider, url));
-            Assert.False(Module1.net(provider, Native.EkaWideString("example.org")));
-            Assert.False(Module1.net(provider, Native.EkaWideString("")));
+            Assert.True(Module1.IsUrlIgnored(provider, url));
+            Assert.False(Module1.IsUrlIgnored(provider, Native.EkaWideString("example.org")));
+            Assert.False(Module1.IsUrlIgnored(provider, Native.EkaWideString("")));
             list.Free();
         }
 
         [Fact]
         public void NeuDropsWwwAndTrailingSlash()
         {
-            Assert.Equal("site.com/a", Module1.neu(null, "www.site.com/a/"));
+            Assert.Equal("site.com/a", Module1.NormalizeUrl(null, "www.site.com/a/"));
         }
 
         [Fact]
@@ -37,7 +37,7 @@ namespace Module1Tests
             {
                 from[index] = (byte)(index * 7);
             }
-            kpm.bl.entity.WebAccountEntity* end = Module1.paq((kpm.bl.entity.WebAccountEntity*)from, (kpm.bl.entity.WebAccountEntity*)(from + 344), (kpm.bl.entity.WebAccountEntity*)to);
+            kpm.bl.entity.WebAccountEntity* end = Module1.MoveWebAccounts((kpm.bl.entity.WebAccountEntity*)from, (kpm.bl.entity.WebAccountEntity*)(from + 344), (kpm.bl.entity.WebAccountEntity*)to);
             Assert.Equal((nint)(to + 344), (nint)end);
             for (int index = 0; index < 344; index++)
             {

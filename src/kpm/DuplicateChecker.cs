@@ -5,7 +5,7 @@ namespace kpm
     /// <summary>
     /// The running instance's check for copies started after it: it waits for a copy's signal on
     /// the shared block (see Module1.SingleInstance.cs for both layouts), takes the command line the
-    /// copy handed over, and tells the window through miv: 13 as it starts taking it, 14 once the
+    /// copy handed over, and tells the window through NotifyHandOverState: 13 as it starts taking it, 14 once the
     /// command line is taken (at +24 of the manager), 16 for a signal that brought none.
     /// </summary>
     internal unsafe class DuplicateChecker
@@ -15,7 +15,7 @@ namespace kpm
         internal DuplicateChecker(DuplicateProcessManager* dpm)
         {
             this.dpm = dpm;
-            // Checking from now on, so that mip waits for the check to end.
+            // Checking from now on, so that DestroyDuplicateProcessManager waits for the check to end.
             *(int*)((nint)dpm + 20) = 1;
         }
 
@@ -32,7 +32,7 @@ namespace kpm
                     Thread.Sleep(50);
                     continue;
                 }
-                Module1.miv(dpm, 13u, 0);
+                Module1.NotifyHandOverState(dpm, 13u, 0);
                 uint taken = 16u;
                 if (Volatile.Read(ref *(int*)(shared + 8)) == 2)
                 {
@@ -45,7 +45,7 @@ namespace kpm
                     Volatile.Write(ref *(int*)(shared + 8), 0);
                     taken = 14u;
                 }
-                Module1.miv(dpm, taken, 0);
+                Module1.NotifyHandOverState(dpm, taken, 0);
             }
             Volatile.Write(ref *(int*)((nint)dpm + 20), 0);
         }
