@@ -3,10 +3,10 @@ internal partial class Module1
     /// <summary>
     /// Swaps the member at offset 12 first, then the three words at 0, 4 and 8.
     /// </summary>
-    internal static unsafe void Swap(eka.types.sm* self, eka.types.sm* other) {
-        eka.types.sm* otherTail;
+    internal static unsafe void Swap(eka.types.vector_crypto_key_info* self, eka.types.vector_crypto_key_info* other) {
+        eka.types.vector_crypto_key_info* otherTail;
         if (other != null) {
-            otherTail = (eka.types.sm*)((nint)other + 12);
+            otherTail = (eka.types.vector_crypto_key_info*)((nint)other + 12);
         } else {
             otherTail = null;
         }
@@ -16,7 +16,7 @@ internal partial class Module1
         } else {
             selfTail = 0;
         }
-        SwapAllocator((eka.tv*)selfTail, (eka.tv*)otherTail);
+        SwapAllocator((eka.crypto_key_info_allocator*)selfTail, (eka.crypto_key_info_allocator*)otherTail);
         int first = *(int*)self;
         *(int*)self = *(int*)other;
         *(int*)other = first;
@@ -27,10 +27,10 @@ internal partial class Module1
         *(int*)((nint)self + 8) = *(int*)((nint)other + 8);
         *(int*)((nint)other + 8) = end;
     }
-    internal static unsafe void Swap(eka.types.sn* self, eka.types.sn* other) {
-        eka.types.sn* otherTail;
+    internal static unsafe void Swap(eka.types.vector_service_route* self, eka.types.vector_service_route* other) {
+        eka.types.vector_service_route* otherTail;
         if (other != null) {
-            otherTail = (eka.types.sn*)((nint)other + 12);
+            otherTail = (eka.types.vector_service_route*)((nint)other + 12);
         } else {
             otherTail = null;
         }
@@ -40,7 +40,7 @@ internal partial class Module1
         } else {
             selfTail = 0;
         }
-        SwapAllocator((eka.tx*)selfTail, (eka.tx*)otherTail);
+        SwapAllocator((eka.service_route_allocator*)selfTail, (eka.service_route_allocator*)otherTail);
         int first = *(int*)self;
         *(int*)self = *(int*)other;
         *(int*)other = first;
@@ -51,10 +51,10 @@ internal partial class Module1
         *(int*)((nint)self + 8) = *(int*)((nint)other + 8);
         *(int*)((nint)other + 8) = end;
     }
-    internal static unsafe void Swap(eka.types.so* self, eka.types.so* other) {
-        eka.types.so* otherTail;
+    internal static unsafe void Swap(eka.types.vector_user_additional_data* self, eka.types.vector_user_additional_data* other) {
+        eka.types.vector_user_additional_data* otherTail;
         if (other != null) {
-            otherTail = (eka.types.so*)((nint)other + 12);
+            otherTail = (eka.types.vector_user_additional_data*)((nint)other + 12);
         } else {
             otherTail = null;
         }
@@ -64,7 +64,7 @@ internal partial class Module1
         } else {
             selfTail = 0;
         }
-        SwapAllocator((eka.tz*)selfTail, (eka.tz*)otherTail);
+        SwapAllocator((eka.user_additional_data_allocator*)selfTail, (eka.user_additional_data_allocator*)otherTail);
         int first = *(int*)self;
         *(int*)self = *(int*)other;
         *(int*)other = first;
@@ -75,7 +75,7 @@ internal partial class Module1
         *(int*)((nint)self + 8) = *(int*)((nint)other + 8);
         *(int*)((nint)other + 8) = end;
     }
-    internal static unsafe std.po* GetEnd(std.pw* tree, std.po* result) {
+    internal static unsafe std.signal_group_map1_iter_a* GetEnd(std.signal_group_map1* tree, std.signal_group_map1_iter_a* result) {
         *(int*)result = *(int*)((nint)tree + 4);
         return result;
     }
@@ -83,36 +83,36 @@ internal partial class Module1
     /// The counter at offset 4 of the stored value is released before the 16-byte node is freed,
     /// because that value lives inside the node.
     /// </summary>
-    internal static unsafe void FreeNode(std.xn* tree, std.ws* _Pnode) {
-        boost.wr* value = (boost.wr*)((nint)_Pnode + 8);
+    internal static unsafe void FreeNode(std.shared_ptr_list1* tree, std.shared_ptr_list1_node* _Pnode) {
+        boost.shared_ptr_connection_body1* value = (boost.shared_ptr_connection_body1*)((nint)_Pnode + 8);
         uint counter = (uint)(*(int*)((nint)value + 4));
         if (counter != 0u) {
             ReleaseUseReference(counter);
         }
         Deallocate((void*)_Pnode, 1u, 16u);
     }
-    internal static unsafe std.pq* GetEnd(std.pz* tree, std.pq* result) {
+    internal static unsafe std.signal_group_map2_iter_a* GetEnd(std.signal_group_map2* tree, std.signal_group_map2_iter_a* result) {
         *(int*)result = *(int*)((nint)tree + 4);
         return result;
     }
-    internal static unsafe void FreeNode(std.xq* tree, std.ww* _Pnode) {
-        boost.wv* value = (boost.wv*)((nint)_Pnode + 8);
+    internal static unsafe void FreeNode(std.shared_ptr_list2* tree, std.shared_ptr_list2_node* _Pnode) {
+        boost.shared_ptr_connection_body2* value = (boost.shared_ptr_connection_body2*)((nint)_Pnode + 8);
         uint counter = (uint)(*(int*)((nint)value + 4));
         if (counter != 0u) {
             ReleaseUseReference(counter);
         }
         Deallocate((void*)_Pnode, 1u, 16u);
     }
-    internal static unsafe void FreeSentinel(std.xn* list) {
+    internal static unsafe void FreeSentinel(std.shared_ptr_list1* list) {
         Deallocate((void*)*(int*)list, 1u, 16u);
     }
-    internal static unsafe void FreeSentinel(std.xq* list) {
+    internal static unsafe void FreeSentinel(std.shared_ptr_list2* list) {
         Deallocate((void*)*(int*)list, 1u, 16u);
     }
-    internal static unsafe void FreeSentinel(std.xm* tree) {
+    internal static unsafe void FreeSentinel(std.signal_group_map_base_a* tree) {
         Deallocate((void*)*(int*)((nint)tree + 4), 1u, 32u);
     }
-    internal static unsafe std.xb* GetEnd(std.pw* tree, std.xb* result) {
+    internal static unsafe std.signal_group_map1_iter_b* GetEnd(std.signal_group_map1* tree, std.signal_group_map1_iter_b* result) {
         *(int*)result = *(int*)((nint)tree + 4);
         return result;
     }
@@ -120,10 +120,10 @@ internal partial class Module1
         *(int*)result = *(int*)iterator;
         return result;
     }
-    internal static unsafe void FreeSentinel(std.xp* tree) {
+    internal static unsafe void FreeSentinel(std.signal_group_map_base_b* tree) {
         Deallocate((void*)*(int*)((nint)tree + 4), 1u, 32u);
     }
-    internal static unsafe std.xe* GetEnd(std.pz* tree, std.xe* result) {
+    internal static unsafe std.signal_group_map2_iter_b* GetEnd(std.signal_group_map2* tree, std.signal_group_map2_iter_b* result) {
         *(int*)result = *(int*)((nint)tree + 4);
         return result;
     }
@@ -136,25 +136,25 @@ internal partial class Module1
     /// does nothing. The function recurses on the child at offset 8 and loops down the child at
     /// offset 0, so recursion depth grows only along the offset-8 links.
     /// </summary>
-    internal static unsafe void EraseSubtree(std.pw* tree, std.xk* _Rootnode) {
-        std.xk* node = _Rootnode;
+    internal static unsafe void EraseSubtree(std.signal_group_map1* tree, std.signal_group_map1_node* _Rootnode) {
+        std.signal_group_map1_node* node = _Rootnode;
         if (*(sbyte*)((nint)_Rootnode + 13) == 0) {
             do {
-                EraseSubtree(tree, (std.xk*)*(int*)((nint)node + 8));
+                EraseSubtree(tree, (std.signal_group_map1_node*)*(int*)((nint)node + 8));
                 // The next node is read before the current one is freed, because the link is gone
                 // after Deallocate.
-                node = (std.xk*)*(int*)node;
+                node = (std.signal_group_map1_node*)*(int*)node;
                 Deallocate((void*)_Rootnode, 1u, 32u);
                 _Rootnode = node;
             } while (*(sbyte*)((nint)node + 13) == 0);
         }
     }
-    internal static unsafe void EraseSubtree(std.pz* tree, std.xi* _Rootnode) {
-        std.xi* node = _Rootnode;
+    internal static unsafe void EraseSubtree(std.signal_group_map2* tree, std.signal_group_map2_node* _Rootnode) {
+        std.signal_group_map2_node* node = _Rootnode;
         if (*(sbyte*)((nint)_Rootnode + 13) == 0) {
             do {
-                EraseSubtree(tree, (std.xi*)*(int*)((nint)node + 8));
-                node = (std.xi*)*(int*)node;
+                EraseSubtree(tree, (std.signal_group_map2_node*)*(int*)((nint)node + 8));
+                node = (std.signal_group_map2_node*)*(int*)node;
                 Deallocate((void*)_Rootnode, 1u, 32u);
                 _Rootnode = node;
             } while (*(sbyte*)((nint)node + 13) == 0);
@@ -163,7 +163,7 @@ internal partial class Module1
     internal static unsafe void RegisterEmptyExitHandler() {
         _atexit_m((delegate*<void>)(&EmptyExitHandler));
     }
-    internal static unsafe void AppendKeyValuePairs(eka.types.su* vector, eka.vector_detail.ur* inserter, uint n) {
+    internal static unsafe void AppendKeyValuePairs(eka.types.vector_key_value_pair* vector, eka.vector_detail.inserter_copy_key_value_pair* inserter, uint n) {
         // 67108863 is the largest n for which n * 64 fits in 32 bits. Larger n, or too little room
         // between the end (offset 4) and the capacity end (offset 8), goes to ReallocAppendKeyValuePair.
         if (n <= 67108863u) {
@@ -180,7 +180,7 @@ internal partial class Module1
         }
         ReallocAppendKeyValuePair(vector, inserter, n);
     }
-    internal static unsafe void AppendConfigFiles(eka.types.tq* vector, eka.vector_detail.uq* inserter, uint n) {
+    internal static unsafe void AppendConfigFiles(eka.types.vector_config_file* vector, eka.vector_detail.inserter_copy_config_file* inserter, uint n) {
         // 119304647 is the largest n for which n * 36 fits in 32 bits. Otherwise ReallocAppendConfigFile handles the
         // insert.
         if (n <= 119304647u) {
@@ -194,7 +194,7 @@ internal partial class Module1
         }
         ReallocAppendConfigFile(vector, inserter, n);
     }
-    internal static unsafe void DestroyWeakVariant(boost.qi* variant, boost.detail.variant.destroyer* visitor) {
+    internal static unsafe void DestroyWeakVariant(boost.void_weak_ptr_variant* variant, boost.detail.variant.destroyer* visitor) {
         // A negative index marks backup storage. The logical index is -1 - which, e.g. -3 maps to
         // 2. The stored value starts at offset 4.
         int which = *(int*)variant;
@@ -204,26 +204,26 @@ internal partial class Module1
         } else {
             logicalWhich = which;
         }
-        boost.qi.has_fallback_type_ fallback = default;
-        boost.mpl.pu tag = default;
+        boost.void_weak_ptr_variant.has_fallback_type_ fallback = default;
+        boost.mpl.false_ tag = default;
         DestroyWeakVariantValue(which, logicalWhich, visitor, (void*)((nint)variant + 4), tag, fallback, null, null);
     }
     internal static void EmptyExitHandler() {
     }
-    internal static unsafe void DestroySharedPtr(boost.wr* pointer) {
+    internal static unsafe void DestroySharedPtr(boost.shared_ptr_connection_body1* pointer) {
         uint counter = (uint)(*(int*)((nint)pointer + 4));
         if (counter != 0u) {
             ReleaseUseReference(counter);
         }
     }
-    internal static unsafe void DestroySharedPtr(boost.wv* pointer) {
+    internal static unsafe void DestroySharedPtr(boost.shared_ptr_connection_body2* pointer) {
         uint counter = (uint)(*(int*)((nint)pointer + 4));
         if (counter != 0u) {
             ReleaseUseReference(counter);
         }
     }
     internal static unsafe void DestroySlotBase(boost.signals2.slot_base* slot) {
-        DestroyTrackedObjects((std.qx*)slot);
+        DestroyTrackedObjects((std.tracked_object_vector*)slot);
     }
     internal static unsafe void DestroyFunction(boost.yi* function) {
         DestroyFunction((boost.yl*)function);
@@ -237,19 +237,19 @@ internal partial class Module1
     internal static unsafe void DestroyFunctionBase(boost.ym* function) {
         DestroyFunction(function);
     }
-    internal static unsafe eka.tz* AssignAllocatorHolder(eka.tz* self, eka.tz* other) {
-        AssignAllocator((eka.dp*)self, (eka.dp*)other);
+    internal static unsafe eka.user_additional_data_allocator* AssignAllocatorHolder(eka.user_additional_data_allocator* self, eka.user_additional_data_allocator* other) {
+        AssignAllocator((eka.allocator_holder_base*)self, (eka.allocator_holder_base*)other);
         return self;
     }
-    internal static unsafe eka.tx* AssignAllocatorHolder(eka.tx* self, eka.tx* other) {
-        AssignAllocator((eka.dp*)self, (eka.dp*)other);
+    internal static unsafe eka.service_route_allocator* AssignAllocatorHolder(eka.service_route_allocator* self, eka.service_route_allocator* other) {
+        AssignAllocator((eka.allocator_holder_base*)self, (eka.allocator_holder_base*)other);
         return self;
     }
-    internal static unsafe eka.tv* AssignAllocatorHolder(eka.tv* self, eka.tv* other) {
-        AssignAllocator((eka.dp*)self, (eka.dp*)other);
+    internal static unsafe eka.crypto_key_info_allocator* AssignAllocatorHolder(eka.crypto_key_info_allocator* self, eka.crypto_key_info_allocator* other) {
+        AssignAllocator((eka.allocator_holder_base*)self, (eka.allocator_holder_base*)other);
         return self;
     }
-    internal static unsafe void AppendKeyValuePairsFilled(eka.types.su* vector, eka.vector_detail.yf* inserter, uint n) {
+    internal static unsafe void AppendKeyValuePairsFilled(eka.types.vector_key_value_pair* vector, eka.vector_detail.inserter_fill_key_value_pair* inserter, uint n) {
         // Same bound as AppendKeyValuePairs for 64-byte elements. Here FillKeyValuePairs fills the whole range [slot, slot +
         // bytes) before the end advances.
         if (n <= 67108863u) {
@@ -268,7 +268,7 @@ internal partial class Module1
     /// Returns 0 on success, otherwise the converted GetLastError, which must be read straight
     /// after the call.
     /// </summary>
-    internal static unsafe int RemoveFile(eka.types.cr* path) {
+    internal static unsafe int RemoveFile(eka.types.basic_string_wchar* path) {
         int result;
         if (DeleteFileW((char*)*(int*)path) != 0) {
             result = 0;
@@ -280,7 +280,7 @@ internal partial class Module1
     /// <summary>
     /// Uppercases each byte with toupper and returns the end of the output.
     /// </summary>
-    internal static unsafe sbyte* TransformToUpper(sbyte* _First, sbyte* _Last, sbyte* _Dest, kpm.ad.af.__l5.oy* _Func)
+    internal static unsafe sbyte* TransformToUpper(sbyte* _First, sbyte* _Last, sbyte* _Dest, kpm.ad.af.__l5.ToUpperLambda* _Func)
     {
         sbyte* initialFirst = _First;
 
@@ -295,7 +295,7 @@ internal partial class Module1
 
         return _Dest;
     }
-    internal static unsafe int RenameFile(eka.types.cr* from, eka.types.cr* to) {
+    internal static unsafe int RenameFile(eka.types.basic_string_wchar* from, eka.types.basic_string_wchar* to) {
         char* target = (char*)*(int*)to;
         int result;
         if (MoveFileW((char*)*(int*)from, target) != 0) {
@@ -308,7 +308,7 @@ internal partial class Module1
     /// <summary>
     /// The flag crosses as one byte and reaches CopyFileW as 1 or 0.
     /// </summary>
-    internal static unsafe int CopyFileTo(eka.types.cr* source, eka.types.cr* destination, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool bFailIfExists) {
+    internal static unsafe int CopyFileTo(eka.types.basic_string_wchar* source, eka.types.basic_string_wchar* destination, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool bFailIfExists) {
         char* target = (char*)*(int*)destination;
         int result;
         if (CopyFileW((char*)*(int*)source, target, bFailIfExists ? 1 : 0) != 0) {
@@ -318,7 +318,7 @@ internal partial class Module1
         }
         return result;
     }
-    internal static unsafe void CopySharedVariantValue(boost.qh* variant, boost.detail.variant.copy_into* visitor) {
+    internal static unsafe void CopySharedVariantValue(boost.void_shared_ptr_variant* variant, boost.detail.variant.copy_into* visitor) {
         int which = *(int*)variant;
         int logicalWhich;
         if (which < 0) {
@@ -326,15 +326,15 @@ internal partial class Module1
         } else {
             logicalWhich = which;
         }
-        boost.qh.has_fallback_type_ fallback = default;
-        boost.mpl.pu tag = default;
+        boost.void_shared_ptr_variant.has_fallback_type_ fallback = default;
+        boost.mpl.false_ tag = default;
         CopySharedAlternative(which, logicalWhich, visitor, (void*)((nint)variant + 4), tag, fallback, null, null);
     }
     /// <summary>
     /// Destroys 64-byte elements from the last back to the first. A null begin means there is
     /// nothing to destroy.
     /// </summary>
-    internal static unsafe void DestroyKeyValuePairRange(eka.yz* range) {
+    internal static unsafe void DestroyKeyValuePairRange(eka.key_value_pair_range* range) {
         uint first = (uint)(*(int*)range);
         if (first != 0u) {
             app_core.environment.KeyValuePair* begin = (app_core.environment.KeyValuePair*)first;
@@ -348,7 +348,7 @@ internal partial class Module1
     /// <summary>
     /// Reverse destruction over 36-byte elements. A null begin does nothing.
     /// </summary>
-    internal static unsafe void DestroyConfigFileRange(eka.zc* range) {
+    internal static unsafe void DestroyConfigFileRange(eka.config_file_range* range) {
         uint first = (uint)(*(int*)range);
         if (first != 0u) {
             app_core.service_manager.ConfigFile* begin = (app_core.service_manager.ConfigFile*)first;
@@ -364,19 +364,19 @@ internal partial class Module1
     /// otherwise GetReadEnd, and the count is in 2-byte units. The pointers are cleared and the bit
     /// dropped afterwards, so a second call frees nothing.
     /// </summary>
-    internal static unsafe void TidyStringBuffer(std.zh* buffer) {
+    internal static unsafe void TidyStringBuffer(std.wstringbuf* buffer) {
         if ((*(int*)((nint)buffer + 60) & 1) != 0) {
             char* end;
-            if (GetWritePosition((std.zj*)buffer) != null) {
-                end = GetWriteEnd((std.zj*)buffer);
+            if (GetWritePosition((std.wstreambuf*)buffer) != null) {
+                end = GetWriteEnd((std.wstreambuf*)buffer);
             } else {
-                end = GetReadEnd((std.zj*)buffer);
+                end = GetReadEnd((std.wstreambuf*)buffer);
             }
-            uint count = (uint)(int)((nint)end - (nint)GetReadStart((std.zj*)buffer) >> 1);
-            Deallocate((void*)GetReadStart((std.zj*)buffer), count, 2u);
+            uint count = (uint)(int)((nint)end - (nint)GetReadStart((std.wstreambuf*)buffer) >> 1);
+            Deallocate((void*)GetReadStart((std.wstreambuf*)buffer), count, 2u);
         }
-        SetReadArea((std.zj*)buffer, null, null, null);
-        SetWriteArea((std.zj*)buffer, null, null);
+        SetReadArea((std.wstreambuf*)buffer, null, null, null);
+        SetWriteArea((std.wstreambuf*)buffer, null, null);
         *(int*)((nint)buffer + 56) = 0;
         *(int*)((nint)buffer + 60) = *(int*)((nint)buffer + 60) & -2;
     }
@@ -384,7 +384,7 @@ internal partial class Module1
     /// Maps mode bits to state bits. Bit 1 clear gives 4, bit 2 clear adds 2, bit 8 adds 8, and bit
     /// 4 adds 16. Example: mode 9 gives 0 | 2 | 8 = 10.
     /// </summary>
-    internal static unsafe int GetStringBufferState(std.zh* buffer, int _Mode) {
+    internal static unsafe int GetStringBufferState(std.wstringbuf* buffer, int _Mode) {
         int state = 0;
         int readState;
         if ((_Mode & 1) != 0) {
@@ -408,7 +408,7 @@ internal partial class Module1
     /// The raw attribute word is stored even on failure (0xFFFFFFFF, INVALID_FILE_ATTRIBUTES), so
     /// callers must check the result before using type.
     /// </summary>
-    internal static unsafe int QueryFileType(eka.types.cr* path, eka.windows.filesystem.FileType* type) {
+    internal static unsafe int QueryFileType(eka.types.basic_string_wchar* path, eka.windows.filesystem.FileType* type) {
         char* pathChars = (char*)*(int*)path;
         int result = 0;
         uint attributes = GetFileAttributesW(pathChars);
@@ -418,14 +418,14 @@ internal partial class Module1
         }
         return result;
     }
-    internal static unsafe void DestroyWeakVariantValue(int internal_which, int logical_which, boost.detail.variant.destroyer* visitor, void* storage, boost.mpl.pu __unnamed004, boost.qi.has_fallback_type_ no_backup_flag, boost.mpl.zl* __unnamed006, boost.detail.variant.zn* __unnamed007) {
+    internal static unsafe void DestroyWeakVariantValue(int internal_which, int logical_which, boost.detail.variant.destroyer* visitor, void* storage, boost.mpl.false_ __unnamed004, boost.void_weak_ptr_variant.has_fallback_type_ no_backup_flag, boost.mpl.first_which* __unnamed006, boost.detail.variant.weak_variant_step* __unnamed007) {
         // Only indices 0 to 2 are valid. Any other value aborts the process.
         switch (logical_which) {
             case 0:
-                DestroyWeakPtr((boost.qv*)storage);
+                DestroyWeakPtr((boost.weak_ptr_trackable*)storage);
                 break;
             case 1:
-                DestroyWeakPtr((boost.qy*)storage);
+                DestroyWeakPtr((boost.weak_ptr_void*)storage);
                 break;
             case 2:
                 DestroyForeignWeakPtr((boost.signals2.detail.foreign_void_weak_ptr*)storage, 0u);
@@ -438,7 +438,7 @@ internal partial class Module1
     /// <summary>
     /// Byte distance halved gives the count of wide characters.
     /// </summary>
-    internal static unsafe uint GetPathLength(eka.types.xx* path) {
+    internal static unsafe uint GetPathLength(eka.types.range_wchar* path) {
         return (uint)(*(int*)((nint)path + 4) - *(int*)path >> 1);
     }
     internal static unsafe void FreeAalBuffer(eka.types.aal* buffer) {
@@ -451,11 +451,11 @@ internal partial class Module1
     /// Destroys the member at offset 4 of each 20-byte record, then sets the end equal to the begin
     /// so the range reads as empty.
     /// </summary>
-    internal static unsafe void ClearKeyData(eka.types.aak* keys) {
+    internal static unsafe void ClearKeyData(eka.types.vector_key_data* keys) {
         crypto.KeyData* end = (crypto.KeyData*)*(int*)((nint)keys + 4);
         crypto.KeyData* current = (crypto.KeyData*)*(int*)keys;
         while (current != end) {
-            DestroyByteVector((eka.types.jj*)((nint)current + 4));
+            DestroyByteVector((eka.types.vector_uint8*)((nint)current + 4));
             current = (crypto.KeyData*)((nint)current + 20);
         }
         *(int*)((nint)keys + 4) = *(int*)keys;
@@ -507,7 +507,7 @@ internal partial class Module1
     /// Scans a fixed 13-character field. Without a terminator it returns the field end (26 bytes
     /// on).
     /// </summary>
-    internal static unsafe char* FindLiteralEnd(g.fd* path) {
+    internal static unsafe char* FindLiteralEnd(g.wchar_array_13* path) {
         char* current = (char*)path;
         for (uint remaining = 13u; remaining > 0u; remaining--) {
             if (*current == '\0') {
@@ -558,7 +558,7 @@ internal partial class Module1
         }
         return (char*)((int)(length * 2u) + (nint)text);
     }
-    internal static unsafe void CopyWeakVariantValue(boost.qi* variant, boost.detail.variant.copy_into* visitor) {
+    internal static unsafe void CopyWeakVariantValue(boost.void_weak_ptr_variant* variant, boost.detail.variant.copy_into* visitor) {
         int which = *(int*)variant;
         int logicalWhich;
         if (which < 0) {
@@ -566,8 +566,8 @@ internal partial class Module1
         } else {
             logicalWhich = which;
         }
-        boost.qi.has_fallback_type_ fallback = default;
-        boost.mpl.pu tag = default;
+        boost.void_weak_ptr_variant.has_fallback_type_ fallback = default;
+        boost.mpl.false_ tag = default;
         CopyWeakAlternative(which, logicalWhich, visitor, (void*)((nint)variant + 4), tag, fallback, null, null);
     }
     internal static unsafe char* FindTextEnd(char* text) {
@@ -592,7 +592,7 @@ internal partial class Module1
     /// Below that they are inline in the object. The result is begin plus size (offset 16) in wide
     /// units, e.g. size 5 gives chars + 10 bytes.
     /// </summary>
-    internal static unsafe std.bo* WStringEnd(std.rk* str, std.bo* result) {
+    internal static unsafe std.wstring_const_iterator* WStringEnd(std.wstring* str, std.wstring_const_iterator* result) {
         char* chars;
         if (8u <= (uint)(*(int*)((nint)str + 20))) {
             chars = (char*)*(int*)str;
@@ -602,7 +602,7 @@ internal partial class Module1
         *(int*)result = (int)(*(int*)((nint)str + 16) * 2 + (nint)chars);
         return result;
     }
-    internal static unsafe std.bo* WStringBegin(std.rk* str, std.bo* result) {
+    internal static unsafe std.wstring_const_iterator* WStringBegin(std.wstring* str, std.wstring_const_iterator* result) {
         char* chars;
         if (8u <= (uint)(*(int*)((nint)str + 20))) {
             chars = (char*)*(int*)str;
@@ -615,7 +615,7 @@ internal partial class Module1
     /// <summary>
     /// Narrow variant. The inline limit is 16 characters instead of 8.
     /// </summary>
-    internal static unsafe std.br* StringBegin(std.dl* str, std.br* result) {
+    internal static unsafe std.narrow_string_iterator* StringBegin(std.narrow_string* str, std.narrow_string_iterator* result) {
         sbyte* chars;
         if (16u <= (uint)(*(int*)((nint)str + 20))) {
             chars = (sbyte*)*(int*)str;
@@ -625,7 +625,7 @@ internal partial class Module1
         *(int*)result = (int)chars;
         return result;
     }
-    internal static unsafe std.bq* WStringEnd(std.rk* str, std.bq* result) {
+    internal static unsafe std.wstring_mutable_iterator* WStringEnd(std.wstring* str, std.wstring_mutable_iterator* result) {
         char* chars;
         if (8u <= (uint)(*(int*)((nint)str + 20))) {
             chars = (char*)*(int*)str;
@@ -657,7 +657,7 @@ internal partial class Module1
     internal static bool IsSlashOrBackslash([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U2)] char ch) {
         return '\\' == ch || '/' == ch;
     }
-    internal static unsafe std.bq* WStringBegin(std.rk* str, std.bq* result) {
+    internal static unsafe std.wstring_mutable_iterator* WStringBegin(std.wstring* str, std.wstring_mutable_iterator* result) {
         char* chars;
         if (8u <= (uint)(*(int*)((nint)str + 20))) {
             chars = (char*)*(int*)str;
@@ -677,7 +677,7 @@ internal partial class Module1
     /// (including the terminator) are copied. Otherwise target takes the heap pointer and the
     /// source's pointer is zeroed, so the block has one holder.
     /// </summary>
-    internal static unsafe void AssignRvalueWString(std.rk* target, std.rk* _Right) {
+    internal static unsafe void AssignRvalueWString(std.wstring* target, std.wstring* _Right) {
         if ((uint)(*(int*)((nint)_Right + 20)) < 8u) {
             uint count = (uint)(*(int*)((nint)_Right + 16) + 1);
             if (count != 0u) {
@@ -696,7 +696,7 @@ internal partial class Module1
     /// <summary>
     /// Same as AssignRvalueWString for narrow strings. Here the inline limit is 16 bytes.
     /// </summary>
-    internal static unsafe void AssignRvalueString(std.dl* target, std.dl* _Right) {
+    internal static unsafe void AssignRvalueString(std.narrow_string* target, std.narrow_string* _Right) {
         if ((uint)(*(int*)((nint)_Right + 20)) < 16u) {
             uint count = (uint)(*(int*)((nint)_Right + 16) + 1);
             if (count != 0u) {
@@ -715,7 +715,7 @@ internal partial class Module1
     /// <summary>
     /// Null or empty text gives length 0.
     /// </summary>
-    internal static unsafe eka.types.cr* AssignEkaString(eka.types.cr* target, char* s) {
+    internal static unsafe eka.types.basic_string_wchar* AssignEkaString(eka.types.basic_string_wchar* target, char* s) {
         char* cursor = s;
         uint length = 0u;
         if (s != null && *s != '\0') {
@@ -771,14 +771,14 @@ internal partial class Module1
     }
     internal static unsafe void DestroyAcu(std.acu* value) {
     }
-    internal static unsafe void DestroyCharPointer(std.aax* value, char** _Ptr) {
+    internal static unsafe void DestroyCharPointer(std.wchar_allocator* value, char** _Ptr) {
     }
     /// <summary>
     /// Waits without a timeout and without alerts. WAIT_OBJECT_0 (0) gives 0 and WAIT_ABANDONED
     /// (128) gives a fixed code. Any other result, including WAIT_FAILED, is converted from
     /// GetLastError.
     /// </summary>
-    internal static unsafe int WaitOnHandle(eka.detail.qs* handle) {
+    internal static unsafe int WaitOnHandle(eka.detail.WaitableHandleHolder* handle) {
         int result;
         uint wait = WaitForSingleObjectEx(*(int*)handle, uint.MaxValue, 0);
         switch (wait) {
@@ -795,7 +795,7 @@ internal partial class Module1
         return result;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool AreEkaStringsEqual(eka.types.cr* x, eka.types.cr* y) {
+    internal static unsafe bool AreEkaStringsEqual(eka.types.basic_string_wchar* x, eka.types.basic_string_wchar* y) {
         uint length = (uint)(*(int*)((nint)y + 4));
         if (*(int*)((nint)x + 4) != (int)length) {
             return false;
@@ -809,8 +809,8 @@ internal partial class Module1
         }
         return true;
     }
-    internal static unsafe eka.he* AssignAllocatorHolder(eka.he* self, eka.he* other) {
-        AssignAllocator((eka.dp*)self, (eka.dp*)other);
+    internal static unsafe eka.allocator_holder* AssignAllocatorHolder(eka.allocator_holder* self, eka.allocator_holder* other) {
+        AssignAllocator((eka.allocator_holder_base*)self, (eka.allocator_holder_base*)other);
         return self;
     }
     /// <summary>
@@ -818,14 +818,14 @@ internal partial class Module1
     /// pointers and lengths are saved first, because the fields are swapped before any character is
     /// moved.
     /// </summary>
-    internal static unsafe void SwapEkaString(eka.types.cr* self, eka.types.cr* other) {
+    internal static unsafe void SwapEkaString(eka.types.basic_string_wchar* self, eka.types.basic_string_wchar* other) {
         char* selfChars = (char*)*(int*)self;
         uint selfLength = (uint)(*(int*)((nint)self + 4));
         char* selfBuffer = (char*)((nint)self + 16);
         char* otherChars = (char*)*(int*)other;
         uint otherLength = (uint)(*(int*)((nint)other + 4));
         char* otherBuffer = (char*)((nint)other + 16);
-        SwapAllocator((eka.he*)((nint)self + 12), (eka.he*)((nint)other + 12));
+        SwapAllocator((eka.allocator_holder*)((nint)self + 12), (eka.allocator_holder*)((nint)other + 12));
         int capacity = *(int*)((nint)self + 8);
         *(int*)((nint)self + 8) = *(int*)((nint)other + 8);
         *(int*)((nint)other + 8) = capacity;
@@ -895,7 +895,7 @@ internal partial class Module1
     /// <summary>
     /// A zero handle is skipped. A failed close is converted, but the result is dropped.
     /// </summary>
-    internal static unsafe void CloseHeldHandle(eka.detail.qs* handle) {
+    internal static unsafe void CloseHeldHandle(eka.detail.WaitableHandleHolder* handle) {
         uint value = (uint)(*(int*)handle);
         if (value != 0u && CloseHandle(value) == 0) {
             HResultFromWin32(GetLastError());
@@ -913,7 +913,7 @@ internal partial class Module1
     internal static unsafe void DestroyObjectHolder(eka.aem* holder) {
         ReleaseHeldObject((eka.detail.aex*)holder);
     }
-    internal static unsafe kpm.ui.proxy.IProxySettingController* GetProxySettingController(eka.aen* holder) {
+    internal static unsafe kpm.ui.proxy.IProxySettingController* GetProxySettingController(eka.proxy_setting_controller_ptr* holder) {
         return (kpm.ui.proxy.IProxySettingController*)*(int*)holder;
     }
 }

@@ -13,34 +13,34 @@ using System.Runtime.InteropServices;
 
 internal partial class Module1
 {
-	internal unsafe static void* GetLocalDeleter([In] boost.detail.aag* self, [In] type_info* type)
+	internal unsafe static void* GetLocalDeleter([In] boost.detail.sp_counted_impl_invocation_state_uw* self, [In] type_info* type)
 	{
 		return null;
 	}
 
-	internal unsafe static void Dispose([In] boost.detail.aag* self)
+	internal unsafe static void Dispose([In] boost.detail.sp_counted_impl_invocation_state_uw* self)
 	{
-		DeleteInvocationState(*(boost.signals2.detail.uw.invocation_state**)((IntPtr)self + 12));
+		DeleteInvocationState(*(boost.signals2.detail.signal_impl_uw.invocation_state**)((IntPtr)self + 12));
 	}
 
-	internal unsafe static void* GetUntypedDeleter([In] boost.detail.aah* self)
+	internal unsafe static void* GetUntypedDeleter([In] boost.detail.sp_counted_impl_invocation_state_uv* self)
 	{
 		return null;
 	}
 
-	internal unsafe static void* GetDeleter([In] boost.detail.aah* self, [In] type_info* type)
+	internal unsafe static void* GetDeleter([In] boost.detail.sp_counted_impl_invocation_state_uv* self, [In] type_info* type)
 	{
 		return null;
 	}
 
-	internal unsafe static void* GetLocalDeleter([In] boost.detail.aah* self, [In] type_info* type)
+	internal unsafe static void* GetLocalDeleter([In] boost.detail.sp_counted_impl_invocation_state_uv* self, [In] type_info* type)
 	{
 		return null;
 	}
 
-	internal unsafe static void Dispose([In] boost.detail.aah* self)
+	internal unsafe static void Dispose([In] boost.detail.sp_counted_impl_invocation_state_uv* self)
 	{
-		DeleteInvocationState(*(boost.signals2.detail.uv.invocation_state**)((IntPtr)self + 12));
+		DeleteInvocationState(*(boost.signals2.detail.signal_impl_uv.invocation_state**)((IntPtr)self + 12));
 	}
 
 	internal unsafe static void* GetStoredDeleter([In] boost.detail.aai* self)
@@ -57,12 +57,12 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static void FreeNode([In] pw* self, [In] xk* _Newnode)
+	internal unsafe static void FreeNode([In] signal_group_map1* self, [In] signal_group_map1_node* _Newnode)
 	{
 		Deallocate((void*)_Newnode, 1u, 32u);
 	}
 
-	internal unsafe static void FreeNode([In] pz* self, [In] xi* _Newnode)
+	internal unsafe static void FreeNode([In] signal_group_map2* self, [In] signal_group_map2_node* _Newnode)
 	{
 		Deallocate((void*)_Newnode, 1u, 32u);
 	}
@@ -78,7 +78,7 @@ internal partial class Module1
 	/// <summary>
 	/// Null is allowed. The object is destroyed before its 16 bytes are freed.
 	/// </summary>
-	internal unsafe static void DeleteInvocationState([In] boost.signals2.detail.uv.invocation_state* x)
+	internal unsafe static void DeleteInvocationState([In] boost.signals2.detail.signal_impl_uv.invocation_state* x)
 	{
 		if (x != null)
 		{
@@ -87,7 +87,7 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static void DeleteInvocationState([In] boost.signals2.detail.uw.invocation_state* x)
+	internal unsafe static void DeleteInvocationState([In] boost.signals2.detail.signal_impl_uw.invocation_state* x)
 	{
 		if (x != null)
 		{
@@ -116,54 +116,54 @@ internal partial class Module1
 		delete(*(void**)((IntPtr)self + 12), 1u);
 	}
 
-	internal unsafe static void* GetUntypedDeleter([In] boost.detail.aaq* self)
+	internal unsafe static void* GetUntypedDeleter([In] boost.detail.sp_counted_impl_signal_mutex* self)
 	{
 		return null;
 	}
 
-	internal unsafe static void* GetDeleter([In] boost.detail.aaq* self, [In] type_info* type)
+	internal unsafe static void* GetDeleter([In] boost.detail.sp_counted_impl_signal_mutex* self, [In] type_info* type)
 	{
 		return null;
 	}
 
-	internal unsafe static void* GetLocalDeleter([In] boost.detail.aaq* self, [In] type_info* type)
+	internal unsafe static void* GetLocalDeleter([In] boost.detail.sp_counted_impl_signal_mutex* self, [In] type_info* type)
 	{
 		return null;
 	}
 
-	internal unsafe static void Dispose([In] boost.detail.aaq* self)
+	internal unsafe static void Dispose([In] boost.detail.sp_counted_impl_signal_mutex* self)
 	{
 		DeleteSignalMutex(*(boost.signals2.mutex**)((IntPtr)self + 12));
 	}
 
-	internal unsafe static void* GetUntypedDeleter([In] boost.detail.aas* self)
+	internal unsafe static void* GetUntypedDeleter([In] boost.detail.sp_counted_impl_signal_impl_uw* self)
 	{
 		return null;
 	}
 
-	internal unsafe static void* GetDeleter([In] boost.detail.aas* self, [In] type_info* type)
+	internal unsafe static void* GetDeleter([In] boost.detail.sp_counted_impl_signal_impl_uw* self, [In] type_info* type)
 	{
 		return null;
 	}
 
-	internal unsafe static void* GetLocalDeleter([In] boost.detail.aas* self, [In] type_info* type)
+	internal unsafe static void* GetLocalDeleter([In] boost.detail.sp_counted_impl_signal_impl_uw* self, [In] type_info* type)
 	{
 		return null;
 	}
 
-	internal unsafe static void Dispose([In] boost.detail.aas* self)
+	internal unsafe static void Dispose([In] boost.detail.sp_counted_impl_signal_impl_uw* self)
 	{
-		DeleteSignalImpl(*(boost.signals2.detail.uw**)((IntPtr)self + 12));
+		DeleteSignalImpl(*(boost.signals2.detail.signal_impl_uw**)((IntPtr)self + 12));
 	}
 
 	/// <summary>
 	/// Drops the counted reference at node offset 24 if one is present, then frees the 28-byte
 	/// node.
 	/// </summary>
-	internal unsafe static void FreeNode([In] tf* self, [In] vw* _Newnode)
+	internal unsafe static void FreeNode([In] signals2_ptr_map1* self, [In] signals2_ptr_map1_node* _Newnode)
 	{
-		wy* value = (wy*)((IntPtr)_Newnode + 16);
-		boost.ye* counted = (boost.ye*)((IntPtr)value + 4);
+		signals2_ptr_map1_value* value = (signals2_ptr_map1_value*)((IntPtr)_Newnode + 16);
+		boost.shared_ptr_signals2_tg* counted = (boost.shared_ptr_signals2_tg*)((IntPtr)value + 4);
 		uint counter = (uint)(*(int*)((IntPtr)counted + 4));
 		if (counter != 0u)
 		{
@@ -172,19 +172,19 @@ internal partial class Module1
 		Deallocate((void*)_Newnode, 1u, 28u);
 	}
 
-	internal unsafe static boost.qh* InvokeLockVisitorUnrolled([In] boost.qh* self, int logicalWhich, [In] boost.detail.variant.yy* visitor, void* storage, [In] boost.detail.variant.apply_visitor_unrolled* unrolled, boost.qi.has_fallback_type_ fallback, int internalWhich)
+	internal unsafe static boost.void_shared_ptr_variant* InvokeLockVisitorUnrolled([In] boost.void_shared_ptr_variant* self, int logicalWhich, [In] boost.detail.variant.invoke_lock_visitor* visitor, void* storage, [In] boost.detail.variant.apply_visitor_unrolled* unrolled, boost.void_weak_ptr_variant.has_fallback_type_ fallback, int internalWhich)
 	{
 		abort();
 		return null;
 	}
 
-	internal unsafe static boost.qh* LockVisitationPastEnd([In] boost.qh* self, int internalWhich, int logicalWhich, [In] boost.detail.variant.yy* visitor, void* storage, boost.mpl.qj isUnrolled, boost.qi.has_fallback_type_ fallback, boost.mpl.aed* which, [In] boost.detail.variant.zz* step)
+	internal unsafe static boost.void_shared_ptr_variant* LockVisitationPastEnd([In] boost.void_shared_ptr_variant* self, int internalWhich, int logicalWhich, [In] boost.detail.variant.invoke_lock_visitor* visitor, void* storage, boost.mpl.true_ isUnrolled, boost.void_weak_ptr_variant.has_fallback_type_ fallback, boost.mpl.next_which* which, [In] boost.detail.variant.weak_variant_end_step* step)
 	{
 		abort();
 		return null;
 	}
 
-	internal unsafe static void DeleteSignalImpl([In] boost.signals2.detail.uw* x)
+	internal unsafe static void DeleteSignalImpl([In] boost.signals2.detail.signal_impl_uw* x)
 	{
 		if (x != null)
 		{
@@ -203,22 +203,22 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static void DeleteCombiner([In] boost.signals2.vs* x)
+	internal unsafe static void DeleteCombiner([In] boost.signals2.signal_combiner* x)
 	{
 		delete((void*)x, 1u);
 	}
 
-	internal unsafe static rk* RelocateWStrings([In] rk* begin, [In] rk* end, [In] rk* @out)
+	internal unsafe static wstring* RelocateWStrings([In] wstring* begin, [In] wstring* end, [In] wstring* @out)
 	{
-		rk* source = begin;
-		rk* destination = @out;
+		wstring* source = begin;
+		wstring* destination = @out;
 		if ((IntPtr)begin != (IntPtr)end)
 		{
 			do
 			{
 				MoveConstructWString(destination, source);
-				source = (rk*)((IntPtr)source + 24);
-				destination = (rk*)((IntPtr)destination + 24);
+				source = (wstring*)((IntPtr)source + 24);
+				destination = (wstring*)((IntPtr)destination + 24);
 			}
 			while ((IntPtr)source != (IntPtr)end);
 		}
@@ -231,9 +231,9 @@ internal partial class Module1
 	/// Releases the count word of each 8-byte element in [_First, _Last). The elements themselves
 	/// are not freed.
 	/// </summary>
-	internal unsafe static void DestroySharedPointers([In] boost.qw* _First, [In] boost.qw* _Last)
+	internal unsafe static void DestroySharedPointers([In] boost.shared_ptr_void* _First, [In] boost.shared_ptr_void* _Last)
 	{
-		boost.qw* current = _First;
+		boost.shared_ptr_void* current = _First;
 		if ((IntPtr)_First != (IntPtr)_Last)
 		{
 			do
@@ -243,7 +243,7 @@ internal partial class Module1
 				{
 					ReleaseUseReference(counter);
 				}
-				current = (boost.qw*)((IntPtr)current + 8);
+				current = (boost.shared_ptr_void*)((IntPtr)current + 8);
 			}
 			while ((IntPtr)current != (IntPtr)_Last);
 		}
@@ -269,12 +269,12 @@ internal partial class Module1
 		return 0;
 	}
 
-	internal unsafe static void DestroyCharVector([In] ahg* self)
+	internal unsafe static void DestroyCharVector([In] wchar_vector* self)
 	{
 		TidyCharVector(self);
 	}
 
-	internal unsafe static void TidyCharVector([In] ahg* self)
+	internal unsafe static void TidyCharVector([In] wchar_vector* self)
 	{
 		uint first = (uint)(*(int*)self);
 		if (first != 0u)
@@ -318,7 +318,7 @@ internal partial class Module1
 	/// Fills _Count chars from _Off with _Ch. There is no bounds check, so _Off + _Count must lie
 	/// within the current capacity.
 	/// </summary>
-	internal unsafe static void FillWStringChars([In] rk* self, uint _Off, uint _Count, [In][MarshalAs(UnmanagedType.U2)] char _Ch)
+	internal unsafe static void FillWStringChars([In] wstring* self, uint _Off, uint _Count, [In][MarshalAs(UnmanagedType.U2)] char _Ch)
 	{
 		char* data;
 		// The capacity word at offset 20 picks the storage. At 8 or more the characters sit in a
@@ -350,7 +350,7 @@ internal partial class Module1
 	/// Resizes the string. Shrinking stores the new length and writes a terminator at
 	/// data[_Newsize]. Growing hands the extra (_Newsize - size) chars of _Ch to AppendRepeatedChar.
 	/// </summary>
-	internal unsafe static void ResizeWString([In] rk* self, uint _Newsize, [In][MarshalAs(UnmanagedType.U2)] char _Ch)
+	internal unsafe static void ResizeWString([In] wstring* self, uint _Newsize, [In][MarshalAs(UnmanagedType.U2)] char _Ch)
 	{
 		uint size = (uint)(*(int*)((IntPtr)self + 16));
 		if (_Newsize <= size)
@@ -399,23 +399,23 @@ internal partial class Module1
 
 	internal unsafe static kpm.FileSignatureChecker* ConstructFileSignatureChecker([In] kpm.FileSignatureChecker* self)
 	{
-		ConstructWStringStream((ahj*)self, 3, 1);
+		ConstructWStringStream((wstringstream*)self, 3, 1);
 		return self;
 	}
 
-	internal unsafe static void DestroyWStringStream([In] ahj* self)
+	internal unsafe static void DestroyWStringStream([In] wstringstream* self)
 	{
-		ahj* inner = (ahj*)((IntPtr)self + 104);
+		wstringstream* inner = (wstringstream*)((IntPtr)self + 104);
 		DestroyWStringStreamAtIos(inner);
-		DestroyBasicIos((zk*)inner);
+		DestroyBasicIos((wios*)inner);
 	}
 
-	internal unsafe static void DestroyFileWalker([In] eka.filesystem.ahk* self)
+	internal unsafe static void DestroyFileWalker([In] eka.filesystem.FileWalker* self)
 	{
-		DestroyFindStack((eka.filesystem.ahk.Stack*)((IntPtr)self + 4));
+		DestroyFindStack((eka.filesystem.FileWalker.Stack*)((IntPtr)self + 4));
 	}
 
-	internal unsafe static eka.filesystem.FileFind* GetCurrentSearch([In] eka.filesystem.ahk* self)
+	internal unsafe static eka.filesystem.FileFind* GetCurrentSearch([In] eka.filesystem.FileWalker* self)
 	{
 		// When the count at offset 20 is zero the stack is empty and null is returned instead of
 		// reading the top.
@@ -423,24 +423,24 @@ internal partial class Module1
 		{
 			return null;
 		}
-		ahl* stack = (ahl*)((IntPtr)self + 4);
+		deque_file_find_ptr* stack = (deque_file_find_ptr*)((IntPtr)self + 4);
 		return *(eka.filesystem.FileFind**)DequeBack(stack);
 	}
 
-	internal unsafe static void PopSearch([In] eka.filesystem.ahk.Stack* self)
+	internal unsafe static void PopSearch([In] eka.filesystem.FileWalker.Stack* self)
 	{
 		// The top search is closed before it is freed, and only then is the entry popped. Freeing
 		// first would leak the native search handle.
-		eka.filesystem.FileFind* top = *(eka.filesystem.FileFind**)StackTop((ahl*)self);
+		eka.filesystem.FileFind* top = *(eka.filesystem.FileFind**)StackTop((deque_file_find_ptr*)self);
 		if (top != null)
 		{
-			CloseFindHandle((ahq*)top);
+			CloseFindHandle((find_handle_holder*)top);
 			delete((void*)top, 596u);
 		}
-		PopBack((ahl*)self);
+		PopBack((deque_file_find_ptr*)self);
 	}
 
-	internal unsafe static void SetStringBufferText([In] zh* self, [In] rk* _Newstr)
+	internal unsafe static void SetStringBufferText([In] wstringbuf* self, [In] wstring* _Newstr)
 	{
 		TidyStringBuffer(self);
 		char* data;
@@ -460,7 +460,7 @@ internal partial class Module1
 	{
 	}
 
-	internal unsafe static void FreeContainerProxy([In] ahm* self)
+	internal unsafe static void FreeContainerProxy([In] deque_base_file_find_ptr* self)
 	{
 		Deallocate(*(void**)self, 1u, 8u);
 		*(int*)self = 0;
@@ -470,7 +470,7 @@ internal partial class Module1
 	/// A handle of 0xFFFFFFFF (INVALID_HANDLE_VALUE) was never opened and is not closed. A failed
 	/// FindClose is passed to HResultFromWin32 with the Win32 error.
 	/// </summary>
-	internal unsafe static void CloseFindHandle([In] ahq* self)
+	internal unsafe static void CloseFindHandle([In] find_handle_holder* self)
 	{
 		uint handle = (uint)(*(int*)self);
 		bool isValid = handle != uint.MaxValue;
@@ -488,17 +488,17 @@ internal partial class Module1
 	{
 	}
 
-	internal unsafe static void DestroyFileFindPointer([In] aht* self)
+	internal unsafe static void DestroyFileFindPointer([In] unique_ptr_file_find* self)
 	{
 		eka.filesystem.FileFind* find = *(eka.filesystem.FileFind**)self;
 		if (find != null)
 		{
-			CloseFindHandle((ahq*)find);
+			CloseFindHandle((find_handle_holder*)find);
 			delete((void*)find, 596u);
 		}
 	}
 
-	internal unsafe static void ReleaseBuffer([In] ahv* self, [In] ahx* deleter)
+	internal unsafe static void ReleaseBuffer([In] eka_wide_string_buffer* self, [In] eka_wide_string_deleter* deleter)
 	{
 		uint length = (uint)(*(int*)((IntPtr)self + 8));
 		// A heap buffer is in use only when the length is non-zero and the data pointer differs
@@ -511,12 +511,12 @@ internal partial class Module1
 			// released at once.
 			if (deleter != null)
 			{
-				ahv* allocator = (ahv*)((IntPtr)self + 12);
+				eka_wide_string_buffer* allocator = (eka_wide_string_buffer*)((IntPtr)self + 12);
 				uint count = length;
 				char* buffer = *(char**)self;
 				FreeDeleterBuffer(deleter);
 				*(char**)deleter = buffer;
-				*(ahv**)((IntPtr)deleter + 4) = allocator;
+				*(eka_wide_string_buffer**)((IntPtr)deleter + 4) = allocator;
 				*(int*)((IntPtr)deleter + 8) = (int)count + 1;
 			}
 			else
@@ -526,13 +526,13 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static void DestroyDeleter([In] ahx* self)
+	internal unsafe static void DestroyDeleter([In] eka_wide_string_deleter* self)
 	{
 		FreeDeleterBuffer(self);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool AreRangesEqual([In] xx* l, [In] xx* r)
+	internal unsafe static bool AreRangesEqual([In] range_wchar* l, [In] range_wchar* r)
 	{
 		bool result;
 		int leftEnd = *(int*)((IntPtr)l + 4);
@@ -592,7 +592,7 @@ internal partial class Module1
 		void* handle = CreateFileW(fileName, dwDesiredAccess, dwShareMode, null, disposition, flagsAndAttributes, null);
 		// Any handle already held is released before the new one is stored, including when the
 		// open failed. On failure the object holds INVALID_HANDLE_VALUE.
-		CloseFileHandle((eka.detail.gl*)self);
+		CloseFileHandle((eka.detail.FileHandleHolder*)self);
 		*(void**)self = handle;
 		if ((IntPtr)handle != new IntPtr(-1))
 		{
@@ -613,7 +613,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool IsAbsolutePath([In] cr* path)
+	internal unsafe static bool IsAbsolutePath([In] basic_string_wchar* path)
 	{
 		int result;
 		if (!HasNetworkRoot(path) && !HasDriveRoot(path))
@@ -627,15 +627,15 @@ internal partial class Module1
 		return (byte)result != 0;
 	}
 
-	internal unsafe static eka.filesystem.ahk.Stack.Entry** CopyPointers([In] eka.filesystem.ahk.Stack.Entry** _First, [In] eka.filesystem.ahk.Stack.Entry** _Last, [In] eka.filesystem.ahk.Stack.Entry** _Dest)
+	internal unsafe static eka.filesystem.FileWalker.Stack.Entry** CopyPointers([In] eka.filesystem.FileWalker.Stack.Entry** _First, [In] eka.filesystem.FileWalker.Stack.Entry** _Last, [In] eka.filesystem.FileWalker.Stack.Entry** _Dest)
 	{
 		uint length = (uint)(int)((byte*)_Last - (byte*)_First);
 		memmove((void*)_Dest, (void*)_First, length);
-		return (eka.filesystem.ahk.Stack.Entry**)((IntPtr)_Dest + (int)length);
+		return (eka.filesystem.FileWalker.Stack.Entry**)((IntPtr)_Dest + (int)length);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool EqualChars([In] char* _First1, [In] char* _Last1, [In] char* _First2, [In] bw* _Pred)
+	internal unsafe static bool EqualChars([In] char* _First1, [In] char* _Last1, [In] char* _First2, [In] wchar_equal_predicate* _Pred)
 	{
 		// Compares byte by byte over the span of the first range. _Pred is never consulted, so the
 		// result is exact equality only.
@@ -654,7 +654,7 @@ internal partial class Module1
 		return true;
 	}
 
-	internal unsafe static int AssignCString([In] char* inPath, [In] cr* outPath)
+	internal unsafe static int AssignCString([In] char* inPath, [In] basic_string_wchar* outPath)
 	{
 		// A null or empty inPath gives length 0, so outPath receives an empty string. This path
 		// always returns 0.
@@ -730,12 +730,12 @@ internal partial class Module1
 
 	internal unsafe static void DestroyPermanentSettings([In] PermanentSettings* self)
 	{
-		DestroyPermanentSettingsBase((amb*)self);
+		DestroyPermanentSettingsBase((PermanentSettingsBase*)self);
 	}
 
-	internal unsafe static void DestroyAiw([In] aiw* self)
+	internal unsafe static void DestroyPermanentSettingsObject([In] PermanentSettingsObject* self)
 	{
-		DestroyPermanentSettingsBase((amb*)self);
+		DestroyPermanentSettingsBase((PermanentSettingsBase*)self);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -802,7 +802,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool IsUrlIgnored([In] WebAccountProviderImpl* self, [In] cr* url)
+	internal unsafe static bool IsUrlIgnored([In] WebAccountProviderImpl* self, [In] basic_string_wchar* url)
 	{
 		// The url is normalised before matching. An empty result always counts as not ignored.
 		List<string> list = GetIgnoredUrlPrefixes(self);
@@ -832,22 +832,22 @@ internal partial class Module1
 
 	internal unsafe static void DestroyOperateByCurrentUser([In] OperateByCurrentUserImpl* self)
 	{
-		DestroyOperateByCurrentUserBase((alw*)self);
+		DestroyOperateByCurrentUserBase((OperateByCurrentUserBase*)self);
 	}
 
-	internal unsafe static void DestroyAje([In] aje* self)
+	internal unsafe static void DestroyOperateByCurrentUserObject([In] OperateByCurrentUserObject* self)
 	{
-		DestroyOperateByCurrentUserBase((alw*)self);
+		DestroyOperateByCurrentUserBase((OperateByCurrentUserBase*)self);
 	}
 
 	internal unsafe static void DestroySettingsExporter([In] SettingsExporter* self)
 	{
-		DestroySettingsExporterBase((alu*)self);
+		DestroySettingsExporterBase((SettingsExporterBase*)self);
 	}
 
-	internal unsafe static void DestroyAjf([In] ajf* self)
+	internal unsafe static void DestroySettingsExporterObject([In] SettingsExporterObject* self)
 	{
-		DestroySettingsExporterBase((alu*)self);
+		DestroySettingsExporterBase((SettingsExporterBase*)self);
 	}
 
 	internal static int ekaCanUnloadModule()
@@ -1041,157 +1041,157 @@ internal partial class Module1
 		return -2147483581;
 	}
 
-	internal unsafe static int CreateInstance([In] ajh* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] Factory57A877EA* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
 		return CreateObject57A877EA(sl, iid, @out);
 	}
 
-	internal unsafe static int CreateInstance([In] ajj* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] Factory5A0799A5* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
 		return CreateObject5A0799A5(sl, iid, @out);
 	}
 
-	internal unsafe static int CreateInstance([In] ajl* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] Factory6BE03AB1* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
 		return CreateObject6BE03AB1(sl, iid, @out);
 	}
 
-	internal unsafe static int CreateInstance([In] ajn* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] Factory8F1C4AAE* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
 		return CreateObject8F1C4AAE(sl, iid, @out);
 	}
 
-	internal unsafe static int CreateInstance([In] ajp* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] FactoryAED10B24* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
 		return CreateObjectAED10B24(sl, iid, @out);
 	}
 
-	internal unsafe static int CreateInstance([In] ajr* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] Factory169FF144* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
 		return CreateObject169FF144(sl, iid, @out);
 	}
 
-	internal unsafe static int CreateInstance([In] ajt* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] FactoryD5210374* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
 		return CreateObjectD5210374(sl, iid, @out);
 	}
 
-	internal unsafe static int CreateInstance([In] ajv* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] Factory3A9229EF* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
 		return CreateObject3A9229EF(sl, iid, @out);
 	}
 
-	internal unsafe static int CreateInstance([In] ajx* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] FactoryC08B1063* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
 		return CreateObjectC08B1063(sl, iid, @out);
 	}
 
-	internal unsafe static int CreateInstance([In] ajz* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] FactoryC4A7809B* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
 		return CreateObjectC4A7809B(sl, iid, @out);
 	}
 
-	internal unsafe static int CreateInstance([In] akb* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] Factory4AE442D0* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
 		return CreateObject4AE442D0(sl, iid, @out);
 	}
 
-	internal unsafe static int CreateInstance([In] akd* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] FactoryF9B93ECF* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
 		return CreateObjectF9B93ECF(sl, iid, @out);
 	}
 
-	internal unsafe static int CreateInstance([In] akf* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] FactoryE0A2701B* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
 		return CreateObjectE0A2701B(sl, iid, @out);
 	}
 
-	internal unsafe static int CreateInstance([In] akh* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] Factory4484BDE4* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
 		return CreateObject4484BDE4(sl, iid, @out);
 	}
 
-	internal unsafe static int CreateInstance([In] akj* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] Factory2AB93D26* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
 		return CreateObject2AB93D26(sl, iid, @out);
 	}
 
-	internal unsafe static int CreateInstance([In] akl* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] Factory87061D2D* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
 		return CreateObject87061D2D(sl, iid, @out);
 	}
 
-	internal unsafe static int CreateInstance([In] akn* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] FactoryBA1493ED* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
 		return CreateObjectBA1493ED(sl, iid, @out);
 	}
 
-	internal unsafe static int CreateInstance([In] akp* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] Factory23CDD925* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
 		return CreateObject23CDD925(sl, iid, @out);
 	}
 
-	internal unsafe static int CreateInstance([In] akr* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] Factory518211D6* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
 		return CreateObject518211D6(sl, iid, @out);
 	}
 
-	internal unsafe static int CreateInstance([In] akt* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] FactoryF5B71C85* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
 		return CreateObjectF5B71C85(sl, iid, @out);
 	}
 
-	internal unsafe static int CreateInstance([In] akv* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] Factory09EF287D* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
 		return CreateObject09EF287D(sl, iid, @out);
 	}
 
-	internal unsafe static int CreateInstance([In] akx* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] FactoryEFEAE6BD* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
 		return CreateObjectEFEAE6BD(sl, iid, @out);
 	}
 
-	internal unsafe static int CreateInstance([In] akz* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] FactoryEE9DF7AD* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
 		return CreateObjectEE9DF7AD(sl, iid, @out);
 	}
 
-	internal unsafe static int CreateInstance([In] alb* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] Factory3CB57CE9* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
 		return CreateObject3CB57CE9(sl, iid, @out);
 	}
 
-	internal unsafe static int CreateInstance([In] ald* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] Factory68C2A068* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
 		return CreateObject68C2A068(sl, iid, @out);
 	}
 
-	internal unsafe static int CreateInstance([In] alf* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] Factory21C7CE88* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
 		return CreateObject21C7CE88(sl, iid, @out);
 	}
 
-	internal unsafe static int CreateInstance([In] alh* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] Factory3D462017* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
 		return CreateObject3D462017(sl, iid, @out);
 	}
 
-	internal unsafe static int CreateInstance([In] alj* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] Factory5A0D0FF7* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
 		return CreateObject5A0D0FF7(sl, iid, @out);
 	}
 
-	internal unsafe static int CreateInstance([In] all* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] FactoryD7CC0F55* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
 		return CreateObjectD7CC0F55(sl, iid, @out);
 	}
 
-	internal unsafe static int CreateInstance([In] aln* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] Factory4207A954* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
 		return CreateObject4207A954(sl, iid, @out);
 	}
 
-	internal unsafe static int CreateInstance([In] alp* self, [In] IServiceLocator* sl, uint iid, void** @out)
+	internal unsafe static int CreateInstance([In] FactoryDF95A2F4* self, [In] IServiceLocator* sl, uint iid, void** @out)
 	{
 		return CreateObjectDF95A2F4(sl, iid, @out);
 	}

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 internal partial class Module1
 {
-	internal unsafe static void LockMutex(boost.signals2.detail.vn* mutex)
+	internal unsafe static void LockMutex(boost.signals2.detail.connection_body_vn* mutex)
 	{
 		Module1.EnterCriticalSection(*(int*)((int)mutex + 28));
 	}
@@ -21,7 +21,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool AreGroupKeysEquivalent(boost.signals2.detail.vl* comparer, std.wu* left, std.wu* right)
+	internal unsafe static bool AreGroupKeysEquivalent(boost.signals2.detail.grouped_list_vl* comparer, std.signal_group_key* left, std.signal_group_key* right)
 	{
 		int leftGroup = *(int*)left;
 		int rightGroup = *(int*)right;
@@ -52,17 +52,17 @@ internal partial class Module1
 		return !rightIsLess;
 	}
 
-	internal unsafe static void* GetUntypedDeleter(boost.detail.zw* counted)
+	internal unsafe static void* GetUntypedDeleter(boost.detail.sp_counted_impl_process_guard* counted)
 	{
 		return null;
 	}
 
-	internal unsafe static void* GetDeleter(boost.detail.zw* counted, type_info* type)
+	internal unsafe static void* GetDeleter(boost.detail.sp_counted_impl_process_guard* counted, type_info* type)
 	{
 		return null;
 	}
 
-	internal unsafe static void* GetLocalDeleter(boost.detail.zw* counted, type_info* type)
+	internal unsafe static void* GetLocalDeleter(boost.detail.sp_counted_impl_process_guard* counted, type_info* type)
 	{
 		return null;
 	}
@@ -70,7 +70,7 @@ internal partial class Module1
 	/// <summary>
 	/// The counted block holds the guard pointer at offset 12.
 	/// </summary>
-	internal unsafe static void Dispose(boost.detail.zw* counted)
+	internal unsafe static void Dispose(boost.detail.sp_counted_impl_process_guard* counted)
 	{
 		Module1.DeleteDuplicateProcessGuard((kpm.product_helper.DuplicateProcessGuard*)(*(int*)((int)counted + 12)));
 	}
@@ -88,26 +88,26 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static void EnableSharedFromThis(boost.yd* ppx, boost.signals2.tj* p)
+	internal unsafe static void EnableSharedFromThis(boost.shared_ptr_signals2_tj* ppx, boost.signals2.tj* p)
 	{
 	}
 
-	internal unsafe static void* GetUntypedDeleter(boost.detail.aac* counted)
-	{
-		return null;
-	}
-
-	internal unsafe static void* GetDeleter(boost.detail.aac* counted, type_info* type)
+	internal unsafe static void* GetUntypedDeleter(boost.detail.sp_counted_impl_mapped_view* counted)
 	{
 		return null;
 	}
 
-	internal unsafe static void* GetLocalDeleter(boost.detail.aac* counted, type_info* type)
+	internal unsafe static void* GetDeleter(boost.detail.sp_counted_impl_mapped_view* counted, type_info* type)
 	{
 		return null;
 	}
 
-	internal unsafe static void Dispose(boost.detail.aac* counted)
+	internal unsafe static void* GetLocalDeleter(boost.detail.sp_counted_impl_mapped_view* counted, type_info* type)
+	{
+		return null;
+	}
+
+	internal unsafe static void Dispose(boost.detail.sp_counted_impl_mapped_view* counted)
 	{
 		Module1.UnmapSharedBlock(*(int*)((int)counted + 12));
 	}
@@ -156,33 +156,33 @@ internal partial class Module1
 		Module1.delete((void*)(*(int*)((int)counted + 12)), 1u);
 	}
 
-	internal unsafe static void* GetUntypedDeleter(boost.detail.aar* counted)
+	internal unsafe static void* GetUntypedDeleter(boost.detail.sp_counted_impl_signal_impl_uv* counted)
 	{
 		return null;
 	}
 
-	internal unsafe static void* GetDeleter(boost.detail.aar* counted, type_info* type)
+	internal unsafe static void* GetDeleter(boost.detail.sp_counted_impl_signal_impl_uv* counted, type_info* type)
 	{
 		return null;
 	}
 
-	internal unsafe static void* GetLocalDeleter(boost.detail.aar* counted, type_info* type)
+	internal unsafe static void* GetLocalDeleter(boost.detail.sp_counted_impl_signal_impl_uv* counted, type_info* type)
 	{
 		return null;
 	}
 
-	internal unsafe static void Dispose(boost.detail.aar* counted)
+	internal unsafe static void Dispose(boost.detail.sp_counted_impl_signal_impl_uv* counted)
 	{
-		Module1.DeleteSignalImpl((boost.signals2.detail.uv*)(*(int*)((int)counted + 12)));
+		Module1.DeleteSignalImpl((boost.signals2.detail.signal_impl_uv*)(*(int*)((int)counted + 12)));
 	}
 
 	/// <summary>
 	/// Releases the shared count held in the node value before freeing the 28-byte node.
 	/// </summary>
-	internal unsafe static void FreeNode(std.th* tree, std.vy* _Newnode)
+	internal unsafe static void FreeNode(std.signals2_ptr_map2* tree, std.signals2_ptr_map2_node* _Newnode)
 	{
-		std.wz* ptr = (std.wz*)((int)_Newnode + 16);
-		boost.yd* ptr2 = (boost.yd*)((int)ptr + 4);
+		std.signals2_ptr_map2_value* ptr = (std.signals2_ptr_map2_value*)((int)_Newnode + 16);
+		boost.shared_ptr_signals2_tj* ptr2 = (boost.shared_ptr_signals2_tj*)((int)ptr + 4);
 		uint num = (uint)(*(int*)((int)ptr2 + 4));
 		if (num != 0u)
 		{
@@ -194,7 +194,7 @@ internal partial class Module1
 	/// <summary>
 	/// A null implementation is ignored. Otherwise it is torn down before its 20 bytes are freed.
 	/// </summary>
-	internal unsafe static void DeleteSignalImpl(boost.signals2.detail.uv* impl)
+	internal unsafe static void DeleteSignalImpl(boost.signals2.detail.signal_impl_uv* impl)
 	{
 		if (impl != null)
 		{
@@ -234,7 +234,7 @@ internal partial class Module1
 	/// Returns uint.MaxValue when there is no match. Example: size 10, _Count 3, _Off 20 starts the
 	/// search at index 7.
 	/// </summary>
-	internal unsafe static uint ReverseFind(std.rk* str, char* _Ptr, uint _Off, uint _Count)
+	internal unsafe static uint ReverseFind(std.wstring* str, char* _Ptr, uint _Off, uint _Count)
 	{
 		uint size = (uint)(*(int*)((int)str + 16));
 		// An empty pattern matches at _Off, clamped to the string length.
@@ -290,32 +290,32 @@ internal partial class Module1
 	/// Scans 2-byte characters up to the terminating zero. The range ends there, so an empty string
 	/// yields begin == end.
 	/// </summary>
-	internal unsafe static boost.algorithm.detail.bvq* MakeSearchRange(boost.algorithm.detail.bvq* range, g.at* Search)
+	internal unsafe static boost.algorithm.detail.first_finder_wchar* MakeSearchRange(boost.algorithm.detail.first_finder_wchar* range, g.search_wchar_array* Search)
 	{
-		g.at* ptr = Search;
+		g.search_wchar_array* ptr = Search;
 		if (*(short*)Search != 0)
 		{
 			do
 			{
-				ptr = (g.at*)((int)ptr + 2);
+				ptr = (g.search_wchar_array*)((int)ptr + 2);
 			}
 			while (*(short*)ptr != 0);
 		}
 		// Rounds the byte span down to whole 2-byte characters before adding it back to the start.
-		g.at* ptr2 = (g.at*)(((int)ptr - (int)Search >> 1) * 2 + (int)Search);
+		g.search_wchar_array* ptr2 = (g.search_wchar_array*)(((int)ptr - (int)Search >> 1) * 2 + (int)Search);
 		*(int*)range = (int)Search;
 		*(int*)((int)range + 4) = (int)ptr2;
 		return range;
 	}
 
-	internal unsafe static boost.algorithm.detail.bvp* MakeFormatRange(boost.algorithm.detail.bvp* range, g.aq* Format)
+	internal unsafe static boost.algorithm.detail.const_formatter_wchar* MakeFormatRange(boost.algorithm.detail.const_formatter_wchar* range, g.format_wchar_array* Format)
 	{
-		g.aq* ptr = Format;
+		g.format_wchar_array* ptr = Format;
 		if (*(short*)Format != 0)
 		{
 			do
 			{
-				ptr = (g.aq*)((int)ptr + 2);
+				ptr = (g.format_wchar_array*)((int)ptr + 2);
 			}
 			while (*(short*)ptr != 0);
 		}
@@ -339,7 +339,7 @@ internal partial class Module1
 	/// <summary>
 	/// Frees the single 8-byte block and clears the pointer so it is not freed twice.
 	/// </summary>
-	internal unsafe static void ReleaseBuffer(std.bvz* buffer)
+	internal unsafe static void ReleaseBuffer(std.eight_byte_block_owner* buffer)
 	{
 		Module1.Deallocate((void*)(*(int*)buffer), 1u, 8u);
 		*(int*)buffer = 0;
@@ -348,7 +348,7 @@ internal partial class Module1
 	/// <summary>
 	/// When the nesting depth reaches 0, the field at offset 12 is reset.
 	/// </summary>
-	internal unsafe static void DecrementNesting(std.bvv* state)
+	internal unsafe static void DecrementNesting(std.nesting_depth_state* state)
 	{
 		*(int*)((int)state + 16) = *(int*)((int)state + 16) + -1;
 		if (*(int*)((int)state + 16) == 0)
@@ -364,7 +364,7 @@ internal partial class Module1
 	/// <summary>
 	/// This variant also increments the field at offset 12 while nesting remains above zero.
 	/// </summary>
-	internal unsafe static void DecrementNestingAndCount(std.bvv* state)
+	internal unsafe static void DecrementNestingAndCount(std.nesting_depth_state* state)
 	{
 		*(int*)((int)state + 16) = *(int*)((int)state + 16) + -1;
 		if (*(int*)((int)state + 16) == 0)
@@ -375,13 +375,13 @@ internal partial class Module1
 		*(int*)((int)state + 12) = *(int*)((int)state + 12) + 1;
 	}
 
-	internal unsafe static std.bq* Copy(std.bq* result, std.bq _First, std.bq _Last, std.bq _Dest)
+	internal unsafe static std.wstring_mutable_iterator* Copy(std.wstring_mutable_iterator* result, std.wstring_mutable_iterator _First, std.wstring_mutable_iterator _Last, std.wstring_mutable_iterator _Dest)
 	{
 		Module1.CopyCharsUnchecked(result, _First, _Last, _Dest);
 		return result;
 	}
 
-	internal unsafe static void AppendRange(std.rk* str, std.bvs _First, std.bvs _Last, std.forward_iterator_tag tag)
+	internal unsafe static void AppendRange(std.wstring* str, std.wchar_append_iterator _First, std.wchar_append_iterator _Last, std.forward_iterator_tag tag)
 	{
 		uint newsize = (uint)Module1.CharDistance(_First, _Last);
 		Module1.ReserveWString(str, newsize);
@@ -438,7 +438,7 @@ internal partial class Module1
 	/// Each 44-byte submenu is destroyed in place. The storage is kept, so only end is reset to
 	/// begin.
 	/// </summary>
-	internal unsafe static void Clear(std.bwh* vector)
+	internal unsafe static void Clear(std.vector_submenu* vector)
 	{
 		kpm.ui.tray.Submenu* ptr = (kpm.ui.tray.Submenu*)(*(int*)vector);
 		kpm.ui.tray.Submenu* ptr2 = (kpm.ui.tray.Submenu*)(*(int*)((int)vector + 4));
@@ -455,19 +455,19 @@ internal partial class Module1
 		*(int*)((int)vector + 4) = *(int*)vector;
 	}
 
-	internal unsafe static std.bwg* GetEnd(std.bwh* vector, std.bwg* iterator)
+	internal unsafe static std.vector_submenu_iterator* GetEnd(std.vector_submenu* vector, std.vector_submenu_iterator* iterator)
 	{
 		*(int*)iterator = *(int*)((int)vector + 4);
 		return iterator;
 	}
 
-	internal unsafe static std.bwg* GetBegin(std.bwh* vector, std.bwg* iterator)
+	internal unsafe static std.vector_submenu_iterator* GetBegin(std.vector_submenu* vector, std.vector_submenu_iterator* iterator)
 	{
 		*(int*)iterator = *(int*)vector;
 		return iterator;
 	}
 
-	internal unsafe static void PushBack(std.bwh* vector, kpm.ui.tray.Submenu* _Val)
+	internal unsafe static void PushBack(std.vector_submenu* vector, kpm.ui.tray.Submenu* _Val)
 	{
 		uint num = (uint)(*(int*)((int)vector + 4));
 		// The value is inside the vector when begin <= _Val < end. Elements are 44 bytes.
@@ -500,36 +500,36 @@ internal partial class Module1
 		*(int*)((int)vector + 4) = *(int*)((int)vector + 4) + 44;
 	}
 
-	internal unsafe static std.bwj* GetEnd(std.bwk* vector, std.bwj* iterator)
+	internal unsafe static std.mapped_dword_iterator* GetEnd(std.mapped_dword_vector* vector, std.mapped_dword_iterator* iterator)
 	{
 		*(int*)iterator = *(int*)((int)vector + 4);
 		return iterator;
 	}
 
-	internal unsafe static std.bwj* GetBegin(std.bwk* vector, std.bwj* iterator)
+	internal unsafe static std.mapped_dword_iterator* GetBegin(std.mapped_dword_vector* vector, std.mapped_dword_iterator* iterator)
 	{
 		*(int*)iterator = *(int*)vector;
 		return iterator;
 	}
 
-	internal unsafe static void Destroy(std.bwk* vector)
+	internal unsafe static void Destroy(std.mapped_dword_vector* vector)
 	{
 		Module1.Tidy(vector);
 	}
 
-	internal unsafe static std.bwm* GetEnd(std.bwn* vector, std.bwm* iterator)
+	internal unsafe static std.dword_element_iterator* GetEnd(std.dword_element_vector* vector, std.dword_element_iterator* iterator)
 	{
 		*(int*)iterator = *(int*)((int)vector + 4);
 		return iterator;
 	}
 
-	internal unsafe static std.bwm* GetBegin(std.bwn* vector, std.bwm* iterator)
+	internal unsafe static std.dword_element_iterator* GetBegin(std.dword_element_vector* vector, std.dword_element_iterator* iterator)
 	{
 		*(int*)iterator = *(int*)vector;
 		return iterator;
 	}
 
-	internal unsafe static void Destroy(std.bwn* vector)
+	internal unsafe static void Destroy(std.dword_element_vector* vector)
 	{
 		Module1.Tidy(vector);
 	}
@@ -538,7 +538,7 @@ internal partial class Module1
 	/// Capacity in elements is (end of storage - begin) / 44. All three pointers are zeroed
 	/// afterwards, so a second call does nothing.
 	/// </summary>
-	internal unsafe static void Tidy(std.bwh* vector)
+	internal unsafe static void Tidy(std.vector_submenu* vector)
 	{
 		uint num = (uint)(*(int*)vector);
 		if (num != 0u)
@@ -565,7 +565,7 @@ internal partial class Module1
 	/// <summary>
 	/// Elements here are 4 bytes, so capacity is the byte span shifted right by 2.
 	/// </summary>
-	internal unsafe static void Tidy(std.bwk* vector)
+	internal unsafe static void Tidy(std.mapped_dword_vector* vector)
 	{
 		uint num = (uint)(*(int*)vector);
 		if (num != 0u)
@@ -577,7 +577,7 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static void Tidy(std.bwn* vector)
+	internal unsafe static void Tidy(std.dword_element_vector* vector)
 	{
 		uint num = (uint)(*(int*)vector);
 		if (num != 0u)
@@ -593,7 +593,7 @@ internal partial class Module1
 	/// The source is left with all three pointers zeroed, so destroying it frees nothing and
 	/// ownership passes to the new vector.
 	/// </summary>
-	internal unsafe static std.bwh* MoveConstruct(std.bwh* vector, std.bwh* _Right)
+	internal unsafe static std.vector_submenu* MoveConstruct(std.vector_submenu* vector, std.vector_submenu* _Right)
 	{
 		*(int*)vector = *(int*)_Right;
 		*(int*)((int)vector + 4) = *(int*)((int)_Right + 4);
@@ -604,7 +604,7 @@ internal partial class Module1
 		return vector;
 	}
 
-	internal unsafe static std.bwk* MoveConstruct(std.bwk* vector, std.bwk* _Right)
+	internal unsafe static std.mapped_dword_vector* MoveConstruct(std.mapped_dword_vector* vector, std.mapped_dword_vector* _Right)
 	{
 		*(int*)vector = *(int*)_Right;
 		*(int*)((int)vector + 4) = *(int*)((int)_Right + 4);
@@ -615,7 +615,7 @@ internal partial class Module1
 		return vector;
 	}
 
-	internal unsafe static std.bwn* MoveConstruct(std.bwn* vector, std.bwn* _Right)
+	internal unsafe static std.dword_element_vector* MoveConstruct(std.dword_element_vector* vector, std.dword_element_vector* _Right)
 	{
 		*(int*)vector = *(int*)_Right;
 		*(int*)((int)vector + 4) = *(int*)((int)_Right + 4);
@@ -698,17 +698,17 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static std.bwy* GetBegin(std.bxa* container, std.bwy* iterator)
+	internal unsafe static std.dword_vector_map_iterator* GetBegin(std.dword_vector_map* container, std.dword_vector_map_iterator* iterator)
 	{
 		*(int*)iterator = *(int*)container;
 		return iterator;
 	}
 
-	internal unsafe static std.bwv* Construct(std.bwv* list)
+	internal unsafe static std.list_32byte_nodes* Construct(std.list_32byte_nodes* list)
 	{
 		*(int*)list = 0;
 		*(int*)((int)list + 4) = 0;
-		*(int*)list = (int)Module1.BuyListHead((std.bxg*)list);
+		*(int*)list = (int)Module1.BuyListHead((std.list_32byte_nodes_base*)list);
 		return list;
 	}
 
@@ -723,12 +723,12 @@ internal partial class Module1
 		Module1.Deallocate((void*)(*(int*)container), 1u, 32u);
 	}
 
-	internal unsafe static void FreeSentinel(std.bxg* container)
+	internal unsafe static void FreeSentinel(std.list_32byte_nodes_base* container)
 	{
 		Module1.Deallocate((void*)(*(int*)container), 1u, 32u);
 	}
 
-	internal unsafe static std.bxd* Construct(std.bxd* map)
+	internal unsafe static std.string_hash_list_base* Construct(std.string_hash_list_base* map)
 	{
 		*(int*)map = 0;
 		*(int*)((int)map + 4) = 0;
@@ -740,19 +740,19 @@ internal partial class Module1
 	/// Recurses on the right child and walks the left child in a loop, so recursion depth follows
 	/// one side only. Byte 13 marks the sentinel node, where the walk stops.
 	/// </summary>
-	internal unsafe static void EraseSubtree(std.bxa* tree, std.bxf* _Rootnode)
+	internal unsafe static void EraseSubtree(std.dword_vector_map* tree, std.dword_vector_map_node* _Rootnode)
 	{
-		std.bxf* ptr = _Rootnode;
+		std.dword_vector_map_node* ptr = _Rootnode;
 		if (*(sbyte*)((int)_Rootnode + 13) == 0)
 		{
 			do
 			{
-				Module1.EraseSubtree(tree, (std.bxf*)(*(int*)((int)ptr + 8)));
-				ptr = (std.bxf*)(*(int*)ptr);
+				Module1.EraseSubtree(tree, (std.dword_vector_map_node*)(*(int*)((int)ptr + 8)));
+				ptr = (std.dword_vector_map_node*)(*(int*)ptr);
 				// The node's value owns a vector at offset 4. It is freed before the 32-byte node
 				// itself.
-				std.bwz* value = (std.bwz*)((int)_Rootnode + 16);
-				Module1.Tidy((std.bwk*)((int)value + 4));
+				std.dword_vector_map_value* value = (std.dword_vector_map_value*)((int)_Rootnode + 16);
+				Module1.Tidy((std.mapped_dword_vector*)((int)value + 4));
 				Module1.Deallocate((void*)_Rootnode, 1u, 32u);
 				_Rootnode = ptr;
 			}
@@ -766,10 +766,10 @@ internal partial class Module1
 		return iterator;
 	}
 
-	internal unsafe static void FreeNode(std.bxa* tree, std.bxf* _Newnode)
+	internal unsafe static void FreeNode(std.dword_vector_map* tree, std.dword_vector_map_node* _Newnode)
 	{
-		std.bwz* value = (std.bwz*)((int)_Newnode + 16);
-		Module1.Tidy((std.bwk*)((int)value + 4));
+		std.dword_vector_map_value* value = (std.dword_vector_map_value*)((int)_Newnode + 16);
+		Module1.Tidy((std.mapped_dword_vector*)((int)value + 4));
 		Module1.Deallocate((void*)_Newnode, 1u, 32u);
 	}
 
@@ -817,7 +817,7 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static void PushBack(std.bkq* vector, std.rk* _Val)
+	internal unsafe static void PushBack(std.wstring_vector* vector, std.wstring* _Val)
 	{
 		int num = *(int*)((int)vector + 4);
 		if ((uint)_Val < (uint)num && (uint)(*(int*)vector) <= (uint)_Val)
@@ -827,8 +827,8 @@ internal partial class Module1
 			{
 				Module1.GrowWStringVector(vector, 1u);
 			}
-			std.rk* slot = (std.rk*)(*(int*)((int)vector + 4));
-			std.rk* source = (std.rk*)(index * 24 + *(int*)vector);
+			std.wstring* slot = (std.wstring*)(*(int*)((int)vector + 4));
+			std.wstring* source = (std.wstring*)(index * 24 + *(int*)vector);
 			if (slot != null)
 			{
 				try
@@ -850,11 +850,11 @@ internal partial class Module1
 		{
 			Module1.GrowWStringVector(vector, 1u);
 		}
-		Module1.ConstructWStringCopy((std.blu*)vector, *(int*)((int)vector + 4), _Val);
+		Module1.ConstructWStringCopy((std.wstring_allocator*)vector, *(int*)((int)vector + 4), _Val);
 		*(int*)((int)vector + 4) = *(int*)((int)vector + 4) + 24;
 	}
 
-	internal unsafe static void Clear(std.bkr* vector)
+	internal unsafe static void Clear(std.vector_recent_account_data* vector)
 	{
 		kpm.ui.tray.RecentAccountData* ptr = (kpm.ui.tray.RecentAccountData*)(*(int*)vector);
 		kpm.ui.tray.RecentAccountData* ptr2 = (kpm.ui.tray.RecentAccountData*)(*(int*)((int)vector + 4));
@@ -871,30 +871,30 @@ internal partial class Module1
 		*(int*)((int)vector + 4) = *(int*)vector;
 	}
 
-	internal unsafe static std.bxm* GetEnd(std.bkr* vector, std.bxm* iterator)
+	internal unsafe static std.recent_account_iterator* GetEnd(std.vector_recent_account_data* vector, std.recent_account_iterator* iterator)
 	{
 		*(int*)iterator = *(int*)((int)vector + 4);
 		return iterator;
 	}
 
-	internal unsafe static std.bxm* GetBegin(std.bkr* vector, std.bxm* iterator)
+	internal unsafe static std.recent_account_iterator* GetBegin(std.vector_recent_account_data* vector, std.recent_account_iterator* iterator)
 	{
 		*(int*)iterator = *(int*)vector;
 		return iterator;
 	}
 
-	internal unsafe static void Destroy(std.bkr* vector)
+	internal unsafe static void Destroy(std.vector_recent_account_data* vector)
 	{
 		Module1.Tidy(vector);
 	}
 
-	internal unsafe static std.bxo* GetEnd(std.bks* vector, std.bxo* iterator)
+	internal unsafe static std.recent_account_vector_iterator* GetEnd(std.bks* vector, std.recent_account_vector_iterator* iterator)
 	{
 		*(int*)iterator = *(int*)((int)vector + 4);
 		return iterator;
 	}
 
-	internal unsafe static std.bxo* GetBegin(std.bks* vector, std.bxo* iterator)
+	internal unsafe static std.recent_account_vector_iterator* GetBegin(std.bks* vector, std.recent_account_vector_iterator* iterator)
 	{
 		*(int*)iterator = *(int*)vector;
 		return iterator;
@@ -908,7 +908,7 @@ internal partial class Module1
 	/// <summary>
 	/// Same release pattern for 52-byte recent-account entries.
 	/// </summary>
-	internal unsafe static void Tidy(std.bkr* vector)
+	internal unsafe static void Tidy(std.vector_recent_account_data* vector)
 	{
 		uint num = (uint)(*(int*)vector);
 		if (num != 0u)
@@ -932,37 +932,37 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static std.bwf* GetEnd(std.bwh* vector, std.bwf* iterator)
+	internal unsafe static std.vector_submenu_const_iterator* GetEnd(std.vector_submenu* vector, std.vector_submenu_const_iterator* iterator)
 	{
 		*(int*)iterator = *(int*)((int)vector + 4);
 		return iterator;
 	}
 
-	internal unsafe static std.bwf* GetBegin(std.bwh* vector, std.bwf* iterator)
+	internal unsafe static std.vector_submenu_const_iterator* GetBegin(std.vector_submenu* vector, std.vector_submenu_const_iterator* iterator)
 	{
 		*(int*)iterator = *(int*)vector;
 		return iterator;
 	}
 
-	internal unsafe static std.bwi* GetEnd(std.bwk* vector, std.bwi* iterator)
+	internal unsafe static std.mapped_dword_const_iterator* GetEnd(std.mapped_dword_vector* vector, std.mapped_dword_const_iterator* iterator)
 	{
 		*(int*)iterator = *(int*)((int)vector + 4);
 		return iterator;
 	}
 
-	internal unsafe static std.bwi* GetBegin(std.bwk* vector, std.bwi* iterator)
+	internal unsafe static std.mapped_dword_const_iterator* GetBegin(std.mapped_dword_vector* vector, std.mapped_dword_const_iterator* iterator)
 	{
 		*(int*)iterator = *(int*)vector;
 		return iterator;
 	}
 
-	internal unsafe static std.bwl* GetEnd(std.bwn* vector, std.bwl* iterator)
+	internal unsafe static std.dword_element_const_iterator* GetEnd(std.dword_element_vector* vector, std.dword_element_const_iterator* iterator)
 	{
 		*(int*)iterator = *(int*)((int)vector + 4);
 		return iterator;
 	}
 
-	internal unsafe static std.bwl* GetBegin(std.bwn* vector, std.bwl* iterator)
+	internal unsafe static std.dword_element_const_iterator* GetBegin(std.dword_element_vector* vector, std.dword_element_const_iterator* iterator)
 	{
 		*(int*)iterator = *(int*)vector;
 		return iterator;
@@ -972,7 +972,7 @@ internal partial class Module1
 	/// Narrow strings store up to 15 characters inline. The end iterator is data plus the length at
 	/// offset 16.
 	/// </summary>
-	internal unsafe static std.br* GetEnd(std.dl* str, std.br* iterator)
+	internal unsafe static std.narrow_string_iterator* GetEnd(std.narrow_string* str, std.narrow_string_iterator* iterator)
 	{
 		sbyte* ptr;
 		if (16u <= (uint)(*(int*)((int)str + 20)))
@@ -987,7 +987,7 @@ internal partial class Module1
 		return iterator;
 	}
 
-	internal unsafe static void FreeBuffers(std.acv* owner)
+	internal unsafe static void FreeBuffers(std.numpunct* owner)
 	{
 		Module1.free((void*)(*(int*)((int)owner + 8)));
 		Module1.free((void*)(*(int*)((int)owner + 16)));
@@ -998,7 +998,7 @@ internal partial class Module1
 	/// A failing lookup result is returned unchanged. After a successful lookup the path must also
 	/// pass the check, and then a trailing separator is ensured. Success returns 0.
 	/// </summary>
-	internal unsafe static int GetKnownFolderPath(_GUID* id, int csidl, eka.types.cr* path)
+	internal unsafe static int GetKnownFolderPath(_GUID* id, int csidl, eka.types.basic_string_wchar* path)
 	{
 		int num = Module1.GetShellFolderPath(id, csidl, path);
 		if (num < 0)
@@ -1013,39 +1013,39 @@ internal partial class Module1
 		return 0;
 	}
 
-	internal unsafe static int GetStartImagePath(eka.types.cr* path)
+	internal unsafe static int GetStartImagePath(eka.types.basic_string_wchar* path)
 	{
 		eka.windows.filesystem.detail.GetStartImagePathImpl getStartImagePathImpl = default(eka.windows.filesystem.detail.GetStartImagePathImpl);
 		return Module1.QueryStartImagePath(path, getStartImagePathImpl);
 	}
 
-	internal unsafe static int GetStartDirectory(eka.types.cr* path)
+	internal unsafe static int GetStartDirectory(eka.types.basic_string_wchar* path)
 	{
 		eka.windows.filesystem.detail.GetStartDirectoryImpl getStartDirectoryImpl = default(eka.windows.filesystem.detail.GetStartDirectoryImpl);
 		return Module1.QueryStartDirectory(path, getStartDirectoryImpl);
 	}
 
-	internal unsafe static void Destroy(std.bxy* map)
+	internal unsafe static void Destroy(std.string_hash_map* map)
 	{
-		Module1.DestroyHashSet((std.byb*)map);
+		Module1.DestroyHashSet((std.string_hash_table*)map);
 	}
 
 	/// <summary>
 	/// Fixed-size container: end is always 208 bytes past the start.
 	/// </summary>
-	internal unsafe static std.byc* GetEnd(std.byd* container, std.byc* iterator)
+	internal unsafe static std.array_208_bytes_iterator* GetEnd(std.array_208_bytes* container, std.array_208_bytes_iterator* iterator)
 	{
 		*(int*)iterator = (int)container + 208;
 		return iterator;
 	}
 
-	internal unsafe static std.byc* GetBegin(std.byd* container, std.byc* iterator)
+	internal unsafe static std.array_208_bytes_iterator* GetBegin(std.array_208_bytes* container, std.array_208_bytes_iterator* iterator)
 	{
 		*(int*)iterator = (int)container;
 		return iterator;
 	}
 
-	internal unsafe static void Destroy(std.byf* vector)
+	internal unsafe static void Destroy(std.string_hash_buckets* vector)
 	{
 		Module1.Tidy(vector);
 	}
@@ -1056,12 +1056,12 @@ internal partial class Module1
 		return iterator;
 	}
 
-	internal unsafe static void FreeSentinel(std.byl* list)
+	internal unsafe static void FreeSentinel(std.string_hash_list* list)
 	{
 		Module1.Deallocate((void*)(*(int*)list), 1u, 72u);
 	}
 
-	internal unsafe static void Tidy(std.byf* vector)
+	internal unsafe static void Tidy(std.string_hash_buckets* vector)
 	{
 		uint num = (uint)(*(int*)vector);
 		if (num != 0u)
@@ -1073,15 +1073,15 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static std.byp* GetBegin(std.byf* vector, std.byp* iterator)
+	internal unsafe static std.string_hash_bucket_iterator* GetBegin(std.string_hash_buckets* vector, std.string_hash_bucket_iterator* iterator)
 	{
 		*(int*)iterator = *(int*)vector;
 		return iterator;
 	}
 
-	internal unsafe static void FreeNode(std.byl* list, std.byg* _Pnode)
+	internal unsafe static void FreeNode(std.string_hash_list* list, std.string_hash_node* _Pnode)
 	{
-		Module1.DestroyHashValue((std.bya*)((int)_Pnode + 8));
+		Module1.DestroyHashValue((std.string_hash_value*)((int)_Pnode + 8));
 		Module1.Deallocate((void*)_Pnode, 1u, 72u);
 	}
 
@@ -1090,7 +1090,7 @@ internal partial class Module1
 	/// stored at offset 0. Example: 8 buckets become 64; 1024 become 2048. At 536870911 or more the
 	/// count stays the same, which keeps the shift from overflowing.
 	/// </summary>
-	internal unsafe static void CheckGrow(std.byb* hashSet)
+	internal unsafe static void CheckGrow(std.string_hash_table* hashSet)
 	{
 		uint buckets = (uint)(*(int*)((int)hashSet + 28));
 		if (*(float*)hashSet < (float)(uint)(*(int*)((int)hashSet + 8)) / (float)buckets)
@@ -1114,7 +1114,7 @@ internal partial class Module1
 	/// The length field keeps its top bit for another purpose, so it is masked off before one
 	/// separator character is trimmed.
 	/// </summary>
-	internal unsafe static eka.types.cr* RemoveTrailingSeparator(eka.types.cr* path)
+	internal unsafe static eka.types.basic_string_wchar* RemoveTrailingSeparator(eka.types.basic_string_wchar* path)
 	{
 		if (Module1.EndsWithSeparator(path))
 		{
@@ -1133,7 +1133,7 @@ internal partial class Module1
 	/// <summary>
 	/// The stored length counts 2-byte characters. It is doubled to hash by bytes.
 	/// </summary>
-	internal unsafe static uint HashString(eka.types.cr* s)
+	internal unsafe static uint HashString(eka.types.basic_string_wchar* s)
 	{
 		uint num = (uint)(*(int*)((int)s + 4));
 		return Module1.MurmurHash2(*(int*)s, num << 1, 3339675911u);
@@ -1146,7 +1146,7 @@ internal partial class Module1
 	/// <summary>
 	/// A class id of 0 means that kind of class is not registered.
 	/// </summary>
-	internal unsafe static void RegisterModuleClasses(kpm.EkaModuleLoader* loader, eka.types.cr* name, uint proxyStabClsId, uint structsClsId)
+	internal unsafe static void RegisterModuleClasses(kpm.EkaModuleLoader* loader, eka.types.basic_string_wchar* name, uint proxyStabClsId, uint structsClsId)
 	{
 		if (proxyStabClsId != 0u)
 		{

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 internal partial class Module1
 {
-    // The localizer's shared count block (boost.detail.bmu, +12 the localizer): dtor, dispose,
+    // The localizer's shared count block (boost.detail.sp_counted_impl_localizer, +12 the localizer): dtor, dispose,
     // destroy, get_deleter, get_local_deleter, get_untyped_deleter. ReleaseUseReference frees the block itself, so
     // no dtor or destroy is called.
     private static unsafe int* localizerCountTable;
@@ -36,10 +36,10 @@ internal partial class Module1
             string line = Environment.CommandLine;
             fixed (char* chars = line)
             {
-                AssignWString((std.rk*)cmdLine, chars, (uint)line.Length);
+                AssignWString((std.wstring*)cmdLine, chars, (uint)line.Length);
             }
-            HandOverCommandLine(dpm, (std.rk*)cmdLine);
-            TidyWString((std.kp*)cmdLine, true, 0u);
+            HandOverCommandLine(dpm, (std.wstring*)cmdLine);
+            TidyWString((std.basic_wstring*)cmdLine, true, 0u);
         }
         else
         {
@@ -51,23 +51,23 @@ internal partial class Module1
             if (localizerCountTable == null)
             {
                 localizerCountTable = (int*)calloc(6u, 4u);
-                localizerCountTable[1] = (int)(delegate*<boost.detail.bmu*, void>)&Dispose;
-                localizerCountTable[3] = (int)(delegate*<boost.detail.bmu*, type_info*, void*>)&GetDeleter;
-                localizerCountTable[4] = (int)(delegate*<boost.detail.bmu*, type_info*, void*>)&GetLocalDeleter;
-                localizerCountTable[5] = (int)(delegate*<boost.detail.bmu*, void*>)&GetUntypedDeleter;
+                localizerCountTable[1] = (int)(delegate*<boost.detail.sp_counted_impl_localizer*, void>)&Dispose;
+                localizerCountTable[3] = (int)(delegate*<boost.detail.sp_counted_impl_localizer*, type_info*, void*>)&GetDeleter;
+                localizerCountTable[4] = (int)(delegate*<boost.detail.sp_counted_impl_localizer*, type_info*, void*>)&GetLocalDeleter;
+                localizerCountTable[5] = (int)(delegate*<boost.detail.sp_counted_impl_localizer*, void*>)&GetUntypedDeleter;
             }
             localizer[1] = (int)NewSharedCount(localizerCountTable, (void*)localizer[0]);
             // The description names the files whose signatures are checked, one a line: the
             // program's own image.
             byte* image = stackalloc byte[32];
-            InitText((eka.types.cr*)image);
+            InitText((eka.types.basic_string_wchar*)image);
             byte* description = stackalloc byte[24];
-            TidyWString((std.kp*)description, false, 0u);
-            result = GetStartImagePath((eka.types.cr*)image);
+            TidyWString((std.basic_wstring*)description, false, 0u);
+            result = GetStartImagePath((eka.types.basic_string_wchar*)image);
             if (result == 0)
             {
-                AssignWString((std.rk*)description, *(char**)image, *(uint*)(image + 4) & int.MaxValue);
-                if (!CheckPreconditions((boost.bkd*)localizer, (std.rk*)description))
+                AssignWString((std.wstring*)description, *(char**)image, *(uint*)(image + 4) & int.MaxValue);
+                if (!CheckPreconditions((boost.shared_ptr_localizer*)localizer, (std.wstring*)description))
                 {
                     // E_FAIL: the checks tell no more than that one failed.
                     result = -2147467259;
@@ -103,16 +103,16 @@ internal partial class Module1
                     result = GetHandOverStatus(dpm);
                 }
             }
-            TidyWString((std.kp*)description, true, 0u);
-            DestroyEkaString((eka.types.cr*)image, 0u);
-            ReleaseSharedCount((boost.bkd*)localizer);
+            TidyWString((std.basic_wstring*)description, true, 0u);
+            DestroyEkaString((eka.types.basic_string_wchar*)image, 0u);
+            ReleaseSharedCount((boost.shared_ptr_localizer*)localizer);
         }
-        DestroyDuplicateProcessManagerPointer((std.ta*)&dpm);
+        DestroyDuplicateProcessManagerPointer((std.duplicate_process_manager_ptr*)&dpm);
         return result;
     }
 
     // A fresh eka wide string: its data is its inline buffer, empty, 7 chars of room.
-    private static unsafe void InitText(eka.types.cr* text)
+    private static unsafe void InitText(eka.types.basic_string_wchar* text)
     {
         *(char**)text = (char*)((nint)text + 16);
         *(int*)((nint)text + 4) = 0;
@@ -122,11 +122,11 @@ internal partial class Module1
     }
 
     // Builds a std wide string of length chars in a raw slot.
-    private static unsafe void AssignWString(std.rk* text, char* chars, uint length)
+    private static unsafe void AssignWString(std.wstring* text, char* chars, uint length)
     {
-        TidyWString((std.kp*)text, false, 0u);
-        std.bvs first;
-        std.bvs last;
+        TidyWString((std.basic_wstring*)text, false, 0u);
+        std.wchar_append_iterator first;
+        std.wchar_append_iterator last;
         *(char**)&first = chars;
         *(char**)&last = chars + length;
         AppendRange(text, first, last, default(std.forward_iterator_tag));
@@ -137,14 +137,14 @@ internal partial class Module1
     /// to reach its files.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool CheckAccess(boost.bkd* localizer)
+    internal static unsafe bool CheckAccess(boost.shared_ptr_localizer* localizer)
     {
         byte* folder = stackalloc byte[32];
-        InitText((eka.types.cr*)folder);
+        InitText((eka.types.basic_string_wchar*)folder);
         int attributes = 0;
         // FILE_ATTRIBUTE_DIRECTORY is 16.
-        bool access = GetStartDirectory((eka.types.cr*)folder) == 0 && QueryFileType((eka.types.cr*)folder, (eka.windows.filesystem.FileType*)&attributes) == 0 && (attributes & 16) != 0;
-        DestroyEkaString((eka.types.cr*)folder, 0u);
+        bool access = GetStartDirectory((eka.types.basic_string_wchar*)folder) == 0 && QueryFileType((eka.types.basic_string_wchar*)folder, (eka.windows.filesystem.FileType*)&attributes) == 0 && (attributes & 16) != 0;
+        DestroyEkaString((eka.types.basic_string_wchar*)folder, 0u);
         return access;
     }
 
@@ -155,15 +155,15 @@ internal partial class Module1
     /// its first 104 bytes are all it is given here.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool CheckSignatures(boost.bkd* localizer, std.rk* fileSignatureCheckerDescription)
+    internal static unsafe bool CheckSignatures(boost.shared_ptr_localizer* localizer, std.wstring* fileSignatureCheckerDescription)
     {
         byte* checker = stackalloc byte[104];
         ConstructFileSignatureChecker((kpm.FileSignatureChecker*)checker);
-        std.zh* buffer = (std.zh*)(checker + 24);
+        std.wstringbuf* buffer = (std.wstringbuf*)(checker + 24);
         SetStringBufferText(buffer, fileSignatureCheckerDescription);
         // The read area: +20 the read position; GetReadEnd gives its end.
         char* next = *(char**)((nint)buffer + 20);
-        char* end = GetReadEnd((std.zj*)buffer);
+        char* end = GetReadEnd((std.wstreambuf*)buffer);
         bool trusted = true;
         while (trusted && next < end)
         {
@@ -185,8 +185,8 @@ internal partial class Module1
     private static unsafe bool IsFileTrusted(char* name, uint length)
     {
         byte* path = stackalloc byte[32];
-        InitText((eka.types.cr*)path);
-        AssignChars((eka.types.cr*)path, name, length);
+        InitText((eka.types.basic_string_wchar*)path);
+        AssignChars((eka.types.basic_string_wchar*)path, name, length);
         // WINTRUST_FILE_INFO: +0 its size, +4 the path, +8 no open handle, +12 no known subject.
         int* file = stackalloc int[4];
         file[0] = 16;
@@ -208,7 +208,7 @@ internal partial class Module1
         int* action = stackalloc int[] { 0x00AAC56B, 0x11D0CD44, unchecked((int)0xC000C28C), unchecked((int)0xEE95C24F) };
         // INVALID_HANDLE_VALUE as the window: no one to ask.
         int status = WinVerifyTrust((HWND__*)(-1), (_GUID*)action, data);
-        DestroyEkaString((eka.types.cr*)path, 0u);
+        DestroyEkaString((eka.types.basic_string_wchar*)path, 0u);
         return status == 0;
     }
 
@@ -218,13 +218,13 @@ internal partial class Module1
     /// the parts around the buffer, so they start zeroed, and the basic_ios part, built when the last
     /// argument is 1, has nothing to set. The buffer starts empty, in the state that mode gives.
     /// </summary>
-    internal static unsafe void ConstructWStringStream(std.ahj* self, int mode, int constructVirtualBases)
+    internal static unsafe void ConstructWStringStream(std.wstringstream* self, int mode, int constructVirtualBases)
     {
         for (int offset = 0; offset < 104; offset += 4)
         {
             *(int*)((nint)self + offset) = 0;
         }
-        std.zh* buffer = (std.zh*)((nint)self + 24);
+        std.wstringbuf* buffer = (std.wstringbuf*)((nint)self + 24);
         InitStringBuffer(buffer, null, 0u, GetStringBufferState(buffer, mode));
     }
 
@@ -246,11 +246,11 @@ internal partial class Module1
     {
         foreach (int offset in facadeTexts)
         {
-            DestroyEkaString((eka.types.cr*)((nint)parameters + offset), 0u);
+            DestroyEkaString((eka.types.basic_string_wchar*)((nint)parameters + offset), 0u);
         }
         foreach (int offset in facadeData)
         {
-            DestroyEkaString((eka.types.da*)((nint)parameters + offset), 0u);
+            DestroyEkaString((eka.types.basic_string_char*)((nint)parameters + offset), 0u);
         }
     }
 
@@ -258,7 +258,7 @@ internal partial class Module1
     /// The extended environment, an eka vector of 64-byte key/value pairs (+12 its allocator): the
     /// pairs are destroyed, then the storage is freed.
     /// </summary>
-    internal static unsafe void DestroyKeyValueVector(eka.types.su* vector)
+    internal static unsafe void DestroyKeyValueVector(eka.types.vector_key_value_pair* vector)
     {
         ClearKeyValuePairs(vector);
         void* first = *(void**)vector;
@@ -302,7 +302,7 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe void DestroyReadBufferImpl(eka.detail.td* buffer)
+    internal static unsafe void DestroyReadBufferImpl(eka.detail.ReadBufferImpl* buffer)
     {
     }
 }

@@ -117,7 +117,7 @@ internal partial class Module1
     /// <summary>
     /// An eka byte vector: +0 first, +12 allocator. Its storage goes back through that allocator.
     /// </summary>
-    internal static unsafe void DestroyByteVector(eka.types.jj* vector)
+    internal static unsafe void DestroyByteVector(eka.types.vector_uint8* vector)
     {
         int data = *(int*)vector;
         if (data != 0)
@@ -129,26 +129,26 @@ internal partial class Module1
     /// <summary>
     /// The allocator holder of an eka vector is one pointer, swapped as SwapAllocator swaps it.
     /// </summary>
-    internal static unsafe void SwapAllocator(eka.tv* self, eka.tv* other)
+    internal static unsafe void SwapAllocator(eka.crypto_key_info_allocator* self, eka.crypto_key_info_allocator* other)
     {
-        SwapAllocator((eka.he*)self, (eka.he*)other);
+        SwapAllocator((eka.allocator_holder*)self, (eka.allocator_holder*)other);
     }
 
-    internal static unsafe void SwapAllocator(eka.tx* self, eka.tx* other)
+    internal static unsafe void SwapAllocator(eka.service_route_allocator* self, eka.service_route_allocator* other)
     {
-        SwapAllocator((eka.he*)self, (eka.he*)other);
+        SwapAllocator((eka.allocator_holder*)self, (eka.allocator_holder*)other);
     }
 
-    internal static unsafe void SwapAllocator(eka.tz* self, eka.tz* other)
+    internal static unsafe void SwapAllocator(eka.user_additional_data_allocator* self, eka.user_additional_data_allocator* other)
     {
-        SwapAllocator((eka.he*)self, (eka.he*)other);
+        SwapAllocator((eka.allocator_holder*)self, (eka.allocator_holder*)other);
     }
 
     /// <summary>
     /// A string buffer's deleter: +0 the buffer, +4 a pointer to the owner's allocator (+12 of the
     /// string), +8 the count. A held buffer goes back through that allocator.
     /// </summary>
-    internal static unsafe void FreeDeleterBuffer(eka.types.hd* deleter)
+    internal static unsafe void FreeDeleterBuffer(eka.types.basic_string_wchar_deleter* deleter)
     {
         void* data = *(void**)deleter;
         if (data != null)
@@ -157,9 +157,9 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void FreeDeleterBuffer(std.ahx* deleter)
+    internal static unsafe void FreeDeleterBuffer(std.eka_wide_string_deleter* deleter)
     {
-        FreeDeleterBuffer((eka.types.hd*)deleter);
+        FreeDeleterBuffer((eka.types.basic_string_wchar_deleter*)deleter);
     }
 
     /// <summary>
@@ -237,7 +237,7 @@ internal partial class Module1
     // paths do at the end, and only then move the old ones: the inserter's source may be an element
     // of the vector itself.
 
-    internal static unsafe void ReallocAppendKeyValuePair(eka.types.su* vector, eka.vector_detail.ur* inserter, uint n)
+    internal static unsafe void ReallocAppendKeyValuePair(eka.types.vector_key_value_pair* vector, eka.vector_detail.inserter_copy_key_value_pair* inserter, uint n)
     {
         nint storageEnd;
         nint storage = GrowEkaVector(vector, n, 64u, &storageEnd);
@@ -250,7 +250,7 @@ internal partial class Module1
         TakeEkaStorage(vector, storage, slot + (nint)(n * 64u), storageEnd);
     }
 
-    internal static unsafe void ReallocFillKeyValuePairs(eka.types.su* vector, eka.vector_detail.yf* inserter, uint n)
+    internal static unsafe void ReallocFillKeyValuePairs(eka.types.vector_key_value_pair* vector, eka.vector_detail.inserter_fill_key_value_pair* inserter, uint n)
     {
         nint storageEnd;
         nint storage = GrowEkaVector(vector, n, 64u, &storageEnd);
@@ -261,7 +261,7 @@ internal partial class Module1
         TakeEkaStorage(vector, storage, last, storageEnd);
     }
 
-    internal static unsafe void ReallocAppendConfigFile(eka.types.tq* vector, eka.vector_detail.uq* inserter, uint n)
+    internal static unsafe void ReallocAppendConfigFile(eka.types.vector_config_file* vector, eka.vector_detail.inserter_copy_config_file* inserter, uint n)
     {
         nint storageEnd;
         nint storage = GrowEkaVector(vector, n, 36u, &storageEnd);
@@ -275,13 +275,13 @@ internal partial class Module1
         TakeEkaStorage(vector, storage, slot + (nint)(n * 36u), storageEnd);
     }
 
-    internal static unsafe void ReallocAppendWStrings(eka.types.ags* vector, eka.vector_detail.agy* inserter, uint n)
+    internal static unsafe void ReallocAppendWStrings(eka.types.vector_std_wstring* vector, eka.vector_detail.wstring_range_inserter* inserter, uint n)
     {
         nint storageEnd;
         nint storage = GrowEkaVector(vector, n, 24u, &storageEnd);
         nint slot = storage + *(int*)((nint)vector + 4) - *(int*)vector;
-        ConstructFromInserter(inserter, (std.rk*)slot, n);
-        RelocateWStrings(*(std.rk**)vector, *(std.rk**)((nint)vector + 4), (std.rk*)storage);
+        ConstructFromInserter(inserter, (std.wstring*)slot, n);
+        RelocateWStrings(*(std.wstring**)vector, *(std.wstring**)((nint)vector + 4), (std.wstring*)storage);
         TakeEkaStorage(vector, storage, slot + (nint)(n * 24u), storageEnd);
     }
 
@@ -305,7 +305,7 @@ internal partial class Module1
         TakeEkaStorage(self, storage, slot + (nint)(n * 4u), storageEnd);
     }
 
-    internal static unsafe void ReallocFillHttpsEncryptionInfos(eka.types.bid* self, eka.vector_detail.bih* inserter, uint n)
+    internal static unsafe void ReallocFillHttpsEncryptionInfos(eka.types.vector_https_encryption_info* self, eka.vector_detail.https_info_fill_inserter* inserter, uint n)
     {
         nint storageEnd;
         nint storage = GrowEkaVector(self, n, 4u, &storageEnd);
@@ -317,7 +317,7 @@ internal partial class Module1
         TakeEkaStorage(self, storage, last, storageEnd);
     }
 
-    internal static unsafe void ReallocAppendBytes(eka.types.jj* self, eka.vector_detail.bim* inserter, uint n)
+    internal static unsafe void ReallocAppendBytes(eka.types.vector_uint8* self, eka.vector_detail.byte_range_inserter* inserter, uint n)
     {
         nint storageEnd;
         nint storage = GrowEkaVector(self, n, 1u, &storageEnd);

@@ -18,37 +18,37 @@ internal partial class Module1
     /// </summary>
     internal static readonly Dictionary<(int Loader, bool Structs, uint ClassId), string> ModuleClasses = new Dictionary<(int Loader, bool Structs, uint ClassId), string>();
 
-    internal static unsafe int GetFactory57A877EA(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(0, (int)(delegate*<ajh*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
-    internal static unsafe int GetFactory5A0799A5(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(1, (int)(delegate*<ajj*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
-    internal static unsafe int GetFactory6BE03AB1(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(2, (int)(delegate*<ajl*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
-    internal static unsafe int GetFactory8F1C4AAE(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(3, (int)(delegate*<ajn*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
-    internal static unsafe int GetFactoryAED10B24(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(4, (int)(delegate*<ajp*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
-    internal static unsafe int GetFactory169FF144(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(5, (int)(delegate*<ajr*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
-    internal static unsafe int GetFactoryD5210374(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(6, (int)(delegate*<ajt*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
-    internal static unsafe int GetFactory3A9229EF(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(7, (int)(delegate*<ajv*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
-    internal static unsafe int GetFactoryC08B1063(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(8, (int)(delegate*<ajx*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
-    internal static unsafe int GetFactoryC4A7809B(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(9, (int)(delegate*<ajz*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
-    internal static unsafe int GetFactory4AE442D0(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(10, (int)(delegate*<akb*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
-    internal static unsafe int GetFactoryF9B93ECF(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(11, (int)(delegate*<akd*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
-    internal static unsafe int GetFactoryE0A2701B(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(12, (int)(delegate*<akf*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
-    internal static unsafe int GetFactory4484BDE4(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(13, (int)(delegate*<akh*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
-    internal static unsafe int GetFactory2AB93D26(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(14, (int)(delegate*<akj*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
-    internal static unsafe int GetFactory87061D2D(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(15, (int)(delegate*<akl*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
-    internal static unsafe int GetFactoryBA1493ED(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(16, (int)(delegate*<akn*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
-    internal static unsafe int GetFactory23CDD925(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(17, (int)(delegate*<akp*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
-    internal static unsafe int GetFactory518211D6(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(18, (int)(delegate*<akr*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
-    internal static unsafe int GetFactoryF5B71C85(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(19, (int)(delegate*<akt*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
-    internal static unsafe int GetFactory09EF287D(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(20, (int)(delegate*<akv*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
-    internal static unsafe int GetFactoryEFEAE6BD(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(21, (int)(delegate*<akx*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
-    internal static unsafe int GetFactoryEE9DF7AD(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(22, (int)(delegate*<akz*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
-    internal static unsafe int GetFactory3CB57CE9(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(23, (int)(delegate*<alb*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
-    internal static unsafe int GetFactory68C2A068(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(24, (int)(delegate*<ald*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
-    internal static unsafe int GetFactory21C7CE88(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(25, (int)(delegate*<alf*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
-    internal static unsafe int GetFactory3D462017(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(26, (int)(delegate*<alh*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
-    internal static unsafe int GetFactory5A0D0FF7(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(27, (int)(delegate*<alj*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
-    internal static unsafe int GetFactoryD7CC0F55(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(28, (int)(delegate*<all*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
-    internal static unsafe int GetFactory4207A954(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(29, (int)(delegate*<aln*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
-    internal static unsafe int GetFactoryDF95A2F4(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(30, (int)(delegate*<alp*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
+    internal static unsafe int GetFactory57A877EA(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(0, (int)(delegate*<Factory57A877EA*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
+    internal static unsafe int GetFactory5A0799A5(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(1, (int)(delegate*<Factory5A0799A5*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
+    internal static unsafe int GetFactory6BE03AB1(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(2, (int)(delegate*<Factory6BE03AB1*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
+    internal static unsafe int GetFactory8F1C4AAE(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(3, (int)(delegate*<Factory8F1C4AAE*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
+    internal static unsafe int GetFactoryAED10B24(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(4, (int)(delegate*<FactoryAED10B24*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
+    internal static unsafe int GetFactory169FF144(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(5, (int)(delegate*<Factory169FF144*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
+    internal static unsafe int GetFactoryD5210374(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(6, (int)(delegate*<FactoryD5210374*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
+    internal static unsafe int GetFactory3A9229EF(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(7, (int)(delegate*<Factory3A9229EF*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
+    internal static unsafe int GetFactoryC08B1063(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(8, (int)(delegate*<FactoryC08B1063*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
+    internal static unsafe int GetFactoryC4A7809B(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(9, (int)(delegate*<FactoryC4A7809B*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
+    internal static unsafe int GetFactory4AE442D0(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(10, (int)(delegate*<Factory4AE442D0*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
+    internal static unsafe int GetFactoryF9B93ECF(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(11, (int)(delegate*<FactoryF9B93ECF*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
+    internal static unsafe int GetFactoryE0A2701B(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(12, (int)(delegate*<FactoryE0A2701B*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
+    internal static unsafe int GetFactory4484BDE4(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(13, (int)(delegate*<Factory4484BDE4*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
+    internal static unsafe int GetFactory2AB93D26(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(14, (int)(delegate*<Factory2AB93D26*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
+    internal static unsafe int GetFactory87061D2D(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(15, (int)(delegate*<Factory87061D2D*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
+    internal static unsafe int GetFactoryBA1493ED(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(16, (int)(delegate*<FactoryBA1493ED*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
+    internal static unsafe int GetFactory23CDD925(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(17, (int)(delegate*<Factory23CDD925*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
+    internal static unsafe int GetFactory518211D6(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(18, (int)(delegate*<Factory518211D6*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
+    internal static unsafe int GetFactoryF5B71C85(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(19, (int)(delegate*<FactoryF5B71C85*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
+    internal static unsafe int GetFactory09EF287D(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(20, (int)(delegate*<Factory09EF287D*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
+    internal static unsafe int GetFactoryEFEAE6BD(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(21, (int)(delegate*<FactoryEFEAE6BD*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
+    internal static unsafe int GetFactoryEE9DF7AD(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(22, (int)(delegate*<FactoryEE9DF7AD*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
+    internal static unsafe int GetFactory3CB57CE9(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(23, (int)(delegate*<Factory3CB57CE9*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
+    internal static unsafe int GetFactory68C2A068(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(24, (int)(delegate*<Factory68C2A068*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
+    internal static unsafe int GetFactory21C7CE88(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(25, (int)(delegate*<Factory21C7CE88*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
+    internal static unsafe int GetFactory3D462017(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(26, (int)(delegate*<Factory3D462017*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
+    internal static unsafe int GetFactory5A0D0FF7(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(27, (int)(delegate*<Factory5A0D0FF7*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
+    internal static unsafe int GetFactoryD7CC0F55(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(28, (int)(delegate*<FactoryD7CC0F55*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
+    internal static unsafe int GetFactory4207A954(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(29, (int)(delegate*<Factory4207A954*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
+    internal static unsafe int GetFactoryDF95A2F4(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(30, (int)(delegate*<FactoryDF95A2F4*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
     // The last two factory classes' own CreateInstance is outside the first commit; they create
     // their object the way the others do.
     internal static unsafe int GetFactory9070C876(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(31, (int)(delegate*<void*, IServiceLocator*, uint, void**, int>)&CreateClassInstance, iid, factory);
@@ -104,7 +104,7 @@ internal partial class Module1
             if (factoryTables[index] == 0)
             {
                 int* table = (int*)malloc(16u);
-                table[0] = (int)(delegate*<eka.detail.alv*, uint, void**, int>)&QueryInterfaceObject;
+                table[0] = (int)(delegate*<eka.detail.EkaObjectImpl*, uint, void**, int>)&QueryInterfaceObject;
                 table[1] = (int)(delegate*<void*, uint>)&AddRefObject;
                 table[2] = (int)(delegate*<void*, uint>)&ReleaseObject;
                 table[3] = createInstance;
@@ -126,7 +126,7 @@ internal partial class Module1
             if (objectTable == 0)
             {
                 int* table = (int*)malloc(12u);
-                table[0] = (int)(delegate*<eka.detail.alv*, uint, void**, int>)&QueryInterfaceObject;
+                table[0] = (int)(delegate*<eka.detail.EkaObjectImpl*, uint, void**, int>)&QueryInterfaceObject;
                 table[1] = (int)(delegate*<void*, uint>)&AddRefObject;
                 table[2] = (int)(delegate*<void*, uint>)&ReleaseObject;
                 objectTable = (int)table;
@@ -157,7 +157,7 @@ internal partial class Module1
     /// QueryInterface of the module's factories and objects: the id they answer adds a reference
     /// and gives the object itself; another gives -2147483582 and null.
     /// </summary>
-    internal static unsafe int QueryInterfaceObject(eka.detail.alv* self, uint iid, void** obj)
+    internal static unsafe int QueryInterfaceObject(eka.detail.EkaObjectImpl* self, uint iid, void** obj)
     {
         if (iid != *(uint*)((nint)self + 8))
         {
@@ -199,17 +199,17 @@ internal partial class Module1
         ((delegate*<void*, uint>)*(int*)(*(int*)instance + 8))(instance);
     }
 
-    internal static unsafe void RegisterProxyStubClass(EkaModuleLoader* loader, uint proxyStubClsId, eka.types.cr* name)
+    internal static unsafe void RegisterProxyStubClass(EkaModuleLoader* loader, uint proxyStubClsId, eka.types.basic_string_wchar* name)
     {
         RecordModuleClass(loader, false, proxyStubClsId, name);
     }
 
-    internal static unsafe void RegisterStructsClass(EkaModuleLoader* loader, uint structsClsId, eka.types.cr* name)
+    internal static unsafe void RegisterStructsClass(EkaModuleLoader* loader, uint structsClsId, eka.types.basic_string_wchar* name)
     {
         RecordModuleClass(loader, true, structsClsId, name);
     }
 
-    private static unsafe void RecordModuleClass(EkaModuleLoader* loader, bool structs, uint clsid, eka.types.cr* name)
+    private static unsafe void RecordModuleClass(EkaModuleLoader* loader, bool structs, uint clsid, eka.types.basic_string_wchar* name)
     {
         // The length's top bit is reserved (RemoveTrailingSeparator).
         string module = new string(*(char**)name, 0, *(int*)((nint)name + 4) & int.MaxValue);

@@ -62,7 +62,7 @@ internal partial class Module1
     /// The file object holds its handle at +0; INVALID_HANDLE_VALUE (-1) was never opened. The
     /// object is left holding -1.
     /// </summary>
-    internal static unsafe void CloseFileHandle(eka.detail.gl* self)
+    internal static unsafe void CloseFileHandle(eka.detail.FileHandleHolder* self)
     {
         int handle = *(int*)self;
         if (handle != -1)
@@ -78,7 +78,7 @@ internal partial class Module1
     /// <summary>
     /// The slot of the last element. Callers check the count first.
     /// </summary>
-    internal static unsafe eka.filesystem.FileFind** DequeBack(std.ahl* stack)
+    internal static unsafe eka.filesystem.FileFind** DequeBack(std.deque_file_find_ptr* stack)
     {
         uint index = (uint)(*(int*)((nint)stack + 12) + *(int*)((nint)stack + 16) - 1);
         uint block = index / 4u;
@@ -90,7 +90,7 @@ internal partial class Module1
         return (eka.filesystem.FileFind**)(*(int*)(*(int*)((nint)stack + 4) + (int)block * 4)) + index % 4u;
     }
 
-    internal static unsafe eka.filesystem.FileFind** StackTop(std.ahl* stack)
+    internal static unsafe eka.filesystem.FileFind** StackTop(std.deque_file_find_ptr* stack)
     {
         return DequeBack(stack);
     }
@@ -99,7 +99,7 @@ internal partial class Module1
     /// Drops the last element (a plain pointer, nothing to destroy); an empty deque starts again
     /// at offset 0.
     /// </summary>
-    internal static unsafe void PopBack(std.ahl* stack)
+    internal static unsafe void PopBack(std.deque_file_find_ptr* stack)
     {
         if (*(int*)((nint)stack + 16) != 0 && --*(int*)((nint)stack + 16) == 0)
         {
@@ -111,7 +111,7 @@ internal partial class Module1
     /// Closes and frees every open search from the top down, then frees the blocks, the map and
     /// the container proxy.
     /// </summary>
-    internal static unsafe void DestroyFindStack(eka.filesystem.ahk.Stack* self)
+    internal static unsafe void DestroyFindStack(eka.filesystem.FileWalker.Stack* self)
     {
         while (*(int*)((nint)self + 16) != 0)
         {
@@ -133,14 +133,14 @@ internal partial class Module1
         }
         *(int*)((nint)self + 4) = 0;
         *(int*)((nint)self + 8) = 0;
-        FreeContainerProxy((std.ahm*)self);
+        FreeContainerProxy((std.deque_base_file_find_ptr*)self);
     }
 
     /// <summary>
     /// 0 when the path names an existing file or directory, otherwise the converted Win32 error.
     /// The std string holds its chars inline below capacity 8.
     /// </summary>
-    internal static unsafe int CheckPathExists(std.rk* path)
+    internal static unsafe int CheckPathExists(std.wstring* path)
     {
         char* chars = 8u <= (uint)(*(int*)((nint)path + 20)) ? *(char**)path : (char*)path;
         if (GetFileAttributesW(chars) == uint.MaxValue)

@@ -4,7 +4,7 @@ internal partial class Module1
     /// Appends length chars of str to the eka string os, after as many fill chars (+16 of the
     /// options) as it takes to reach the width at +12. Returns the number of chars written.
     /// </summary>
-    internal static unsafe uint AppendPadded(eka.types.cr* os, eka.stream.format_options_t* options, char* str, uint length, int unused, uint unusedLength)
+    internal static unsafe uint AppendPadded(eka.types.basic_string_wchar* os, eka.stream.format_options_t* options, char* str, uint length, int unused, uint unusedLength)
     {
         // Every caller passes 0 and 0u for the last two arguments; nothing here reads them.
         uint width = *(uint*)((nint)options + 12);
@@ -24,7 +24,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void WriteTraceChars(eka.detail.TraceStream2* os, int unused, uint unusedFlags, char* str, uint length)
     {
-        AppendChars((eka.types.cr*)os, str, str + length, default(std.forward_iterator_tag));
+        AppendChars((eka.types.basic_string_wchar*)os, str, str + length, default(std.forward_iterator_tag));
     }
 
     /// <summary>
@@ -35,7 +35,7 @@ internal partial class Module1
         for (uint index = 0u; index < length; index++)
         {
             char c = (char)(byte)str[index];
-            AppendChars((eka.types.cr*)os, &c, &c + 1, default(std.forward_iterator_tag));
+            AppendChars((eka.types.basic_string_wchar*)os, &c, &c + 1, default(std.forward_iterator_tag));
         }
     }
 

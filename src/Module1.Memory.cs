@@ -106,12 +106,12 @@ internal partial class Module1
     /// <summary>
     /// Assigns the allocator holder of an eka string or vector: one pointer.
     /// </summary>
-    internal static unsafe void AssignAllocator(eka.dp* self, eka.dp* other)
+    internal static unsafe void AssignAllocator(eka.allocator_holder_base* self, eka.allocator_holder_base* other)
     {
         *(int*)self = *(int*)other;
     }
 
-    internal static unsafe void SwapAllocator(eka.he* self, eka.he* other)
+    internal static unsafe void SwapAllocator(eka.allocator_holder* self, eka.allocator_holder* other)
     {
         int allocator = *(int*)self;
         *(int*)self = *(int*)other;

@@ -62,7 +62,7 @@ internal partial class Module1
     /// Erases count chars at offset (both in chars), moving the tail and its terminator down. The
     /// length's top bit is kept.
     /// </summary>
-    internal static unsafe void EraseChars(eka.types.cr* path, uint offset, uint count)
+    internal static unsafe void EraseChars(eka.types.basic_string_wchar* path, uint offset, uint count)
     {
         char* data = *(char**)path;
         uint length = (uint)(*(int*)((nint)path + 4) & int.MaxValue);
@@ -74,7 +74,7 @@ internal partial class Module1
     /// A network or device root: the path starts with two separators.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool HasNetworkRoot(eka.types.cr* path)
+    internal static unsafe bool HasNetworkRoot(eka.types.basic_string_wchar* path)
     {
         char* data = *(char**)path;
         return (*(int*)((nint)path + 4) & int.MaxValue) >= 2 && IsPathSeparator(data[0]) && IsPathSeparator(data[1]);
@@ -84,14 +84,14 @@ internal partial class Module1
     /// A drive path: "X:" then a separator. The letter is not checked.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool HasDriveRoot(eka.types.cr* path)
+    internal static unsafe bool HasDriveRoot(eka.types.basic_string_wchar* path)
     {
         char* data = *(char**)path;
         return (*(int*)((nint)path + 4) & int.MaxValue) >= 3 && data[1] == ':' && IsPathSeparator(data[2]);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool EndsWithSeparator(eka.types.cr* path)
+    internal static unsafe bool EndsWithSeparator(eka.types.basic_string_wchar* path)
     {
         uint length = (uint)(*(int*)((nint)path + 4) & int.MaxValue);
         return length != 0u && IsPathSeparator((*(char**)path)[length - 1u]);
@@ -100,7 +100,7 @@ internal partial class Module1
     /// <summary>
     /// Sets the length (callers only shorten) and writes the terminator. The top bit is kept.
     /// </summary>
-    internal static unsafe void SetStringLength(eka.types.cr* path, uint length)
+    internal static unsafe void SetStringLength(eka.types.basic_string_wchar* path, uint length)
     {
         *(int*)((nint)path + 4) = *(int*)((nint)path + 4) & int.MinValue | (int)length;
         (*(char**)path)[length] = '\0';
@@ -110,7 +110,7 @@ internal partial class Module1
     /// Appends a separator unless the path already ends with one. A '\0' separator asks for the
     /// native one, '\'; style 2 (Windows) names the same.
     /// </summary>
-    internal static unsafe void EnsureTrailingSeparator(eka.types.cr* path, uint style, char separator)
+    internal static unsafe void EnsureTrailingSeparator(eka.types.basic_string_wchar* path, uint style, char separator)
     {
         if (!EndsWithSeparator(path))
         {
@@ -123,7 +123,7 @@ internal partial class Module1
     /// The shell's lookup: by known-folder id when one is given, otherwise by CSIDL. Returns the
     /// shell's HRESULT; path is assigned only on success.
     /// </summary>
-    internal static unsafe int GetShellFolderPath(_GUID* id, int csidl, eka.types.cr* path)
+    internal static unsafe int GetShellFolderPath(_GUID* id, int csidl, eka.types.basic_string_wchar* path)
     {
         int result;
         if (id != null)
@@ -153,7 +153,7 @@ internal partial class Module1
     /// The running program's image path. A result equal to the buffer size means it was cut
     /// short, so the buffer doubles and the call is repeated.
     /// </summary>
-    internal static unsafe int QueryStartImagePath(eka.types.cr* path, eka.windows.filesystem.detail.GetStartImagePathImpl impl)
+    internal static unsafe int QueryStartImagePath(eka.types.basic_string_wchar* path, eka.windows.filesystem.detail.GetStartImagePathImpl impl)
     {
         uint size = 260u;
         while (true)
@@ -181,7 +181,7 @@ internal partial class Module1
     /// <summary>
     /// The image path cut after its last separator, so the folder keeps its trailing '\'.
     /// </summary>
-    internal static unsafe int QueryStartDirectory(eka.types.cr* path, eka.windows.filesystem.detail.GetStartDirectoryImpl impl)
+    internal static unsafe int QueryStartDirectory(eka.types.basic_string_wchar* path, eka.windows.filesystem.detail.GetStartDirectoryImpl impl)
     {
         int result = QueryStartImagePath(path, default(eka.windows.filesystem.detail.GetStartImagePathImpl));
         if (result == 0)

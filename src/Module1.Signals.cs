@@ -5,9 +5,10 @@ internal partial class Module1
     // boost.signals2, its variants and the library containers under them. A shared_ptr or weak_ptr
     // is +0 the object and +4 its count block (+4 use count, +8 weak count), the block ReleaseUseReference releases.
     // The records whose members show in no file (foreign_void_shared_ptr, foreign_void_weak_ptr, the
-    // function objects yl and ym, the signal impls uv and uw, their invocation states, the
-    // comparers vl and vr, bjg, bjs, bkj, bya, the exceptions) are plain bytes: a copy moves the
-    // bytes its callers step by, a destroy has nothing to free.
+    // function objects yl and ym, the signal impls signal_impl_uv and signal_impl_uw, their invocation
+    // states, the grouped lists grouped_list_vl and grouped_list_vr, escaped_list_separator_wchar, bjs,
+    // bkj, string_hash_value, the exceptions) are plain bytes: a copy moves the bytes its callers step
+    // by, a destroy has nothing to free.
 
     /// <summary>
     /// shared_ptr's copy: one more use of the count block, if there is one.
@@ -43,7 +44,7 @@ internal partial class Module1
     /// The variant's copy constructor: the copy_into visitor (+0 the new storage) copies x's value
     /// into where_ + 4, and where_ takes x's logical index.
     /// </summary>
-    internal static unsafe void CopySharedVariant(boost.qh* where_, boost.qh* x)
+    internal static unsafe void CopySharedVariant(boost.void_shared_ptr_variant* where_, boost.void_shared_ptr_variant* x)
     {
         void* storage = (void*)((nint)where_ + 4);
         CopySharedVariantValue(x, (boost.detail.variant.copy_into*)&storage);
@@ -54,7 +55,7 @@ internal partial class Module1
     /// <summary>
     /// copy_into on variant&lt;shared_ptr&lt;void&gt;, foreign_void_shared_ptr&gt;: 8 bytes of storage.
     /// </summary>
-    internal static unsafe void CopySharedAlternative(int internal_which, int logical_which, boost.detail.variant.copy_into* visitor, void* storage, boost.mpl.pu tag, boost.qh.has_fallback_type_ no_backup_flag, boost.mpl.zl* first, boost.detail.variant.zm* last)
+    internal static unsafe void CopySharedAlternative(int internal_which, int logical_which, boost.detail.variant.copy_into* visitor, void* storage, boost.mpl.false_ tag, boost.void_shared_ptr_variant.has_fallback_type_ no_backup_flag, boost.mpl.first_which* first, boost.detail.variant.shared_variant_step* last)
     {
         void* target = *(void**)visitor;
         switch (logical_which)
@@ -76,7 +77,7 @@ internal partial class Module1
     /// <summary>
     /// copy_into on variant&lt;weak_ptr, weak_ptr, foreign_void_weak_ptr&gt;: 8 bytes of storage.
     /// </summary>
-    internal static unsafe void CopyWeakAlternative(int internal_which, int logical_which, boost.detail.variant.copy_into* visitor, void* storage, boost.mpl.pu tag, boost.qi.has_fallback_type_ no_backup_flag, boost.mpl.zl* first, boost.detail.variant.zn* last)
+    internal static unsafe void CopyWeakAlternative(int internal_which, int logical_which, boost.detail.variant.copy_into* visitor, void* storage, boost.mpl.false_ tag, boost.void_weak_ptr_variant.has_fallback_type_ no_backup_flag, boost.mpl.first_which* first, boost.detail.variant.weak_variant_step* last)
     {
         void* target = *(void**)visitor;
         switch (logical_which)
@@ -99,7 +100,7 @@ internal partial class Module1
     /// The expired visitor: a weak_ptr has expired once its count block holds no use. Nothing
     /// shows a foreign weak pointer expired.
     /// </summary>
-    internal static unsafe bool IsWeakAlternativeExpired(int internal_which, int logical_which, boost.detail.variant.yx* visitor, void* storage, boost.mpl.pu tag, boost.qi.has_fallback_type_ no_backup_flag, boost.mpl.zl* first, boost.detail.variant.zn* last)
+    internal static unsafe bool IsWeakAlternativeExpired(int internal_which, int logical_which, boost.detail.variant.invoke_expired_visitor* visitor, void* storage, boost.mpl.false_ tag, boost.void_weak_ptr_variant.has_fallback_type_ no_backup_flag, boost.mpl.first_which* first, boost.detail.variant.weak_variant_step* last)
     {
         switch (logical_which)
         {
@@ -117,12 +118,12 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void DestroyWeakPtr(boost.qv* pointer)
+    internal static unsafe void DestroyWeakPtr(boost.weak_ptr_trackable* pointer)
     {
         ReleaseWeakReference(*(int*)((nint)pointer + 4));
     }
 
-    internal static unsafe void DestroyWeakPtr(boost.qy* pointer)
+    internal static unsafe void DestroyWeakPtr(boost.weak_ptr_void* pointer)
     {
         ReleaseWeakReference(*(int*)((nint)pointer + 4));
     }
@@ -157,7 +158,7 @@ internal partial class Module1
     /// <summary>
     /// The slot's vector of tracked objects: only its storage (+0 first, +8 end of storage) is freed.
     /// </summary>
-    internal static unsafe void DestroyTrackedObjects(std.qx* vector)
+    internal static unsafe void DestroyTrackedObjects(std.tracked_object_vector* vector)
     {
         int first = *(int*)vector;
         if (first != 0)
@@ -166,27 +167,27 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void DestroyInvocationState(boost.signals2.detail.uv.invocation_state* state)
+    internal static unsafe void DestroyInvocationState(boost.signals2.detail.signal_impl_uv.invocation_state* state)
     {
     }
 
-    internal static unsafe void DestroyInvocationState(boost.signals2.detail.uw.invocation_state* state)
+    internal static unsafe void DestroyInvocationState(boost.signals2.detail.signal_impl_uw.invocation_state* state)
     {
     }
 
-    internal static unsafe void DestroySignalImpl(boost.signals2.detail.uw* impl)
+    internal static unsafe void DestroySignalImpl(boost.signals2.detail.signal_impl_uw* impl)
     {
     }
 
-    internal static unsafe void DestroySignalImpl(boost.signals2.detail.uv* impl)
+    internal static unsafe void DestroySignalImpl(boost.signals2.detail.signal_impl_uv* impl)
     {
     }
 
-    internal static unsafe void DestroyConnectionList(boost.signals2.detail.vl* comparer)
+    internal static unsafe void DestroyConnectionList(boost.signals2.detail.grouped_list_vl* comparer)
     {
     }
 
-    internal static unsafe void DestroyConnectionList(boost.signals2.detail.vr* comparer)
+    internal static unsafe void DestroyConnectionList(boost.signals2.detail.grouped_list_vr* comparer)
     {
     }
 
@@ -195,7 +196,7 @@ internal partial class Module1
     /// times the capacity, or n when that is more. The elements are copied to the new heap storage
     /// before DestroyVariantBuffer destroys them and frees the old.
     /// </summary>
-    internal static unsafe void ReserveAutoBuffer(boost.signals2.detail.wn* buffer, uint n)
+    internal static unsafe void ReserveAutoBuffer(boost.signals2.detail.auto_buffer_shared_variant* buffer, uint n)
     {
         uint capacity = *(uint*)((nint)buffer + 120);
         if (n <= capacity)
@@ -208,7 +209,7 @@ internal partial class Module1
         uint size = *(uint*)((nint)buffer + 128);
         for (uint index = 0u; index < size; index++)
         {
-            CopySharedVariant((boost.qh*)(storage + (nint)(index * 12u)), (boost.qh*)(first + (nint)(index * 12u)));
+            CopySharedVariant((boost.void_shared_ptr_variant*)(storage + (nint)(index * 12u)), (boost.void_shared_ptr_variant*)(first + (nint)(index * 12u)));
         }
         DestroyVariantBuffer(buffer, null);
         *(int*)((nint)buffer + 124) = (int)storage;
@@ -219,7 +220,7 @@ internal partial class Module1
     /// The same reserve for 8-byte shared_ptrs (+80 capacity, +84 storage, +88 size) through CopyToNewStorage
     /// and DestroyAutoBuffer.
     /// </summary>
-    internal static unsafe void ReserveAutoBuffer(boost.signals2.detail.tl* buffer, uint n)
+    internal static unsafe void ReserveAutoBuffer(boost.signals2.detail.auto_buffer_shared_ptr* buffer, uint n)
     {
         uint capacity = *(uint*)((nint)buffer + 80);
         if (n <= capacity)
@@ -227,7 +228,7 @@ internal partial class Module1
             return;
         }
         uint grown = capacity * 4u < n ? n : capacity * 4u;
-        boost.qw* storage = CopyToNewStorage(buffer, grown, null);
+        boost.shared_ptr_void* storage = CopyToNewStorage(buffer, grown, null);
         DestroyAutoBuffer(buffer, null);
         *(int*)((nint)buffer + 84) = (int)storage;
         *(uint*)((nint)buffer + 80) = grown;
@@ -236,7 +237,7 @@ internal partial class Module1
     /// <summary>
     /// Copies x into the slot at index size, which the caller has made room for.
     /// </summary>
-    internal static unsafe void UncheckedPushBack(boost.signals2.detail.tl* buffer, boost.qw* x)
+    internal static unsafe void UncheckedPushBack(boost.signals2.detail.auto_buffer_shared_ptr* buffer, boost.shared_ptr_void* x)
     {
         uint* size = (uint*)((nint)buffer + 88);
         nint where_ = *(int*)((nint)buffer + 84) + (nint)(*size * 8u);
@@ -248,13 +249,13 @@ internal partial class Module1
     /// <summary>
     /// Copies the shared_ptrs of [first, last) into raw slots from dest on.
     /// </summary>
-    internal static unsafe boost.qw* UninitializedCopySharedPtrs(byte* first, byte* last, boost.qw* dest)
+    internal static unsafe boost.shared_ptr_void* UninitializedCopySharedPtrs(byte* first, byte* last, boost.shared_ptr_void* dest)
     {
         for (byte* source = first; source != last; source += 8)
         {
             *(long*)dest = *(long*)source;
             AddUseReference(*(int*)(source + 4));
-            dest = (boost.qw*)((nint)dest + 8);
+            dest = (boost.shared_ptr_void*)((nint)dest + 8);
         }
         return dest;
     }
@@ -262,31 +263,31 @@ internal partial class Module1
     /// <summary>
     /// Destroys the last n of the size variants, from the back, as DestroyLastSharedPointers does for shared_ptrs.
     /// </summary>
-    internal static unsafe void DestroyBackVariants(boost.signals2.detail.wn* buffer, uint n, boost.wa* tag)
+    internal static unsafe void DestroyBackVariants(boost.signals2.detail.auto_buffer_shared_variant* buffer, uint n, boost.false_type* tag)
     {
         nint p = *(int*)((nint)buffer + 124) + (nint)(*(uint*)((nint)buffer + 128) * 12u) - 12;
         nint limit = p - (nint)(n * 12u);
         boost.detail.variant.destroyer visitor = default;
         while (p > limit)
         {
-            DestroySharedVariant((boost.qh*)p, &visitor);
+            DestroySharedVariant((boost.void_shared_ptr_variant*)p, &visitor);
             p -= 12;
         }
     }
 
-    internal static unsafe void DestroyEscapedListSeparator(boost.bjg* finder)
+    internal static unsafe void DestroyEscapedListSeparator(boost.escaped_list_separator_wchar* finder)
     {
     }
 
     /// <summary>
     /// Destroys a vector of 24-byte std wide strings and frees its storage.
     /// </summary>
-    internal static unsafe void Tidy(std.bkq* vector)
+    internal static unsafe void Tidy(std.wstring_vector* vector)
     {
         int first = *(int*)vector;
         if (first != 0)
         {
-            DestroyWStringRange((std.rk*)first, *(std.rk**)((nint)vector + 4));
+            DestroyWStringRange((std.wstring*)first, *(std.wstring**)((nint)vector + 4));
             Deallocate(first, (uint)((*(int*)((nint)vector + 8) - first) / 24), 24u);
             *(int*)vector = 0;
             *(int*)((nint)vector + 4) = 0;
@@ -303,7 +304,7 @@ internal partial class Module1
         return BuyTreeHead(64u);
     }
 
-    internal static unsafe int BuyHeadNode(std.blg* tree)
+    internal static unsafe int BuyHeadNode(std.tree_base_basic_string_char* tree)
     {
         return BuyTreeHead(48u);
     }
@@ -345,7 +346,7 @@ internal partial class Module1
     /// every leaf; +4 the size. Nodes are 48 bytes, the string at +16; CompareNarrow orders them. _Leftish
     /// puts an equal key's search to the left. The new red node is balanced as a red-black tree.
     /// </summary>
-    internal static unsafe std.blx* InsertIntoStringSet(std.bkl* tree, std.blx* result, bool _Leftish, eka.types.da* _Val, std._Nil nil)
+    internal static unsafe std.insert_result_basic_string_char* InsertIntoStringSet(std.set_basic_string_char* tree, std.insert_result_basic_string_char* result, bool _Leftish, eka.types.basic_string_char* _Val, std._Nil nil)
     {
         nint head = *(int*)tree;
         nint where_ = head;
@@ -354,7 +355,7 @@ internal partial class Module1
         while (*(byte*)(node + 13) == 0)
         {
             where_ = node;
-            addLeft = _Leftish ? CompareNarrow((eka.types.da*)(node + 16), _Val) >= 0 : CompareNarrow(_Val, (eka.types.da*)(node + 16)) < 0;
+            addLeft = _Leftish ? CompareNarrow((eka.types.basic_string_char*)(node + 16), _Val) >= 0 : CompareNarrow(_Val, (eka.types.basic_string_char*)(node + 16)) < 0;
             node = *(int*)(node + (addLeft ? 0 : 8));
         }
         nint before = where_;
@@ -362,7 +363,7 @@ internal partial class Module1
         {
             before = where_ == *(int*)head ? 0 : Predecessor(where_);
         }
-        if (before != 0 && CompareNarrow((eka.types.da*)(before + 16), _Val) >= 0)
+        if (before != 0 && CompareNarrow((eka.types.basic_string_char*)(before + 16), _Val) >= 0)
         {
             *(int*)result = (int)before;
             *(byte*)((nint)result + 4) = 0;
@@ -381,7 +382,7 @@ internal partial class Module1
         *(int*)(added + 24) = 15;
         *(int*)(added + 28) = *(int*)((nint)_Val + 12);
         *(byte*)(added + 32) = 0;
-        AssignNarrowString((eka.types.da*)(added + 16), _Val);
+        AssignNarrowString((eka.types.basic_string_char*)(added + 16), _Val);
         *(int*)((nint)tree + 4) += 1;
         if (where_ == head)
         {
@@ -497,7 +498,7 @@ internal partial class Module1
     /// <summary>
     /// A list's head node, 32 bytes as FreeSentinel frees it: +0 next and +4 prev point at itself.
     /// </summary>
-    internal static unsafe void* BuyListHead(std.bxg* list)
+    internal static unsafe void* BuyListHead(std.list_32byte_nodes_base* list)
     {
         return BuyListNode(32u, 0, 0);
     }
@@ -506,7 +507,7 @@ internal partial class Module1
     /// A node of the hash map's list (72 bytes, as FreeSentinel frees its head) with the given
     /// links; 0 links it to itself, which makes the head.
     /// </summary>
-    internal static unsafe void* BuyHashListNode(std.bxd* list, int next, int prev)
+    internal static unsafe void* BuyHashListNode(std.string_hash_list_base* list, int next, int prev)
     {
         return BuyListNode(72u, next, prev);
     }
@@ -533,13 +534,13 @@ internal partial class Module1
     /// <summary>
     /// Sets up buckets empty buckets; the list is left as it is.
     /// </summary>
-    internal static unsafe void InitBuckets(std.byb* hashSet, uint buckets)
+    internal static unsafe void InitBuckets(std.string_hash_table* hashSet, uint buckets)
     {
         uint count = buckets * 2u;
         int* first = *(int**)((nint)hashSet + 12);
         if ((uint)(*(int*)((nint)hashSet + 20) - (int)first) >> 2 < count)
         {
-            Tidy((std.byf*)((nint)hashSet + 12));
+            Tidy((std.string_hash_buckets*)((nint)hashSet + 12));
             first = (int*)Allocate(count, 4u, false);
             *(int*)((nint)hashSet + 12) = (int)first;
             *(int*)((nint)hashSet + 20) = (int)(first + count);
@@ -559,7 +560,7 @@ internal partial class Module1
     /// front of its bucket's first node, or to the list's end when the bucket is empty. The keys
     /// are already unique, so none is compared.
     /// </summary>
-    internal static unsafe void ReinsertNodes(std.byb* hashSet)
+    internal static unsafe void ReinsertNodes(std.string_hash_table* hashSet)
     {
         nint head = *(int*)((nint)hashSet + 4);
         if (*(int*)head == head)
@@ -572,7 +573,7 @@ internal partial class Module1
         {
             nint node = *(int*)head;
             done = node == last;
-            uint bucket = HashString((eka.types.cr*)(node + 8)) & *(uint*)((nint)hashSet + 24);
+            uint bucket = HashString((eka.types.basic_string_wchar*)(node + 8)) & *(uint*)((nint)hashSet + 24);
             int* low = (int*)(*(int*)((nint)hashSet + 12) + (nint)(bucket * 8u));
             nint where_ = *low;
             if (where_ != *(int*)node)
@@ -599,16 +600,16 @@ internal partial class Module1
     /// <summary>
     /// Destroys the hash set: its bucket vector, every node of its list, then the list's head.
     /// </summary>
-    internal static unsafe void DestroyHashSet(std.byb* hashSet)
+    internal static unsafe void DestroyHashSet(std.string_hash_table* hashSet)
     {
-        Tidy((std.byf*)((nint)hashSet + 12));
-        std.byl* list = (std.byl*)((nint)hashSet + 4);
+        Tidy((std.string_hash_buckets*)((nint)hashSet + 12));
+        std.string_hash_list* list = (std.string_hash_list*)((nint)hashSet + 4);
         nint head = *(int*)list;
         nint node = *(int*)head;
         while (node != head)
         {
             nint next = *(int*)node;
-            FreeNode(list, (std.byg*)node);
+            FreeNode(list, (std.string_hash_node*)node);
             node = next;
         }
         FreeSentinel(list);
@@ -617,9 +618,9 @@ internal partial class Module1
     /// <summary>
     /// The hash node's value starts with its eka string key.
     /// </summary>
-    internal static unsafe void DestroyHashValue(std.bya* value)
+    internal static unsafe void DestroyHashValue(std.string_hash_value* value)
     {
-        DestroyEkaString((eka.types.cr*)value, 0u);
+        DestroyEkaString((eka.types.basic_string_wchar*)value, 0u);
     }
 
     internal static unsafe std.bxu* UninitializedCopyTrivial(std.bxu* _First, std.bxu* _Last, std.bxu* _Dest, std.byo* _Al, std._General_ptr_iterator_tag tag, std._Any_tag any)

@@ -2,7 +2,7 @@ using System.Runtime.InteropServices;
 using System.Threading;
 
 // The duplicate process manager (60 bytes): +0 set while a hand-over is being taken (NotifyHandOverState), +4 the
-// shared block, +8 the window, +12 the guard and +16 its shared count (zw), +20 the check's state
+// shared block, +8 the window, +12 the guard and +16 its shared count (sp_counted_impl_process_guard), +20 the check's state
 // (1 checking, 2 asked to stop, 0 stopped), +24 the last command line taken (a C heap text),
 // +28 set while this copy holds the hand-over channel, +56 the interprocess messaging (ConstructMessagingPointer). No
 // function reads +32 to +55; they stay zero.
@@ -24,22 +24,22 @@ internal partial class Module1
 
     /// <summary>
     /// Makes the manager for the application's window: the named mapping, held by the guard, and
-    /// its view, held by the messaging through a shared count (aac).
+    /// its view, held by the messaging through a shared count (sp_counted_impl_mapped_view).
     /// </summary>
     internal static unsafe void ConstructDuplicateProcessManager(kpm.DuplicateProcessManager* dpm, HWND__* window)
     {
         if (guardCountTable == null)
         {
             guardCountTable = (int*)calloc(6u, 4u);
-            guardCountTable[1] = (int)(delegate*<boost.detail.zw*, void>)&Dispose;
-            guardCountTable[3] = (int)(delegate*<boost.detail.zw*, type_info*, void*>)&GetDeleter;
-            guardCountTable[4] = (int)(delegate*<boost.detail.zw*, type_info*, void*>)&GetLocalDeleter;
-            guardCountTable[5] = (int)(delegate*<boost.detail.zw*, void*>)&GetUntypedDeleter;
+            guardCountTable[1] = (int)(delegate*<boost.detail.sp_counted_impl_process_guard*, void>)&Dispose;
+            guardCountTable[3] = (int)(delegate*<boost.detail.sp_counted_impl_process_guard*, type_info*, void*>)&GetDeleter;
+            guardCountTable[4] = (int)(delegate*<boost.detail.sp_counted_impl_process_guard*, type_info*, void*>)&GetLocalDeleter;
+            guardCountTable[5] = (int)(delegate*<boost.detail.sp_counted_impl_process_guard*, void*>)&GetUntypedDeleter;
             sharedBlockCountTable = (int*)calloc(6u, 4u);
-            sharedBlockCountTable[1] = (int)(delegate*<boost.detail.aac*, void>)&Dispose;
-            sharedBlockCountTable[3] = (int)(delegate*<boost.detail.aac*, type_info*, void*>)&GetDeleter;
-            sharedBlockCountTable[4] = (int)(delegate*<boost.detail.aac*, type_info*, void*>)&GetLocalDeleter;
-            sharedBlockCountTable[5] = (int)(delegate*<boost.detail.aac*, void*>)&GetUntypedDeleter;
+            sharedBlockCountTable[1] = (int)(delegate*<boost.detail.sp_counted_impl_mapped_view*, void>)&Dispose;
+            sharedBlockCountTable[3] = (int)(delegate*<boost.detail.sp_counted_impl_mapped_view*, type_info*, void*>)&GetDeleter;
+            sharedBlockCountTable[4] = (int)(delegate*<boost.detail.sp_counted_impl_mapped_view*, type_info*, void*>)&GetLocalDeleter;
+            sharedBlockCountTable[5] = (int)(delegate*<boost.detail.sp_counted_impl_mapped_view*, void*>)&GetUntypedDeleter;
         }
         for (int offset = 0; offset < 60; offset += 4)
         {
@@ -64,7 +64,7 @@ internal partial class Module1
         int* messaging = (int*)calloc(4u, 4u);
         messaging[2] = (int)shared;
         messaging[3] = (int)NewSharedCount(sharedBlockCountTable, shared);
-        ConstructMessagingPointer((boost.agu*)((nint)dpm + 56), (kpm.ui.InterprocessMessaging*)messaging);
+        ConstructMessagingPointer((boost.scoped_ptr_messaging*)((nint)dpm + 56), (kpm.ui.InterprocessMessaging*)messaging);
     }
 
     // A shared count block: +0 vtable, +4 use count, +8 weak count, +12 the object.
@@ -92,7 +92,7 @@ internal partial class Module1
             }
             Volatile.Write(ref *(int*)*(int*)((nint)dpm + 4), 0);
         }
-        DestroyMessagingPointer((boost.agu*)((nint)dpm + 56));
+        DestroyMessagingPointer((boost.scoped_ptr_messaging*)((nint)dpm + 56));
         ReleaseUseReference(*(int*)((nint)dpm + 16));
         free(*(int*)((nint)dpm + 24));
     }
@@ -128,7 +128,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool CanHandOver(kpm.DuplicateProcessManager* dpm, std.rk* cmdLine)
+    internal static unsafe bool CanHandOver(kpm.DuplicateProcessManager* dpm, std.wstring* cmdLine)
     {
         return *(int*)((nint)dpm + 28) != 0 && *(uint*)((nint)cmdLine + 16) <= HandOverCapacity;
     }
@@ -137,7 +137,7 @@ internal partial class Module1
     /// Writes the command line into the shared block and signals; the running instance frees the
     /// channel once it has read it.
     /// </summary>
-    internal static unsafe void WriteHandOver(kpm.DuplicateProcessManager* dpm, std.rk* cmdLine)
+    internal static unsafe void WriteHandOver(kpm.DuplicateProcessManager* dpm, std.wstring* cmdLine)
     {
         byte* shared = *(byte**)((nint)dpm + 4);
         uint length = *(uint*)((nint)cmdLine + 16);
@@ -153,7 +153,7 @@ internal partial class Module1
     /// <summary>
     /// Gives back a channel this copy took and wrote nothing to. The command line stays the caller's.
     /// </summary>
-    internal static unsafe void ReleaseHandOverChannel(kpm.DuplicateProcessManager* dpm, std.rk* cmdLine)
+    internal static unsafe void ReleaseHandOverChannel(kpm.DuplicateProcessManager* dpm, std.wstring* cmdLine)
     {
         if (*(int*)((nint)dpm + 28) != 0)
         {

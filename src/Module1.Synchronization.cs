@@ -6,7 +6,7 @@ internal partial class Module1
     /// Closes the handle the holder keeps (+0) and zeroes it. A zero handle is skipped; a failed
     /// close is converted from GetLastError.
     /// </summary>
-    internal static unsafe int CloseEventHandle(eka.detail.qs* handle)
+    internal static unsafe int CloseEventHandle(eka.detail.WaitableHandleHolder* handle)
     {
         int result = 0;
         int value = *(int*)handle;
@@ -32,7 +32,7 @@ internal partial class Module1
     /// cleared and its reference dropped. The lock shows no members, so the slot goes here rather
     /// than into the lock's garbage.
     /// </summary>
-    internal static unsafe void ReleaseConnectionSlot(boost.signals2.detail.connection_body_base* body, boost.signals2.detail.vg* lock_arg)
+    internal static unsafe void ReleaseConnectionSlot(boost.signals2.detail.connection_body_base* body, boost.signals2.detail.garbage_collecting_lock* lock_arg)
     {
         uint count = *(uint*)((nint)body + 20);
         *(int*)((nint)body + 16) = 0;
@@ -47,7 +47,7 @@ internal partial class Module1
     /// A connection is a weak pointer to its body: +0 object, +4 count block. Destroying it drops
     /// the weak count (+8); at 0 the block is freed.
     /// </summary>
-    internal static unsafe void DestroyConnection(boost.ra* connection)
+    internal static unsafe void DestroyConnection(boost.weak_ptr_connection_body* connection)
     {
         ReleaseWeakReference(*(int*)((nint)connection + 4));
     }

@@ -7,7 +7,7 @@ internal partial class Module1
     /// +16 inline buffer of 7 chars and the terminator). Past the capacity the text moves to a new
     /// heap block, filled before the old block is freed because s may point into it.
     /// </summary>
-    internal static unsafe void AssignChars(eka.types.cr* target, char* s, uint length)
+    internal static unsafe void AssignChars(eka.types.basic_string_wchar* target, char* s, uint length)
     {
         char* data = *(char**)target;
         if (*(uint*)((nint)target + 8) < length)
@@ -32,7 +32,7 @@ internal partial class Module1
     /// <summary>
     /// Assigns another eka string's text by its stored length, so embedded '\0' chars come along.
     /// </summary>
-    internal static unsafe eka.types.cr* AssignEkaString(eka.types.cr* target, eka.types.cr* source)
+    internal static unsafe eka.types.basic_string_wchar* AssignEkaString(eka.types.basic_string_wchar* target, eka.types.basic_string_wchar* source)
     {
         // The length's top bit is reserved (RemoveTrailingSeparator).
         AssignChars(target, *(char**)source, *(uint*)((nint)source + 4) & int.MaxValue);
@@ -43,7 +43,7 @@ internal partial class Module1
     /// Makes room for count more chars, keeping the text and its terminator. The capacity grows by
     /// half, or to exactly what is needed when that is more. The only caller passes 0 in the middle.
     /// </summary>
-    internal static unsafe void ReserveExtraChars(eka.types.cr* text, int unused, uint count)
+    internal static unsafe void ReserveExtraChars(eka.types.basic_string_wchar* text, int unused, uint count)
     {
         uint length = *(uint*)((nint)text + 4);
         uint capacity = *(uint*)((nint)text + 8);
@@ -70,7 +70,7 @@ internal partial class Module1
     /// Copy-constructs an eka wide string in a raw slot: a fresh string on the source's allocator,
     /// then the source's text.
     /// </summary>
-    internal static unsafe eka.types.cr* CopyConstructEkaString(eka.types.cr* slot, eka.types.cr* source)
+    internal static unsafe eka.types.basic_string_wchar* CopyConstructEkaString(eka.types.basic_string_wchar* slot, eka.types.basic_string_wchar* source)
     {
         *(char**)slot = (char*)((nint)slot + 16);
         *(uint*)((nint)slot + 4) = 0u;
@@ -80,7 +80,7 @@ internal partial class Module1
         return AssignEkaString(slot, source);
     }
 
-    internal static unsafe eka.types.cr* AllocatorConstructEkaString(eka.types.cr* slot, eka.types.cr* source)
+    internal static unsafe eka.types.basic_string_wchar* AllocatorConstructEkaString(eka.types.basic_string_wchar* slot, eka.types.basic_string_wchar* source)
     {
         return CopyConstructEkaString(slot, source);
     }
@@ -89,7 +89,7 @@ internal partial class Module1
     /// Destroys an eka wide string: a heap block goes back through its allocator. Bit 0 of flags
     /// also frees the 32-byte object.
     /// </summary>
-    internal static unsafe void DestroyEkaString(eka.types.cr* text, uint flags)
+    internal static unsafe void DestroyEkaString(eka.types.basic_string_wchar* text, uint flags)
     {
         void* data = *(void**)text;
         if (data != (void*)((nint)text + 16))
@@ -105,15 +105,15 @@ internal partial class Module1
     /// <summary>
     /// The narrow twin of DestroyEkaString: the same 32-byte layout, so the same destroy.
     /// </summary>
-    internal static unsafe void DestroyEkaString(eka.types.da* text, uint flags)
+    internal static unsafe void DestroyEkaString(eka.types.basic_string_char* text, uint flags)
     {
-        DestroyEkaString((eka.types.cr*)text, flags);
+        DestroyEkaString((eka.types.basic_string_wchar*)text, flags);
     }
 
     /// <summary>
     /// Assigns one narrow eka string to another, as AssignChars does for wide ones.
     /// </summary>
-    internal static unsafe void AssignNarrowString(eka.types.da* target, eka.types.da* source)
+    internal static unsafe void AssignNarrowString(eka.types.basic_string_char* target, eka.types.basic_string_char* source)
     {
         uint length = *(uint*)((nint)source + 4);
         byte* from = *(byte**)source;
@@ -137,16 +137,16 @@ internal partial class Module1
         *(uint*)((nint)target + 4) = length;
     }
 
-    internal static unsafe void TidyWString(std.rk* text, bool _Built, uint _Newsize)
+    internal static unsafe void TidyWString(std.wstring* text, bool _Built, uint _Newsize)
     {
-        TidyWString((std.kp*)text, _Built, _Newsize);
+        TidyWString((std.basic_wstring*)text, _Built, _Newsize);
     }
 
     /// <summary>
     /// TidyWString for the narrow std string: heap from capacity 16, 15 bytes inline plus the
     /// terminator, the block freed with capacity + 1 bytes.
     /// </summary>
-    internal static unsafe void TidyNarrowString(std.dl* text, bool _Built, uint _Newsize)
+    internal static unsafe void TidyNarrowString(std.narrow_string* text, bool _Built, uint _Newsize)
     {
         if (_Built && 16u <= *(uint*)((nint)text + 20))
         {
@@ -167,7 +167,7 @@ internal partial class Module1
     /// or half as much again as the capacity when that is more, and keeps the text; with _Trim a
     /// size under 8 goes back inline. Returns whether _Newsize is above 0.
     /// </summary>
-    internal static unsafe bool GrowWString(std.rk* self, uint _Newsize, bool _Trim)
+    internal static unsafe bool GrowWString(std.wstring* self, uint _Newsize, bool _Trim)
     {
         uint capacity = *(uint*)((nint)self + 20);
         uint size = *(uint*)((nint)self + 16);
@@ -191,7 +191,7 @@ internal partial class Module1
         }
         else if (_Trim && _Newsize < 8u)
         {
-            TidyWString((std.kp*)self, true, _Newsize < size ? _Newsize : size);
+            TidyWString((std.basic_wstring*)self, true, _Newsize < size ? _Newsize : size);
         }
         else if (_Newsize == 0u)
         {
@@ -204,7 +204,7 @@ internal partial class Module1
     /// <summary>
     /// Appends _Count copies of _Ch to a std wide string.
     /// </summary>
-    internal static unsafe std.rk* AppendRepeatedChar(std.rk* self, uint _Count, char _Ch)
+    internal static unsafe std.wstring* AppendRepeatedChar(std.wstring* self, uint _Count, char _Ch)
     {
         uint size = *(uint*)((nint)self + 16);
         uint newSize = size + _Count;
@@ -222,9 +222,9 @@ internal partial class Module1
     /// Copy-constructs a std wide string in a raw slot: an empty inline string, then the source's
     /// text.
     /// </summary>
-    internal static unsafe void CopyConstructWString(std.rk* slot, std.rk* source)
+    internal static unsafe void CopyConstructWString(std.wstring* slot, std.wstring* source)
     {
-        TidyWString((std.kp*)slot, false, 0u);
+        TidyWString((std.basic_wstring*)slot, false, 0u);
         uint size = *(uint*)((nint)source + 16);
         if (GrowWString(slot, size, false))
         {
@@ -240,16 +240,16 @@ internal partial class Module1
     /// Move-constructs a std wide string in a raw slot. AssignRvalueWString writes every field of the target and
     /// leaves the source empty.
     /// </summary>
-    internal static unsafe void MoveConstructWString(std.rk* slot, std.rk* source)
+    internal static unsafe void MoveConstructWString(std.wstring* slot, std.wstring* source)
     {
         AssignRvalueWString(slot, source);
     }
 
-    internal static unsafe void DestroyWStringRange(std.rk* begin, std.rk* end)
+    internal static unsafe void DestroyWStringRange(std.wstring* begin, std.wstring* end)
     {
-        for (std.rk* current = begin; current != end; current = (std.rk*)((nint)current + 24))
+        for (std.wstring* current = begin; current != end; current = (std.wstring*)((nint)current + 24))
         {
-            TidyWString((std.kp*)current, true, 0u);
+            TidyWString((std.basic_wstring*)current, true, 0u);
         }
     }
 
@@ -257,12 +257,12 @@ internal partial class Module1
     /// Copies the 24-byte std wide strings of [first, last) into raw slots from ptr on and returns
     /// the end of the copies.
     /// </summary>
-    internal static unsafe std.rk* UninitializedCopyWStrings(int first, int last, std.rk* ptr)
+    internal static unsafe std.wstring* UninitializedCopyWStrings(int first, int last, std.wstring* ptr)
     {
         for (int source = first; source != last; source += 24)
         {
-            CopyConstructWString(ptr, (std.rk*)source);
-            ptr = (std.rk*)((nint)ptr + 24);
+            CopyConstructWString(ptr, (std.wstring*)source);
+            ptr = (std.wstring*)((nint)ptr + 24);
         }
         return ptr;
     }
@@ -271,7 +271,7 @@ internal partial class Module1
     /// Copies the chars of [_First, _Last) to _Dest (the ranges may overlap) and stores the end of
     /// the copy in result.
     /// </summary>
-    internal static unsafe std.bq* CopyCharsUnchecked(std.bq* result, std.bq _First, std.bq _Last, std.bq _Dest)
+    internal static unsafe std.wstring_mutable_iterator* CopyCharsUnchecked(std.wstring_mutable_iterator* result, std.wstring_mutable_iterator _First, std.wstring_mutable_iterator _Last, std.wstring_mutable_iterator _Dest)
     {
         uint bytes = (uint)(*(int*)&_Last - *(int*)&_First);
         memmove(*(void**)&_Dest, *(void**)&_First, bytes);
@@ -279,7 +279,7 @@ internal partial class Module1
         return result;
     }
 
-    internal static unsafe void AppendEachChar(std.rk* str, std.bvs _First, std.bvs _Last, std.input_iterator_tag tag)
+    internal static unsafe void AppendEachChar(std.wstring* str, std.wchar_append_iterator _First, std.wchar_append_iterator _Last, std.input_iterator_tag tag)
     {
         for (char* current = *(char**)&_First; current != *(char**)&_Last; current++)
         {
@@ -287,7 +287,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe int CharDistance(std.bvs _First, std.bvs _Last)
+    internal static unsafe int CharDistance(std.wchar_append_iterator _First, std.wchar_append_iterator _Last)
     {
         return (int)(*(char**)&_Last - *(char**)&_First);
     }
@@ -326,7 +326,7 @@ internal partial class Module1
     /// Compares count bytes of a narrow eka string from offset (cut to what the string holds) with
     /// otherCount bytes at other: the first differing byte decides, then the shorter is less.
     /// </summary>
-    internal static unsafe int CompareNarrow(eka.types.da* self, uint offset, uint count, int other, uint otherCount)
+    internal static unsafe int CompareNarrow(eka.types.basic_string_char* self, uint offset, uint count, int other, uint otherCount)
     {
         uint length = *(uint*)((nint)self + 4);
         if (length - offset < count)
@@ -363,13 +363,13 @@ internal partial class Module1
     /// last token ended at a separator (one more, empty, token follows). Reads the next token from
     /// *next into tok and moves *next past it; returns whether there was a token.
     /// </summary>
-    internal static unsafe bool NextEscapedToken(boost.bjg* self, std.bo* next, std.bo end, std.rk* tok)
+    internal static unsafe bool NextEscapedToken(boost.escaped_list_separator_wchar* self, std.wstring_const_iterator* next, std.wstring_const_iterator end, std.wstring* tok)
     {
         char** position = (char**)next;
         char* last = *(char**)&end;
         byte* separatorLast = (byte*)((nint)self + 72);
         bool inQuote = false;
-        TidyWString((std.kp*)tok, true, 0u);
+        TidyWString((std.basic_wstring*)tok, true, 0u);
         if (*position == last)
         {
             bool pending = *separatorLast != 0;
@@ -420,7 +420,7 @@ internal partial class Module1
 
         bool IsIn(int offset, char c)
         {
-            return Find((std.rk*)((nint)self + offset), &c, 0u, 1u) != uint.MaxValue;
+            return Find((std.wstring*)((nint)self + offset), &c, 0u, 1u) != uint.MaxValue;
         }
     }
 
@@ -430,7 +430,7 @@ internal partial class Module1
     /// +0) and at +20 the compress mode (0: a run of set chars is one match). Sets result to the
     /// first match in [a0, a1), or to (a1, a1) when there is none.
     /// </summary>
-    internal static unsafe boost.bmp* FindAnyOfToken(boost.algorithm.detail.bmb* self, boost.bmp* result, std.bo a0, std.bo a1)
+    internal static unsafe boost.iterator_range_wstring* FindAnyOfToken(boost.algorithm.detail.token_finder_any_of* self, boost.iterator_range_wstring* result, std.wstring_const_iterator a0, std.wstring_const_iterator a1)
     {
         uint count = *(uint*)((nint)self + 16);
         char* set = count > 8u ? *(char**)self : (char*)self;
@@ -477,7 +477,7 @@ internal partial class Module1
     /// Destroys the finder function the find iterators hold at +0: +0 its manager table (bit 0 set:
     /// nothing to destroy), +4 the function's buffer. Slot 0 is the manager; operation 2 destroys.
     /// </summary>
-    internal static unsafe void ClearFunction(boost.bmo* self)
+    internal static unsafe void ClearFunction(boost.finder_function* self)
     {
         int table = *(int*)self;
         if (table != 0)
@@ -495,7 +495,7 @@ internal partial class Module1
     /// Puts the median of _First, _Mid and _Last at _Mid (the sort's pivot guess). Above 40 chars
     /// it takes the median of three medians of three (Tukey's ninther).
     /// </summary>
-    internal static unsafe void GuessMedian(char* _First, char* _Mid, char* _Last, std.bv* _Pred)
+    internal static unsafe void GuessMedian(char* _First, char* _Mid, char* _Last, std.wchar_sort_predicate* _Pred)
     {
         int count = (int)(_Last - _First);
         if (40 < count)
@@ -545,38 +545,38 @@ internal partial class Module1
         return (char*)((nint)dest + (last - first));
     }
 
-    // The wide stream buffer (std.zj), laid out as the C++ library does: +0 vtable, +4 read
+    // The wide stream buffer (std.wstreambuf), laid out as the C++ library does: +0 vtable, +4 read
     // buffer start, +8 write buffer start, +20 read position, +24 write position, +36 chars left
     // to read, +40 chars left to write.
 
-    internal static unsafe char* GetWritePosition(std.zj* buffer)
+    internal static unsafe char* GetWritePosition(std.wstreambuf* buffer)
     {
         return *(char**)((nint)buffer + 24);
     }
 
-    internal static unsafe char* GetWriteEnd(std.zj* buffer)
+    internal static unsafe char* GetWriteEnd(std.wstreambuf* buffer)
     {
         return *(char**)((nint)buffer + 24) + *(int*)((nint)buffer + 40);
     }
 
-    internal static unsafe char* GetReadEnd(std.zj* buffer)
+    internal static unsafe char* GetReadEnd(std.wstreambuf* buffer)
     {
         return *(char**)((nint)buffer + 20) + *(int*)((nint)buffer + 36);
     }
 
-    internal static unsafe char* GetReadStart(std.zj* buffer)
+    internal static unsafe char* GetReadStart(std.wstreambuf* buffer)
     {
         return *(char**)((nint)buffer + 4);
     }
 
-    internal static unsafe void SetReadArea(std.zj* buffer, char* first, char* next, char* last)
+    internal static unsafe void SetReadArea(std.wstreambuf* buffer, char* first, char* next, char* last)
     {
         *(char**)((nint)buffer + 4) = first;
         *(char**)((nint)buffer + 20) = next;
         *(int*)((nint)buffer + 36) = (int)(last - next);
     }
 
-    internal static unsafe void SetWriteArea(std.zj* buffer, char* first, char* last)
+    internal static unsafe void SetWriteArea(std.wstreambuf* buffer, char* first, char* last)
     {
         *(char**)((nint)buffer + 8) = first;
         *(char**)((nint)buffer + 24) = first;
@@ -588,9 +588,9 @@ internal partial class Module1
     /// is allocated, 2 no writing, 4 no reading, 8 append, 16 at end (both write from the end).
     /// +56 holds the end of the text written so far.
     /// </summary>
-    internal static unsafe void InitStringBuffer(std.zh* self, char* data, uint length, int state)
+    internal static unsafe void InitStringBuffer(std.wstringbuf* self, char* data, uint length, int state)
     {
-        std.zj* buffer = (std.zj*)self;
+        std.wstreambuf* buffer = (std.wstreambuf*)self;
         *(int*)((nint)self + 56) = 0;
         *(int*)((nint)self + 60) = state;
         if (length != 0u && (state & 6) != 6)
@@ -625,15 +625,15 @@ internal partial class Module1
     /// object (DestroyWStringStream, DestroyFileSignatureChecker). The stream's string buffer sits at +24 of the object, after the input
     /// and output parts, so 80 bytes before; its text is freed.
     /// </summary>
-    internal static unsafe void DestroyWStringStreamAtIos(std.ahj* self)
+    internal static unsafe void DestroyWStringStreamAtIos(std.wstringstream* self)
     {
-        TidyStringBuffer((std.zh*)((nint)self - 80));
+        TidyStringBuffer((std.wstringbuf*)((nint)self - 80));
     }
 
     /// <summary>
     /// basic_ios: no file shows its members, so it is plain bytes with nothing to free.
     /// </summary>
-    internal static unsafe void DestroyBasicIos(std.zk* self)
+    internal static unsafe void DestroyBasicIos(std.wios* self)
     {
     }
 
@@ -642,7 +642,7 @@ internal partial class Module1
     /// capacity, or what is needed when that is more. The strings move bitwise; one whose data
     /// points at its own inline buffer (+16) is pointed at its new one.
     /// </summary>
-    internal static unsafe void GrowStringVector(std.rq* vector, uint n)
+    internal static unsafe void GrowStringVector(std.eka_wstring_vector* vector, uint n)
     {
         nint first = *(nint*)vector;
         uint size = (uint)((*(nint*)((nint)vector + 4) - first) >> 5);

@@ -54,15 +54,15 @@ internal partial class Module1
     internal static unsafe void DestroyRecentAccountVector(std.bks* vector)
     {
         // The vector of recent-account records: each 52-byte record is destroyed, then the storage freed.
-        Tidy((std.bkr*)vector);
+        Tidy((std.vector_recent_account_data*)vector);
     }
 
-    internal static unsafe void GrowSubmenuVector(std.bwh* vector, uint count)
+    internal static unsafe void GrowSubmenuVector(std.vector_submenu* vector, uint count)
     {
         GrowVector(vector, count, 44u);
     }
 
-    internal static unsafe void GrowWStringVector(std.bkq* vector, uint count)
+    internal static unsafe void GrowWStringVector(std.wstring_vector* vector, uint count)
     {
         GrowVector(vector, count, 24u);
     }
@@ -96,9 +96,9 @@ internal partial class Module1
     /// <summary>
     /// Builds a copy of the std wide string _Val at where, the vector's end.
     /// </summary>
-    internal static unsafe void ConstructWStringCopy(std.blu* vector, int where, std.rk* _Val)
+    internal static unsafe void ConstructWStringCopy(std.wstring_allocator* vector, int where, std.wstring* _Val)
     {
-        CopyConstructWString((std.rk*)where, _Val);
+        CopyConstructWString((std.wstring*)where, _Val);
     }
 
     // No file shows the tray icon's members before its flags at +84 and +85: the icon it shows is

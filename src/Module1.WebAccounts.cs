@@ -29,15 +29,15 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe void DestroyPermanentSettingsBase(kpm.amb* self)
+    internal static unsafe void DestroyPermanentSettingsBase(kpm.PermanentSettingsBase* self)
     {
     }
 
-    internal static unsafe void DestroyOperateByCurrentUserBase(kpm.alw* self)
+    internal static unsafe void DestroyOperateByCurrentUserBase(kpm.OperateByCurrentUserBase* self)
     {
     }
 
-    internal static unsafe void DestroySettingsExporterBase(kpm.alu* self)
+    internal static unsafe void DestroySettingsExporterBase(kpm.SettingsExporterBase* self)
     {
     }
 }

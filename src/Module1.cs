@@ -12,7 +12,7 @@ internal partial class Module1
         return result;
     }
 
-    internal static unsafe std.ja* WStringEnd(std.kp* text, std.ja* iterator)
+    internal static unsafe std.wide_string_iterator* WStringEnd(std.basic_wstring* text, std.wide_string_iterator* iterator)
     {
         // The wide string keeps its chars inline in the first bytes of the object while the
         // capacity at +20 is below 8. From capacity 8 upward, those first bytes hold a heap
@@ -22,7 +22,7 @@ internal partial class Module1
         return iterator;
     }
 
-    internal static unsafe std.ja* WStringBegin(std.kp* text, std.ja* iterator)
+    internal static unsafe std.wide_string_iterator* WStringBegin(std.basic_wstring* text, std.wide_string_iterator* iterator)
     {
         char* data = 8u <= *(uint*)((nint)text + 20) ? *(char**)text : (char*)text;
         *(char**)iterator = data;
@@ -34,7 +34,7 @@ internal partial class Module1
     /// so the text is measured up to its null, and a null str gives length 0. InitFormatOptions
     /// sets it to -1 by default.
     /// </summary>
-    internal static unsafe uint WriteWideString(eka.types.cr* os, eka.stream.format_options_t* options, char* str)
+    internal static unsafe uint WriteWideString(eka.types.basic_string_wchar* os, eka.stream.format_options_t* options, char* str)
     {
         int precision = *(int*)((nint)options + 8);
         uint length = (uint)precision;
@@ -118,7 +118,7 @@ internal partial class Module1
     /// freed. Callers must keep _Newsize at 7 or below, because the inline buffer holds 7 chars
     /// plus the terminator.
     /// </summary>
-    internal static unsafe void TidyWString(std.kp* text, [MarshalAs(UnmanagedType.U1)] bool _Built, uint _Newsize)
+    internal static unsafe void TidyWString(std.basic_wstring* text, [MarshalAs(UnmanagedType.U1)] bool _Built, uint _Newsize)
     {
         if (_Built && 8u <= *(uint*)((nint)text + 20))
         {
@@ -163,7 +163,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe eka.detail.TraceStream2* WriteTraceString(eka.detail.TraceStream2* os, eka.types.da* str)
+    internal static unsafe eka.detail.TraceStream2* WriteTraceString(eka.detail.TraceStream2* os, eka.types.basic_string_char* str)
     {
         WriteTraceChars(os, 0, 0u, *(sbyte**)str, *(uint*)((nint)str + 4));
         return os;
@@ -183,7 +183,7 @@ internal partial class Module1
     /// Grows the string by count chars, then copies and null-terminates. The length at +4 is
     /// updated last. An empty range leaves the string untouched.
     /// </summary>
-    internal static unsafe void AppendChars(eka.types.cr* text, char* first, char* last, std.forward_iterator_tag tag)
+    internal static unsafe void AppendChars(eka.types.basic_string_wchar* text, char* first, char* last, std.forward_iterator_tag tag)
     {
         uint count = (uint)(last - first);
         if (count > 0u)
@@ -256,11 +256,11 @@ internal partial class Module1
         DestroyEkaException((eka.Exception*)exception);
     }
 
-    internal static unsafe void DestroyString(eka.types.cr* text)
+    internal static unsafe void DestroyString(eka.types.basic_string_wchar* text)
     {
     }
 
-    internal static unsafe void DestroyDeleter(eka.types.hd* deleter)
+    internal static unsafe void DestroyDeleter(eka.types.basic_string_wchar_deleter* deleter)
     {
         FreeDeleterBuffer(deleter);
     }
@@ -270,7 +270,7 @@ internal partial class Module1
     /// deleter, which receives the pointer, the allocator at +12, and size + 1 elements, or else
     /// freed at once through that allocator.
     /// </summary>
-    internal static unsafe void ReleaseBuffer(eka.types.hc* buffer, eka.types.hd* deleter)
+    internal static unsafe void ReleaseBuffer(eka.types.basic_string_wchar_buffer* buffer, eka.types.basic_string_wchar_deleter* deleter)
     {
         uint size = *(uint*)((nint)buffer + 8);
         char* data = *(char**)buffer;
@@ -317,7 +317,7 @@ internal partial class Module1
     {
         int manualReset = auto_reset ? 0 : 1;
         void* handle = CreateEventW(0, manualReset, 0, 0);
-        CloseEventHandle((eka.detail.qs*)eventObject);
+        CloseEventHandle((eka.detail.WaitableHandleHolder*)eventObject);
         *(void**)eventObject = handle;
         // GetLastError is read straight after the calls above, before anything else can overwrite
         // it.
@@ -326,7 +326,7 @@ internal partial class Module1
 
     internal static unsafe int CloseEvent(eka.Event* eventObject)
     {
-        return CloseEventHandle((eka.detail.qs*)eventObject);
+        return CloseEventHandle((eka.detail.WaitableHandleHolder*)eventObject);
     }
 
     internal static unsafe void ReleaseSharedCount(boost.detail.shared_count* count)
@@ -440,27 +440,27 @@ internal partial class Module1
 
     internal static unsafe void DestroyExtendEnvironment(kpm.ad.ServiceManagerInitializer.ExtendEnvironment* environment)
     {
-        DestroyKeyValueVector((eka.types.su*)environment);
+        DestroyKeyValueVector((eka.types.vector_key_value_pair*)environment);
     }
 
-    internal static unsafe void DestroyFacadeParametersProvider(kpm.ad.ServiceManagerInitializer.rn* provider)
+    internal static unsafe void DestroyFacadeParametersProvider(kpm.ad.ServiceManagerInitializer.FacadeParametersProvider* provider)
     {
         DestroyFacadeParameters((ucp.facade.FacadeParameters*)provider);
     }
 
-    internal static unsafe void DestroyKsnSettingsProvider(kpm.ad.ServiceManagerInitializer.ro* provider)
+    internal static unsafe void DestroyKsnSettingsProvider(kpm.ad.ServiceManagerInitializer.KsnSettingsProvider* provider)
     {
         DestroyKsnSettings((ksn.KsnSettings*)provider);
     }
 
-    internal static unsafe void DestroyReadBuffer(eka.ru* buffer)
+    internal static unsafe void DestroyReadBuffer(eka.ReadBuffer* buffer)
     {
-        DestroyReadBufferImpl((eka.detail.td*)buffer);
+        DestroyReadBufferImpl((eka.detail.ReadBufferImpl*)buffer);
     }
 
     internal static unsafe void ConstructEvent(eka.Event* eventObject)
     {
-        CloseHeldHandle((eka.detail.qs*)eventObject);
+        CloseHeldHandle((eka.detail.WaitableHandleHolder*)eventObject);
     }
 
     internal static unsafe int RunApplication(kpm.Application* application, app_core.loader.IApplicationInfrastructureLoader* applicationInfrastructureLoader, app_core.loader.IApplicationStateReporter* applicationStateReporter)
@@ -552,21 +552,21 @@ internal partial class Module1
     /// itself, only its index is kept. Growing the vector would leave a raw pointer dangling, so
     /// the element is found again through the new first pointer after any growth.
     /// </summary>
-    internal static unsafe void PushBackCopy(std.rq* vector, eka.types.cr* _Val)
+    internal static unsafe void PushBackCopy(std.eka_wstring_vector* vector, eka.types.basic_string_wchar* _Val)
     {
-        eka.types.cr* last = *(eka.types.cr**)((nint)vector + 4);
-        eka.types.cr* first = *(eka.types.cr**)vector;
+        eka.types.basic_string_wchar* last = *(eka.types.basic_string_wchar**)((nint)vector + 4);
+        eka.types.basic_string_wchar* first = *(eka.types.basic_string_wchar**)vector;
         if (_Val < last && first <= _Val)
         {
             nint index = ((nint)_Val - (nint)first) >> 5;
             // last equals the capacity end at +8 only when the vector is full, so growth by one
             // happens only then.
-            if (last == *(eka.types.cr**)((nint)vector + 8))
+            if (last == *(eka.types.basic_string_wchar**)((nint)vector + 8))
             {
                 GrowStringVector(vector, 1u);
             }
-            eka.types.cr* slot = *(eka.types.cr**)((nint)vector + 4);
-            eka.types.cr* source = (eka.types.cr*)(index * 32 + (nint)(*(eka.types.cr**)vector));
+            eka.types.basic_string_wchar* slot = *(eka.types.basic_string_wchar**)((nint)vector + 4);
+            eka.types.basic_string_wchar* source = (eka.types.basic_string_wchar*)(index * 32 + (nint)(*(eka.types.basic_string_wchar**)vector));
             if (slot != null)
             {
                 CopyConstructEkaString(slot, source);
@@ -574,11 +574,11 @@ internal partial class Module1
         }
         else
         {
-            if (last == *(eka.types.cr**)((nint)vector + 8))
+            if (last == *(eka.types.basic_string_wchar**)((nint)vector + 8))
             {
                 GrowStringVector(vector, 1u);
             }
-            eka.types.cr* slot = *(eka.types.cr**)((nint)vector + 4);
+            eka.types.basic_string_wchar* slot = *(eka.types.basic_string_wchar**)((nint)vector + 4);
             if (slot != null)
             {
                 CopyConstructEkaString(slot, _Val);
@@ -587,19 +587,19 @@ internal partial class Module1
         *(int*)((nint)vector + 4) += 32;
     }
 
-    internal static unsafe std.sc* StringVectorEnd(std.rq* vector, std.sc* iterator)
+    internal static unsafe std.eka_wstring_vector_iter_a* StringVectorEnd(std.eka_wstring_vector* vector, std.eka_wstring_vector_iter_a* iterator)
     {
         *(int*)iterator = *(int*)((nint)vector + 4);
         return iterator;
     }
 
-    internal static unsafe std.sc* StringVectorBegin(std.rq* vector, std.sc* iterator)
+    internal static unsafe std.eka_wstring_vector_iter_a* StringVectorBegin(std.eka_wstring_vector* vector, std.eka_wstring_vector_iter_a* iterator)
     {
         *(int*)iterator = *(int*)vector;
         return iterator;
     }
 
-    internal static unsafe void DestroyStringVector(std.rq* vector)
+    internal static unsafe void DestroyStringVector(std.eka_wstring_vector* vector)
     {
         TidyStringVector(vector);
     }
@@ -608,30 +608,30 @@ internal partial class Module1
     /// Same aliasing-safe append as PushBackCopy. The only difference is that AllocatorConstructEkaString builds the new
     /// element.
     /// </summary>
-    internal static unsafe void PushBack(std.rq* vector, eka.types.cr* _Val)
+    internal static unsafe void PushBack(std.eka_wstring_vector* vector, eka.types.basic_string_wchar* _Val)
     {
-        eka.types.cr* last = *(eka.types.cr**)((nint)vector + 4);
-        eka.types.cr* first = *(eka.types.cr**)vector;
+        eka.types.basic_string_wchar* last = *(eka.types.basic_string_wchar**)((nint)vector + 4);
+        eka.types.basic_string_wchar* first = *(eka.types.basic_string_wchar**)vector;
         if (_Val < last && first <= _Val)
         {
             nint index = ((nint)_Val - (nint)first) >> 5;
-            if (last == *(eka.types.cr**)((nint)vector + 8))
+            if (last == *(eka.types.basic_string_wchar**)((nint)vector + 8))
             {
                 GrowStringVector(vector, 1u);
             }
-            eka.types.cr* slot = *(eka.types.cr**)((nint)vector + 4);
+            eka.types.basic_string_wchar* slot = *(eka.types.basic_string_wchar**)((nint)vector + 4);
             if (slot != null)
             {
-                AllocatorConstructEkaString(slot, (eka.types.cr*)(index * 32 + (nint)(*(eka.types.cr**)vector)));
+                AllocatorConstructEkaString(slot, (eka.types.basic_string_wchar*)(index * 32 + (nint)(*(eka.types.basic_string_wchar**)vector)));
             }
         }
         else
         {
-            if (last == *(eka.types.cr**)((nint)vector + 8))
+            if (last == *(eka.types.basic_string_wchar**)((nint)vector + 8))
             {
                 GrowStringVector(vector, 1u);
             }
-            eka.types.cr* slot = *(eka.types.cr**)((nint)vector + 4);
+            eka.types.basic_string_wchar* slot = *(eka.types.basic_string_wchar**)((nint)vector + 4);
             if (slot != null)
             {
                 AllocatorConstructEkaString(slot, _Val);
@@ -640,7 +640,7 @@ internal partial class Module1
         *(int*)((nint)vector + 4) += 32;
     }
 
-    internal static unsafe kpm.IKeyValueStorage* GetKeyValueStorage(eka.sj* holder)
+    internal static unsafe kpm.IKeyValueStorage* GetKeyValueStorage(eka.key_value_storage_ptr* holder)
     {
         return *(kpm.IKeyValueStorage**)holder;
     }
@@ -649,7 +649,7 @@ internal partial class Module1
     /// The byte at +112 shows whether the optional holds a value. The payload at +8 is destroyed
     /// only when it is engaged.
     /// </summary>
-    internal static unsafe void DestroyOptionalRotationSettings(eka.sq* optional)
+    internal static unsafe void DestroyOptionalRotationSettings(eka.optional_rotation_settings* optional)
     {
         if (*(byte*)((nint)optional + 112) != 0)
         {
@@ -665,7 +665,7 @@ internal partial class Module1
     /// An engaged optional is assigned in place. An empty one gets the payload built by copy
     /// construction, and only after that is the engaged flag at +80 set.
     /// </summary>
-    internal static unsafe eka.ss* AssignOptionalFileChannelConfig(eka.ss* optional, app_core.tracer_controller.FileChannelConfig* other)
+    internal static unsafe eka.optional_file_channel_config* AssignOptionalFileChannelConfig(eka.optional_file_channel_config* optional, app_core.tracer_controller.FileChannelConfig* other)
     {
         byte* engaged = (byte*)((nint)optional + 80);
         if (*engaged != 0)
@@ -680,7 +680,7 @@ internal partial class Module1
         return optional;
     }
 
-    internal static unsafe void DestroyOptionalFileChannelConfig(eka.ss* optional)
+    internal static unsafe void DestroyOptionalFileChannelConfig(eka.optional_file_channel_config* optional)
     {
         if (*(byte*)((nint)optional + 80) != 0)
         {
@@ -695,7 +695,7 @@ internal partial class Module1
     /// <summary>
     /// The manager is destroyed and its 60 bytes freed. The holder pointer is not cleared.
     /// </summary>
-    internal static unsafe void DestroyDuplicateProcessManagerPointer(std.ta* pointer)
+    internal static unsafe void DestroyDuplicateProcessManagerPointer(std.duplicate_process_manager_ptr* pointer)
     {
         kpm.DuplicateProcessManager* manager = *(kpm.DuplicateProcessManager**)pointer;
         if (manager != null)
@@ -705,25 +705,25 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe std.qe* QxEnd(std.qx* vector, std.qe* iterator)
+    internal static unsafe std.tracked_object_iterator* TrackedObjectVectorEnd(std.tracked_object_vector* vector, std.tracked_object_iterator* iterator)
     {
         *(int*)iterator = *(int*)((nint)vector + 4);
         return iterator;
     }
 
-    internal static unsafe std.qe* QxBegin(std.qx* vector, std.qe* iterator)
+    internal static unsafe std.tracked_object_iterator* TrackedObjectVectorBegin(std.tracked_object_vector* vector, std.tracked_object_iterator* iterator)
     {
         *(int*)iterator = *(int*)vector;
         return iterator;
     }
 
-    internal static unsafe int GetKsnSettings(kpm.ad.ServiceManagerInitializer.ro* provider, ksn.KsnSettings* settings)
+    internal static unsafe int GetKsnSettings(kpm.ad.ServiceManagerInitializer.KsnSettingsProvider* provider, ksn.KsnSettings* settings)
     {
         CopyKsnSettings(settings, (ksn.KsnSettings*)provider);
         return 0;
     }
 
-    internal static unsafe int GetFacadeParameters(kpm.ad.ServiceManagerInitializer.rn* provider, ucp.facade.FacadeParameters* settings)
+    internal static unsafe int GetFacadeParameters(kpm.ad.ServiceManagerInitializer.FacadeParametersProvider* provider, ucp.facade.FacadeParameters* settings)
     {
         CopyFacadeParameters(settings, (ucp.facade.FacadeParameters*)provider);
         return 0;
@@ -734,19 +734,19 @@ internal partial class Module1
     /// end-of-storage pointer, for example 96 bytes at 32 bytes each gives 3. All three pointers
     /// are then zeroed so that a second tidy does nothing.
     /// </summary>
-    internal static unsafe void TidyStringVector(std.rq* vector)
+    internal static unsafe void TidyStringVector(std.eka_wstring_vector* vector)
     {
-        eka.types.cr* first = *(eka.types.cr**)vector;
+        eka.types.basic_string_wchar* first = *(eka.types.basic_string_wchar**)vector;
         if (first != null)
         {
-            eka.types.cr* last = *(eka.types.cr**)((nint)vector + 4);
-            for (eka.types.cr* current = first; current != last; current = (eka.types.cr*)((nint)current + 32))
+            eka.types.basic_string_wchar* last = *(eka.types.basic_string_wchar**)((nint)vector + 4);
+            for (eka.types.basic_string_wchar* current = first; current != last; current = (eka.types.basic_string_wchar*)((nint)current + 32))
             {
                 DestroyEkaString(current, 0u);
             }
             // first is read again from the vector rather than reused from before the loop.
-            first = *(eka.types.cr**)vector;
-            uint capacity = (uint)(((nint)(*(eka.types.cr**)((nint)vector + 8)) - (nint)first) >> 5);
+            first = *(eka.types.basic_string_wchar**)vector;
+            uint capacity = (uint)(((nint)(*(eka.types.basic_string_wchar**)((nint)vector + 8)) - (nint)first) >> 5);
             Deallocate((void*)first, capacity, 32u);
             *(int*)vector = 0;
             *(int*)((nint)vector + 4) = 0;
@@ -767,7 +767,7 @@ internal partial class Module1
     /// The Clear* helpers below destroy each element by stepping through memory by that type's
     /// size, then set end equal to begin. Capacity and storage are kept.
     /// </summary>
-    internal static unsafe void ClearCryptoKeyInfos(eka.types.sm* vector)
+    internal static unsafe void ClearCryptoKeyInfos(eka.types.vector_crypto_key_info* vector)
     {
         ksn.secman.CryptoKeyInfo* last = *(ksn.secman.CryptoKeyInfo**)((nint)vector + 4);
         for (ksn.secman.CryptoKeyInfo* current = *(ksn.secman.CryptoKeyInfo**)vector; current != last; current = (ksn.secman.CryptoKeyInfo*)((nint)current + 48))
@@ -786,7 +786,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void ClearServiceRoutes(eka.types.sn* vector)
+    internal static unsafe void ClearServiceRoutes(eka.types.vector_service_route* vector)
     {
         ksn.ServiceRoute* last = *(ksn.ServiceRoute**)((nint)vector + 4);
         for (ksn.ServiceRoute* current = *(ksn.ServiceRoute**)vector; current != last; current = (ksn.ServiceRoute*)((nint)current + 104))
@@ -805,12 +805,12 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void ClearUserAdditionalData(eka.types.so* vector)
+    internal static unsafe void ClearUserAdditionalData(eka.types.vector_user_additional_data* vector)
     {
         ksn.UserAdditionalData* last = *(ksn.UserAdditionalData**)((nint)vector + 4);
         for (ksn.UserAdditionalData* current = *(ksn.UserAdditionalData**)vector; current != last; current = (ksn.UserAdditionalData*)((nint)current + 20))
         {
-            DestroyByteVector((eka.types.jj*)((nint)current + 4));
+            DestroyByteVector((eka.types.vector_uint8*)((nint)current + 4));
         }
         *(int*)((nint)vector + 4) = *(int*)vector;
     }
@@ -824,7 +824,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void ClearKeyValuePairs(eka.types.su* vector)
+    internal static unsafe void ClearKeyValuePairs(eka.types.vector_key_value_pair* vector)
     {
         app_core.environment.KeyValuePair* last = *(app_core.environment.KeyValuePair**)((nint)vector + 4);
         for (app_core.environment.KeyValuePair* current = *(app_core.environment.KeyValuePair**)vector; current != last; current = (app_core.environment.KeyValuePair*)((nint)current + 64))
@@ -847,7 +847,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void ClearConfigFiles(eka.types.tq* vector)
+    internal static unsafe void ClearConfigFiles(eka.types.vector_config_file* vector)
     {
         app_core.service_manager.ConfigFile* last = *(app_core.service_manager.ConfigFile**)((nint)vector + 4);
         for (app_core.service_manager.ConfigFile* current = *(app_core.service_manager.ConfigFile**)vector; current != last; current = (app_core.service_manager.ConfigFile*)((nint)current + 36))
@@ -877,8 +877,8 @@ internal partial class Module1
 
         void CopyInt(int offset) { *(int*)(to + offset) = *(int*)(from + offset); }
         void CopyByte(int offset) { *(byte*)(to + offset) = *(byte*)(from + offset); }
-        void CopyText(int offset) { AssignEkaString((eka.types.cr*)(to + offset), (eka.types.cr*)(from + offset)); }
-        void CopyData(int offset) { AssignNarrowString((eka.types.da*)(to + offset), (eka.types.da*)(from + offset)); }
+        void CopyText(int offset) { AssignEkaString((eka.types.basic_string_wchar*)(to + offset), (eka.types.basic_string_wchar*)(from + offset)); }
+        void CopyData(int offset) { AssignNarrowString((eka.types.basic_string_char*)(to + offset), (eka.types.basic_string_char*)(from + offset)); }
 
         CopyInt(0);
         CopyInt(4);

@@ -1,29 +1,29 @@
 using System.Runtime.InteropServices;
 
 internal unsafe partial class Module1 {
-	internal static unsafe kpm.ipm.IClient* GetClient(eka.aeo* holder) { 	
+	internal static unsafe kpm.ipm.IClient* GetClient(eka.ipm_client_ptr* holder) { 	
 		return *(kpm.ipm.IClient**)holder; }
 
-	internal static unsafe std.aee* GetEnd(std.aey* vector, std.aee* result) { 	
+	internal static unsafe std.byte_vector_iterator* GetEnd(std.byte_vector* vector, std.byte_vector_iterator* result) { 	
 		*(int*)result = *(int*)((byte*)vector + 4);
 		return result; }
 
-	internal static unsafe std.aee* GetBegin(std.aey* vector, std.aee* result) { 	
+	internal static unsafe std.byte_vector_iterator* GetBegin(std.byte_vector* vector, std.byte_vector_iterator* result) { 	
 		*(int*)result = *(int*)vector;
 		return result; }
 
-	internal static unsafe void Destroy(std.aey* vector) { 	
+	internal static unsafe void Destroy(std.byte_vector* vector) { 	
 		Tidy(vector); }
 
 	internal static unsafe void DestroyAfaHolder(eka.afa* holder) { 	
 
 	}
 
-	internal static unsafe eka.afb* ConstructModeHolder(eka.afb* holder, kpm.ipm.mode.Enum value) { 	
+	internal static unsafe eka.ipm_mode_holder* ConstructModeHolder(eka.ipm_mode_holder* holder, kpm.ipm.mode.Enum value) { 	
 		*(int*)holder = (int)value;
 		return holder; }
 
-	internal static unsafe std.qn* EkaStringEnd(eka.types.cr* range, std.qn* result) { 	
+	internal static unsafe std.eka_wstring_iterator* EkaStringEnd(eka.types.basic_string_wchar* range, std.eka_wstring_iterator* result) { 	
 		*(int*)result = *(int*)((byte*)range + 4) * 2 + *(int*)range;
 		return result; }
 
@@ -36,7 +36,7 @@ internal unsafe partial class Module1 {
 	/// Frees the buffer from its start to its capacity end (offset 8), then zeroes all three
 	/// pointers so a second call does nothing.
 	/// </summary>
-	internal static unsafe void Tidy(std.aey* vector) { 	
+	internal static unsafe void Tidy(std.byte_vector* vector) { 	
 		var first = (uint)(*(int*)vector);
 		if (first != 0) { 	
 			Deallocate((void*)first, (uint)(*(int*)((byte*)vector + 8)) - first, 1);
@@ -48,7 +48,7 @@ internal unsafe partial class Module1 {
 	/// Destroys each 104-byte element in order, then sets end back to begin. The storage itself
 	/// stays allocated.
 	/// </summary>
-	internal static unsafe void ClearAgreementInfos(eka.types.od* vector) { 	
+	internal static unsafe void ClearAgreementInfos(eka.types.vector_agreement_info* vector) { 	
 		var current = *(agreements_manager.AgreementInfo**)vector;
 		var end = *(agreements_manager.AgreementInfo**)((byte*)vector + 4);
 		while (current != end) { 	
@@ -61,12 +61,12 @@ internal unsafe partial class Module1 {
 		if (data != 0) 
 			FreeWithAllocator(*(int*)((byte*)vector + 12), data); }
 
-	internal static unsafe void ClearNarrowStrings(eka.types.afc* vector) { 	
-		var current = *(eka.types.da**)vector;
-		var end = *(eka.types.da**)((byte*)vector + 4);
+	internal static unsafe void ClearNarrowStrings(eka.types.vector_basic_string_char* vector) { 	
+		var current = *(eka.types.basic_string_char**)vector;
+		var end = *(eka.types.basic_string_char**)((byte*)vector + 4);
 		while (current != end) { 	
 			DestroyEkaString(current, 0);
-			current = (eka.types.da*)((byte*)current + 32); }
+			current = (eka.types.basic_string_char*)((byte*)current + 32); }
 		*(int*)((byte*)vector + 4) = *(int*)vector; }
 
 	internal static unsafe void RegisterAtExitCleanup() { 	
@@ -74,7 +74,7 @@ internal unsafe partial class Module1 {
 		_atexit_m(cleanup); }
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool NarrowStringEquals(eka.types.da* text, sbyte* literal) { 	
+	internal static unsafe bool NarrowStringEquals(eka.types.basic_string_char* text, sbyte* literal) { 	
 		uint length = 0;
 		if (literal != null) 
 			while (literal[length] != 0) 
@@ -94,12 +94,12 @@ internal unsafe partial class Module1 {
 	/// <summary>
 	/// Destroys 32-byte elements from the back toward the front, as for a partially built range.
 	/// </summary>
-	internal static unsafe void DestroyNarrowStringRange(eka.aga* range) { 	
-		var first = *(eka.types.da**)range;
+	internal static unsafe void DestroyNarrowStringRange(eka.basic_string_char_range* range) { 	
+		var first = *(eka.types.basic_string_char**)range;
 		if (first != null) { 	
-			var current = *(eka.types.da**)((byte*)range + 4);
+			var current = *(eka.types.basic_string_char**)((byte*)range + 4);
 			while (current != first) { 	
-				current = (eka.types.da*)((byte*)current - 32);
+				current = (eka.types.basic_string_char*)((byte*)current - 32);
 				DestroyEkaString(current, 0); } } }
 
 	internal static unsafe byte* CopyBytes(byte* _First, byte* _Last, byte* _Dest) { 	
@@ -221,7 +221,7 @@ internal unsafe partial class Module1 {
 	/// Maps the wait result to a status. 0 is signalled, 128 is an abandoned mutex and gets its own
 	/// error code, and 258 is a timeout reported as 1. Anything else is taken from GetLastError.
 	/// </summary>
-	internal static unsafe int WaitOnHandle(eka.detail.qs *handle, uint timeout) { 	
+	internal static unsafe int WaitOnHandle(eka.detail.WaitableHandleHolder *handle, uint timeout) { 	
 		switch (WaitForSingleObjectEx(*(void**)handle, timeout, 0)) { 	
 
 		case 0 : 
@@ -252,13 +252,13 @@ internal unsafe partial class Module1 {
 
 	}
 
-	internal static unsafe void ReleaseSharedCount(boost.qw *shm) { 	
+	internal static unsafe void ReleaseSharedCount(boost.shared_ptr_void *shm) { 	
 		var count = *(uint*)((byte*)shm + 4);
 		if (count != 0) 
 			ReleaseUseReference(count); }
 
 	internal static unsafe void DestroyConnection(boost.signals2.connection *connection) { 	
-		DestroyConnection((boost.ra*)connection); }
+		DestroyConnection((boost.weak_ptr_connection_body*)connection); }
 
 	internal static unsafe void DestroyCriticalSection(eka.CriticalSection *cs) { 	
 		DeleteCriticalSection((_RTL_CRITICAL_SECTION*)cs); }
@@ -312,7 +312,7 @@ internal unsafe partial class Module1 {
 	/// instance through WriteHandOver if CanHandOver allows it, and otherwise signals through AddPendingSignals. ReleaseHandOverChannel runs in every
 	/// case.
 	/// </summary>
-	internal static unsafe void HandOverCommandLine(kpm.DuplicateProcessManager *dpm, std.rk *cmdLine) { 	
+	internal static unsafe void HandOverCommandLine(kpm.DuplicateProcessManager *dpm, std.wstring *cmdLine) { 	
 		if (HasRunningInstance(*(int*)((byte*)dpm + 4))) { 	
 			TakeHandOverChannel(dpm);
 			if (CanHandOver(dpm, cmdLine)) 
@@ -341,26 +341,26 @@ internal unsafe partial class Module1 {
 		if (ptr != null) 
 			delete(ptr, 1); }
 
-	internal static unsafe void DestroyMessagingPointer(boost.agu *ptr) { 	
+	internal static unsafe void DestroyMessagingPointer(boost.scoped_ptr_messaging *ptr) { 	
 		DeleteInterprocessMessaging(*(kpm.ui.InterprocessMessaging**)ptr); }
 
-	internal static unsafe boost.agu *ConstructMessagingPointer(boost.agu *ptr, kpm.ui.InterprocessMessaging *p) { 	
+	internal static unsafe boost.scoped_ptr_messaging *ConstructMessagingPointer(boost.scoped_ptr_messaging *ptr, kpm.ui.InterprocessMessaging *p) { 	
 		*(kpm.ui.InterprocessMessaging**)ptr = p;
 		return ptr; }
 
-	internal static unsafe void DestroyBufferMembers(boost.signals2.detail.tl.members_type *members) { 	
+	internal static unsafe void DestroyBufferMembers(boost.signals2.detail.auto_buffer_shared_ptr.members_type *members) { 	
 
 	}
 
-	internal static unsafe void FreeCombinedCriteriaBuffer(eka.types.agw *combinedCriteriaVector) { 	
+	internal static unsafe void FreeCombinedCriteriaBuffer(eka.types.vector_combined_criteria *combinedCriteriaVector) { 	
 		var data = (uint)(*(int*)combinedCriteriaVector);
 		if (data != 0) 
 			FreeWithAllocator(*(int*)((byte*)combinedCriteriaVector + 12), data); }
 
-	internal static unsafe void FreeSentinel(std.ux *node) { 	
+	internal static unsafe void FreeSentinel(std.signals2_ptr_map_base_a *node) { 	
 		Deallocate(*(void**)node, 1, 28); }
 
-	internal static unsafe void FreeSentinel(std.uy *node) { 	
+	internal static unsafe void FreeSentinel(std.signals2_ptr_map_base_b *node) { 	
 		Deallocate(*(void**)node, 1, 28); }
 
 	internal static unsafe void DestroyUzHolder(boost.uz *holder) { 	
@@ -372,7 +372,7 @@ internal unsafe partial class Module1 {
 	/// the match index, or uint.MaxValue when there is none. An empty pattern matches at _Off as
 	/// long as _Off is not past the end.
 	/// </summary>
-	internal static unsafe uint Find(std.rk *str, char *_Ptr, uint _Off, uint _Count) { 
+	internal static unsafe uint Find(std.wstring *str, char *_Ptr, uint _Off, uint _Count) { 
 		var size = *(uint*)((byte*)str + 16);
 		if (_Count == 0 && _Off <= size) 
 			return _Off;
@@ -413,17 +413,17 @@ internal unsafe partial class Module1 {
 		if (count != 0) 
 			ReleaseUseReference(count); }
 
-	internal static unsafe void UnlockMutex(boost.signals2.detail.vu *body) { 	
+	internal static unsafe void UnlockMutex(boost.signals2.detail.connection_body_vu *body) { 	
 		LeaveCriticalSection(*(_RTL_CRITICAL_SECTION**)((byte*)body + 28)); }
 
-	internal static unsafe void LockMutex(boost.signals2.detail.vu *body) { 	
+	internal static unsafe void LockMutex(boost.signals2.detail.connection_body_vu *body) { 	
 		EnterCriticalSection(*(_RTL_CRITICAL_SECTION**)((byte*)body + 28)); }
 
-	internal static unsafe std.vx *GetEnd(std.tf *tree, std.vx *result) { 	
+	internal static unsafe std.signals2_ptr_map1_iter_a *GetEnd(std.signals2_ptr_map1 *tree, std.signals2_ptr_map1_iter_a *result) { 	
 		*(int*)result = *(int*)tree;
 		return result; }
 
-	internal static unsafe std.vz *GetEnd(std.th *tree, std.vz *result) { 	
+	internal static unsafe std.signals2_ptr_map2_iter_a *GetEnd(std.signals2_ptr_map2 *tree, std.signals2_ptr_map2_iter_a *result) { 	
 		*(int*)result = *(int*)tree;
 		return result; }
 
@@ -431,7 +431,7 @@ internal unsafe partial class Module1 {
 	/// Releases the held elements first. The heap block is freed only when capacity exceeds the 10
 	/// inline slots, because at 10 or fewer the storage is embedded in the buffer.
 	/// </summary>
-	internal static unsafe void DestroyAutoBuffer(boost.signals2.detail.tl *buffer, boost.wa *x) { 	
+	internal static unsafe void DestroyAutoBuffer(boost.signals2.detail.auto_buffer_shared_ptr *buffer, boost.false_type *x) { 	
 		var count = *(uint*)((byte*)buffer + 88);
 		if (0 != count) 
 			DestroyLastSharedPointers(buffer, count, x);
@@ -466,19 +466,19 @@ internal unsafe partial class Module1 {
 	/// Walks backward from the last of the size elements (8 bytes each) and releases n of them, so
 	/// destruction runs in reverse order of construction.
 	/// </summary>
-	internal static unsafe void DestroyLastSharedPointers(boost.signals2.detail.tl *buffer, uint n, boost.wa *tag) { 	
-		var p = (boost.qw*)(*(byte**)((byte*)buffer + 84) + *(uint*)((byte*)buffer + 88) * 8 - 8);
-		var limit = (boost.qw*)((byte*)p - n * 8);
+	internal static unsafe void DestroyLastSharedPointers(boost.signals2.detail.auto_buffer_shared_ptr *buffer, uint n, boost.false_type *tag) { 	
+		var p = (boost.shared_ptr_void*)(*(byte**)((byte*)buffer + 84) + *(uint*)((byte*)buffer + 88) * 8 - 8);
+		var limit = (boost.shared_ptr_void*)((byte*)p - n * 8);
 
 		while (p > limit) {
 			var count = *(uint*)((byte*)p + 4);
 			if (count != 0) 
 				ReleaseUseReference(count);
-			p = (boost.qw*)((byte*)p - 8);
+			p = (boost.shared_ptr_void*)((byte*)p - 8);
 		}
 	}
 
-	internal static unsafe void DestroyBufferMembers(boost.signals2.detail.wn.members_type *members) { 	
+	internal static unsafe void DestroyBufferMembers(boost.signals2.detail.auto_buffer_shared_variant.members_type *members) { 	
 
 	}
 
@@ -486,22 +486,22 @@ internal unsafe partial class Module1 {
 	/// Frees a red-black subtree: it recurses into the right child, then loops down the left.
 	/// Offset 13 is the sentinel flag that ends each branch.
 	/// </summary>
-	internal static unsafe void EraseSubtree(std.tf *tree, std.vw *_Rootnode) { 	
+	internal static unsafe void EraseSubtree(std.signals2_ptr_map1 *tree, std.signals2_ptr_map1_node *_Rootnode) { 	
 		var _Pnode = _Rootnode;
 		while (*(sbyte*)((byte*)_Pnode + 13) == 0) { 	
-			EraseSubtree(tree, *(std.vw**)((byte*)_Pnode + 8));
-			var next = *(std.vw**)_Pnode;
+			EraseSubtree(tree, *(std.signals2_ptr_map1_node**)((byte*)_Pnode + 8));
+			var next = *(std.signals2_ptr_map1_node**)_Pnode;
 			var count = *(uint*)((byte*)_Pnode + 24);
 			if (count != 0) 
 				ReleaseUseReference(count);
 			Deallocate(_Pnode, 1, 28);
 			_Pnode = next; } }
 
-	internal static unsafe void EraseSubtree(std.th *tree, std.vy *_Rootnode) { 	
+	internal static unsafe void EraseSubtree(std.signals2_ptr_map2 *tree, std.signals2_ptr_map2_node *_Rootnode) { 	
 		var _Pnode = _Rootnode;
 		while (*(sbyte*)((byte*)_Pnode + 13) == 0) { 	
-			EraseSubtree(tree, *(std.vy**)((byte*)_Pnode + 8));
-			var next = *(std.vy**)_Pnode;
+			EraseSubtree(tree, *(std.signals2_ptr_map2_node**)((byte*)_Pnode + 8));
+			var next = *(std.signals2_ptr_map2_node**)_Pnode;
 			var count = *(uint*)((byte*)_Pnode + 24);
 			if (count != 0) 
 				ReleaseUseReference(count);
@@ -525,7 +525,7 @@ internal unsafe partial class Module1 {
 	/// <summary>
 	/// Same as DestroyAutoBuffer, but for 12-byte elements with size at offset 128 and capacity at offset 120.
 	/// </summary>
-	internal static unsafe void DestroyVariantBuffer(boost.signals2.detail.wn *buffer, boost.wa *x) { 	
+	internal static unsafe void DestroyVariantBuffer(boost.signals2.detail.auto_buffer_shared_variant *buffer, boost.false_type *x) { 	
 		var count = *(uint*)((byte*)buffer + 128);
 		if (0 != count) 
 			DestroyBackVariants(buffer, count, x);
@@ -534,7 +534,7 @@ internal unsafe partial class Module1 {
 			Deallocate(*(void**)((byte*)buffer + 124), capacity, 12);
 		return;  }
 
-	internal static unsafe void FreeVariantStorage(boost.signals2.detail.wn *buffer, boost.qh *where, uint capacity_arg) { 	
+	internal static unsafe void FreeVariantStorage(boost.signals2.detail.auto_buffer_shared_variant *buffer, boost.void_shared_ptr_variant *where, uint capacity_arg) { 	
 		if (capacity_arg > 10) 
 			Deallocate(where, capacity_arg, 12); }
 
@@ -549,12 +549,12 @@ internal unsafe partial class Module1 {
 	/// A negative which marks backup storage, and -1 - which recovers the logical index. For
 	/// example, -1 maps to 0.
 	/// </summary>
-	internal static unsafe void DestroySharedVariant(boost.qh *x, boost.detail.variant.destroyer *visitor) { 	
+	internal static unsafe void DestroySharedVariant(boost.void_shared_ptr_variant *x, boost.detail.variant.destroyer *visitor) { 	
 		var which = *(int*)x;
 		var w = which < 0 ? -1 - which : which;
-		DestroySharedAlternative(which, w, visitor, (byte*)x + 4, default(boost.mpl.pu), default(boost.qh.has_fallback_type_), null, null); }
+		DestroySharedAlternative(which, w, visitor, (byte*)x + 4, default(boost.mpl.false_), default(boost.void_shared_ptr_variant.has_fallback_type_), null, null); }
 
-	internal static unsafe std.wf *ConstructPair(std.wf *pair, uint *second, int *first) { 	
+	internal static unsafe std.int_uint_ptr_pair *ConstructPair(std.int_uint_ptr_pair *pair, uint *second, int *first) { 	
 		*(int**)pair = first;
 		*(uint**)((byte*)pair + 4) = second;
 		return pair;
@@ -564,41 +564,41 @@ internal unsafe partial class Module1 {
 	/// Only when the lock is held and the connection is still marked connected: the flag is cleared
 	/// first so that the release in ReleaseConnectionSlot runs once.
 	/// </summary>
-	internal static unsafe void NolockDisconnect(boost.signals2.detail.vn *body, boost.signals2.detail.vg *lock_arg) { 	
+	internal static unsafe void NolockDisconnect(boost.signals2.detail.connection_body_vn *body, boost.signals2.detail.garbage_collecting_lock *lock_arg) { 	
 		var l = *(uint*)((byte*)body + 20);
 		if (l != 0 && HasUseReferences(l) && *(byte*)((byte*)body + 12) != 0) { 	
 			*(byte*)((byte*)body + 12) = 0;
 			ReleaseConnectionSlot((boost.signals2.detail.connection_body_base*)body, lock_arg); } }
 
-	internal static unsafe void NolockDisconnect(boost.signals2.detail.vu *body, boost.signals2.detail.vg *lock_arg) { 	
+	internal static unsafe void NolockDisconnect(boost.signals2.detail.connection_body_vu *body, boost.signals2.detail.garbage_collecting_lock *lock_arg) { 	
 		var l = *(uint*)((byte*)body + 20);
 		if (l != 0 && HasUseReferences(l) && *(byte*)((byte*)body + 12) != 0) { 	
 			*(byte*)((byte*)body + 12) = 0;
 			ReleaseConnectionSlot((boost.signals2.detail.connection_body_base*)body, lock_arg); } }
 
-	internal static unsafe void ReleaseSharedCount(boost.yd *wp) { 	
+	internal static unsafe void ReleaseSharedCount(boost.shared_ptr_signals2_tj *wp) { 	
 		var count = *(uint*)((byte*)wp + 4);
 		if (count != 0) 
 			ReleaseUseReference(count); }
 
-	internal static unsafe void ReleaseSharedCount(boost.ye *wp) { 	
+	internal static unsafe void ReleaseSharedCount(boost.shared_ptr_signals2_tg *wp) { 	
 		var count = *(uint*)((byte*)wp + 4);
 		if (count != 0) 
 			ReleaseUseReference(count); }
 
-	internal static unsafe std.pj *GetEnd(std.tf *tree, std.pj *result) { 	
+	internal static unsafe std.signals2_ptr_map1_iter_b *GetEnd(std.signals2_ptr_map1 *tree, std.signals2_ptr_map1_iter_b *result) { 	
 		*(int*)result = *(int*)tree;
 		return result; }
 
-	internal static unsafe std.pk *GetEnd(std.th *tree, std.pk *result) { 	
+	internal static unsafe std.signals2_ptr_map2_iter_b *GetEnd(std.signals2_ptr_map2 *tree, std.signals2_ptr_map2_iter_b *result) { 	
 		*(int*)result = *(int*)tree;
 		return result; }
 
-	internal static unsafe void UnlockCriticalSection(eka.tk *cs) { 	
+	internal static unsafe void UnlockCriticalSection(eka.critical_section_guard *cs) { 	
 		LeaveCriticalSection(*(_RTL_CRITICAL_SECTION**)cs); }
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool IsGroupKeyLess(boost.signals2.detail.yg *comparer, std.wu *key1, std.wu *key2) { 	
+	internal static unsafe bool IsGroupKeyLess(boost.signals2.detail.group_key_less *comparer, std.signal_group_key *key1, std.signal_group_key *key2) { 	
 		var l = *(int*)key1;
 		var r = *(int*)key2;
 		if (l != r) 
@@ -613,7 +613,7 @@ internal unsafe partial class Module1 {
 	/// <summary>
 	/// When the buffer is full, it grows to at least one more slot before the element is placed.
 	/// </summary>
-	internal static unsafe void PushBack(boost.signals2.detail.wn *buffer, boost.qh *x) { 	
+	internal static unsafe void PushBack(boost.signals2.detail.auto_buffer_shared_variant *buffer, boost.void_shared_ptr_variant *x) { 	
 		var sz = *(uint*)((byte*)buffer + 128);
 		if (sz == *(uint*)((byte*)buffer + 120)) { 	
 			ReserveAutoBuffer(buffer, sz + 1);
@@ -622,7 +622,7 @@ internal unsafe partial class Module1 {
 			UncheckedPushBack(buffer, x);
 		return;  }
 
-	internal static unsafe void PushBack(boost.signals2.detail.tl *buffer, boost.qw *x) { 	
+	internal static unsafe void PushBack(boost.signals2.detail.auto_buffer_shared_ptr *buffer, boost.shared_ptr_void *x) { 	
 		var sz = *(uint*)((byte*)buffer + 88);
 		if (sz == *(uint*)((byte*)buffer + 80)) { 	
 			ReserveAutoBuffer(buffer, sz + 1);
@@ -635,9 +635,9 @@ internal unsafe partial class Module1 {
 	/// Builds the new element in the slot at index size. If construction throws, the slot is
 	/// released and size is left unchanged.
 	/// </summary>
-	internal static unsafe void UncheckedPushBack(boost.signals2.detail.wn *buffer, boost.qh *x) { 	
+	internal static unsafe void UncheckedPushBack(boost.signals2.detail.auto_buffer_shared_variant *buffer, boost.void_shared_ptr_variant *x) { 	
 		var size = (int*)((byte*)buffer + 128);
-		var where_ = (boost.qh*)(*(byte**)((byte*)buffer + 124) + *size * 12);
+		var where_ = (boost.void_shared_ptr_variant*)(*(byte**)((byte*)buffer + 124) + *size * 12);
 		var guard_ = false;
 		try { 	
 			if (where_ != null) 
@@ -653,18 +653,18 @@ internal unsafe partial class Module1 {
 	/// At 10 or fewer slots the buffer's inline storage is used, and above that heap storage is
 	/// allocated. The existing elements are copied into the chosen storage.
 	/// </summary>
-	internal static unsafe boost.qw *CopyToNewStorage(boost.signals2.detail.tl *buffer, uint new_capacity, boost.yh *tag) { 	
-		boost.qw *new_storage_;
+	internal static unsafe boost.shared_ptr_void *CopyToNewStorage(boost.signals2.detail.auto_buffer_shared_ptr *buffer, uint new_capacity, boost.true_type *tag) { 	
+		boost.shared_ptr_void *new_storage_;
 		if (new_capacity > 10) 
-			new_storage_ = (boost.qw*)Allocate(new_capacity, 8, true);
+			new_storage_ = (boost.shared_ptr_void*)Allocate(new_capacity, 8, true);
 		else 
-			new_storage_ = (boost.qw*)buffer;
+			new_storage_ = (boost.shared_ptr_void*)buffer;
 		var first = *(byte**)((byte*)buffer + 84);
 		UninitializedCopySharedPtrs(first, first + *(uint*)((byte*)buffer + 88) * 8, new_storage_);
 		return new_storage_; }
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool AreGroupKeysEquivalent(boost.signals2.detail.vr *comparer, std.wu *arg1, std.wu *arg2) { 	
+	internal static unsafe bool AreGroupKeysEquivalent(boost.signals2.detail.grouped_list_vr *comparer, std.signal_group_key *arg1, std.signal_group_key *arg2) { 	
 		var l = *(int*)arg1;
 		var r = *(int*)arg2;
 
@@ -684,25 +684,25 @@ internal unsafe partial class Module1 {
 		return !greater; }
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool ContainsPattern(kpm.ah.__l2.agm *context, std.rk *pattern) { 	
-		var text = *(std.rk**)context;
+	internal static unsafe bool ContainsPattern(kpm.ah.__l2.ContainsPatternLambda *context, std.wstring *pattern) { 	
+		var text = *(std.wstring**)context;
 		var length = *(uint*)((byte*)pattern + 16);
 		var data = 8 <= *(uint*)((byte*)pattern + 20) ? *(char**)pattern : (char*)pattern;
 		return Find(text, data, 0, length) != uint.MaxValue; }
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool IsTrackedObjectExpired(boost.qi *x, boost.detail.variant.yx *visitor) { 	
+	internal static unsafe bool IsTrackedObjectExpired(boost.void_weak_ptr_variant *x, boost.detail.variant.invoke_expired_visitor *visitor) { 	
 		var which = *(int*)x;
 		var w = which < 0 ? -1 - which : which;
-		return IsWeakAlternativeExpired(which, w, visitor, (byte*)x + 4, default(boost.mpl.pu), default(boost.qi.has_fallback_type_), null, null); }
+		return IsWeakAlternativeExpired(which, w, visitor, (byte*)x + 4, default(boost.mpl.false_), default(boost.void_weak_ptr_variant.has_fallback_type_), null, null); }
 
 	/// <summary>
 	/// Appends n elements of 24 bytes each. The fast path fills spare capacity in place. The limit
 	/// keeps n * 24 from overflowing uint; larger counts, or too little room, go to ReallocAppendWStrings.
 	/// </summary>
-	internal static unsafe void AppendElements(eka.types.ags *vector, eka.vector_detail.agy *inserter, uint n) { 	
+	internal static unsafe void AppendElements(eka.types.vector_std_wstring *vector, eka.vector_detail.wstring_range_inserter *inserter, uint n) { 	
 		if ((n <= 178956970)) { 	
-			var last = *(std.rk**)((byte*)vector + 4);
+			var last = *(std.wstring**)((byte*)vector + 4);
 			var _Tempsize = n * 24;
 			if ((uint)(*(byte**)((byte*)vector + 8) - (byte*)last) >= _Tempsize) { 	
 				ConstructFromInserter(inserter, last, n);
@@ -711,7 +711,7 @@ internal unsafe partial class Module1 {
 		}ReallocAppendWStrings(vector, inserter, n);
 		return;}
 
-	internal static unsafe void DestroySharedAlternative(int internal_which, int logical_which, boost.detail.variant.destroyer *visitor, void *storage, boost.mpl.pu tag, boost.qh.has_fallback_type_ no_backup_flag, boost.mpl.zl *first, boost.detail.variant.zm *last) { 
+	internal static unsafe void DestroySharedAlternative(int internal_which, int logical_which, boost.detail.variant.destroyer *visitor, void *storage, boost.mpl.false_ tag, boost.void_shared_ptr_variant.has_fallback_type_ no_backup_flag, boost.mpl.first_which *first, boost.detail.variant.shared_variant_step *last) { 
 
 		switch (logical_which) { 	
 		case 0:
@@ -729,54 +729,54 @@ internal unsafe partial class Module1 {
 			break;
 		} }
 
-	internal static unsafe std.zp *WrapPointer(std.zp *holder, std.wu *p) { 	
-		*(std.wu**)holder = p;
+	internal static unsafe std.group_key_ref *WrapPointer(std.group_key_ref *holder, std.signal_group_key *p) { 	
+		*(std.signal_group_key**)holder = p;
 		return holder; }
 
-	internal static unsafe void *GetUntypedDeleter(boost.detail.zr *holder) { 	
+	internal static unsafe void *GetUntypedDeleter(boost.detail.sp_counted_impl_grouped_list_vr *holder) { 	
 		return null; }
 
-	internal static unsafe void *GetDeleter(boost.detail.zr *holder, type_info *typeInfo) { 	
+	internal static unsafe void *GetDeleter(boost.detail.sp_counted_impl_grouped_list_vr *holder, type_info *typeInfo) { 	
 		return null; }
 
-	internal static unsafe void *GetLocalDeleter(boost.detail.zr *holder, type_info *typeInfo) { 	
+	internal static unsafe void *GetLocalDeleter(boost.detail.sp_counted_impl_grouped_list_vr *holder, type_info *typeInfo) { 	
 		return null; }
 
-	internal static unsafe void Dispose(boost.detail.zr *holder) { 	
-		DeleteGroupedList(*(boost.signals2.detail.vr**)((byte*)holder + 12)); }
+	internal static unsafe void Dispose(boost.detail.sp_counted_impl_grouped_list_vr *holder) { 	
+		DeleteGroupedList(*(boost.signals2.detail.grouped_list_vr**)((byte*)holder + 12)); }
 
-	internal static unsafe void *GetUntypedDeleter(boost.detail.zs *holder) { 	
+	internal static unsafe void *GetUntypedDeleter(boost.detail.sp_counted_impl_grouped_list_vl *holder) { 	
 		return null; }
 
-	internal static unsafe void *GetDeleter(boost.detail.zs *holder, type_info *typeInfo) { 	
+	internal static unsafe void *GetDeleter(boost.detail.sp_counted_impl_grouped_list_vl *holder, type_info *typeInfo) { 	
 		return null; }
 
-	internal static unsafe void *GetLocalDeleter(boost.detail.zs *holder, type_info *typeInfo) { 	
+	internal static unsafe void *GetLocalDeleter(boost.detail.sp_counted_impl_grouped_list_vl *holder, type_info *typeInfo) { 	
 		return null; }
 
-	internal static unsafe void Dispose(boost.detail.zs *holder) { 	
-		DeleteGroupedList(*(boost.signals2.detail.vl**)((byte*)holder + 12)); }
+	internal static unsafe void Dispose(boost.detail.sp_counted_impl_grouped_list_vl *holder) { 	
+		DeleteGroupedList(*(boost.signals2.detail.grouped_list_vl**)((byte*)holder + 12)); }
 
-	internal static unsafe void EnableSharedFromThis(boost.ye *ppx, boost.signals2.tg *p) { 
+	internal static unsafe void EnableSharedFromThis(boost.shared_ptr_signals2_tg *ppx, boost.signals2.tg *p) { 
 
 	}
 
-	internal static unsafe void ConstructFromInserter(eka.vector_detail.agy *inserter, std.rk *ptr, uint n) { 	
+	internal static unsafe void ConstructFromInserter(eka.vector_detail.wstring_range_inserter *inserter, std.wstring *ptr, uint n) { 	
 		var first = *(int*)inserter;
 		UninitializedCopyWStrings(first, (int)(n * 24) + first, ptr);
 		return; }
 
-	internal static unsafe void DeleteGroupedList(boost.signals2.detail.vl *x) { 	
+	internal static unsafe void DeleteGroupedList(boost.signals2.detail.grouped_list_vl *x) { 	
 		if (x != null) { 	
 			DestroyConnectionList(x);
 			delete(x, 24); } }
 
-	internal static unsafe void DeleteGroupedList(boost.signals2.detail.vr *x) { 	
+	internal static unsafe void DeleteGroupedList(boost.signals2.detail.grouped_list_vr *x) { 	
 		if (x != null) { 	
 			DestroyConnectionList(x);
 			delete(x, 24); } }
 
-	internal static unsafe std.aaa *WrapPointer(std.aaa *holder, uint *value) { 	
+	internal static unsafe std.uint_ptr_holder *WrapPointer(std.uint_ptr_holder *holder, uint *value) { 	
 		*(uint**)holder = value;
 		return holder; }
 
@@ -801,9 +801,9 @@ internal unsafe partial class Module1 {
 	internal static unsafe void *GetLocalDeleter(boost.detail.aad *holder, type_info *typeInfo) { 	
 		return null; }
 
-	internal static unsafe void *GetUntypedDeleter(boost.detail.aag *holder) { 	
+	internal static unsafe void *GetUntypedDeleter(boost.detail.sp_counted_impl_invocation_state_uw *holder) { 	
 		return null; }
 
-	internal static unsafe void *GetDeleter(boost.detail.aag *holder, type_info *typeInfo) { 	
+	internal static unsafe void *GetDeleter(boost.detail.sp_counted_impl_invocation_state_uw *holder, type_info *typeInfo) { 	
 		return null; }
 }

@@ -25,7 +25,7 @@ internal partial class Module1
     /// Destroys the elements in reverse order, walking back from the stored end to the first
     /// element in steps of 172 bytes. An empty or null range destroys nothing.
     /// </summary>
-    internal static unsafe void DestroyGuardedRange(eka.bbo* self)
+    internal static unsafe void DestroyGuardedRange(eka.web_account_entity_range* self)
     {
         uint handle = (uint)(*((int*)(self) + 0));
         if (handle != 0u)
@@ -45,7 +45,7 @@ internal partial class Module1
     }
 
     internal static unsafe void ConstructFromInserter(
-        eka.vector_detail.azx* self,
+        eka.vector_detail.guid_range_inserter* self,
         eka.guid_t* ptr,
         uint n)
     {
@@ -173,7 +173,7 @@ internal partial class Module1
     }
 
     internal static unsafe int ForwardQueryInterface(
-        eka.detail.alv* self,
+        eka.detail.EkaObjectImpl* self,
         uint iid,
         void** obj)
     {
@@ -202,7 +202,7 @@ internal partial class Module1
     /// Destroys every 64-byte header item and then sets the end back to the start, so the vector
     /// becomes empty while its storage is kept.
     /// </summary>
-    internal static unsafe void ClearHttpHeaderItems(eka.types.aob* self)
+    internal static unsafe void ClearHttpHeaderItems(eka.types.vector_http_header_item* self)
     {
         network_services.HttpHeaderItem* current;
         network_services.HttpHeaderItem* last;
@@ -221,8 +221,8 @@ internal partial class Module1
     }
 
     internal static unsafe void AppendElements(
-        eka.types.bid* self,
-        eka.vector_detail.bih* inserter,
+        eka.types.vector_https_encryption_info* self,
+        eka.vector_detail.https_info_fill_inserter* inserter,
         uint n)
     {
         if (n <= 1073741823u)
@@ -255,8 +255,8 @@ internal partial class Module1
     }
 
     internal static unsafe void AppendElements(
-        eka.types.jj* self,
-        eka.vector_detail.bim* inserter,
+        eka.types.vector_uint8* self,
+        eka.vector_detail.byte_range_inserter* inserter,
         uint n)
     {
         if (n <= uint.MaxValue)
@@ -322,20 +322,20 @@ internal partial class Module1
 
     internal static unsafe void DestroyMutex(eka.Mutex* self)
     {
-        CloseHeldHandle((eka.detail.qs*)(self));
+        CloseHeldHandle((eka.detail.WaitableHandleHolder*)(self));
     }
 
     internal static unsafe void DestroyBjt(code_contracts.bjt* self)
     {
     }
 
-    internal static unsafe void DestroyTokenizer(boost.bjy* self)
+    internal static unsafe void DestroyTokenizer(boost.tokenizer_escaped_list* self)
     {
-        DestroyEscapedListSeparator((boost.bjg*)((nint)(self) + 8));
+        DestroyEscapedListSeparator((boost.escaped_list_separator_wchar*)((nint)(self) + 8));
     }
 
     internal static unsafe int GetAccountAccessorSettings(
-        o.__l107.bjf* self,
+        o.__l107.AccountAccessorSettingsProvider* self,
         ucp.AccountAccessorSettings* settings)
     {
         *(uint*)(settings) = 3u;
@@ -355,7 +355,7 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe void ReleaseSharedCount(boost.bkd* self)
+    internal static unsafe void ReleaseSharedCount(boost.shared_ptr_localizer* self)
     {
         uint userFreeParam = (uint)(*((int*)(self) + 1));
         if (userFreeParam != 0u)
@@ -367,12 +367,12 @@ internal partial class Module1
     internal static unsafe void DestroyFileSignatureChecker(kpm.FileSignatureChecker* self)
     {
         kpm.FileSignatureChecker* description = (kpm.FileSignatureChecker*)((nint)(self) + 104);
-        DestroyWStringStreamAtIos((std.ahj*)(description));
-        DestroyBasicIos((std.zk*)(description));
+        DestroyWStringStreamAtIos((std.wstringstream*)(description));
+        DestroyBasicIos((std.wios*)(description));
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool CheckPreconditions(boost.bkd* localizer, std.rk* fileSignatureCheckerDescription)
+    internal static unsafe bool CheckPreconditions(boost.shared_ptr_localizer* localizer, std.wstring* fileSignatureCheckerDescription)
     {
         return CheckAccess(localizer) && CheckSignatures(localizer, fileSignatureCheckerDescription);
     }
@@ -417,7 +417,7 @@ internal partial class Module1
     /// <summary>
     /// Below this threshold the characters are stored inline, so there is nothing to free.
     /// </summary>
-    internal static unsafe void DestroyIsAnyOfPredicate(boost.algorithm.detail.bka* self)
+    internal static unsafe void DestroyIsAnyOfPredicate(boost.algorithm.detail.is_any_of_wchar* self)
     {
         if ((uint)(*((int*)(self) + 4)) > 8u)
         {
@@ -429,9 +429,9 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe std.bjc* GetEnd(
-        std.bkl* self,
-        std.bjc* result)
+    internal static unsafe std.set_iterator_basic_string_char* GetEnd(
+        std.set_basic_string_char* self,
+        std.set_iterator_basic_string_char* result)
     {
         *((int*)(result) + 0) = *((int*)(self) + 0);
         return result;
@@ -441,7 +441,7 @@ internal partial class Module1
     /// Revokes the class object only if it was registered, then waits for the configured pause when
     /// delayed shutdown is enabled, before the result is returned.
     /// </summary>
-    internal static unsafe int PostMessageLoop(ATL.bkn* self)
+    internal static unsafe int PostMessageLoop(ATL.CAtlExeModule* self)
     {
         uint registration;
         int result;
@@ -465,7 +465,7 @@ internal partial class Module1
     /// CoReleaseServerProcess returns the remaining server reference count, so zero means the last
     /// reference is gone and shutdown must begin.
     /// </summary>
-    internal static unsafe int UnlockModule(ATL.bkn* self)
+    internal static unsafe int UnlockModule(ATL.CAtlExeModule* self)
     {
         int hr;
         hr = (int)(CoReleaseServerProcess());
@@ -487,7 +487,7 @@ internal partial class Module1
         return hr;
     }
 
-    internal static unsafe int LockModule(ATL.bkn* self)
+    internal static unsafe int LockModule(ATL.CAtlExeModule* self)
     {
         return (int)(CoAddRefServerProcess());
     }
@@ -502,7 +502,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void Destroy(std.bkq* self)
+    internal static unsafe void Destroy(std.wstring_vector* self)
     {
         Tidy(self);
     }
@@ -517,7 +517,7 @@ internal partial class Module1
         Deallocate(*((int*)(self) + 0), 1u, 64u);
     }
 
-    internal static unsafe void FreeSentinel(std.blg* self)
+    internal static unsafe void FreeSentinel(std.tree_base_basic_string_char* self)
     {
         Deallocate(*((int*)(self) + 0), 1u, 48u);
     }
@@ -536,19 +536,19 @@ internal partial class Module1
     /// The search runs only while no match is recorded. An empty search range yields no match
     /// without calling NextEscapedToken.
     /// </summary>
-    internal static unsafe void InitTokenIterator(boost.bjz* self)
+    internal static unsafe void InitTokenIterator(boost.token_iterator_escaped_list* self)
     {
         if (*((byte*)(self) + 84) == 0)
         {
             *((sbyte*)(self) + 72) = 0;
             bool found;
-            boost.bjz* searchBegin;
-            boost.bjz* searchEnd;
-            searchEnd = (boost.bjz*)((nint)(self) + 80);
-            searchBegin = (boost.bjz*)((nint)(self) + 76);
+            boost.token_iterator_escaped_list* searchBegin;
+            boost.token_iterator_escaped_list* searchEnd;
+            searchEnd = (boost.token_iterator_escaped_list*)((nint)(self) + 80);
+            searchBegin = (boost.token_iterator_escaped_list*)((nint)(self) + 76);
             if (*((int*)searchBegin) != *((int*)searchEnd))
             {
-                found = NextEscapedToken((boost.bjg*)(self), (std.bo*)(searchBegin), *((std.bo*)(searchEnd)), (std.rk*)((nint)(self) + 88));
+                found = NextEscapedToken((boost.escaped_list_separator_wchar*)(self), (std.wstring_const_iterator*)(searchBegin), *((std.wstring_const_iterator*)(searchEnd)), (std.wstring*)((nint)(self) + 88));
             }
             else
             {
@@ -558,9 +558,9 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe std.blg* Construct(
-        std.blg* self,
-        std.blh* _Parg)
+    internal static unsafe std.tree_base_basic_string_char* Construct(
+        std.tree_base_basic_string_char* self,
+        std.less_basic_string_char* _Parg)
     {
         *((int*)(self) + 0) = 0;
         *((int*)(self) + 1) = 0;
@@ -568,9 +568,9 @@ internal partial class Module1
         return self;
     }
 
-    internal static unsafe std.bjc* StringSetEnd(
-        std.bkl* self,
-        std.bjc* result)
+    internal static unsafe std.set_iterator_basic_string_char* StringSetEnd(
+        std.set_basic_string_char* self,
+        std.set_iterator_basic_string_char* result)
     {
         *((int*)(result) + 0) = *((int*)(self) + 0);
         return result;
@@ -578,7 +578,7 @@ internal partial class Module1
 
     internal static unsafe uint ShutdownMonitorThread(void* pv)
     {
-        MonitorShutdown((ATL.bkn*)(pv));
+        MonitorShutdown((ATL.CAtlExeModule*)(pv));
         return 0u;
     }
 
@@ -586,7 +586,7 @@ internal partial class Module1
     /// Blocks without timeout until the shutdown event is set. The handle is zeroed after
     /// CloseHandle so it is not closed twice, and then WM_QUIT ends the message loop.
     /// </summary>
-    internal static unsafe void MonitorShutdown(ATL.bkn* self)
+    internal static unsafe void MonitorShutdown(ATL.CAtlExeModule* self)
     {
         WaitForSingleObject(*((int*)(self) + 12), uint.MaxValue);
         CloseHandle(*((int*)(self) + 12));
@@ -619,17 +619,17 @@ internal partial class Module1
     }
 
     internal static unsafe void EraseSubtree(
-        std.bkl* self,
-        std.blf* _Rootnode)
+        std.set_basic_string_char* self,
+        std.tree_node_basic_string_char* _Rootnode)
     {
-        std.blf* node = _Rootnode;
+        std.tree_node_basic_string_char* node = _Rootnode;
         if (*((sbyte*)(_Rootnode) + 13) == 0)
         {
             do
             {
-                EraseSubtree(self, (std.blf*)(*((int*)(node) + 2)));
-                node = (std.blf*)(*((int*)(node) + 0));
-                DestroyEkaString((eka.types.da*)((nint)(_Rootnode) + 16), 0u);
+                EraseSubtree(self, (std.tree_node_basic_string_char*)(*((int*)(node) + 2)));
+                node = (std.tree_node_basic_string_char*)(*((int*)(node) + 0));
+                DestroyEkaString((eka.types.basic_string_char*)((nint)(_Rootnode) + 16), 0u);
                 Deallocate((void*)(_Rootnode), 1u, 48u);
                 _Rootnode = node;
             }
@@ -637,17 +637,17 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe std.blx* InsertUniqueString(
-        std.bkl* self,
-        std.blx* result,
-        eka.types.da* _Val)
+    internal static unsafe std.insert_result_basic_string_char* InsertUniqueString(
+        std.set_basic_string_char* self,
+        std.insert_result_basic_string_char* result,
+        eka.types.basic_string_char* _Val)
     {
         std._Nil nil = default(std._Nil);
         InsertIntoStringSet(self, result, false, _Val, nil);
         return result;
     }
 
-    internal static unsafe int CheckPathPresence(std.rk* path)
+    internal static unsafe int CheckPathPresence(std.wstring* path)
     {
         return CheckPathExists(path);
     }
@@ -658,7 +658,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe eka.detail.TraceStream2* WriteTraceString(
         eka.detail.TraceStream2* os,
-        std.rk* str)
+        std.wstring* str)
     {
         char* buffer;
         uint size = (uint)(*((int*)(str) + 4));
@@ -674,7 +674,7 @@ internal partial class Module1
         return os;
     }
 
-    internal static unsafe void DestroyTokenFinder(boost.algorithm.detail.bmb* self)
+    internal static unsafe void DestroyTokenFinder(boost.algorithm.detail.token_finder_any_of* self)
     {
         if ((uint)(*((int*)(self) + 4)) > 8u)
         {
@@ -689,9 +689,9 @@ internal partial class Module1
     /// <summary>
     /// Recomputes the match unconditionally, unlike InitTokenIterator.
     /// </summary>
-    internal static unsafe void AdvanceTokenIterator(boost.bjz* self)
+    internal static unsafe void AdvanceTokenIterator(boost.token_iterator_escaped_list* self)
     {
-        *((byte*)(self) + 84) = (byte)(NextEscapedToken((boost.bjg*)(self), (std.bo*)((nint)(self) + 76), *((std.bo*)((nint)(self) + 80)), (std.rk*)((nint)(self) + 88)) ? 1 : 0);
+        *((byte*)(self) + 84) = (byte)(NextEscapedToken((boost.escaped_list_separator_wchar*)(self), (std.wstring_const_iterator*)((nint)(self) + 76), *((std.wstring_const_iterator*)((nint)(self) + 80)), (std.wstring*)((nint)(self) + 88)) ? 1 : 0);
     }
 
     /// <summary>
@@ -700,7 +700,7 @@ internal partial class Module1
     /// right after it. For example, size 5 puts the zero at byte offset 10.
     /// </summary>
     internal static unsafe void ReserveWString(
-        std.rk* self,
+        std.wstring* self,
         uint _Newcap)
     {
         char* buffer;
@@ -734,17 +734,17 @@ internal partial class Module1
     /// Scans to the terminating zero and stores [arr, terminator). The shift and multiply round the
     /// byte distance down to an even value.
     /// </summary>
-    internal static unsafe boost.bmi* MakeLiteralRange(
-        boost.bmi* self,
-        g.aq* arr)
+    internal static unsafe boost.iterator_range_wchar* MakeLiteralRange(
+        boost.iterator_range_wchar* self,
+        g.format_wchar_array* arr)
     {
-        g.aq* current;
+        g.format_wchar_array* current;
         current = arr;
         if (*((short*)(arr) + 0) != 0)
         {
             do
             {
-                current = (g.aq*)((nint)(current) + 2);
+                current = (g.format_wchar_array*)((nint)(current) + 2);
             }
             while (*((short*)(current) + 0) != 0);
         }
@@ -753,9 +753,9 @@ internal partial class Module1
         return self;
     }
 
-    internal static unsafe eka.filesystem.detail.z.__l2.bmj* CaptureWStringReference(
-        eka.filesystem.detail.z.__l2.bmj* self,
-        std.rk* source)
+    internal static unsafe eka.filesystem.detail.z.__l2.WStringRefLambda* CaptureWStringReference(
+        eka.filesystem.detail.z.__l2.WStringRefLambda* self,
+        std.wstring* source)
     {
         *((int*)(self) + 0) = (int)source;
         return self;
@@ -765,19 +765,19 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe void DestroySplitIterator(boost.algorithm.bml* self)
+    internal static unsafe void DestroySplitIterator(boost.algorithm.split_iterator_wstring* self)
     {
-        ClearFunction((boost.bmo*)(self));
+        ClearFunction((boost.finder_function*)(self));
     }
 
-    internal static unsafe void DestroyTransformIterator(boost.iterators.bmm* self)
+    internal static unsafe void DestroyTransformIterator(boost.iterators.transform_split_iterator* self)
     {
-        ClearFunction((boost.bmo*)(self));
+        ClearFunction((boost.finder_function*)(self));
     }
 
-    internal static unsafe void DestroyFindIteratorBase(boost.algorithm.detail.bmn* self)
+    internal static unsafe void DestroyFindIteratorBase(boost.algorithm.detail.find_iterator_base_wstring* self)
     {
-        ClearFunction((boost.bmo*)(self));
+        ClearFunction((boost.finder_function*)(self));
     }
 
     internal static unsafe std.bjb* GetEnd(
@@ -793,8 +793,8 @@ internal partial class Module1
     /// neither side allocates or frees.
     /// </summary>
     internal static unsafe void Swap(
-        std.bkq* self,
-        std.bkq* _Right)
+        std.wstring_vector* self,
+        std.wstring_vector* _Right)
     {
         if (self != _Right)
         {
@@ -819,8 +819,8 @@ internal partial class Module1
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool AreTokenIteratorsEqual(
-        boost.bjz* other,
-        boost.bjz* self)
+        boost.token_iterator_escaped_list* other,
+        boost.token_iterator_escaped_list* self)
     {
         bool equal;
         byte selfValid = *((byte*)(self) + 84);
@@ -836,26 +836,26 @@ internal partial class Module1
         return equal;
     }
 
-    internal static unsafe std.bmr* WrapWStringReference(std.bmr* self, std.rk* source)
+    internal static unsafe std.wstring_reference* WrapWStringReference(std.wstring_reference* self, std.wstring* source)
     {
         *((int*)(self) + 0) = (int)source;
         return self;
     }
 
-    internal static unsafe void* GetUntypedDeleter(boost.detail.bmu* self)
+    internal static unsafe void* GetUntypedDeleter(boost.detail.sp_counted_impl_localizer* self)
     {
         return null;
     }
 
     internal static unsafe void* GetDeleter(
-        boost.detail.bmu* self,
+        boost.detail.sp_counted_impl_localizer* self,
         type_info* requestedType)
     {
         return null;
     }
 
     internal static unsafe void* GetLocalDeleter(
-        boost.detail.bmu* self,
+        boost.detail.sp_counted_impl_localizer* self,
         type_info* requestedType)
     {
         return null;
@@ -864,7 +864,7 @@ internal partial class Module1
     /// <summary>
     /// The localizer is released only when one is held.
     /// </summary>
-    internal static unsafe void Dispose(boost.detail.bmu* self)
+    internal static unsafe void Dispose(boost.detail.sp_counted_impl_localizer* self)
     {
         kpm.ui.tray.Localizer* localizer;
         localizer = (kpm.ui.tray.Localizer*)(*((int*)(self) + 3));
@@ -893,25 +893,25 @@ internal partial class Module1
         return null;
     }
 
-    internal static unsafe std.sb* StringVectorEnd(
-        std.rq* self,
-        std.sb* result)
+    internal static unsafe std.eka_wstring_vector_iter_b* StringVectorEnd(
+        std.eka_wstring_vector* self,
+        std.eka_wstring_vector_iter_b* result)
     {
         *((int*)(result) + 0) = *((int*)(self) + 1);
         return result;
     }
 
-    internal static unsafe std.sb* StringVectorBegin(
-        std.rq* self,
-        std.sb* result)
+    internal static unsafe std.eka_wstring_vector_iter_b* StringVectorBegin(
+        std.eka_wstring_vector* self,
+        std.eka_wstring_vector_iter_b* result)
     {
         *((int*)(result) + 0) = *((int*)(self) + 0);
         return result;
     }
 
     internal static unsafe int CompareNarrow(
-        eka.types.da* self,
-        eka.types.da* other)
+        eka.types.basic_string_char* self,
+        eka.types.basic_string_char* other)
     {
         return CompareNarrow(self, 0u, (uint)(*((int*)(self) + 1)), *((int*)(other) + 0), (uint)(*((int*)(other) + 1)));
     }
@@ -920,7 +920,7 @@ internal partial class Module1
     /// Length in characters is the byte distance halved. For example, a distance of 10 bytes gives
     /// 5.
     /// </summary>
-    internal static unsafe uint PathRangeSize(eka.types.xx* path)
+    internal static unsafe uint PathRangeSize(eka.types.range_wchar* path)
     {
         return (uint)(*((int*)(path) + 1) - *((int*)(path) + 0) >> 1);
     }
@@ -947,7 +947,7 @@ internal partial class Module1
     /// Rewrites the path in place. The normalized tail is produced by NormalizeComponents at the end of the buffer,
     /// and EraseChars then removes the gap between the kept prefix and that tail.
     /// </summary>
-    internal static unsafe eka.types.cr* NormalizePath(eka.types.cr* path)
+    internal static unsafe eka.types.basic_string_wchar* NormalizePath(eka.types.basic_string_wchar* path)
     {
         int data = *((int*)(path) + 0);
         char* position = (char*)data;
@@ -1086,7 +1086,7 @@ internal partial class Module1
     /// Looks for a terminator within the first 37 characters only. If none is found it returns the
     /// pointer just past them, 37 * 2 = 74 bytes from the start, so the scan never reads further.
     /// </summary>
-    internal static unsafe char* FindArrayStringEnd(g.hk* path)
+    internal static unsafe char* FindArrayStringEnd(g.wchar_array_37* path)
     {
         uint remaining = 37u;
         char* current = (char*)path;
@@ -1103,13 +1103,13 @@ internal partial class Module1
         return (char*)((nint)path + 74);
     }
 
-    internal static unsafe boost.bmp* InvokeTokenFinder(
-        boost.bmp* self,
+    internal static unsafe boost.iterator_range_wstring* InvokeTokenFinder(
+        boost.iterator_range_wstring* self,
         boost.detail.function.function_buffer* function_obj_ptr,
-        std.bo a0,
-        std.bo a1)
+        std.wstring_const_iterator a0,
+        std.wstring_const_iterator a1)
     {
-        FindAnyOfToken((boost.algorithm.detail.bmb*)(function_obj_ptr), self, a0, a1);
+        FindAnyOfToken((boost.algorithm.detail.token_finder_any_of*)(function_obj_ptr), self, a0, a1);
         return self;
     }
 
@@ -1118,7 +1118,7 @@ internal partial class Module1
     /// additionally frees the 24-byte object itself.
     /// </summary>
     internal static unsafe void* DeleteTokenFinder(
-        boost.algorithm.detail.bmb* self,
+        boost.algorithm.detail.token_finder_any_of* self,
         uint flags)
     {
         if ((uint)(*((int*)(self) + 4)) > 8u)
@@ -1141,11 +1141,11 @@ internal partial class Module1
     /// [pivotFirst, pivotLast) holding the run equal to the pivot, with smaller values before it
     /// and larger values after. Comparisons use the raw code unit values.
     /// </summary>
-    internal static unsafe std.bmx* PartitionByMedian(
-        std.bmx* self,
+    internal static unsafe std.pair_wchar_ptr* PartitionByMedian(
+        std.pair_wchar_ptr* self,
         char* _First,
         char* _Last,
-        std.bv* _Pred)
+        std.wchar_sort_predicate* _Pred)
     {
         // The middle element is found by halving the character count. For example, 10 characters
         // put mid at index 5.
@@ -1273,7 +1273,7 @@ internal partial class Module1
     internal static unsafe void InsertionSort(
         char* _First,
         char* _Last,
-        std.bv* _Pred)
+        std.wchar_sort_predicate* _Pred)
     {
         if ((nint)_First != (nint)_Last)
         {

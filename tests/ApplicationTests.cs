@@ -50,17 +50,17 @@ namespace Module1Tests
             string missing = present + ".missing";
             byte* localizer = stackalloc byte[8];
             *(long*)localizer = 0;
-            std.rk* both = Native.StdWideString(Module1.WindowsPath(present) + "\n" + Module1.WindowsPath(present) + "\n");
-            std.rk* oneMissing = Native.StdWideString(Module1.WindowsPath(present) + "\n" + Module1.WindowsPath(missing));
+            std.wstring* both = Native.StdWideString(Module1.WindowsPath(present) + "\n" + Module1.WindowsPath(present) + "\n");
+            std.wstring* oneMissing = Native.StdWideString(Module1.WindowsPath(present) + "\n" + Module1.WindowsPath(missing));
             try
             {
-                Assert.True(Module1.CheckPreconditions((boost.bkd*)localizer, both));
-                Assert.False(Module1.CheckPreconditions((boost.bkd*)localizer, oneMissing));
+                Assert.True(Module1.CheckPreconditions((boost.shared_ptr_localizer*)localizer, both));
+                Assert.False(Module1.CheckPreconditions((boost.shared_ptr_localizer*)localizer, oneMissing));
             }
             finally
             {
-                Module1.TidyWString((std.kp*)both, true, 0u);
-                Module1.TidyWString((std.kp*)oneMissing, true, 0u);
+                Module1.TidyWString((std.basic_wstring*)both, true, 0u);
+                Module1.TidyWString((std.basic_wstring*)oneMissing, true, 0u);
                 Marshal.FreeHGlobal((IntPtr)both);
                 Marshal.FreeHGlobal((IntPtr)oneMissing);
                 File.Delete(present);
@@ -89,7 +89,7 @@ namespace Module1Tests
             source[108] = 1;
             *(int*)(source + 696) = 123456;
 
-            Assert.Equal(0, Module1.GetFacadeParameters((kpm.ad.ServiceManagerInitializer.rn*)source, (ucp.facade.FacadeParameters*)target));
+            Assert.Equal(0, Module1.GetFacadeParameters((kpm.ad.ServiceManagerInitializer.FacadeParametersProvider*)source, (ucp.facade.FacadeParameters*)target));
 
             foreach (int offset in texts)
             {
@@ -105,7 +105,7 @@ namespace Module1Tests
             Assert.Equal(1, target[108]);
             Assert.Equal(123456, *(int*)(target + 696));
 
-            Module1.DestroyFacadeParametersProvider((kpm.ad.ServiceManagerInitializer.rn*)source);
+            Module1.DestroyFacadeParametersProvider((kpm.ad.ServiceManagerInitializer.FacadeParametersProvider*)source);
             Module1.DestroyFacadeParameters((ucp.facade.FacadeParameters*)target);
             Marshal.FreeHGlobal((IntPtr)source);
             Marshal.FreeHGlobal((IntPtr)target);

@@ -31,17 +31,17 @@ namespace Module1Tests
                     byte* source = alias ? *(byte**)vector + 3 * 32 : (byte*)Native.EkaWideString(index % 2 == 0 ? "s" + index : "a longer text " + index);
                     expected.Add(alias ? expected[3] : Native.ReadEkaWideString(source));
                     if (copy)
-                        Module1.PushBackCopy((std.rq*)vector, (eka.types.cr*)source);
+                        Module1.PushBackCopy((std.eka_wstring_vector*)vector, (eka.types.basic_string_wchar*)source);
                     else
-                        Module1.PushBack((std.rq*)vector, (eka.types.cr*)source);
+                        Module1.PushBack((std.eka_wstring_vector*)vector, (eka.types.basic_string_wchar*)source);
                     if (!alias)
-                        Module1.DestroyEkaString((eka.types.cr*)source, 1u);
+                        Module1.DestroyEkaString((eka.types.basic_string_wchar*)source, 1u);
                 }
                 Assert.Equal(expected[3], expected[aliasAt]);
                 Assert.Equal(40 * 32, *(int*)(vector + 4) - *(int*)vector);
                 for (int index = 0; index < 40; index++)
                     Assert.Equal(expected[index], Native.ReadEkaWideString(*(byte**)vector + index * 32));
-                Module1.TidyStringVector((std.rq*)vector);
+                Module1.TidyStringVector((std.eka_wstring_vector*)vector);
                 Assert.Equal(new[] { 0, 0, 0 }, new[] { *(int*)vector, *(int*)(vector + 4), *(int*)(vector + 8) });
                 Marshal.FreeHGlobal((System.IntPtr)vector);
             }
@@ -59,7 +59,7 @@ namespace Module1Tests
             byte* value = Native.ZeroedBlock(64);
             for (int index = 0; index < 64; index++)
                 value[index] = 0x5A;
-            Module1.AppendKeyValuePairs((eka.types.su*)vector, (eka.vector_detail.ur*)&value, 3u);
+            Module1.AppendKeyValuePairs((eka.types.vector_key_value_pair*)vector, (eka.vector_detail.inserter_copy_key_value_pair*)&value, 3u);
             first = *(byte**)vector;
             Assert.Equal(5 * 64, *(int*)(vector + 4) - (int)first);
             Assert.True(*(int*)(vector + 8) - (int)first >= 5 * 64);
@@ -82,7 +82,7 @@ namespace Module1Tests
                 *(int*)&shared = 0x1000 + index;
                 blocks.Add((nint)Block(1, 1));
                 *((int*)&shared + 1) = (int)blocks[index];
-                Module1.PushBack((boost.signals2.detail.tl*)buffer, (boost.qw*)&shared);
+                Module1.PushBack((boost.signals2.detail.auto_buffer_shared_ptr*)buffer, (boost.shared_ptr_void*)&shared);
             }
             Assert.Equal(new[] { 40, 12 }, new[] { *(int*)(buffer + 80), *(int*)(buffer + 88) });
             byte* storage = *(byte**)(buffer + 84);
@@ -91,7 +91,7 @@ namespace Module1Tests
                 Assert.Equal(new[] { 0x1000 + index, (int)blocks[index] }, new[] { *(int*)(storage + index * 8), *(int*)(storage + index * 8 + 4) });
                 Assert.Equal(2, *(int*)(blocks[index] + 4));
             }
-            Module1.DestroyAutoBuffer((boost.signals2.detail.tl*)buffer, null);
+            Module1.DestroyAutoBuffer((boost.signals2.detail.auto_buffer_shared_ptr*)buffer, null);
             foreach (nint block in blocks)
                 Assert.Equal(1, *(int*)(block + 4));
         }
@@ -111,14 +111,14 @@ namespace Module1Tests
                 *(int*)variant = index < 11 ? 0 : -2;
                 *(int*)(variant + 4) = 0x2000 + index;
                 *(int*)(variant + 8) = index < 11 ? (int)block : 77;
-                Module1.PushBack((boost.signals2.detail.wn*)buffer, (boost.qh*)variant);
+                Module1.PushBack((boost.signals2.detail.auto_buffer_shared_variant*)buffer, (boost.void_shared_ptr_variant*)variant);
             }
             byte* storage = *(byte**)(buffer + 124);
             Assert.Equal(new[] { 40, 12 }, new[] { *(int*)(buffer + 120), *(int*)(buffer + 128) });
             Assert.Equal(12, *(int*)(block + 4));
             Assert.Equal(new[] { 1, 0x2000 + 11, 77 }, new[] { *(int*)(storage + 132), *(int*)(storage + 136), *(int*)(storage + 140) });
             Assert.Equal(new[] { 0, 0x2000 + 10, (int)block }, new[] { *(int*)(storage + 120), *(int*)(storage + 124), *(int*)(storage + 128) });
-            Module1.DestroyVariantBuffer((boost.signals2.detail.wn*)buffer, null);
+            Module1.DestroyVariantBuffer((boost.signals2.detail.auto_buffer_shared_variant*)buffer, null);
             Assert.Equal(1, *(int*)(block + 4));
         }
 
@@ -131,7 +131,7 @@ namespace Module1Tests
             foreach (int which in new[] { 0, 1, -1, 2 })
             {
                 *(int*)variant = which;
-                Module1.DestroyWeakVariant((boost.qi*)variant, null);
+                Module1.DestroyWeakVariant((boost.void_weak_ptr_variant*)variant, null);
             }
             Assert.Equal(new[] { 1, 1 }, new[] { *(int*)(block + 4), *(int*)(block + 8) });
 
@@ -139,13 +139,13 @@ namespace Module1Tests
             byte* copy = Native.ZeroedBlock(12);
             void* target = copy + 4;
             *(int*)variant = 1;
-            Module1.CopyWeakVariantValue((boost.qi*)variant, (boost.detail.variant.copy_into*)&target);
+            Module1.CopyWeakVariantValue((boost.void_weak_ptr_variant*)variant, (boost.detail.variant.copy_into*)&target);
             Assert.Equal(new[] { (int)block, 2 }, new[] { *(int*)(copy + 8), *(int*)(block + 8) });
-            Assert.False(Module1.IsTrackedObjectExpired((boost.qi*)variant, null));
+            Assert.False(Module1.IsTrackedObjectExpired((boost.void_weak_ptr_variant*)variant, null));
             *(int*)(block + 4) = 0;
-            Assert.True(Module1.IsTrackedObjectExpired((boost.qi*)variant, null));
+            Assert.True(Module1.IsTrackedObjectExpired((boost.void_weak_ptr_variant*)variant, null));
             *(int*)(variant + 8) = 0;
-            Assert.True(Module1.IsTrackedObjectExpired((boost.qi*)variant, null));
+            Assert.True(Module1.IsTrackedObjectExpired((boost.void_weak_ptr_variant*)variant, null));
         }
 
         [Fact]
@@ -156,7 +156,7 @@ namespace Module1Tests
             byte* head = Native.ZeroedBlock(72);
             *(byte**)head = *(byte**)(head + 4) = head;
             *(byte**)(set + 4) = head;
-            Module1.InitBuckets((std.byb*)set, 8u);
+            Module1.InitBuckets((std.string_hash_table*)set, 8u);
             var nodes = new List<int>();
             for (int index = 0; index < 20; index++)
             {
@@ -169,8 +169,8 @@ namespace Module1Tests
                 *(int*)(set + 8) += 1;
                 nodes.Add((int)node);
             }
-            Module1.ReinsertNodes((std.byb*)set);
-            Module1.CheckGrow((std.byb*)set);
+            Module1.ReinsertNodes((std.string_hash_table*)set);
+            Module1.CheckGrow((std.string_hash_table*)set);
             Assert.Equal(new[] { 64, 63, 128 * 4 }, new[] { *(int*)(set + 28), *(int*)(set + 24), *(int*)(set + 16) - *(int*)(set + 12) });
             // Every bucket's [first, last] run holds just its own keys; together they hold all 20.
             var found = new List<int>();
@@ -179,7 +179,7 @@ namespace Module1Tests
                 nint* range = (nint*)(*(nint*)(set + 12) + (nint)(bucket * 8u));
                 for (nint current = range[0]; current != (nint)head; current = *(nint*)current)
                 {
-                    Assert.Equal(bucket, Module1.HashString((eka.types.cr*)(current + 8)) & 63u);
+                    Assert.Equal(bucket, Module1.HashString((eka.types.basic_string_wchar*)(current + 8)) & 63u);
                     found.Add((int)current);
                     if (current == range[1])
                         break;
@@ -188,7 +188,7 @@ namespace Module1Tests
             found.Sort();
             nodes.Sort();
             Assert.Equal(nodes, found);
-            Module1.DestroyHashSet((std.byb*)set);
+            Module1.DestroyHashSet((std.string_hash_table*)set);
             Marshal.FreeHGlobal((System.IntPtr)set);
         }
 
@@ -208,7 +208,7 @@ namespace Module1Tests
         public void SetInsertKeepsOrderBalanceAndRejectsDuplicates()
         {
             byte* set = Native.ZeroedBlock(8);
-            Module1.Construct((std.blg*)set, null);
+            Module1.Construct((std.tree_base_basic_string_char*)set, null);
             byte* text = Native.ZeroedBlock(32);
             long result = 0;
             var seen = new HashSet<string>();
@@ -216,7 +216,7 @@ namespace Module1Tests
             {
                 // 24 keys in a scattered order, then 6 of them again.
                 string key = "k" + (index < 24 ? index * 7 % 24 : index % 5).ToString("00");
-                Module1.InsertUniqueString((std.bkl*)set, (std.blx*)&result, Native.EkaNarrowStringAt(text, key));
+                Module1.InsertUniqueString((std.set_basic_string_char*)set, (std.insert_result_basic_string_char*)&result, Native.EkaNarrowStringAt(text, key));
                 byte* node = *(byte**)&result;
                 Assert.Equal(key, Native.ReadEkaNarrowString(node + 16));
                 Assert.Equal(seen.Add(key), ((byte*)&result)[4] != 0);
@@ -230,8 +230,8 @@ namespace Module1Tests
             for (int index = 0; index < 24; index++)
                 Assert.Equal("k" + index.ToString("00"), inOrder[index]);
             Assert.Equal(24, inOrder.Count);
-            Module1.EraseSubtree((std.bkl*)set, (std.blf*)root);
-            Module1.FreeSentinel((std.blg*)set);
+            Module1.EraseSubtree((std.set_basic_string_char*)set, (std.tree_node_basic_string_char*)root);
+            Module1.FreeSentinel((std.tree_base_basic_string_char*)set);
         }
     }
 }

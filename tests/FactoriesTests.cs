@@ -54,7 +54,7 @@ namespace Module1Tests
         public void ZeroClassIdsRegisterNothing()
         {
             IntPtr loader = Marshal.AllocHGlobal(4);
-            eka.types.cr* name = Native.EkaWideString("proxies");
+            eka.types.basic_string_wchar* name = Native.EkaWideString("proxies");
             Module1.RegisterModuleClasses((kpm.EkaModuleLoader*)loader, name, 0u, 0u);
             lock (Module1.ModuleClasses)
             {

@@ -23,7 +23,7 @@ namespace Module1Tests
         }
 
         // A path in the folder as an eka wide string.
-        private eka.types.cr* EkaPath(string name) => Native.EkaWideString(Module1.WindowsPath(Path.Combine(folder, name)));
+        private eka.types.basic_string_wchar* EkaPath(string name) => Native.EkaWideString(Module1.WindowsPath(Path.Combine(folder, name)));
 
         // A search record as the walk keeps it: the handle, then WIN32_FIND_DATAW (596 bytes).
         private byte* StartSearch(string pattern)
@@ -41,7 +41,7 @@ namespace Module1Tests
         [Fact]
         public void CopyMoveAttributesDelete()
         {
-            eka.types.cr* a = EkaPath("a.txt"), b = EkaPath("b.txt"), c = EkaPath("c.txt"), dir = EkaPath("");
+            eka.types.basic_string_wchar* a = EkaPath("a.txt"), b = EkaPath("b.txt"), c = EkaPath("c.txt"), dir = EkaPath("");
             Assert.Equal(0, Module1.CopyFileTo(a, b, true));
             Assert.Equal(unchecked((int)0x80070050), Module1.CopyFileTo(a, b, true));
             Assert.Equal(0, Module1.CopyFileTo(a, b, false));
@@ -64,7 +64,7 @@ namespace Module1Tests
         [Fact]
         public void MissingFolderIsPathNotFound()
         {
-            eka.types.cr* a = EkaPath("a.txt"), nowhere = EkaPath(@"no\x.txt"), empty = Native.EkaWideString("");
+            eka.types.basic_string_wchar* a = EkaPath("a.txt"), nowhere = EkaPath(@"no\x.txt"), empty = Native.EkaWideString("");
             Assert.Equal(unchecked((int)0x80070003), Module1.RemoveFile(nowhere));
             Assert.Equal(unchecked((int)0x80070003), Module1.RemoveFile(empty));
             Assert.Equal(unchecked((int)0x80070003), Module1.CopyFileTo(a, nowhere, false));
@@ -73,7 +73,7 @@ namespace Module1Tests
         [Fact]
         public void OpenCreateFailsWhenTheFileExists()
         {
-            eka.types.cr* path = EkaPath("new.bin");
+            eka.types.basic_string_wchar* path = EkaPath("new.bin");
             int file = -1;
             char* name = *(char**)path;
             Assert.Equal(0, Module1.OpenFileHandle((eka.windows.File*)&file, &name, AccessMode.Read | AccessMode.Write, CreateDisposition.Create, 0));
@@ -83,7 +83,7 @@ namespace Module1Tests
             Assert.Equal(unchecked((int)0x80070050), Module1.OpenFileHandle((eka.windows.File*)&file, &name, AccessMode.Read, CreateDisposition.Create, 0));
             Assert.Equal(-1, file);
             Assert.Equal(0, Module1.OpenFileHandle((eka.windows.File*)&file, &name, AccessMode.Write, CreateDisposition.OpenExisting, FileFlags.DeleteOnClose));
-            Module1.CloseFileHandle((eka.detail.gl*)&file);
+            Module1.CloseFileHandle((eka.detail.FileHandleHolder*)&file);
             Assert.Equal(-1, file);
             Assert.False(File.Exists(Path.Combine(folder, "new.bin")));
             Assert.Equal(unchecked((int)0x80070002), Module1.OpenFileHandle((eka.windows.File*)&file, &name, AccessMode.Read, CreateDisposition.TruncateExisting, 0));
@@ -103,7 +103,7 @@ namespace Module1Tests
             Assert.Equal(1, result);
             names.Sort(StringComparer.Ordinal);
             Assert.Equal(new[] { ".", "..", "a.txt", "b.txt" }, names);
-            Module1.DestroyFileFindPointer((std.aht*)&record);
+            Module1.DestroyFileFindPointer((std.unique_ptr_file_find*)&record);
         }
 
         [Fact]
@@ -123,8 +123,8 @@ namespace Module1Tests
             *(int*)(walker + 12) = 8;
             *(int*)(walker + 16) = 3;
             *(int*)(walker + 20) = 2;
-            var self = (eka.filesystem.ahk*)walker;
-            var stack = (eka.filesystem.ahk.Stack*)(walker + 4);
+            var self = (eka.filesystem.FileWalker*)walker;
+            var stack = (eka.filesystem.FileWalker.Stack*)(walker + 4);
             Assert.Equal((nint)second, (nint)Module1.GetCurrentSearch(self));
             Module1.PopSearch(stack);
             Assert.Equal(1, *(int*)(walker + 20));

@@ -13,7 +13,7 @@ namespace Module1Tests
             *(int*)((nint)options + 8) = precision;
             *(int*)((nint)options + 12) = width;
             *(int*)((nint)options + 16) = fill;
-            eka.types.cr* os = Native.EkaWideString("");
+            eka.types.basic_string_wchar* os = Native.EkaWideString("");
             fixed (char* str = input)
             {
                 Module1.WriteWideString(os, options, str);

@@ -16,7 +16,7 @@ namespace Module1Tests
         }
 
         // A fresh eka wide string in place (+0 data = +16, +4 length 0, +8 capacity 7, +12 allocator 0), then AssignChars.
-        internal static eka.types.cr* EkaWideStringAt(byte* self, string text)
+        internal static eka.types.basic_string_wchar* EkaWideStringAt(byte* self, string text)
         {
             *(byte**)self = self + 16;
             *(int*)(self + 4) = 0;
@@ -25,23 +25,23 @@ namespace Module1Tests
             *(char*)(self + 16) = '\0';
             fixed (char* chars = text)
             {
-                Module1.AssignChars((eka.types.cr*)self, chars, (uint)text.Length);
+                Module1.AssignChars((eka.types.basic_string_wchar*)self, chars, (uint)text.Length);
             }
-            return (eka.types.cr*)self;
+            return (eka.types.basic_string_wchar*)self;
         }
 
-        internal static eka.types.cr* EkaWideString(string text) => EkaWideStringAt((byte*)Marshal.AllocHGlobal(32), text);
+        internal static eka.types.basic_string_wchar* EkaWideString(string text) => EkaWideStringAt((byte*)Marshal.AllocHGlobal(32), text);
 
         internal static string ReadEkaWideString(void* text) => new string(*(char**)text, 0, *(int*)((byte*)text + 4));
 
-        internal static void FreeEkaWideString(eka.types.cr* text)
+        internal static void FreeEkaWideString(eka.types.basic_string_wchar* text)
         {
             Module1.DestroyEkaString(text, 0u);
             Marshal.FreeHGlobal((System.IntPtr)text);
         }
 
         // A fresh eka narrow string in place (capacity 15) holding a short text inline.
-        internal static eka.types.da* EkaNarrowStringAt(byte* self, string text)
+        internal static eka.types.basic_string_char* EkaNarrowStringAt(byte* self, string text)
         {
             *(byte**)self = self + 16;
             *(int*)(self + 4) = text.Length;
@@ -52,19 +52,19 @@ namespace Module1Tests
                 self[16 + index] = (byte)text[index];
             }
             self[16 + text.Length] = 0;
-            return (eka.types.da*)self;
+            return (eka.types.basic_string_char*)self;
         }
 
         internal static string ReadEkaNarrowString(void* text) => new string(*(sbyte**)text, 0, *(int*)((byte*)text + 4));
 
         // An empty std wide string (TidyWString), filled through AppendRange.
-        internal static std.rk* StdWideString(string text)
+        internal static std.wstring* StdWideString(string text)
         {
-            std.rk* self = (std.rk*)Marshal.AllocHGlobal(24);
-            Module1.TidyWString((std.kp*)self, false, 0u);
+            std.wstring* self = (std.wstring*)Marshal.AllocHGlobal(24);
+            Module1.TidyWString((std.basic_wstring*)self, false, 0u);
             fixed (char* chars = text)
             {
-                std.bvs first = default, last = default;
+                std.wchar_append_iterator first = default, last = default;
                 *(char**)&first = chars;
                 *(char**)&last = chars + text.Length;
                 Module1.AppendRange(self, first, last, default);

@@ -15,7 +15,7 @@ namespace Module1Tests
         [InlineData(@"C:", @"C:")]
         public void NormalizeRewritesInPlace(string path, string expected)
         {
-            eka.types.cr* text = Native.EkaWideString(path);
+            eka.types.basic_string_wchar* text = Native.EkaWideString(path);
             Module1.NormalizePath(text);
             Assert.Equal(expected, Native.ReadEkaWideString(text));
             Assert.Equal('\0', (*(char**)text)[expected.Length]);
@@ -39,7 +39,7 @@ namespace Module1Tests
         [Fact]
         public void RemoveTrailingSeparatorDropsOne()
         {
-            eka.types.cr* text = Native.EkaWideString(@"C:\a\\");
+            eka.types.basic_string_wchar* text = Native.EkaWideString(@"C:\a\\");
             Module1.RemoveTrailingSeparator(text);
             Assert.Equal(@"C:\a\", Native.ReadEkaWideString(text));
             Module1.RemoveTrailingSeparator(Module1.RemoveTrailingSeparator(text));
@@ -52,8 +52,8 @@ namespace Module1Tests
         {
             // FOLDERID_RoamingAppData; the same folder by CSIDL_APPDATA (0x1A).
             Guid id = new Guid("3EB685DB-65F9-4CF6-A03A-E3EF65729F3D");
-            eka.types.cr* byId = Native.EkaWideString("");
-            eka.types.cr* byCsidl = Native.EkaWideString("");
+            eka.types.basic_string_wchar* byId = Native.EkaWideString("");
+            eka.types.basic_string_wchar* byCsidl = Native.EkaWideString("");
             Assert.Equal(0, Module1.GetKnownFolderPath((_GUID*)&id, 0, byId));
             Assert.Equal(0, Module1.GetKnownFolderPath(null, 0x1A, byCsidl));
             string path = Native.ReadEkaWideString(byId);
@@ -71,8 +71,8 @@ namespace Module1Tests
         [Fact]
         public void StartPathsNameTheProgramAndItsFolder()
         {
-            eka.types.cr* image = Native.EkaWideString("");
-            eka.types.cr* folder = Native.EkaWideString("");
+            eka.types.basic_string_wchar* image = Native.EkaWideString("");
+            eka.types.basic_string_wchar* folder = Native.EkaWideString("");
             Assert.Equal(0, Module1.GetStartImagePath(image));
             Assert.Equal(0, Module1.GetStartDirectory(folder));
             string imagePath = Native.ReadEkaWideString(image);

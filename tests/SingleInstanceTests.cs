@@ -18,7 +18,7 @@ namespace Module1Tests
 
         private static void Destroy(kpm.DuplicateProcessManager* dpm)
         {
-            Module1.DestroyDuplicateProcessManagerPointer((std.ta*)&dpm);
+            Module1.DestroyDuplicateProcessManagerPointer((std.duplicate_process_manager_ptr*)&dpm);
         }
 
         // Waits up to five seconds for count messages 32770 to the window.

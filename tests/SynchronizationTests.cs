@@ -15,10 +15,10 @@ namespace Module1Tests
             int handle = *holder;
             Thread setter = new Thread(() => Module1.SetEvent(handle));
             setter.Start();
-            Assert.Equal(0, Module1.WaitOnHandle((eka.detail.qs*)holder));
+            Assert.Equal(0, Module1.WaitOnHandle((eka.detail.WaitableHandleHolder*)holder));
             setter.Join();
             // The wait took the signal, so the next one runs out after 50 ms.
-            Assert.Equal(1, Module1.WaitOnHandle((eka.detail.qs*)holder, 50u));
+            Assert.Equal(1, Module1.WaitOnHandle((eka.detail.WaitableHandleHolder*)holder, 50u));
             Assert.Equal(0, Module1.CloseEvent((eka.Event*)holder));
             Marshal.FreeHGlobal((IntPtr)holder);
         }
@@ -33,8 +33,8 @@ namespace Module1Tests
             Assert.Equal(0, holder[0]);
             // A second close finds nothing to close.
             Assert.Equal(0, Module1.CloseEvent((eka.Event*)holder));
-            Assert.Equal(unchecked((int)0x80070006), Module1.WaitOnHandle((eka.detail.qs*)(holder + 1)));
-            Assert.Equal(unchecked((int)0x80070006), Module1.WaitOnHandle((eka.detail.qs*)(holder + 1), 0u));
+            Assert.Equal(unchecked((int)0x80070006), Module1.WaitOnHandle((eka.detail.WaitableHandleHolder*)(holder + 1)));
+            Assert.Equal(unchecked((int)0x80070006), Module1.WaitOnHandle((eka.detail.WaitableHandleHolder*)(holder + 1), 0u));
             Marshal.FreeHGlobal((IntPtr)holder);
         }
 
@@ -45,19 +45,19 @@ namespace Module1Tests
             int* body = (int*)Native.ZeroedBlock(40);
             int* section = (int*)Native.ZeroedBlock(24);
             body[7] = (int)section;
-            Module1.LockMutex((boost.signals2.detail.vn*)body);
+            Module1.LockMutex((boost.signals2.detail.connection_body_vn*)body);
             int entered = 0;
             Thread other = new Thread(() =>
             {
-                Module1.LockMutex((boost.signals2.detail.vu*)body);
+                Module1.LockMutex((boost.signals2.detail.connection_body_vu*)body);
                 Volatile.Write(ref entered, 1);
-                Module1.UnlockMutex((boost.signals2.detail.vu*)body);
+                Module1.UnlockMutex((boost.signals2.detail.connection_body_vu*)body);
             });
             other.IsBackground = true;
             other.Start();
             Thread.Sleep(100);
             Assert.Equal(0, Volatile.Read(ref entered));
-            Module1.UnlockMutex((boost.signals2.detail.vu*)body);
+            Module1.UnlockMutex((boost.signals2.detail.connection_body_vu*)body);
             Assert.True(other.Join(5000));
             Assert.Equal(1, entered);
             Module1.DestroyCriticalSection((eka.CriticalSection*)section);
@@ -135,7 +135,7 @@ namespace Module1Tests
             body[4] = 1234;
             body[5] = (int)block;
             disposed = 0;
-            Module1.NolockDisconnect((boost.signals2.detail.vu*)body, null);
+            Module1.NolockDisconnect((boost.signals2.detail.connection_body_vu*)body, null);
             Assert.Equal(0, *((byte*)body + 12));
             Assert.Equal(0, body[4]);
             Assert.Equal(0, body[5]);
@@ -146,7 +146,7 @@ namespace Module1Tests
             dead[2] = 1;
             *((byte*)body + 12) = 1;
             body[5] = (int)dead;
-            Module1.NolockDisconnect((boost.signals2.detail.vn*)body, null);
+            Module1.NolockDisconnect((boost.signals2.detail.connection_body_vn*)body, null);
             Assert.Equal(1, *((byte*)body + 12));
             Assert.Equal((int)dead, body[5]);
             Assert.Equal(1, disposed);

@@ -9,7 +9,7 @@ namespace Module1Tests
         [Fact]
         public void EkaStringAppendMovesToTheHeap()
         {
-            eka.types.cr* text = Native.EkaWideString("abc");
+            eka.types.basic_string_wchar* text = Native.EkaWideString("abc");
             Assert.Equal((nint)text + 16, *(nint*)text);
             fixed (char* tail = "defghij")
             {
@@ -25,7 +25,7 @@ namespace Module1Tests
         [Fact]
         public void FindAndReverseFind()
         {
-            std.rk* text = Native.StdWideString("hello world");
+            std.wstring* text = Native.StdWideString("hello world");
             fixed (char* lo = "lo", xyz = "xyz", o = "o")
             {
                 Assert.Equal(3u, Module1.Find(text, lo, 0u, 2u));
@@ -34,13 +34,13 @@ namespace Module1Tests
                 Assert.Equal(4u, Module1.Find(text, xyz, 4u, 0u));
                 Assert.Equal(7u, Module1.ReverseFind(text, o, uint.MaxValue, 1u));
             }
-            Module1.TidyWString((std.kp*)text, true, 0u);
+            Module1.TidyWString((std.basic_wstring*)text, true, 0u);
         }
 
         [Fact]
         public void ResizeGrowsWithFillAndShrinks()
         {
-            std.rk* text = Native.StdWideString("ab");
+            std.wstring* text = Native.StdWideString("ab");
             Module1.ResizeWString(text, 5u, '*');
             Assert.Equal("ab***", Native.ReadStdWideString(text));
             Module1.ResizeWString(text, 12u, '-');
@@ -48,7 +48,7 @@ namespace Module1Tests
             Assert.True(*(uint*)((byte*)text + 20) >= 12u);
             Module1.ResizeWString(text, 2u, '*');
             Assert.Equal("ab", Native.ReadStdWideString(text));
-            Module1.TidyWString((std.kp*)text, true, 0u);
+            Module1.TidyWString((std.basic_wstring*)text, true, 0u);
         }
 
         [Fact]
@@ -74,7 +74,7 @@ namespace Module1Tests
         [Fact]
         public void HashStringFollowsTheText()
         {
-            eka.types.cr* one = Native.EkaWideString("settings.json"), same = Native.EkaWideString("settings.json"), other = Native.EkaWideString("settings.jsoN");
+            eka.types.basic_string_wchar* one = Native.EkaWideString("settings.json"), same = Native.EkaWideString("settings.json"), other = Native.EkaWideString("settings.jsoN");
             Assert.Equal(Module1.HashString(one), Module1.HashString(same));
             Assert.NotEqual(Module1.HashString(one), Module1.HashString(other));
             Module1.DestroyEkaString(one, 1u);
@@ -88,7 +88,7 @@ namespace Module1Tests
             fixed (char* text = "mississippi river".ToCharArray())
             {
                 int* range = stackalloc int[2];
-                Module1.PartitionByMedian((std.bmx*)range, text, text + 17, null);
+                Module1.PartitionByMedian((std.pair_wchar_ptr*)range, text, text + 17, null);
                 Module1.InsertionSort(text, (char*)range[0], null);
                 Module1.InsertionSort((char*)range[1], text + 17, null);
                 Assert.Equal(" eiiiiimpprrssssv", new string(text, 0, 17));
@@ -103,22 +103,22 @@ namespace Module1Tests
             string[] rules = { "\\", ",", "\"" };
             for (int index = 0; index < 3; index++)
             {
-                std.rk* rule = Native.StdWideString(rules[index]);
+                std.wstring* rule = Native.StdWideString(rules[index]);
                 Buffer.MemoryCopy(rule, self + index * 24, 24, 24);
             }
-            Module1.TidyWString((std.kp*)(self + 88), false, 0u);
+            Module1.TidyWString((std.basic_wstring*)(self + 88), false, 0u);
             *(self + 84) = 0;
             fixed (char* text = "a,\"b,c\",d\\n,")
             {
                 *(char**)(self + 76) = text;
                 *(char**)(self + 80) = text + 12;
                 string[] expected = { "a", "b,c", "d\n", "" };
-                Module1.InitTokenIterator((boost.bjz*)self);
+                Module1.InitTokenIterator((boost.token_iterator_escaped_list*)self);
                 foreach (string token in expected)
                 {
                     Assert.Equal(1, *(self + 84));
                     Assert.Equal(token, Native.ReadStdWideString(self + 88));
-                    Module1.AdvanceTokenIterator((boost.bjz*)self);
+                    Module1.AdvanceTokenIterator((boost.token_iterator_escaped_list*)self);
                 }
                 Assert.Equal(0, *(self + 84));
             }
@@ -136,14 +136,14 @@ namespace Module1Tests
             int* match = stackalloc int[2];
             fixed (char* text = "ab, c")
             {
-                std.bo first = default, last = default;
+                std.wstring_const_iterator first = default, last = default;
                 *(char**)&first = text;
                 *(char**)&last = text + 5;
-                Module1.InvokeTokenFinder((boost.bmp*)match, (boost.detail.function.function_buffer*)finder, first, last);
+                Module1.InvokeTokenFinder((boost.iterator_range_wstring*)match, (boost.detail.function.function_buffer*)finder, first, last);
                 Assert.Equal((int)(text + 2), match[0]);
                 Assert.Equal((int)(text + 4), match[1]);
                 *(char**)&first = text + 4;
-                Module1.InvokeTokenFinder((boost.bmp*)match, (boost.detail.function.function_buffer*)finder, first, last);
+                Module1.InvokeTokenFinder((boost.iterator_range_wstring*)match, (boost.detail.function.function_buffer*)finder, first, last);
                 Assert.Equal((int)(text + 5), match[0]);
             }
             Marshal.FreeHGlobal((IntPtr)finder);

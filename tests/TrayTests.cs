@@ -83,7 +83,7 @@ namespace Module1Tests
         [Fact]
         public void SubmenuVectorGrowsAndCopiesFromItself()
         {
-            std.bwh* vector = (std.bwh*)Native.ZeroedBlock(12);
+            std.vector_submenu* vector = (std.vector_submenu*)Native.ZeroedBlock(12);
             kpm.ui.tray.Submenu* submenu = (kpm.ui.tray.Submenu*)Native.ZeroedBlock(44);
             for (int handle = 1; handle <= 3; handle++)
             {
@@ -102,8 +102,8 @@ namespace Module1Tests
         [Fact]
         public void StringVectorGrowsWithCopies()
         {
-            std.bkq* vector = (std.bkq*)Native.ZeroedBlock(12);
-            std.rk* text = Native.StdWideString("ab");
+            std.wstring_vector* vector = (std.wstring_vector*)Native.ZeroedBlock(12);
+            std.wstring* text = Native.StdWideString("ab");
             for (int count = 0; count < 3; count++)
             {
                 Module1.PushBack(vector, text);

@@ -73,11 +73,11 @@ namespace Module1Tests
             int* server = (int*)Native.ZeroedBlock(72);
             server[11] = (int)Module1.GetCurrentThreadId();
             Drain();
-            int first = Module1.LockModule((ATL.bkn*)server);
-            Assert.Equal(first + 1, Module1.LockModule((ATL.bkn*)server));
-            Assert.Equal(first, Module1.UnlockModule((ATL.bkn*)server));
+            int first = Module1.LockModule((ATL.CAtlExeModule*)server);
+            Assert.Equal(first + 1, Module1.LockModule((ATL.CAtlExeModule*)server));
+            Assert.Equal(first, Module1.UnlockModule((ATL.CAtlExeModule*)server));
             Assert.Null(Take(null));
-            Assert.Equal(first - 1, Module1.UnlockModule((ATL.bkn*)server));
+            Assert.Equal(first - 1, Module1.UnlockModule((ATL.CAtlExeModule*)server));
             Assert.Equal(new[] { 18, 0 }, Take(null));
             Marshal.FreeHGlobal((IntPtr)server);
         }
@@ -91,11 +91,11 @@ namespace Module1Tests
             *((byte*)server + 60) = 1;
             Module1.CreateWindowsEvent((eka.windows.Event*)(server + 12), true);
             Drain();
-            Module1.LockModule((ATL.bkn*)server);
-            Assert.Equal(0, Module1.UnlockModule((ATL.bkn*)server));
+            Module1.LockModule((ATL.CAtlExeModule*)server);
+            Assert.Equal(0, Module1.UnlockModule((ATL.CAtlExeModule*)server));
             Assert.Equal(1, *((byte*)server + 61));
             Assert.Null(Take(null));
-            Module1.MonitorShutdown((ATL.bkn*)server);
+            Module1.MonitorShutdown((ATL.CAtlExeModule*)server);
             Assert.Equal(0, server[12]);
             Assert.Equal(new[] { 18, 0 }, Take(null));
             Marshal.FreeHGlobal((IntPtr)server);

@@ -13,7 +13,7 @@ namespace Module1Tests
             kpm.WebAccountProviderImpl* provider = (kpm.WebAccountProviderImpl*)Marshal.AllocHGlobal(8);
             GCHandle list = GCHandle.Alloc(new List<string> { "", "example.com/login" });
             *(System.IntPtr*)((nint)provider + 4) = GCHandle.ToIntPtr(list);
-            eka.types.cr* url = Native.EkaWideString("https://www.Example.com/login/");
+            eka.types.basic_string_wchar* url = Native.EkaWideString("https://www.Example.com/login/");
             // The length's top bit is reserved and is no part of the length.
             *(uint*)((byte*)url + 4) |= 0x80000000u;
             Assert.True(Module1.IsUrlIgnored(provider, url));

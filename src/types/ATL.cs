@@ -4,5 +4,5 @@ namespace ATL
     internal struct CComDynamicUnkArray { }
     internal struct CComObjectRootBase { }
     internal struct bjs { }
-    internal struct bkn { }
+    internal struct CAtlExeModule { }
 }

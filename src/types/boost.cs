@@ -1,34 +1,34 @@
 // The types that the first commit names and no file declares (shared/design.md: no fields, except values passed by value).
 namespace boost
 {
-    internal struct agu { }
-    internal struct bjg { }
+    internal struct scoped_ptr_messaging { }
+    internal struct escaped_list_separator_wchar { }
     internal struct bjm { }
     internal struct bjn { }
     internal struct bjo { }
     internal struct bjp { }
-    internal struct bjy { }
-    internal struct bjz { }
+    internal struct tokenizer_escaped_list { }
+    internal struct token_iterator_escaped_list { }
     internal struct bkb { }
-    internal struct bkd { }
-    internal struct bmi { }
-    internal struct bmo { }
-    internal struct bmp { }
+    internal struct shared_ptr_localizer { }
+    internal struct iterator_range_wchar { }
+    internal struct finder_function { }
+    internal struct iterator_range_wstring { }
     internal struct byv { }
     internal struct byw { }
     internal struct byx { }
-    internal struct qh
+    internal struct void_shared_ptr_variant
     {
         internal struct has_fallback_type_ { }
     }
-    internal struct qi
+    internal struct void_weak_ptr_variant
     {
         internal struct has_fallback_type_ { }
     }
-    internal struct qv { }
-    internal struct qw { }
-    internal struct qy { }
-    internal struct ra { }
+    internal struct weak_ptr_trackable { }
+    internal struct shared_ptr_void { }
+    internal struct weak_ptr_void { }
+    internal struct weak_ptr_connection_body { }
     internal struct rd { }
     internal struct rh { }
     internal struct ri { }
@@ -37,18 +37,18 @@ namespace boost
     internal struct vf { }
     internal struct vh { }
     internal struct vp { }
-    internal struct wa { }
+    internal struct false_type { }
     internal struct wb { }
     internal struct wd { }
     internal struct we { }
     internal struct wh { }
     internal struct wk { }
-    internal struct wr { }
-    internal struct wv { }
+    internal struct shared_ptr_connection_body1 { }
+    internal struct shared_ptr_connection_body2 { }
     internal struct xa { }
-    internal struct yd { }
-    internal struct ye { }
-    internal struct yh { }
+    internal struct shared_ptr_signals2_tj { }
+    internal struct shared_ptr_signals2_tg { }
+    internal struct true_type { }
     internal struct yi { }
     internal struct yj { }
     internal struct yl { }
@@ -66,39 +66,39 @@ namespace boost._bi
 
 namespace boost.algorithm
 {
-    internal struct bml { }
+    internal struct split_iterator_wstring { }
 }
 
 namespace boost.algorithm.detail
 {
-    internal struct bka { }
-    internal struct bmb { }
-    internal struct bmn { }
-    internal struct bvp { }
-    internal struct bvq { }
+    internal struct is_any_of_wchar { }
+    internal struct token_finder_any_of { }
+    internal struct find_iterator_base_wstring { }
+    internal struct const_formatter_wchar { }
+    internal struct first_finder_wchar { }
 }
 
 namespace boost.detail
 {
     internal struct aab { }
-    internal struct aac { }
+    internal struct sp_counted_impl_mapped_view { }
     internal struct aad { }
     internal struct aae { }
-    internal struct aag { }
-    internal struct aah { }
+    internal struct sp_counted_impl_invocation_state_uw { }
+    internal struct sp_counted_impl_invocation_state_uv { }
     internal struct aai { }
     internal struct aaj { }
     internal struct aao { }
     internal struct aap { }
-    internal struct aaq { }
-    internal struct aar { }
-    internal struct aas { }
-    internal struct bmu { }
+    internal struct sp_counted_impl_signal_mutex { }
+    internal struct sp_counted_impl_signal_impl_uv { }
+    internal struct sp_counted_impl_signal_impl_uw { }
+    internal struct sp_counted_impl_localizer { }
     internal struct bmv { }
     internal struct shared_count { }
-    internal struct zr { }
-    internal struct zs { }
-    internal struct zw { }
+    internal struct sp_counted_impl_grouped_list_vr { }
+    internal struct sp_counted_impl_grouped_list_vl { }
+    internal struct sp_counted_impl_process_guard { }
 }
 
 namespace boost.detail.function
@@ -111,24 +111,24 @@ namespace boost.detail.variant
     internal struct apply_visitor_unrolled { }
     internal struct copy_into { }
     internal struct destroyer { }
-    internal struct yx { }
-    internal struct yy { }
-    internal struct zm { }
-    internal struct zn { }
-    internal struct zz { }
+    internal struct invoke_expired_visitor { }
+    internal struct invoke_lock_visitor { }
+    internal struct shared_variant_step { }
+    internal struct weak_variant_step { }
+    internal struct weak_variant_end_step { }
 }
 
 namespace boost.iterators
 {
-    internal struct bmm { }
+    internal struct transform_split_iterator { }
 }
 
 namespace boost.mpl
 {
-    internal struct aed { }
-    internal struct pu { }
-    internal struct qj { }
-    internal struct zl { }
+    internal struct next_which { }
+    internal struct false_ { }
+    internal struct true_ { }
+    internal struct first_which { }
 }
 
 namespace boost.multi_index.detail
@@ -150,7 +150,7 @@ namespace boost.signals2
     internal struct tg { }
     internal struct tj { }
     internal struct vm { }
-    internal struct vs { }
+    internal struct signal_combiner { }
 }
 
 namespace boost.signals2.detail
@@ -158,29 +158,29 @@ namespace boost.signals2.detail
     internal struct connection_body_base { }
     internal struct foreign_void_shared_ptr { }
     internal struct foreign_void_weak_ptr { }
-    internal struct tl
+    internal struct auto_buffer_shared_ptr
     {
         internal struct members_type { }
     }
     internal struct tracked_objects_visitor { }
-    internal struct uv
+    internal struct signal_impl_uv
     {
         internal struct invocation_state { }
     }
-    internal struct uw
+    internal struct signal_impl_uw
     {
         internal struct invocation_state { }
     }
-    internal struct vg { }
-    internal struct vl { }
-    internal struct vn { }
-    internal struct vr { }
-    internal struct vu { }
-    internal struct wn
+    internal struct garbage_collecting_lock { }
+    internal struct grouped_list_vl { }
+    internal struct connection_body_vn { }
+    internal struct grouped_list_vr { }
+    internal struct connection_body_vu { }
+    internal struct auto_buffer_shared_variant
     {
         internal struct members_type { }
     }
-    internal struct yg { }
+    internal struct group_key_less { }
 }
 
 namespace boost.typeindex

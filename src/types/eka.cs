@@ -16,41 +16,41 @@ namespace eka
     internal struct ResultCodeException { }
     internal struct RuntimeError { }
     internal struct aem { }
-    internal struct aen { }
-    internal struct aeo { }
+    internal struct proxy_setting_controller_ptr { }
+    internal struct ipm_client_ptr { }
     internal struct afa { }
-    internal struct afb { }
-    internal struct aga { }
+    internal struct ipm_mode_holder { }
+    internal struct basic_string_char_range { }
     internal struct agj { }
     internal struct aqo { }
     internal struct aqq { }
     internal struct bbm { }
     internal struct bbn { }
-    internal struct bbo { }
+    internal struct web_account_entity_range { }
     internal struct bcs { }
     internal struct bcw { }
     internal struct bij { }
-    internal struct dp { }
+    internal struct allocator_holder_base { }
     internal struct guid_t { }
-    internal struct he { }
+    internal struct allocator_holder { }
     internal struct mx { }
     internal struct nt { }
     internal struct nu { }
     internal struct ob { }
     internal struct qt { }
     internal struct rl { }
-    internal struct ru { }
-    internal struct sj { }
-    internal struct sq { }
+    internal struct ReadBuffer { }
+    internal struct key_value_storage_ptr { }
+    internal struct optional_rotation_settings { }
     internal struct sr { }
-    internal struct ss { }
+    internal struct optional_file_channel_config { }
     internal struct sw { }
-    internal struct tk { }
-    internal struct tv { }
-    internal struct tx { }
-    internal struct tz { }
-    internal struct yz { }
-    internal struct zc { }
+    internal struct critical_section_guard { }
+    internal struct crypto_key_info_allocator { }
+    internal struct service_route_allocator { }
+    internal struct user_additional_data_allocator { }
+    internal struct key_value_pair_range { }
+    internal struct config_file_range { }
     internal struct IObjectFactory { }
 }
 
@@ -60,16 +60,16 @@ namespace eka.detail
     internal struct RefCounter { }
     internal struct TraceStream2 { }
     internal struct aex { }
-    internal struct alv { }
-    internal struct gl { }
-    internal struct qs { }
-    internal struct td { }
+    internal struct EkaObjectImpl { }
+    internal struct FileHandleHolder { }
+    internal struct WaitableHandleHolder { }
+    internal struct ReadBufferImpl { }
 }
 
 namespace eka.filesystem
 {
     internal struct FileFind { }
-    internal struct ahk
+    internal struct FileWalker
     {
         internal struct Stack
         {
@@ -85,7 +85,7 @@ namespace eka.filesystem.detail.bz
 
 namespace eka.filesystem.detail.z.__l2
 {
-    internal struct bmj { }
+    internal struct WStringRefLambda { }
 }
 
 namespace eka.memory_detail
@@ -107,50 +107,50 @@ namespace eka.tracer
 
 namespace eka.types
 {
-    internal struct aak { }
+    internal struct vector_key_data { }
     internal struct aal { }
-    internal struct afc { }
+    internal struct vector_basic_string_char { }
     internal struct afd { }
     internal struct aff { }
-    internal struct ags { }
-    internal struct agw { }
-    internal struct aob { }
+    internal struct vector_std_wstring { }
+    internal struct vector_combined_criteria { }
+    internal struct vector_http_header_item { }
     internal struct aoq { }
     internal struct aru { }
     internal struct arw { }
-    internal struct bid { }
+    internal struct vector_https_encryption_info { }
     internal struct bie { }
-    internal struct cr { }
-    internal struct da { }
-    internal struct hc { }
-    internal struct hd { }
-    internal struct jj { }
+    internal struct basic_string_wchar { }
+    internal struct basic_string_char { }
+    internal struct basic_string_wchar_buffer { }
+    internal struct basic_string_wchar_deleter { }
+    internal struct vector_uint8 { }
     internal struct ky { }
-    internal struct od { }
-    internal struct sm { }
-    internal struct sn { }
-    internal struct so { }
-    internal struct su { }
-    internal struct tq { }
+    internal struct vector_agreement_info { }
+    internal struct vector_crypto_key_info { }
+    internal struct vector_service_route { }
+    internal struct vector_user_additional_data { }
+    internal struct vector_key_value_pair { }
+    internal struct vector_config_file { }
     internal struct tu { }
     internal struct tw { }
     internal struct ty { }
     internal struct ua { }
     internal struct uf { }
-    internal struct xx { }
+    internal struct range_wchar { }
 }
 
 namespace eka.vector_detail
 {
-    internal struct agy { }
+    internal struct wstring_range_inserter { }
     internal struct azv { }
     internal struct azw { }
-    internal struct azx { }
-    internal struct bih { }
-    internal struct bim { }
-    internal struct uq { }
-    internal struct ur { }
-    internal struct yf { }
+    internal struct guid_range_inserter { }
+    internal struct https_info_fill_inserter { }
+    internal struct byte_range_inserter { }
+    internal struct inserter_copy_config_file { }
+    internal struct inserter_copy_key_value_pair { }
+    internal struct inserter_fill_key_value_pair { }
 }
 
 namespace eka.windows

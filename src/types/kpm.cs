@@ -11,59 +11,59 @@ namespace kpm
     internal struct PermanentSettings { }
     internal struct SettingsExporter { }
     internal struct OperateByCurrentUserImpl { }
-    internal struct aje { }
-    internal struct ajf { }
-    internal struct amb { }
-    internal struct alu { }
-    internal struct alw { }
-    internal struct ajh { }
-    internal struct ajj { }
-    internal struct ajl { }
-    internal struct ajn { }
-    internal struct ajp { }
-    internal struct ajr { }
-    internal struct ajt { }
-    internal struct ajv { }
-    internal struct ajx { }
-    internal struct ajz { }
-    internal struct akb { }
-    internal struct akd { }
-    internal struct akf { }
-    internal struct akh { }
-    internal struct akj { }
-    internal struct akl { }
-    internal struct akn { }
-    internal struct akp { }
-    internal struct akr { }
-    internal struct akt { }
-    internal struct akv { }
-    internal struct akx { }
-    internal struct akz { }
-    internal struct alb { }
-    internal struct ald { }
-    internal struct alf { }
-    internal struct alh { }
-    internal struct alj { }
-    internal struct all { }
-    internal struct aln { }
-    internal struct alp { }
+    internal struct OperateByCurrentUserObject { }
+    internal struct SettingsExporterObject { }
+    internal struct PermanentSettingsBase { }
+    internal struct SettingsExporterBase { }
+    internal struct OperateByCurrentUserBase { }
+    internal struct Factory57A877EA { }
+    internal struct Factory5A0799A5 { }
+    internal struct Factory6BE03AB1 { }
+    internal struct Factory8F1C4AAE { }
+    internal struct FactoryAED10B24 { }
+    internal struct Factory169FF144 { }
+    internal struct FactoryD5210374 { }
+    internal struct Factory3A9229EF { }
+    internal struct FactoryC08B1063 { }
+    internal struct FactoryC4A7809B { }
+    internal struct Factory4AE442D0 { }
+    internal struct FactoryF9B93ECF { }
+    internal struct FactoryE0A2701B { }
+    internal struct Factory4484BDE4 { }
+    internal struct Factory2AB93D26 { }
+    internal struct Factory87061D2D { }
+    internal struct FactoryBA1493ED { }
+    internal struct Factory23CDD925 { }
+    internal struct Factory518211D6 { }
+    internal struct FactoryF5B71C85 { }
+    internal struct Factory09EF287D { }
+    internal struct FactoryEFEAE6BD { }
+    internal struct FactoryEE9DF7AD { }
+    internal struct Factory3CB57CE9 { }
+    internal struct Factory68C2A068 { }
+    internal struct Factory21C7CE88 { }
+    internal struct Factory3D462017 { }
+    internal struct Factory5A0D0FF7 { }
+    internal struct FactoryD7CC0F55 { }
+    internal struct Factory4207A954 { }
+    internal struct FactoryDF95A2F4 { }
 }
 
 namespace kpm.ad.ServiceManagerInitializer
 {
     internal struct ExtendEnvironment { }
-    internal struct rn { }
-    internal struct ro { }
+    internal struct FacadeParametersProvider { }
+    internal struct KsnSettingsProvider { }
 }
 
 namespace kpm.ad.af.__l5
 {
-    internal struct oy { }
+    internal struct ToUpperLambda { }
 }
 
 namespace kpm.ah.__l2
 {
-    internal struct agm { }
+    internal struct ContainsPatternLambda { }
 }
 
 namespace kpm.bl.entity
@@ -119,5 +119,5 @@ namespace kpm.bl.entity.validation
 
 namespace kpm.trace
 {
-    internal struct aiw { }
+    internal struct PermanentSettingsObject { }
 }
