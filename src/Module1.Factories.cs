@@ -49,7 +49,7 @@ internal partial class Module1
     internal static unsafe int GetFactoryD7CC0F55(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(28, (int)(delegate*<FactoryD7CC0F55*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
     internal static unsafe int GetFactory4207A954(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(29, (int)(delegate*<Factory4207A954*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
     internal static unsafe int GetFactoryDF95A2F4(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(30, (int)(delegate*<FactoryDF95A2F4*, IServiceLocator*, uint, void**, int>)&CreateInstance, iid, factory);
-    // The last two factory classes' own CreateInstance is outside the first commit; they create
+    // The last two factory classes' own CreateInstance is not in this module; they create
     // their object the way the others do.
     internal static unsafe int GetFactory9070C876(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(31, (int)(delegate*<void*, IServiceLocator*, uint, void**, int>)&CreateClassInstance, iid, factory);
     internal static unsafe int GetFactoryF96F24D6(IServiceLocator* sl, uint iid, void** factory) => CreateFactory(32, (int)(delegate*<void*, IServiceLocator*, uint, void**, int>)&CreateClassInstance, iid, factory);
@@ -116,7 +116,7 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// One object of a factory's class: the classes' own members are outside the first commit, so
+    /// One object of a factory's class: the classes' own members are not in this module, so
     /// the object answers the interface id it was created for and nothing else.
     /// </summary>
     private static unsafe int CreateObject(uint iid, void** @out)

@@ -1,4 +1,4 @@
-// The types that the first commit names and no file declares (shared/design.md: no fields, except values passed by value).
+// The native types the code names and no library here declares: markers that type its pointers, with no fields except where a value is passed by value.
 namespace licensing.agreements
 {
     internal struct AcceptanceFact { }
