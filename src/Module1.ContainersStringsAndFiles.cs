@@ -89,7 +89,7 @@ internal partial class Module1
         if (counter != 0u) {
             ReleaseUseReference(counter);
         }
-        Deallocate((void*)_Pnode, 1u, 16u);
+        Deallocate(_Pnode, 1u, 16u);
     }
     internal static unsafe std.signal_group_map2_iter_a* GetEnd(std.signal_group_map2* tree, std.signal_group_map2_iter_a* result) {
         *(int*)result = *(int*)((nint)tree + 4);
@@ -101,7 +101,7 @@ internal partial class Module1
         if (counter != 0u) {
             ReleaseUseReference(counter);
         }
-        Deallocate((void*)_Pnode, 1u, 16u);
+        Deallocate(_Pnode, 1u, 16u);
     }
     internal static unsafe void FreeSentinel(std.shared_ptr_list1* list) {
         Deallocate((void*)*(int*)list, 1u, 16u);
@@ -144,7 +144,7 @@ internal partial class Module1
                 // The next node is read before the current one is freed, because the link is gone
                 // after Deallocate.
                 node = (std.signal_group_map1_node*)*(int*)node;
-                Deallocate((void*)_Rootnode, 1u, 32u);
+                Deallocate(_Rootnode, 1u, 32u);
                 _Rootnode = node;
             } while (*(sbyte*)((nint)node + 13) == 0);
         }
@@ -155,7 +155,7 @@ internal partial class Module1
             do {
                 EraseSubtree(tree, (std.signal_group_map2_node*)*(int*)((nint)node + 8));
                 node = (std.signal_group_map2_node*)*(int*)node;
-                Deallocate((void*)_Rootnode, 1u, 32u);
+                Deallocate(_Rootnode, 1u, 32u);
                 _Rootnode = node;
             } while (*(sbyte*)((nint)node + 13) == 0);
         }
@@ -373,7 +373,7 @@ internal partial class Module1
                 end = GetReadEnd((std.wstreambuf*)buffer);
             }
             uint count = (uint)(int)((nint)end - (nint)GetReadStart((std.wstreambuf*)buffer) >> 1);
-            Deallocate((void*)GetReadStart((std.wstreambuf*)buffer), count, 2u);
+            Deallocate(GetReadStart((std.wstreambuf*)buffer), count, 2u);
         }
         SetReadArea((std.wstreambuf*)buffer, null, null, null);
         SetWriteArea((std.wstreambuf*)buffer, null, null);
@@ -522,7 +522,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe char* CopyCharRange(char* _First, char* _Last, char* _Dest) {
         uint bytes = (uint)(int)((nint)_Last - (nint)_First);
-        memmove((void*)_Dest, (void*)_First, bytes);
+        memmove(_Dest, _First, bytes);
         return (char*)((int)bytes + (nint)_Dest);
     }
     /// <summary>
@@ -669,7 +669,7 @@ internal partial class Module1
     }
     internal static unsafe char* MoveCharRange(char* _First, char* _Last, char* _Dest) {
         uint bytes = (uint)(int)((nint)_Last - (nint)_First);
-        memmove((void*)_Dest, (void*)_First, bytes);
+        memmove(_Dest, _First, bytes);
         return (char*)((int)bytes + (nint)_Dest);
     }
     /// <summary>
@@ -681,7 +681,7 @@ internal partial class Module1
         if ((uint)(*(int*)((nint)_Right + 20)) < 8u) {
             uint count = (uint)(*(int*)((nint)_Right + 16) + 1);
             if (count != 0u) {
-                memmove((void*)target, (void*)_Right, count << 1);
+                memmove(target, _Right, count << 1);
             }
         } else {
             if (target != null) {
@@ -700,7 +700,7 @@ internal partial class Module1
         if ((uint)(*(int*)((nint)_Right + 20)) < 16u) {
             uint count = (uint)(*(int*)((nint)_Right + 16) + 1);
             if (count != 0u) {
-                memmove((void*)target, (void*)_Right, count);
+                memmove(target, _Right, count);
             }
         } else {
             if (target != null) {

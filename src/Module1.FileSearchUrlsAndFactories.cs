@@ -59,12 +59,12 @@ internal partial class Module1
 
 	internal unsafe static void FreeNode([In] signal_group_map1* self, [In] signal_group_map1_node* _Newnode)
 	{
-		Deallocate((void*)_Newnode, 1u, 32u);
+		Deallocate(_Newnode, 1u, 32u);
 	}
 
 	internal unsafe static void FreeNode([In] signal_group_map2* self, [In] signal_group_map2_node* _Newnode)
 	{
-		Deallocate((void*)_Newnode, 1u, 32u);
+		Deallocate(_Newnode, 1u, 32u);
 	}
 
 	internal unsafe static void VisitTrackedObjects([In] boost._bi.ago* self, [In] boost.signals2.detail.tracked_objects_visitor* v)
@@ -83,7 +83,7 @@ internal partial class Module1
 		if (x != null)
 		{
 			DestroyInvocationState(x);
-			delete((void*)x, 16u);
+			delete(x, 16u);
 		}
 	}
 
@@ -92,7 +92,7 @@ internal partial class Module1
 		if (x != null)
 		{
 			DestroyInvocationState(x);
-			delete((void*)x, 16u);
+			delete(x, 16u);
 		}
 	}
 
@@ -169,7 +169,7 @@ internal partial class Module1
 		{
 			ReleaseUseReference(counter);
 		}
-		Deallocate((void*)_Newnode, 1u, 28u);
+		Deallocate(_Newnode, 1u, 28u);
 	}
 
 	internal unsafe static boost.void_shared_ptr_variant* InvokeLockVisitorUnrolled([In] boost.void_shared_ptr_variant* self, int logicalWhich, [In] boost.detail.variant.invoke_lock_visitor* visitor, void* storage, [In] boost.detail.variant.apply_visitor_unrolled* unrolled, boost.void_weak_ptr_variant.has_fallback_type_ fallback, int internalWhich)
@@ -189,7 +189,7 @@ internal partial class Module1
 		if (x != null)
 		{
 			DestroySignalImpl(x);
-			delete((void*)x, 20u);
+			delete(x, 20u);
 		}
 	}
 
@@ -199,13 +199,13 @@ internal partial class Module1
 		if (x != null)
 		{
 			DeleteCriticalSection((boost.signals2.critical_section*)x);
-			delete((void*)x, 24u);
+			delete(x, 24u);
 		}
 	}
 
 	internal unsafe static void DeleteCombiner([In] boost.signals2.signal_combiner* x)
 	{
-		delete((void*)x, 1u);
+		delete(x, 1u);
 	}
 
 	internal unsafe static wstring* RelocateWStrings([In] wstring* begin, [In] wstring* end, [In] wstring* @out)
@@ -424,18 +424,18 @@ internal partial class Module1
 			return null;
 		}
 		deque_file_find_ptr* stack = (deque_file_find_ptr*)((IntPtr)self + 4);
-		return *(eka.filesystem.FileFind**)DequeBack(stack);
+		return *DequeBack(stack);
 	}
 
 	internal unsafe static void PopSearch([In] eka.filesystem.FileWalker.Stack* self)
 	{
 		// The top search is closed before it is freed, and only then is the entry popped. Freeing
 		// first would leak the native search handle.
-		eka.filesystem.FileFind* top = *(eka.filesystem.FileFind**)StackTop((deque_file_find_ptr*)self);
+		eka.filesystem.FileFind* top = *StackTop((deque_file_find_ptr*)self);
 		if (top != null)
 		{
 			CloseFindHandle((find_handle_holder*)top);
-			delete((void*)top, 596u);
+			delete(top, 596u);
 		}
 		PopBack((deque_file_find_ptr*)self);
 	}
@@ -494,7 +494,7 @@ internal partial class Module1
 		if (find != null)
 		{
 			CloseFindHandle((find_handle_holder*)find);
-			delete((void*)find, 596u);
+			delete(find, 596u);
 		}
 	}
 
@@ -608,7 +608,7 @@ internal partial class Module1
 	internal unsafe static char* CopyChars([In] char* _First, [In] char* _Last, [In] char* _Dest)
 	{
 		uint length = (uint)(int)((byte*)_Last - (byte*)_First);
-		memmove((void*)_Dest, (void*)_First, length);
+		memmove(_Dest, _First, length);
 		return (char*)((IntPtr)_Dest + (int)length);
 	}
 
@@ -630,7 +630,7 @@ internal partial class Module1
 	internal unsafe static eka.filesystem.FileWalker.Stack.Entry** CopyPointers([In] eka.filesystem.FileWalker.Stack.Entry** _First, [In] eka.filesystem.FileWalker.Stack.Entry** _Last, [In] eka.filesystem.FileWalker.Stack.Entry** _Dest)
 	{
 		uint length = (uint)(int)((byte*)_Last - (byte*)_First);
-		memmove((void*)_Dest, (void*)_First, length);
+		memmove(_Dest, _First, length);
 		return (eka.filesystem.FileWalker.Stack.Entry**)((IntPtr)_Dest + (int)length);
 	}
 

@@ -84,7 +84,7 @@ internal partial class Module1
 		if (guard != null)
 		{
 			Module1.CloseHandle((void*)(*(int*)guard));
-			Module1.delete((void*)guard, 4u);
+			Module1.delete(guard, 4u);
 		}
 	}
 
@@ -188,7 +188,7 @@ internal partial class Module1
 		{
 			Module1.ReleaseUseReference(num);
 		}
-		Module1.Deallocate((void*)_Newnode, 1u, 28u);
+		Module1.Deallocate(_Newnode, 1u, 28u);
 	}
 
 	/// <summary>
@@ -199,13 +199,13 @@ internal partial class Module1
 		if (impl != null)
 		{
 			Module1.DestroySignalImpl(impl);
-			Module1.delete((void*)impl, 20u);
+			Module1.delete(impl, 20u);
 		}
 	}
 
 	internal unsafe static void DeleteSignal(boost.signals2.vm* signal)
 	{
-		Module1.delete((void*)signal, 1u);
+		Module1.delete(signal, 1u);
 	}
 
 	internal unsafe static void RunMessageLoop(kpm.ui.MessageLoop* loop)
@@ -395,8 +395,8 @@ internal partial class Module1
 	internal unsafe static char** CopyPointers(char** _First, char** _Last, char** _Dest)
 	{
 		uint num = (uint)((int)_Last - (int)_First);
-		Module1.memmove((void*)_Dest, (void*)_First, num);
-		return (char**)((uint)num + (uint)_Dest);
+		Module1.memmove(_Dest, _First, num);
+		return (char**)(num + (uint)_Dest);
 	}
 
 	/// <summary>
@@ -629,15 +629,15 @@ internal partial class Module1
 	internal unsafe static HICON__** CopyPointers(HICON__** _First, HICON__** _Last, HICON__** _Dest)
 	{
 		uint num = (uint)((int)_Last - (int)_First);
-		Module1.memmove((void*)_Dest, (void*)_First, num);
-		return (HICON__**)((uint)num + (uint)_Dest);
+		Module1.memmove(_Dest, _First, num);
+		return (HICON__**)(num + (uint)_Dest);
 	}
 
 	internal unsafe static HBITMAP__** CopyPointers(HBITMAP__** _First, HBITMAP__** _Last, HBITMAP__** _Dest)
 	{
 		uint num = (uint)((int)_Last - (int)_First);
-		Module1.memmove((void*)_Dest, (void*)_First, num);
-		return (HBITMAP__**)((uint)num + (uint)_Dest);
+		Module1.memmove(_Dest, _First, num);
+		return (HBITMAP__**)(num + (uint)_Dest);
 	}
 
 	internal unsafe static void ReleaseSharedCount(boost.rd* pointer)
@@ -753,7 +753,7 @@ internal partial class Module1
 				// itself.
 				std.dword_vector_map_value* value = (std.dword_vector_map_value*)((int)_Rootnode + 16);
 				Module1.Tidy((std.mapped_dword_vector*)((int)value + 4));
-				Module1.Deallocate((void*)_Rootnode, 1u, 32u);
+				Module1.Deallocate(_Rootnode, 1u, 32u);
 				_Rootnode = ptr;
 			}
 			while (*(sbyte*)((int)ptr + 13) == 0);
@@ -770,7 +770,7 @@ internal partial class Module1
 	{
 		std.dword_vector_map_value* value = (std.dword_vector_map_value*)((int)_Newnode + 16);
 		Module1.Tidy((std.mapped_dword_vector*)((int)value + 4));
-		Module1.Deallocate((void*)_Newnode, 1u, 32u);
+		Module1.Deallocate(_Newnode, 1u, 32u);
 	}
 
 	internal unsafe static void VisitTrackedObjects(boost._bi.bwt* binder, boost.signals2.detail.tracked_objects_visitor* visitor)
@@ -839,7 +839,7 @@ internal partial class Module1
 				{
 					// If the copy throws, the slot is released and the exception rethrown. The end
 					// pointer is then left unchanged.
-					Module1.delete((void*)slot, (void*)slot);
+					Module1.delete(slot, slot);
 					throw;
 				}
 			}
@@ -1082,7 +1082,7 @@ internal partial class Module1
 	internal unsafe static void FreeNode(std.string_hash_list* list, std.string_hash_node* _Pnode)
 	{
 		Module1.DestroyHashValue((std.string_hash_value*)((int)_Pnode + 8));
-		Module1.Deallocate((void*)_Pnode, 1u, 72u);
+		Module1.Deallocate(_Pnode, 1u, 72u);
 	}
 
 	/// <summary>
@@ -1093,7 +1093,7 @@ internal partial class Module1
 	internal unsafe static void CheckGrow(std.string_hash_table* hashSet)
 	{
 		uint buckets = (uint)(*(int*)((int)hashSet + 28));
-		if (*(float*)hashSet < (float)(uint)(*(int*)((int)hashSet + 8)) / (float)buckets)
+		if (*(float*)hashSet < (uint)(*(int*)((int)hashSet + 8)) / (float)buckets)
 		{
 			uint newBuckets = buckets;
 			if (newBuckets < 512u)

@@ -98,7 +98,7 @@ internal partial class Module1
         }
         if ((flags & 1u) != 0u)
         {
-            delete((void*)text, 32u);
+            delete(text, 32u);
         }
     }
 
@@ -155,7 +155,7 @@ internal partial class Module1
             {
                 ((byte*)text)[index] = heap[index];
             }
-            Deallocate((void*)heap, *(uint*)((nint)text + 20) + 1u, 1u);
+            Deallocate(heap, *(uint*)((nint)text + 20) + 1u, 1u);
         }
         *(int*)((nint)text + 20) = 15;
         *(int*)((nint)text + 16) = (int)_Newsize;
@@ -183,7 +183,7 @@ internal partial class Module1
             memmove(grown, data, size * 2u);
             if (8u <= capacity)
             {
-                Deallocate((void*)data, capacity + 1u, 2u);
+                Deallocate(data, capacity + 1u, 2u);
             }
             *(char**)self = grown;
             *(uint*)((nint)self + 20) = newCapacity;

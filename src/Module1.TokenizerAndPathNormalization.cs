@@ -144,7 +144,7 @@ internal partial class Module1
         kpm.bl.entity.WebAccountEntity* current;
         if (begin != end)
         {
-            nint distance = (nint)((nint)begin - (nint)@out);
+            nint distance = (nint)begin - (nint)@out;
             do
             {
                 if (result != null)
@@ -611,7 +611,7 @@ internal partial class Module1
                 EraseSubtree(self, (std.bla*)(*((int*)(node) + 2)));
                 node = (std.bla*)(*((int*)(node) + 0));
                 DestroyTreeValue((std.bkj*)((nint)(_Rootnode) + 16), 0u);
-                Deallocate((void*)(_Rootnode), 1u, 64u);
+                Deallocate(_Rootnode, 1u, 64u);
                 _Rootnode = node;
             }
             while (*((sbyte*)(node) + 13) == 0);
@@ -630,7 +630,7 @@ internal partial class Module1
                 EraseSubtree(self, (std.tree_node_basic_string_char*)(*((int*)(node) + 2)));
                 node = (std.tree_node_basic_string_char*)(*((int*)(node) + 0));
                 DestroyEkaString((eka.types.basic_string_char*)((nint)(_Rootnode) + 16), 0u);
-                Deallocate((void*)(_Rootnode), 1u, 48u);
+                Deallocate(_Rootnode, 1u, 48u);
                 _Rootnode = node;
             }
             while (*((sbyte*)(node) + 13) == 0);
@@ -1131,9 +1131,9 @@ internal partial class Module1
         }
         if ((flags & 1u) != 0u)
         {
-            delete((void*)self, 24u);
+            delete(self, 24u);
         }
-        return (void*)self;
+        return self;
     }
 
     /// <summary>
@@ -1287,7 +1287,7 @@ internal partial class Module1
                     if (value < *((ushort*)(_First) + 0))
                     {
                         uint byteCount = (uint)(int)((nint)next - (nint)_First);
-                        memmove((void*)((nint)next - (int)byteCount + 2), (void*)(_First), byteCount);
+                        memmove((void*)((nint)next - (int)byteCount + 2), _First, byteCount);
                         *_First = value;
                     }
                     else
@@ -1355,6 +1355,6 @@ internal partial class Module1
     {
         uint size;
         size = (uint)(int)((nint)(_Last) - (nint)(_First));
-        return (char*)memmove((void*)((nint)(_Dest) - (int)(size)), (void*)(_First), size);
+        return (char*)memmove((void*)((nint)(_Dest) - (int)(size)), _First, size);
     }
 }

@@ -22,7 +22,7 @@ internal partial class Module1
     {
         if ((flags & 1u) != 0u)
         {
-            delete((void*)self, 44u);
+            delete(self, 44u);
         }
         return self;
     }
@@ -37,7 +37,7 @@ internal partial class Module1
     {
         if ((flags & 1u) != 0u)
         {
-            delete((void*)self, 52u);
+            delete(self, 52u);
         }
         return self;
     }

@@ -566,14 +566,14 @@ internal unsafe partial class Module1 {
 	/// </summary>
 	internal static unsafe void NolockDisconnect(boost.signals2.detail.connection_body_vn *body, boost.signals2.detail.garbage_collecting_lock *lock_arg) { 	
 		var l = *(uint*)((byte*)body + 20);
-		if (l != 0 && HasUseReferences(l) && *(byte*)((byte*)body + 12) != 0) { 	
-			*(byte*)((byte*)body + 12) = 0;
+		if (l != 0 && HasUseReferences(l) && *((byte*)body + 12) != 0) { 	
+			*((byte*)body + 12) = 0;
 			ReleaseConnectionSlot((boost.signals2.detail.connection_body_base*)body, lock_arg); } }
 
 	internal static unsafe void NolockDisconnect(boost.signals2.detail.connection_body_vu *body, boost.signals2.detail.garbage_collecting_lock *lock_arg) { 	
 		var l = *(uint*)((byte*)body + 20);
-		if (l != 0 && HasUseReferences(l) && *(byte*)((byte*)body + 12) != 0) { 	
-			*(byte*)((byte*)body + 12) = 0;
+		if (l != 0 && HasUseReferences(l) && *((byte*)body + 12) != 0) { 	
+			*((byte*)body + 12) = 0;
 			ReleaseConnectionSlot((boost.signals2.detail.connection_body_base*)body, lock_arg); } }
 
 	internal static unsafe void ReleaseSharedCount(boost.shared_ptr_signals2_tj *wp) { 	

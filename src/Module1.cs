@@ -133,7 +133,7 @@ internal partial class Module1
             }
             // The block is freed with capacity + 1 elements of 2 bytes each, which counts the slot
             // for the terminator.
-            Deallocate((void*)heap, *(uint*)((nint)text + 20) + 1u, 2u);
+            Deallocate(heap, *(uint*)((nint)text + 20) + 1u, 2u);
         }
         *(int*)((nint)text + 20) = 7;
         *(int*)((nint)text + 16) = (int)_Newsize;
@@ -287,7 +287,7 @@ internal partial class Module1
             }
             else
             {
-                FreeWithAllocator(*(void**)((nint)buffer + 12), (void*)data);
+                FreeWithAllocator(*(void**)((nint)buffer + 12), data);
             }
         }
     }
@@ -701,7 +701,7 @@ internal partial class Module1
         if (manager != null)
         {
             DestroyDuplicateProcessManager(manager);
-            delete((void*)manager, 60u);
+            delete(manager, 60u);
         }
     }
 
@@ -747,7 +747,7 @@ internal partial class Module1
             // first is read again from the vector rather than reused from before the loop.
             first = *(eka.types.basic_string_wchar**)vector;
             uint capacity = (uint)(((nint)(*(eka.types.basic_string_wchar**)((nint)vector + 8)) - (nint)first) >> 5);
-            Deallocate((void*)first, capacity, 32u);
+            Deallocate(first, capacity, 32u);
             *(int*)vector = 0;
             *(int*)((nint)vector + 4) = 0;
             *(int*)((nint)vector + 8) = 0;
