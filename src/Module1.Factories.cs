@@ -138,7 +138,7 @@ internal partial class Module1
 
     /// <summary>
     /// A factory or object: +0 vtable, +4 reference count, +8 the interface id it answers. While
-    /// it lives it holds one of the module's locks (crl), so ekaCanUnloadModule says no.
+    /// it lives it holds one of the module's locks (ModuleLockCount), so ekaCanUnloadModule says no.
     /// </summary>
     private static unsafe void* NewObject(int table, uint iid)
     {
@@ -146,7 +146,7 @@ internal partial class Module1
         instance[0] = table;
         instance[1] = 1;
         instance[2] = (int)iid;
-        fixed (uint* lockCount = &crl)
+        fixed (uint* lockCount = &ModuleLockCount)
         {
             Interlocked.Increment(ref *(int*)lockCount);
         }
@@ -183,7 +183,7 @@ internal partial class Module1
         if (count == 0)
         {
             free(self);
-            fixed (uint* lockCount = &crl)
+            fixed (uint* lockCount = &ModuleLockCount)
             {
                 Interlocked.Decrement(ref *(int*)lockCount);
             }

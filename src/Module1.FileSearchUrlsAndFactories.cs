@@ -854,7 +854,7 @@ internal partial class Module1
 	{
 		// Returns 1 while the lock count is non-zero. The module may be unloaded only when this
 		// returns 0.
-		uint lockCount = crl;
+		uint lockCount = ModuleLockCount;
 		AtomicThreadFence(std.memory_order.memory_order_acquire);
 		int result;
 		if (lockCount != 0u)

@@ -5,7 +5,7 @@ internal partial class Module1
     /// <summary>
     /// The module's lock count: objects and factories it has handed out that keep it loaded.
     /// </summary>
-    internal static uint crl;
+    internal static uint ModuleLockCount;
 
     /// <summary>
     /// std::allocator allocate: count elements of size bytes. A count past what 32 bits can hold

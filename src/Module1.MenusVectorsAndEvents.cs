@@ -13,10 +13,10 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void ReleaseSharedCount(boost.wb* pointer)
 	{
-		uint num = (uint)(*(int*)((int)pointer + 4));
-		if (num != 0u)
+		uint counter = (uint)(*(int*)((int)pointer + 4));
+		if (counter != 0u)
 		{
-			Module1.ReleaseUseReference(num);
+			Module1.ReleaseUseReference(counter);
 		}
 	}
 
@@ -181,12 +181,12 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void FreeNode(std.signals2_ptr_map2* tree, std.signals2_ptr_map2_node* _Newnode)
 	{
-		std.signals2_ptr_map2_value* ptr = (std.signals2_ptr_map2_value*)((int)_Newnode + 16);
-		boost.shared_ptr_signals2_tj* ptr2 = (boost.shared_ptr_signals2_tj*)((int)ptr + 4);
-		uint num = (uint)(*(int*)((int)ptr2 + 4));
-		if (num != 0u)
+		std.signals2_ptr_map2_value* value = (std.signals2_ptr_map2_value*)((int)_Newnode + 16);
+		boost.shared_ptr_signals2_tj* counted = (boost.shared_ptr_signals2_tj*)((int)value + 4);
+		uint counter = (uint)(*(int*)((int)counted + 4));
+		if (counter != 0u)
 		{
-			Module1.ReleaseUseReference(num);
+			Module1.ReleaseUseReference(counter);
 		}
 		Module1.Deallocate(_Newnode, 1u, 28u);
 	}
@@ -213,15 +213,15 @@ internal partial class Module1
 		// The wait has no handles and an infinite timeout, so it returns only when input is queued
 		// (0) or the call fails (uint.MaxValue). A failure ends the loop before any message is
 		// handled.
-		uint num = Module1.MsgWaitForMultipleObjects(0u, null, 0, uint.MaxValue, 1535u);
-		if (num != 4294967295u)
+		uint waitResult = Module1.MsgWaitForMultipleObjects(0u, null, 0, uint.MaxValue, 1535u);
+		if (waitResult != 4294967295u)
 		{
 			// Keeps waiting while the loop helper returns true after input arrives. A failed wait
 			// exits through the check below.
-			while (num != 0u || Module1.DispatchPendingMessages(loop))
+			while (waitResult != 0u || Module1.DispatchPendingMessages(loop))
 			{
-				num = Module1.MsgWaitForMultipleObjects(0u, null, 0, uint.MaxValue, 1535u);
-				if (num == 4294967295u)
+				waitResult = Module1.MsgWaitForMultipleObjects(0u, null, 0, uint.MaxValue, 1535u);
+				if (waitResult == 4294967295u)
 				{
 					break;
 				}
@@ -292,35 +292,35 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static boost.algorithm.detail.first_finder_wchar* MakeSearchRange(boost.algorithm.detail.first_finder_wchar* range, g.search_wchar_array* Search)
 	{
-		g.search_wchar_array* ptr = Search;
+		g.search_wchar_array* terminator = Search;
 		if (*(short*)Search != 0)
 		{
 			do
 			{
-				ptr = (g.search_wchar_array*)((int)ptr + 2);
+				terminator = (g.search_wchar_array*)((int)terminator + 2);
 			}
-			while (*(short*)ptr != 0);
+			while (*(short*)terminator != 0);
 		}
 		// Rounds the byte span down to whole 2-byte characters before adding it back to the start.
-		g.search_wchar_array* ptr2 = (g.search_wchar_array*)(((int)ptr - (int)Search >> 1) * 2 + (int)Search);
+		g.search_wchar_array* end = (g.search_wchar_array*)(((int)terminator - (int)Search >> 1) * 2 + (int)Search);
 		*(int*)range = (int)Search;
-		*(int*)((int)range + 4) = (int)ptr2;
+		*(int*)((int)range + 4) = (int)end;
 		return range;
 	}
 
 	internal unsafe static boost.algorithm.detail.const_formatter_wchar* MakeFormatRange(boost.algorithm.detail.const_formatter_wchar* range, g.format_wchar_array* Format)
 	{
-		g.format_wchar_array* ptr = Format;
+		g.format_wchar_array* terminator = Format;
 		if (*(short*)Format != 0)
 		{
 			do
 			{
-				ptr = (g.format_wchar_array*)((int)ptr + 2);
+				terminator = (g.format_wchar_array*)((int)terminator + 2);
 			}
-			while (*(short*)ptr != 0);
+			while (*(short*)terminator != 0);
 		}
 		*(int*)range = (int)Format;
-		*(int*)((int)range + 4) = ((int)ptr - (int)Format >> 1) * 2 + (int)Format;
+		*(int*)((int)range + 4) = ((int)terminator - (int)Format >> 1) * 2 + (int)Format;
 		return range;
 	}
 
@@ -394,9 +394,9 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static char** CopyPointers(char** _First, char** _Last, char** _Dest)
 	{
-		uint num = (uint)((int)_Last - (int)_First);
-		Module1.memmove(_Dest, _First, num);
-		return (char**)(num + (uint)_Dest);
+		uint byteCount = (uint)((int)_Last - (int)_First);
+		Module1.memmove(_Dest, _First, byteCount);
+		return (char**)(byteCount + (uint)_Dest);
 	}
 
 	/// <summary>
@@ -440,17 +440,17 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void Clear(std.vector_submenu* vector)
 	{
-		kpm.ui.tray.Submenu* ptr = (kpm.ui.tray.Submenu*)(*(int*)vector);
-		kpm.ui.tray.Submenu* ptr2 = (kpm.ui.tray.Submenu*)(*(int*)((int)vector + 4));
-		kpm.ui.tray.Submenu* ptr3 = ptr;
-		if (ptr3 != ptr2)
+		kpm.ui.tray.Submenu* first = (kpm.ui.tray.Submenu*)(*(int*)vector);
+		kpm.ui.tray.Submenu* last = (kpm.ui.tray.Submenu*)(*(int*)((int)vector + 4));
+		kpm.ui.tray.Submenu* current = first;
+		if (current != last)
 		{
 			do
 			{
-				Module1.DestroySubmenu(ptr3, 0u);
-				ptr3 = (kpm.ui.tray.Submenu*)((int)ptr3 + 44);
+				Module1.DestroySubmenu(current, 0u);
+				current = (kpm.ui.tray.Submenu*)((int)current + 44);
 			}
-			while (ptr3 != ptr2);
+			while (current != last);
 		}
 		*(int*)((int)vector + 4) = *(int*)vector;
 	}
@@ -469,33 +469,33 @@ internal partial class Module1
 
 	internal unsafe static void PushBack(std.vector_submenu* vector, kpm.ui.tray.Submenu* _Val)
 	{
-		uint num = (uint)(*(int*)((int)vector + 4));
+		uint last = (uint)(*(int*)((int)vector + 4));
 		// The value is inside the vector when begin <= _Val < end. Elements are 44 bytes.
-		if ((uint)_Val < num && (uint)(*(int*)vector) <= (uint)_Val)
+		if ((uint)_Val < last && (uint)(*(int*)vector) <= (uint)_Val)
 		{
-			uint num2 = (uint)(((int)_Val - *(int*)vector) / 44);
-			if ((int)num == *(int*)((int)vector + 8))
+			uint index = (uint)(((int)_Val - *(int*)vector) / 44);
+			if ((int)last == *(int*)((int)vector + 8))
 			{
 				Module1.GrowSubmenuVector(vector, 1u);
 			}
-			kpm.ui.tray.Submenu* ptr2 = (kpm.ui.tray.Submenu*)(*(int*)((int)vector + 4));
-			if (ptr2 != null)
+			kpm.ui.tray.Submenu* slot = (kpm.ui.tray.Submenu*)(*(int*)((int)vector + 4));
+			if (slot != null)
 			{
 				// The source is found again from the saved index, using the begin pointer as it is
 				// after any growth.
-				Module1.CopySubmenu(ptr2, (kpm.ui.tray.Submenu*)((int)(num2 * 44u) + *(int*)vector));
+				Module1.CopySubmenu(slot, (kpm.ui.tray.Submenu*)((int)(index * 44u) + *(int*)vector));
 			}
 			*(int*)((int)vector + 4) = *(int*)((int)vector + 4) + 44;
 			return;
 		}
-		if ((int)num == *(int*)((int)vector + 8))
+		if ((int)last == *(int*)((int)vector + 8))
 		{
 			Module1.GrowSubmenuVector(vector, 1u);
 		}
-		kpm.ui.tray.Submenu* ptr = (kpm.ui.tray.Submenu*)(*(int*)((int)vector + 4));
-		if (ptr != null)
+		kpm.ui.tray.Submenu* destination = (kpm.ui.tray.Submenu*)(*(int*)((int)vector + 4));
+		if (destination != null)
 		{
-			Module1.CopySubmenu(ptr, _Val);
+			Module1.CopySubmenu(destination, _Val);
 		}
 		*(int*)((int)vector + 4) = *(int*)((int)vector + 4) + 44;
 	}
@@ -540,22 +540,22 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void Tidy(std.vector_submenu* vector)
 	{
-		uint num = (uint)(*(int*)vector);
-		if (num != 0u)
+		uint first = (uint)(*(int*)vector);
+		if (first != 0u)
 		{
-			kpm.ui.tray.Submenu* ptr = (kpm.ui.tray.Submenu*)(*(int*)((int)vector + 4));
-			kpm.ui.tray.Submenu* ptr2 = (kpm.ui.tray.Submenu*)num;
-			if (ptr2 != ptr)
+			kpm.ui.tray.Submenu* last = (kpm.ui.tray.Submenu*)(*(int*)((int)vector + 4));
+			kpm.ui.tray.Submenu* current = (kpm.ui.tray.Submenu*)first;
+			if (current != last)
 			{
 				do
 				{
-					Module1.DestroySubmenu(ptr2, 0u);
-					ptr2 = (kpm.ui.tray.Submenu*)((int)ptr2 + 44);
+					Module1.DestroySubmenu(current, 0u);
+					current = (kpm.ui.tray.Submenu*)((int)current + 44);
 				}
-				while (ptr2 != ptr);
+				while (current != last);
 			}
-			num = (uint)(*(int*)vector);
-			Module1.Deallocate((void*)num, (uint)((*(int*)((int)vector + 8) - (int)num) / 44), 44u);
+			first = (uint)(*(int*)vector);
+			Module1.Deallocate((void*)first, (uint)((*(int*)((int)vector + 8) - (int)first) / 44), 44u);
 			*(int*)vector = 0;
 			*(int*)((int)vector + 4) = 0;
 			*(int*)((int)vector + 8) = 0;
@@ -567,10 +567,10 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void Tidy(std.mapped_dword_vector* vector)
 	{
-		uint num = (uint)(*(int*)vector);
-		if (num != 0u)
+		uint first = (uint)(*(int*)vector);
+		if (first != 0u)
 		{
-			Module1.Deallocate((void*)num, (uint)((int)((uint)(*(int*)((int)vector + 8)) - num) >> 2), 4u);
+			Module1.Deallocate((void*)first, (uint)((int)((uint)(*(int*)((int)vector + 8)) - first) >> 2), 4u);
 			*(int*)vector = 0;
 			*(int*)((int)vector + 4) = 0;
 			*(int*)((int)vector + 8) = 0;
@@ -579,10 +579,10 @@ internal partial class Module1
 
 	internal unsafe static void Tidy(std.dword_element_vector* vector)
 	{
-		uint num = (uint)(*(int*)vector);
-		if (num != 0u)
+		uint first = (uint)(*(int*)vector);
+		if (first != 0u)
 		{
-			Module1.Deallocate((void*)num, (uint)((int)((uint)(*(int*)((int)vector + 8)) - num) >> 2), 4u);
+			Module1.Deallocate((void*)first, (uint)((int)((uint)(*(int*)((int)vector + 8)) - first) >> 2), 4u);
 			*(int*)vector = 0;
 			*(int*)((int)vector + 4) = 0;
 			*(int*)((int)vector + 8) = 0;
@@ -628,24 +628,24 @@ internal partial class Module1
 
 	internal unsafe static HICON__** CopyPointers(HICON__** _First, HICON__** _Last, HICON__** _Dest)
 	{
-		uint num = (uint)((int)_Last - (int)_First);
-		Module1.memmove(_Dest, _First, num);
-		return (HICON__**)(num + (uint)_Dest);
+		uint byteCount = (uint)((int)_Last - (int)_First);
+		Module1.memmove(_Dest, _First, byteCount);
+		return (HICON__**)(byteCount + (uint)_Dest);
 	}
 
 	internal unsafe static HBITMAP__** CopyPointers(HBITMAP__** _First, HBITMAP__** _Last, HBITMAP__** _Dest)
 	{
-		uint num = (uint)((int)_Last - (int)_First);
-		Module1.memmove(_Dest, _First, num);
-		return (HBITMAP__**)(num + (uint)_Dest);
+		uint byteCount = (uint)((int)_Last - (int)_First);
+		Module1.memmove(_Dest, _First, byteCount);
+		return (HBITMAP__**)(byteCount + (uint)_Dest);
 	}
 
 	internal unsafe static void ReleaseSharedCount(boost.rd* pointer)
 	{
-		uint num = (uint)(*(int*)((int)pointer + 4));
-		if (num != 0u)
+		uint counter = (uint)(*(int*)((int)pointer + 4));
+		if (counter != 0u)
 		{
-			Module1.ReleaseUseReference(num);
+			Module1.ReleaseUseReference(counter);
 		}
 	}
 
@@ -742,21 +742,21 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void EraseSubtree(std.dword_vector_map* tree, std.dword_vector_map_node* _Rootnode)
 	{
-		std.dword_vector_map_node* ptr = _Rootnode;
+		std.dword_vector_map_node* next = _Rootnode;
 		if (*(sbyte*)((int)_Rootnode + 13) == 0)
 		{
 			do
 			{
-				Module1.EraseSubtree(tree, (std.dword_vector_map_node*)(*(int*)((int)ptr + 8)));
-				ptr = (std.dword_vector_map_node*)(*(int*)ptr);
+				Module1.EraseSubtree(tree, (std.dword_vector_map_node*)(*(int*)((int)next + 8)));
+				next = (std.dword_vector_map_node*)(*(int*)next);
 				// The node's value owns a vector at offset 4. It is freed before the 32-byte node
 				// itself.
 				std.dword_vector_map_value* value = (std.dword_vector_map_value*)((int)_Rootnode + 16);
 				Module1.Tidy((std.mapped_dword_vector*)((int)value + 4));
 				Module1.Deallocate(_Rootnode, 1u, 32u);
-				_Rootnode = ptr;
+				_Rootnode = next;
 			}
-			while (*(sbyte*)((int)ptr + 13) == 0);
+			while (*(sbyte*)((int)next + 13) == 0);
 		}
 	}
 
@@ -783,47 +783,47 @@ internal partial class Module1
 
 	internal unsafe static void ReleaseSharedCount(boost.bjm* pointer)
 	{
-		uint num = (uint)(*(int*)((int)pointer + 4));
-		if (num != 0u)
+		uint counter = (uint)(*(int*)((int)pointer + 4));
+		if (counter != 0u)
 		{
-			Module1.ReleaseUseReference(num);
+			Module1.ReleaseUseReference(counter);
 		}
 	}
 
 	internal unsafe static void ReleaseSharedCount(boost.bjn* pointer)
 	{
-		uint num = (uint)(*(int*)((int)pointer + 4));
-		if (num != 0u)
+		uint counter = (uint)(*(int*)((int)pointer + 4));
+		if (counter != 0u)
 		{
-			Module1.ReleaseUseReference(num);
+			Module1.ReleaseUseReference(counter);
 		}
 	}
 
 	internal unsafe static void ReleaseSharedCount(boost.bjo* pointer)
 	{
-		uint num = (uint)(*(int*)((int)pointer + 4));
-		if (num != 0u)
+		uint counter = (uint)(*(int*)((int)pointer + 4));
+		if (counter != 0u)
 		{
-			Module1.ReleaseUseReference(num);
+			Module1.ReleaseUseReference(counter);
 		}
 	}
 
 	internal unsafe static void ReleaseSharedCount(boost.bjp* pointer)
 	{
-		uint num = (uint)(*(int*)((int)pointer + 4));
-		if (num != 0u)
+		uint counter = (uint)(*(int*)((int)pointer + 4));
+		if (counter != 0u)
 		{
-			Module1.ReleaseUseReference(num);
+			Module1.ReleaseUseReference(counter);
 		}
 	}
 
 	internal unsafe static void PushBack(std.wstring_vector* vector, std.wstring* _Val)
 	{
-		int num = *(int*)((int)vector + 4);
-		if ((uint)_Val < (uint)num && (uint)(*(int*)vector) <= (uint)_Val)
+		int last = *(int*)((int)vector + 4);
+		if ((uint)_Val < (uint)last && (uint)(*(int*)vector) <= (uint)_Val)
 		{
 			int index = ((int)_Val - *(int*)vector) / 24;
-			if (num == *(int*)((int)vector + 8))
+			if (last == *(int*)((int)vector + 8))
 			{
 				Module1.GrowWStringVector(vector, 1u);
 			}
@@ -846,7 +846,7 @@ internal partial class Module1
 			*(int*)((int)vector + 4) = *(int*)((int)vector + 4) + 24;
 			return;
 		}
-		if (num == *(int*)((int)vector + 8))
+		if (last == *(int*)((int)vector + 8))
 		{
 			Module1.GrowWStringVector(vector, 1u);
 		}
@@ -856,17 +856,17 @@ internal partial class Module1
 
 	internal unsafe static void Clear(std.vector_recent_account_data* vector)
 	{
-		kpm.ui.tray.RecentAccountData* ptr = (kpm.ui.tray.RecentAccountData*)(*(int*)vector);
-		kpm.ui.tray.RecentAccountData* ptr2 = (kpm.ui.tray.RecentAccountData*)(*(int*)((int)vector + 4));
-		kpm.ui.tray.RecentAccountData* ptr3 = ptr;
-		if (ptr3 != ptr2)
+		kpm.ui.tray.RecentAccountData* first = (kpm.ui.tray.RecentAccountData*)(*(int*)vector);
+		kpm.ui.tray.RecentAccountData* last = (kpm.ui.tray.RecentAccountData*)(*(int*)((int)vector + 4));
+		kpm.ui.tray.RecentAccountData* current = first;
+		if (current != last)
 		{
 			do
 			{
-				Module1.DestroyRecentAccountData(ptr3, 0u);
-				ptr3 = (kpm.ui.tray.RecentAccountData*)((int)ptr3 + 52);
+				Module1.DestroyRecentAccountData(current, 0u);
+				current = (kpm.ui.tray.RecentAccountData*)((int)current + 52);
 			}
-			while (ptr3 != ptr2);
+			while (current != last);
 		}
 		*(int*)((int)vector + 4) = *(int*)vector;
 	}
@@ -910,22 +910,22 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void Tidy(std.vector_recent_account_data* vector)
 	{
-		uint num = (uint)(*(int*)vector);
-		if (num != 0u)
+		uint first = (uint)(*(int*)vector);
+		if (first != 0u)
 		{
-			kpm.ui.tray.RecentAccountData* ptr = (kpm.ui.tray.RecentAccountData*)(*(int*)((int)vector + 4));
-			kpm.ui.tray.RecentAccountData* ptr2 = (kpm.ui.tray.RecentAccountData*)num;
-			if (ptr2 != ptr)
+			kpm.ui.tray.RecentAccountData* last = (kpm.ui.tray.RecentAccountData*)(*(int*)((int)vector + 4));
+			kpm.ui.tray.RecentAccountData* current = (kpm.ui.tray.RecentAccountData*)first;
+			if (current != last)
 			{
 				do
 				{
-					Module1.DestroyRecentAccountData(ptr2, 0u);
-					ptr2 = (kpm.ui.tray.RecentAccountData*)((int)ptr2 + 52);
+					Module1.DestroyRecentAccountData(current, 0u);
+					current = (kpm.ui.tray.RecentAccountData*)((int)current + 52);
 				}
-				while (ptr2 != ptr);
+				while (current != last);
 			}
-			num = (uint)(*(int*)vector);
-			Module1.Deallocate((void*)num, (uint)((*(int*)((int)vector + 8) - (int)num) / 52), 52u);
+			first = (uint)(*(int*)vector);
+			Module1.Deallocate((void*)first, (uint)((*(int*)((int)vector + 8) - (int)first) / 52), 52u);
 			*(int*)vector = 0;
 			*(int*)((int)vector + 4) = 0;
 			*(int*)((int)vector + 8) = 0;
@@ -974,16 +974,16 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static std.narrow_string_iterator* GetEnd(std.narrow_string* str, std.narrow_string_iterator* iterator)
 	{
-		sbyte* ptr;
+		sbyte* data;
 		if (16u <= (uint)(*(int*)((int)str + 20)))
 		{
-			ptr = (sbyte*)(*(int*)str);
+			data = (sbyte*)(*(int*)str);
 		}
 		else
 		{
-			ptr = (sbyte*)str;
+			data = (sbyte*)str;
 		}
-		*(int*)iterator = *(int*)((int)str + 16) + (int)ptr;
+		*(int*)iterator = *(int*)((int)str + 16) + (int)data;
 		return iterator;
 	}
 
@@ -1000,10 +1000,10 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static int GetKnownFolderPath(_GUID* id, int csidl, eka.types.basic_string_wchar* path)
 	{
-		int num = Module1.GetShellFolderPath(id, csidl, path);
-		if (num < 0)
+		int result = Module1.GetShellFolderPath(id, csidl, path);
+		if (result < 0)
 		{
-			return num;
+			return result;
 		}
 		if (!Module1.HasDriveRoot(path))
 		{
@@ -1063,10 +1063,10 @@ internal partial class Module1
 
 	internal unsafe static void Tidy(std.string_hash_buckets* vector)
 	{
-		uint num = (uint)(*(int*)vector);
-		if (num != 0u)
+		uint first = (uint)(*(int*)vector);
+		if (first != 0u)
 		{
-			Module1.Deallocate((void*)num, (uint)((int)((uint)(*(int*)((int)vector + 8)) - num) >> 2), 4u);
+			Module1.Deallocate((void*)first, (uint)((int)((uint)(*(int*)((int)vector + 8)) - first) >> 2), 4u);
 			*(int*)vector = 0;
 			*(int*)((int)vector + 4) = 0;
 			*(int*)((int)vector + 8) = 0;
@@ -1135,8 +1135,8 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static uint HashString(eka.types.basic_string_wchar* s)
 	{
-		uint num = (uint)(*(int*)((int)s + 4));
-		return Module1.MurmurHash2(*(int*)s, num << 1, 3339675911u);
+		uint length = (uint)(*(int*)((int)s + 4));
+		return Module1.MurmurHash2(*(int*)s, length << 1, 3339675911u);
 	}
 
 	internal unsafe static void DestroyRefCounter(eka.detail.RefCounter* counter)
@@ -1175,19 +1175,19 @@ internal partial class Module1
 
 	internal unsafe static void ReleaseSharedCount(boost.byv* pointer)
 	{
-		uint num = (uint)(*(int*)((int)pointer + 4));
-		if (num != 0u)
+		uint counter = (uint)(*(int*)((int)pointer + 4));
+		if (counter != 0u)
 		{
-			Module1.ReleaseUseReference(num);
+			Module1.ReleaseUseReference(counter);
 		}
 	}
 
 	internal unsafe static void ReleaseSharedCount(boost.byw* pointer)
 	{
-		uint num = (uint)(*(int*)((int)pointer + 4));
-		if (num != 0u)
+		uint counter = (uint)(*(int*)((int)pointer + 4));
+		if (counter != 0u)
 		{
-			Module1.ReleaseUseReference(num);
+			Module1.ReleaseUseReference(counter);
 		}
 	}
 
@@ -1203,10 +1203,10 @@ internal partial class Module1
 
 	internal unsafe static void ReleaseSharedCount(boost.byx* pointer)
 	{
-		uint num = (uint)(*(int*)((int)pointer + 4));
-		if (num != 0u)
+		uint counter = (uint)(*(int*)((int)pointer + 4));
+		if (counter != 0u)
 		{
-			Module1.ReleaseUseReference(num);
+			Module1.ReleaseUseReference(counter);
 		}
 	}
 

@@ -20,7 +20,7 @@ namespace Module1Tests
         [Fact]
         public void ServedClassGivesFactoryThatCreatesObjects()
         {
-            uint locksBefore = Module1.crl;
+            uint locksBefore = Module1.ModuleLockCount;
             void* factory;
             Assert.Equal(0, Module1.ekaGetObjectFactory(null, 1470658538u, (eka.IObjectFactory**)&factory));
             void* instance;
@@ -39,7 +39,7 @@ namespace Module1Tests
             // The holders release what they hold; the module's locks go with the last reference.
             Module1.ReleaseRlObject((eka.rl*)&instance);
             Module1.ReleaseLoaderFactory((app_core.loader.LoaderFactory*)&factory);
-            Assert.Equal(locksBefore, Module1.crl);
+            Assert.Equal(locksBefore, Module1.ModuleLockCount);
         }
 
         [Fact]

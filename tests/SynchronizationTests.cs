@@ -104,12 +104,12 @@ namespace Module1Tests
         [Fact]
         public void ModuleCanUnloadOnlyWithoutLocks()
         {
-            uint saved = Module1.crl;
-            Module1.crl = 0u;
+            uint saved = Module1.ModuleLockCount;
+            Module1.ModuleLockCount = 0u;
             Assert.Equal(0, Module1.ekaCanUnloadModule());
-            Module1.crl = 2u;
+            Module1.ModuleLockCount = 2u;
             Assert.Equal(1, Module1.ekaCanUnloadModule());
-            Module1.crl = saved;
+            Module1.ModuleLockCount = saved;
         }
 
         private static int disposed;
