@@ -214,14 +214,14 @@ internal partial class Module1
 		// (0) or the call fails (uint.MaxValue). A failure ends the loop before any message is
 		// handled.
 		uint waitResult = Module1.MsgWaitForMultipleObjects(0u, null, 0, uint.MaxValue, 1535u);
-		if (waitResult != 4294967295u)
+		if (waitResult != uint.MaxValue)
 		{
 			// Keeps waiting while the loop helper returns true after input arrives. A failed wait
 			// exits through the check below.
 			while (waitResult != 0u || Module1.DispatchPendingMessages(loop))
 			{
 				waitResult = Module1.MsgWaitForMultipleObjects(0u, null, 0, uint.MaxValue, 1535u);
-				if (waitResult == 4294967295u)
+				if (waitResult == uint.MaxValue)
 				{
 					break;
 				}
