@@ -204,9 +204,7 @@ internal partial class Module1
         } else {
             logicalWhich = which;
         }
-        boost.void_weak_ptr_variant.has_fallback_type_ fallback = default;
-        boost.mpl.false_ tag = default;
-        DestroyWeakVariantValue(which, logicalWhich, visitor, (void*)((nint)variant + 4), tag, fallback, null, null);
+        DestroyWeakVariantValue(which, logicalWhich, visitor, (void*)((nint)variant + 4), default(boost.mpl.false_), default(boost.void_weak_ptr_variant.has_fallback_type_), null, null);
     }
     internal static void EmptyExitHandler() {
     }
@@ -326,9 +324,7 @@ internal partial class Module1
         } else {
             logicalWhich = which;
         }
-        boost.void_shared_ptr_variant.has_fallback_type_ fallback = default;
-        boost.mpl.false_ tag = default;
-        CopySharedAlternative(which, logicalWhich, visitor, (void*)((nint)variant + 4), tag, fallback, null, null);
+        CopySharedAlternative(which, logicalWhich, visitor, (void*)((nint)variant + 4), default(boost.mpl.false_), default(boost.void_shared_ptr_variant.has_fallback_type_), null, null);
     }
     /// <summary>
     /// Destroys 64-byte elements from the last back to the first. A null begin means there is
@@ -466,8 +462,7 @@ internal partial class Module1
     /// checked.
     /// </summary>
     internal static unsafe char* FindRootNameEnd(char* begin, char* end) {
-        eka.filesystem.detail.bz.NameSeparatorCompare compare = default;
-        char* rootEnd = SkipNetworkRoot(begin, end, compare);
+        char* rootEnd = SkipNetworkRoot(begin, end, default(eka.filesystem.detail.bz.NameSeparatorCompare));
         if (begin != rootEnd) {
             return rootEnd;
         }
@@ -566,9 +561,7 @@ internal partial class Module1
         } else {
             logicalWhich = which;
         }
-        boost.void_weak_ptr_variant.has_fallback_type_ fallback = default;
-        boost.mpl.false_ tag = default;
-        CopyWeakAlternative(which, logicalWhich, visitor, (void*)((nint)variant + 4), tag, fallback, null, null);
+        CopyWeakAlternative(which, logicalWhich, visitor, (void*)((nint)variant + 4), default(boost.mpl.false_), default(boost.void_weak_ptr_variant.has_fallback_type_), null, null);
     }
     internal static unsafe char* FindTextEnd(char* text) {
         uint length;
@@ -639,8 +632,7 @@ internal partial class Module1
     /// Same rule as FindRootNameEnd, with SkipNetworkRootVariant finding the separator root.
     /// </summary>
     internal static unsafe char* SkipRootName(char* begin, char* end) {
-        eka.filesystem.detail.bz.NameSeparatorCompare compare = default;
-        char* rootEnd = SkipNetworkRootVariant(begin, end, compare);
+        char* rootEnd = SkipNetworkRootVariant(begin, end, default(eka.filesystem.detail.bz.NameSeparatorCompare));
         if (begin != rootEnd) {
             return rootEnd;
         }

@@ -1015,14 +1015,12 @@ internal partial class Module1
 
 	internal unsafe static int GetStartImagePath(eka.types.basic_string_wchar* path)
 	{
-		eka.windows.filesystem.detail.GetStartImagePathImpl getStartImagePathImpl = default(eka.windows.filesystem.detail.GetStartImagePathImpl);
-		return Module1.QueryStartImagePath(path, getStartImagePathImpl);
+		return Module1.QueryStartImagePath(path, default(eka.windows.filesystem.detail.GetStartImagePathImpl));
 	}
 
 	internal unsafe static int GetStartDirectory(eka.types.basic_string_wchar* path)
 	{
-		eka.windows.filesystem.detail.GetStartDirectoryImpl getStartDirectoryImpl = default(eka.windows.filesystem.detail.GetStartDirectoryImpl);
-		return Module1.QueryStartDirectory(path, getStartDirectoryImpl);
+		return Module1.QueryStartDirectory(path, default(eka.windows.filesystem.detail.GetStartDirectoryImpl));
 	}
 
 	internal unsafe static void Destroy(std.string_hash_map* map)
@@ -1125,9 +1123,7 @@ internal partial class Module1
 
 	internal unsafe static std.bxu* UninitializedCopy(std.bxu* _First, std.bxu* _Last, std.bxu* _Dest, std.byo* _Al)
 	{
-		std._Any_tag _Any_tag = default(std._Any_tag);
-		std._General_ptr_iterator_tag _General_ptr_iterator_tag = default(std._General_ptr_iterator_tag);
-		return Module1.UninitializedCopyTrivial(_First, _Last, _Dest, _Al, _General_ptr_iterator_tag, _Any_tag);
+		return Module1.UninitializedCopyTrivial(_First, _Last, _Dest, _Al, default(std._General_ptr_iterator_tag), default(std._Any_tag));
 	}
 
 	/// <summary>

@@ -642,8 +642,7 @@ internal partial class Module1
         std.insert_result_basic_string_char* result,
         eka.types.basic_string_char* _Val)
     {
-        std._Nil nil = default(std._Nil);
-        InsertIntoStringSet(self, result, false, _Val, nil);
+        InsertIntoStringSet(self, result, false, _Val, default(std._Nil));
         return result;
     }
 
@@ -1326,8 +1325,7 @@ internal partial class Module1
         char* end)
     {
         char* separatorPos;
-        eka.filesystem.detail.bz.NameSeparatorCompare compare = default(eka.filesystem.detail.bz.NameSeparatorCompare);
-        separatorPos = FindAfterLastSeparator(begin, end, compare);
+        separatorPos = FindAfterLastSeparator(begin, end, default(eka.filesystem.detail.bz.NameSeparatorCompare));
         if ((nint)(begin) != (nint)(separatorPos))
         {
             return separatorPos;

@@ -70,8 +70,7 @@ internal unsafe partial class Module1 {
 		*(int*)((byte*)vector + 4) = *(int*)vector; }
 
 	internal static unsafe void RegisterAtExitCleanup() { 	
-		delegate*<void> cleanup = &AtExitCleanup;
-		_atexit_m(cleanup); }
+		_atexit_m(&AtExitCleanup); }
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool NarrowStringEquals(eka.types.basic_string_char* text, sbyte* literal) { 	
